@@ -1,0 +1,8 @@
+namespace Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar
+{
+    public enum BodyType
+    {
+        Male,
+        Female
+    }
+}

@@ -1,0 +1,20 @@
+using Talneto.LanraTix.Geology.Core.Objects;
+using Talneto.LanraTix.Geology.Core.Enums;
+using Talneto.LanraTix.Geology.Core.Objects.Extensions;
+using Talneto.LanraTix.Geology.Core.Objects.Grids;
+using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
+using Talneto.LanraTix.Platform.Core.Objects;
+
+namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
+{
+	/// <summary>
+	/// Reuses the shared surface import, marking the result as a horizon.
+	/// </summary>
+	public class HorizonImportCommand : SurfaceImportCommand
+	{
+		public HorizonImportCommand() : base("HorizonImportCommand")
+		{
+			SurfaceType = SurfaceType.HORIZON;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Talneto.LanraTix.Geology.Core.Enums
+{
+    public enum SurfaceType
+    {
+        GENERIC,
+        HORIZON,
+        FAULT
+    }
+}

@@ -1,0 +1,9 @@
+namespace Talneto.LanraTix.Geology.Core.Logic
+{
+    public enum CoreLogicAxis
+    {
+        X,
+        Y,
+        Z
+    }
+}

@@ -1,0 +1,11 @@
+namespace Talneto.LanraTix.Geology.Core.Objects.Interfaces
+{
+    public enum GeoTargetShape
+    {
+        POINT,
+        RECTANGULAR,
+        CIRCULAR,
+        ELLIPTICAL,
+        IRREGULAR
+    }
+}

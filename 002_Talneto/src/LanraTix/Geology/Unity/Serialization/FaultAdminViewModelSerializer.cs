@@ -1,0 +1,9 @@
+using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
+using Talneto.LanraTix.Platform.Unity.Serialization.Serializers;
+
+namespace Talneto.LanraTix.Geology.Unity.Serialization
+{
+    public class FaultAdminViewModelSerializer : AdminViewModelSerializer<FaultViewModel>
+    {
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
+using Talneto.LanraTix.Platform.Unity.Serialization;
+using Talneto.LanraTix.Platform.Unity.Serialization.Serializers;
+
+namespace Talneto.LanraTix.Geology.Unity.Serialization
+{
+    /// <summary>
+    /// Dto (Data transfer object) for GeoRefImageViewModel
+    /// </summary>
+    [Serializable]
+    public class GeoRefImageViewModelDto : ItemViewModelDto
+    {
+    }
+
+    public class GeoRefImageViewModelSerializer : ISerializer<GeoRefImageViewModel, GeoRefImageViewModelDto>
+    {
+        public void Convert(GeoRefImageViewModel data, GeoRefImageViewModelDto dto)
+        {
+            dto.Name = data.Name;
+            dto.ActiveSelf = data.ActiveSelf;
+            dto.Transparent = data.Transparent;
+            dto.Opacity = data.Opacity;
+            dto.Color = data.Color;
+        }
+
+        public void ConvertBack(GeoRefImageViewModel data, GeoRefImageViewModelDto dto)
+        {
+            data.ActiveSelf = dto.ActiveSelf;
+            data.Transparent = dto.Transparent;
+            data.Opacity = dto.Opacity;
+            data.Color = dto.Color;
+        }
+    }
+}

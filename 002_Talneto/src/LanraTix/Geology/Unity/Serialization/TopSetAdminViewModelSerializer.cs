@@ -1,0 +1,12 @@
+using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
+using Talneto.LanraTix.Platform.Unity.Serialization.Serializers;
+
+namespace Talneto.LanraTix.Geology.Unity.Serialization
+{
+    /// <summary>
+    /// Admin state serializer for top sets, using the shared admin logic.
+    /// </summary>
+    public class TopSetAdminViewModelSerializer : AdminViewModelSerializer<TopSetViewModel>
+    {
+    }
+}

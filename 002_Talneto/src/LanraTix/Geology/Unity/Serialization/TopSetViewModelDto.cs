@@ -1,0 +1,13 @@
+using Talneto.LanraTix.Platform.Unity.Serialization.Serializers;
+
+namespace Talneto.LanraTix.Geology.Unity.Serialization
+{
+    /// <summary>
+    /// Carries only the shared item and property fields.
+    /// </summary>
+    [System.Serializable]
+    public class TopSetViewModelDto : ItemViewModelWithPropertyDto
+    {
+        
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using Talneto.LanraTix.Platform.Unity.Controllers;
+using Talneto.LanraTix.Platform.Unity.Services;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Unity.Settings;
+
+namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels.Admins
+{
+	[Serializable]
+	public class WellBoreAdminViewModel : AdminViewModel<WellBoreViewModel>
+	{
+		public WellBoreAdminViewModel(DefaultVisibilitySettings visibilitySettings,
+			IUnityThreadHelperService threadHelper,
+			IProjectService projectService, IProjectLoadingService projectLoadingService) : base(visibilitySettings, threadHelper, projectService, projectLoadingService)
+		{
+			Name = "Wells";
+			// Takes every non-null well bore.
+			Predicate = x => x != null;
+		}
+	}
+}

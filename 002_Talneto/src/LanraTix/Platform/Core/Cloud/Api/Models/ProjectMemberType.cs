@@ -1,0 +1,17 @@
+using System;
+
+namespace Talneto.LanraTix.Platform.Core.Cloud.Api.Models
+{
+    /// <summary>
+    /// Explicit values, including 999; keep the numbers stable.
+    /// </summary>
+    [Serializable]
+    public enum ProjectMemberType
+    {
+        ProjectMemberType0      = 0,
+        ProjectMemberType1      = 1,
+        ProjectMemberType2      = 2,
+        ProjectMemberType3      = 3,
+        ProjectMemberType999    = 999
+    }
+}

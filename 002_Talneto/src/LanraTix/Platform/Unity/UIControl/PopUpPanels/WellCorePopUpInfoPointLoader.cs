@@ -1,0 +1,84 @@
+using Talneto.LanraTix.Platform.Unity.InformationPoints;
+using Talneto.LanraTix.Platform.Unity.UIControl.PopUpPanels;
+using Talneto.LanraTix.Platform.Unity.Utils;
+using UnityEngine;
+using Talneto.LanraTix.Geology.Core.Logic;
+using Talneto.LanraTix.Platform.MRTK.UIControl.PopUpPanels.Textures;
+
+namespace Talneto.LanraTix.Platform.Unity.UIControl.PopUpPanels
+{
+	/// <summary>
+	/// Places information points on one core image texture, mapping measured depth to positions on
+	/// its mesh.
+	/// </summary>
+	public class WellCorePopUpInfoPointLoader : WellCoreInfoPointLoaderBase
+	{
+		private WellCoreTextureHelper m_itemBehaviour;
+		public override string GetPointId => m_itemBehaviour?.WellCoreImage?.ItemId;
+
+		private bool IsInSlot;
+
+		protected override Transform ScaleReferenceTransform => m_itemBehaviour.TextureGO.transform;
+
+		public CoreObjectSurfaceHelper CoreSurfaceHelper;
+
+		protected override void Start()
+		{
+			UpdatePointsInLateUpdate = false;
+			m_itemBehaviour = GetComponent<WellCoreTextureHelper>();
+			IsInSlot = !m_itemBehaviour.HasMoved;
+
+			CoreSurfaceHelper = new CoreObjectSurfaceHelper(
+				m_itemBehaviour.MeshRenderer,
+				m_itemBehaviour.WellCoreImage,
+				m_itemBehaviour.TextureGO.transform
+			)
+			{
+				GetObjectScale = GetScale,
+				TransformMeshAxis = CoreLogicAxis.Y,
+				ModelMeshAdjustmentAxis = CoreLogicAxis.Z,
+				NegativeMeshAxis = true,
+				PointDistanceFromMesh = 0.000f,
+				GetAddedMeshAngle = () =>
+				{
+					// Cancels the mesh's own Y rotation so point angles are measured in the
+					// image's frame.
+					return -m_itemBehaviour.MeshRenderer.transform.localEulerAngles.y;
+				},
+			};
+			base.Start();
+		}
+
+		private float GetScale()
+		{
+			// Fixed at 1, so the surface helper applies no extra scaling.
+			return 1;
+		}
+
+		public override bool GetIsMDVisible(float md)
+		{
+			return CoreSurfaceHelper.GetIsMDVisible(md);
+		}
+
+		public override Vector3 GetPosFromMD(float md, out bool InRange, float angle = 0)
+		{
+			return CoreSurfaceHelper.GetPosFromMD(md, out InRange, angle);
+		}
+
+		protected override void UpdatePoints()
+		{
+			base.UpdatePoints();
+
+			var scale = Vector3.one;
+			scale.y = m_itemBehaviour.MeshRenderer.transform.parent.localScale.y;
+
+			// The slot flag here takes HasMoved directly, while Start stores its negation.
+			IsInSlot = m_itemBehaviour.HasMoved;
+		}
+
+		public override Vector3 GetFacingDirection(InformationPointBehaviour point)
+		{
+			return CoreSurfaceHelper.GetFacingDirection(point);
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
+using Talneto.LanraTix.Platform.Core.Extensions;
+
+namespace Talneto.LanraTixHead.Systems.Colocation
+{
+    public class ColocationCreateAnchorPage : MonoBehaviour
+    {
+        [SerializeField] private ColocationHostManager m_colocationHostManager;
+        [SerializeField] private MenuStackControllerWithFade m_menuController;
+        [SerializeField] private RectTransform m_succesPage;
+        [SerializeField] private RectTransform m_failedPage;
+
+        private async void OnEnable()
+        {
+            // The subscription happens only after advertising completes, so a result raised during
+            // the await is missed. If the page is disabled first, it still subscribes afterwards.
+            await m_colocationHostManager.AdvertiseColocationSession();
+            m_colocationHostManager.ColocationSuccesfullyStarted += OnColocationSuccesfullyStarted;
+        }
+
+
+        private void OnDisable()
+        {
+            m_colocationHostManager.ColocationSuccesfullyStarted -= OnColocationSuccesfullyStarted;
+        }
+
+        private void OnColocationSuccesfullyStarted(bool succes)
+        {
+            m_menuController.PushMenuPage(succes ? m_succesPage : m_failedPage);
+            // Unsubscribes after the first result, so one advertisement moves to only one page.
+            m_colocationHostManager.ColocationSuccesfullyStarted -= OnColocationSuccesfullyStarted;
+        }
+    }
+}

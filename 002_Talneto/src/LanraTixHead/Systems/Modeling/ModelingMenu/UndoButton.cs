@@ -1,0 +1,47 @@
+using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Core.CommandSystem;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Talneto.LanraTixHead.Systems.Modeling.ModelingMenu
+{
+  public class UndoButton : MonoBehaviour
+  {
+    [SerializeField] private Button m_undoButton;
+
+
+    ICommandStackServiceWithSync m_commandStackServiceWithSync;
+    IConceptModelingService m_conceptModelingService;
+
+    [Inject]
+    private void Construct(
+        ICommandStackServiceWithSync commandStackServiceWithSync,
+      IConceptModelingService conceptModelingService)
+    {
+      m_commandStackServiceWithSync = commandStackServiceWithSync;
+      m_conceptModelingService = conceptModelingService;
+    }
+
+    private void Awake()
+    {
+      m_undoButton.onClick.AddListener(OnUndoButton);
+    }
+
+    private void OnDestroy()
+    {
+      m_undoButton.onClick.RemoveListener(OnUndoButton);
+    }
+
+    /// <summary>
+    /// Any modeling mode in progress is cancelled before undoing. This keeps a half-finished
+    /// creation from running against a command stack that has just changed.
+    /// </summary>
+    private void OnUndoButton()
+    {
+      m_conceptModelingService.CancelModelingMode();
+      m_commandStackServiceWithSync.Undo();
+    }
+  }
+}

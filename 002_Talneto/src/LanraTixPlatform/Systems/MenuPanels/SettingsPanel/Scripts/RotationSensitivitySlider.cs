@@ -1,0 +1,10 @@
+using Talneto.LanraTix.Platform.Unity.Services;
+using Setting = Talneto.LanraTix.Platform.Unity.Services.Setting<float>;
+
+namespace Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts
+{
+    public class RotationSensitivitySlider : SettingSlider
+    {
+        public override Setting Setting => m_deviceSettingsService.Settings.ObjectRotationSensitivitySetting;
+    }
+}
