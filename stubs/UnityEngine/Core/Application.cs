@@ -1,0 +1,98 @@
+// Stand-in for UnityEngine.Application (Unity engine): paths, product data and events, settable by the start program;
+// Quit() ends EngineLoop.Run.
+using System;
+using System.IO;
+using System.Threading;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20, PS4 = 25, XboxOne = 27, tvOS = 31, Switch = 32, Lumin = 33, Stadia = 34, LinuxServer = 43, VisionOS = 47 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
+    public enum ApplicationInstallMode { Unknown, Store, DeveloperBuild, Adhoc, Enterprise, Editor }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public delegate void LowMemoryCallback();
+
+        internal static volatile bool s_QuitRequested;
+        private static CancellationTokenSource s_ExitCts = new CancellationTokenSource();
+        private static string s_PersistentDataPath, s_TemporaryCachePath, s_DataPath, s_StreamingAssetsPath;
+
+        public static string companyName { get; set; } = "DefaultCompany";
+        public static string productName { get; set; } = "DefaultProduct";
+        public static string identifier { get; set; } = "com.DefaultCompany.DefaultProduct";
+        public static string version { get; set; } = "1.0";
+        public static string unityVersion { get; set; } = "6000.0.0f1";
+        public static string buildGUID { get; set; } = "";
+        public static string absoluteURL { get; set; } = "";
+        public static string dataPath { get => s_DataPath ??= Path.Combine(AppContext.BaseDirectory, "Data"); set => s_DataPath = value; }
+        public static string streamingAssetsPath { get => s_StreamingAssetsPath ??= Path.Combine(dataPath, "StreamingAssets"); set => s_StreamingAssetsPath = value; }
+        public static string persistentDataPath
+        {
+            get => s_PersistentDataPath ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity3d", companyName, productName);
+            set => s_PersistentDataPath = value;
+        }
+        public static string temporaryCachePath { get => s_TemporaryCachePath ??= Path.Combine(Path.GetTempPath(), companyName, productName); set => s_TemporaryCachePath = value; }
+        public static string consoleLogPath { get; set; } = "";
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static bool isEditor { get; set; }
+        public static bool isPlaying { get; set; } = true;
+        public static bool isBatchMode { get; set; } = true;
+        public static bool isFocused { get; set; } = true;
+        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
+        public static bool isConsolePlatform => false;
+        public static bool genuine => true;
+        public static bool genuineCheckAvailable => false;
+        public static ApplicationInstallMode installMode => ApplicationInstallMode.Unknown;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; } = true;
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
+        public static CancellationToken exitCancellationToken => s_ExitCts.Token;
+
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+        public static event LowMemoryCallback lowMemory;
+        /// <summary>For the start program: tells the app that memory runs low.</summary>
+        public static void RaiseLowMemory() => lowMemory?.Invoke();
+        public static event Action<string> deepLinkActivated;
+        public static event Func<bool> wantsToQuit;
+        public static event Action quitting;
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            try { logMessageReceivedThreaded?.Invoke(condition, stackTrace, type); logMessageReceived?.Invoke(condition, stackTrace, type); }
+            catch (Exception e) { Console.Error.WriteLine(e); }
+        }
+
+        /// <summary>For the start program: tells the app that a deep link was opened.</summary>
+        public static void OpenDeepLink(string url) { absoluteURL = url; deepLinkActivated?.Invoke(url); }
+
+        public static void OpenURL(string url) => Debug.Log($"Application.OpenURL: {url}");
+
+        public static void Quit() => Quit(0);
+        public static void Quit(int exitCode)
+        {
+            if (s_QuitRequested) return;
+            if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
+            s_QuitRequested = true;
+            foreach (var go in GameObject.s_All.ToArray())
+                foreach (var c in go.m_Components.ToArray()) if (c is MonoBehaviour && c.m_Awoken) Lifecycle.Send(c, "OnApplicationQuit");
+            try { quitting?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+            PlayerPrefs.Save();
+            s_ExitCts.Cancel();
+            s_ExitCts = new CancellationTokenSource();
+        }
+
+        public static bool CanStreamedLevelBeLoaded(string levelName) => true;
+        public static bool HasUserAuthorization(UserAuthorization mode) => false;
+        public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) { var op = new AsyncOperation(); op.Complete(); return op; }
+    }
+
+    public enum UserAuthorization { WebCam = 1, Microphone = 2 }
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
+}

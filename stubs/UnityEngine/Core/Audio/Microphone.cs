@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.Microphone (Unity engine): there is no microphone.
+namespace UnityEngine
+{
+    public static class Microphone
+    {
+        public static string[] devices => new string[0];
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) => null;
+        public static void End(string deviceName) { }
+        public static bool IsRecording(string deviceName) => false;
+        public static int GetPosition(string deviceName) => 0;
+        public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq) { minFreq = 0; maxFreq = 0; }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.TextAsset (Unity engine): text or bytes the start program registers as a resource.
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        private readonly byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        public TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
+        public string text => Encoding.UTF8.GetString(m_Bytes);
+        public byte[] bytes => (byte[])m_Bytes.Clone();
+        public long dataSize => m_Bytes.Length;
+        public override string ToString() => text;
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for UnityEngine.LineRenderer (Unity engine): draws nothing; holds its points, widths and colours.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum LineAlignment { View, TransformZ }
+    public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
+
+    public sealed class LineRenderer : Renderer
+    {
+        private Vector3[] m_Positions = new Vector3[2];
+
+        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, Math.Max(0, value)); }
+        public bool useWorldSpace { get; set; } = true;
+        public bool loop { get; set; }
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public float widthMultiplier { get; set; } = 1f;
+        public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+        public Gradient colorGradient { get; set; } = new Gradient();
+        public int numCornerVertices { get; set; }
+        public int numCapVertices { get; set; }
+        public LineAlignment alignment { get; set; }
+        public LineTextureMode textureMode { get; set; }
+        public bool generateLightingData { get; set; }
+
+        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
+        public Vector3 GetPosition(int index) => m_Positions[index];
+        public void SetPositions(Vector3[] positions) { if (positions.Length > m_Positions.Length) positionCount = positions.Length; Array.Copy(positions, m_Positions, positions.Length); }
+        public int GetPositions(Vector3[] positions) { var n = Math.Min(positions.Length, m_Positions.Length); Array.Copy(m_Positions, positions, n); return n; }
+        public void Simplify(float tolerance) { }
+    }
+}

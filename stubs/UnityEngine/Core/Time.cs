@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.Time (Unity engine): game time, advanced by the EngineLoop a fixed step each frame.
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static readonly Stopwatch s_Clock = Stopwatch.StartNew();
+        internal static float s_DeltaTime, s_UnscaledDeltaTime;
+        internal static bool s_InFixed;
+
+        public static float time => (float)timeAsDouble;
+        public static double timeAsDouble { get; internal set; }
+        public static float deltaTime => s_InFixed ? fixedDeltaTime : s_DeltaTime;
+        public static float unscaledTime => (float)unscaledTimeAsDouble;
+        public static double unscaledTimeAsDouble { get; internal set; }
+        public static float unscaledDeltaTime => s_InFixed ? fixedUnscaledDeltaTime : s_UnscaledDeltaTime;
+        public static float smoothDeltaTime => s_DeltaTime;
+        public static float fixedTime => (float)fixedTimeAsDouble;
+        public static double fixedTimeAsDouble { get; internal set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedUnscaledDeltaTime => timeScale > 0f ? fixedDeltaTime / timeScale : fixedDeltaTime;
+        public static float maximumDeltaTime { get; set; } = 1f / 3f;
+        public static float timeScale { get; set; } = 1f;
+        public static float captureDeltaTime { get; set; }
+        public static int captureFramerate { get => captureDeltaTime > 0f ? (int)System.Math.Round(1f / captureDeltaTime) : 0; set => captureDeltaTime = value > 0 ? 1f / value : 0f; }
+        public static int frameCount { get; internal set; }
+        public static bool inFixedTimeStep => s_InFixed;
+        public static float timeSinceLevelLoad => (float)(timeAsDouble - s_LevelLoadTime);
+        internal static double s_LevelLoadTime;
+        public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
+        public static double realtimeSinceStartupAsDouble => s_Clock.Elapsed.TotalSeconds;
+    }
+}
