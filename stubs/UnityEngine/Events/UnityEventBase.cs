@@ -1,0 +1,28 @@
+// Stand-in for UnityEngine.Events.UnityEventBase (Unity engine): the runtime listener list (no persistent listeners).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        private readonly List<Delegate> m_Listeners = new List<Delegate>();
+
+        protected void AddDelegate(Delegate d) { if (d != null) m_Listeners.Add(d); }
+
+        protected void RemoveDelegate(Delegate d)
+        {
+            var i = m_Listeners.LastIndexOf(d);
+            if (i >= 0) m_Listeners.RemoveAt(i);
+        }
+
+        public void RemoveAllListeners() => m_Listeners.Clear();
+        public int GetPersistentEventCount() => 0;
+
+        protected void InvokeAll(Action<Delegate> call)
+        {
+            foreach (var d in m_Listeners.ToArray()) call(d);
+        }
+    }
+}

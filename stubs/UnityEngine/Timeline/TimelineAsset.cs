@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.Timeline.TimelineAsset (Unity Timeline): a timeline with its duration (no tracks are evaluated).
+using UnityEngine.Playables;
+
+namespace UnityEngine.Timeline
+{
+    public class TimelineAsset : PlayableAsset
+    {
+        public enum DurationMode { BasedOnClips, FixedLength }
+
+        public DurationMode durationMode { get; set; }
+        public double fixedDuration { get; set; }
+        public override double duration => fixedDuration;
+    }
+}

@@ -1,0 +1,74 @@
+// Stand-in for UnityEngine.UI.Dropdown (Unity UI): options, the chosen index with onValueChanged, and the caption shown.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+            public OptionData(Sprite image) { this.image = image; }
+            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+            public string text { get; set; }
+            public Sprite image { get; set; }
+        }
+
+        [Serializable]
+        public class OptionDataList
+        {
+            public List<OptionData> options { get; set; } = new List<OptionData>();
+        }
+
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+
+        private OptionDataList m_Options = new OptionDataList();
+        private int m_Value;
+
+        public RectTransform template { get; set; }
+        public Text captionText { get; set; }
+        public Image captionImage { get; set; }
+        public Text itemText { get; set; }
+        public Image itemImage { get; set; }
+        public float alphaFadeSpeed { get; set; } = 0.15f;
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+        public List<OptionData> options { get => m_Options.options; set { m_Options.options = value; RefreshShownValue(); } }
+        public bool IsExpanded { get; private set; }
+
+        public int value { get => m_Value; set => Set(value); }
+        public void SetValueWithoutNotify(int input) => Set(input, false);
+
+        private void Set(int input, bool sendCallback = true)
+        {
+            var v = Mathf.Clamp(input, 0, options.Count - 1);
+            if (options.Count == 0) v = 0;
+            if (m_Value == v) return;
+            m_Value = v;
+            RefreshShownValue();
+            if (sendCallback) onValueChanged.Invoke(m_Value);
+        }
+
+        public void RefreshShownValue()
+        {
+            var data = m_Value >= 0 && m_Value < options.Count ? options[m_Value] : null;
+            if (captionText != null) captionText.text = data?.text ?? string.Empty;
+            if (captionImage != null) { captionImage.sprite = data?.image; captionImage.enabled = captionImage.sprite != null; }
+        }
+
+        public void AddOptions(List<OptionData> options) { this.options.AddRange(options); RefreshShownValue(); }
+        public void AddOptions(List<string> options) { foreach (var s in options) this.options.Add(new OptionData(s)); RefreshShownValue(); }
+        public void AddOptions(List<Sprite> options) { foreach (var s in options) this.options.Add(new OptionData(s)); RefreshShownValue(); }
+        public void ClearOptions() { options.Clear(); m_Value = 0; RefreshShownValue(); }
+
+        public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
+        public void Hide() => IsExpanded = false;
+        public virtual void OnPointerClick(PointerEventData eventData) => Show();
+        public virtual void OnSubmit(BaseEventData eventData) => Show();
+        public virtual void OnCancel(BaseEventData eventData) => Hide();
+    }
+}

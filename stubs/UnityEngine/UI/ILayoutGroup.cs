@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.UI.ILayoutGroup (Unity UI: a layout interface).
+namespace UnityEngine.UI
+{
+    public interface ILayoutGroup : ILayoutController { }
+}

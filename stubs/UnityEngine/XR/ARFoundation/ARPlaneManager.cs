@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.XR.ARFoundation.ARPlaneManager (AR Foundation): no AR device, so no planes are found.
+using System.Collections.Generic;
+using UnityEngine.XR.ARSubsystems;
+
+namespace UnityEngine.XR.ARFoundation
+{
+    public class ARPlaneManager : MonoBehaviour
+    {
+        private readonly List<ARPlane> m_Planes = new List<ARPlane>();
+        public PlaneDetectionMode requestedDetectionMode { get; set; } = PlaneDetectionMode.Horizontal;
+        public PlaneDetectionMode currentDetectionMode => PlaneDetectionMode.None;
+        public GameObject planePrefab { get; set; }
+        public TrackableCollection<ARPlane> trackables => new TrackableCollection<ARPlane>(m_Planes);
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for Unity.XR.CoreUtils.XROrigin (XR Core Utilities): the rig's origin and its camera.
+using UnityEngine;
+
+namespace Unity.XR.CoreUtils
+{
+    public class XROrigin : MonoBehaviour
+    {
+        public Camera Camera { get; set; }
+        public GameObject Origin { get; set; }
+        public GameObject CameraFloorOffsetObject { get; set; }
+        public float CameraYOffset { get; set; } = 1.1176f;
+        public Transform TrackablesParent => transform;
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.XR.Hands.XRHandSubsystem (XR Hands): the hand subsystem; none is ever created here.
+using System;
+
+namespace UnityEngine.XR.Hands
+{
+    public class XRHandSubsystem : ISubsystem
+    {
+        public XRHand leftHand => new XRHand { handedness = Handedness.Left };
+        public XRHand rightHand => new XRHand { handedness = Handedness.Right };
+        public event Action<XRHandSubsystem> trackingAcquired { add { } remove { } }
+        public event Action<XRHandSubsystem> trackingLost { add { } remove { } }
+        public bool running { get; private set; }
+        public void Start() => running = true;
+        public void Stop() => running = false;
+        public void Destroy() => running = false;
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.XR.InputDevices (Unity XR): the device list, always empty here.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.XR
+{
+    public static class InputDevices
+    {
+        public static event Action<InputDevice> deviceConnected { add { } remove { } }
+        public static event Action<InputDevice> deviceDisconnected { add { } remove { } }
+        public static event Action<InputDevice> deviceConfigChanged { add { } remove { } }
+
+        public static InputDevice GetDeviceAtXRNode(XRNode node) => default;
+        public static void GetDevicesAtXRNode(XRNode node, List<InputDevice> inputDevices) => inputDevices?.Clear();
+        public static void GetDevices(List<InputDevice> inputDevices) => inputDevices?.Clear();
+        public static void GetDevicesWithCharacteristics(InputDeviceCharacteristics desiredCharacteristics, List<InputDevice> inputDevices) => inputDevices?.Clear();
+    }
+}

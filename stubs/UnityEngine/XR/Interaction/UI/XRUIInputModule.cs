@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.XR.Interaction.Toolkit.UI.XRUIInputModule (XR Interaction Toolkit): no tracked device input to process.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.XR.Interaction.Toolkit.UI
+{
+    public class XRUIInputModule : BaseInputModule
+    {
+        public bool enableXRInput { get; set; } = true;
+        public bool enableMouseInput { get; set; } = true;
+        public bool enableTouchInput { get; set; } = true;
+        public override void Process() { }
+    }
+}
