@@ -1,7 +1,5 @@
-// Stand-in for UnityEngine.YieldInstruction (Unity engine): the base of what a coroutine yields.
+// Stand-in for UnityEngine.YieldInstruction (Unity engine): the base of the waits a coroutine may yield.
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
+    public class YieldInstruction { }
 }

@@ -89,7 +89,7 @@ namespace UnityEngine.Networking
             Task.Run(Run).ContinueWith(_ =>
             {
                 isDone = true;
-                m_Operation.MarkDone(context);
+                if (context != null) context.Post(__ => m_Operation.Complete(), null); else m_Operation.Complete();
             });
             return m_Operation;
         }

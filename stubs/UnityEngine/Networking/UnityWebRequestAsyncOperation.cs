@@ -13,6 +13,7 @@ namespace UnityEngine.Networking
         {
             var tcs = new TaskCompletionSource<UnityWebRequestAsyncOperation>();
             completed += _ => tcs.TrySetResult(this);
+            if (isDone) tcs.TrySetResult(this);
             return tcs.Task.GetAwaiter();
         }
     }
