@@ -7,6 +7,5 @@ namespace UnityEngine.EventSystems
     {
         public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 moveVector { get; set; }
-        public MoveDirection moveDir { get; set; }
     }
 }

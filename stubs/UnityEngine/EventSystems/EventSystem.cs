@@ -9,10 +9,7 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject => m_Selected;
-        public GameObject firstSelectedGameObject { get; set; }
         public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
         public bool alreadySelecting { get; private set; }
 
         public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));

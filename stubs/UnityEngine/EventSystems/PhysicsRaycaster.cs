@@ -5,7 +5,6 @@ namespace UnityEngine.EventSystems
 {
     public class PhysicsRaycaster : BaseRaycaster
     {
-        public LayerMask eventMask { get; set; }
         public override Camera eventCamera => GetComponent<Camera>();
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
     }

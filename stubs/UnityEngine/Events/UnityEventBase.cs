@@ -18,7 +18,6 @@ namespace UnityEngine.Events
         }
 
         public void RemoveAllListeners() => m_Listeners.Clear();
-        public int GetPersistentEventCount() => 0;
 
         protected void InvokeAll(Action<Delegate> call)
         {

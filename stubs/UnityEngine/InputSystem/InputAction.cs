@@ -22,7 +22,6 @@ namespace UnityEngine.InputSystem
             public double time { get; internal set; }
             public TValue ReadValue<TValue>() where TValue : struct => m_Value is TValue v ? v : default;
             public object ReadValueAsObject() => m_Value;
-            public bool ReadValueAsButton() => m_Value is float f ? f >= 0.5f : m_Value is bool b && b;
         }
 
         private object m_Value;
@@ -39,7 +38,6 @@ namespace UnityEngine.InputSystem
         public InputActionMap actionMap { get; internal set; }
         public bool enabled { get; private set; }
         public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
-        public InputControl activeControl => null;
         public bool triggered => false;
 
         public event Action<CallbackContext> started;
@@ -52,9 +50,6 @@ namespace UnityEngine.InputSystem
         public TValue ReadValue<TValue>() where TValue : struct => m_Value is TValue v ? v : default;
         public object ReadValueAsObject() => m_Value;
         public bool IsPressed() => phase == InputActionPhase.Started || phase == InputActionPhase.Performed;
-        public bool IsInProgress() => phase == InputActionPhase.Started || phase == InputActionPhase.Performed;
-        public bool WasPressedThisFrame() => false;
-        public bool WasPerformedThisFrame() => false;
 
         public override string ToString() => name ?? "<Unnamed>";
     }

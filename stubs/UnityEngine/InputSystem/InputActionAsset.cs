@@ -8,7 +8,6 @@ namespace UnityEngine.InputSystem
     {
         private readonly List<InputActionMap> m_Maps = new List<InputActionMap>();
 
-        public IReadOnlyList<InputActionMap> actionMaps => m_Maps;
 
         public InputActionMap AddActionMap(string name)
         {

@@ -9,7 +9,6 @@ namespace UnityEngine.InputSystem
         public InputAction action => m_Action;
         public void Set(InputAction action) { m_Action = action; name = action?.name; }
         public void Set(InputActionAsset asset, string mapName, string actionName) => Set(asset.FindActionMap(mapName, true).FindAction(actionName, true));
-        public InputAction ToInputAction() => action;
 
         public static InputActionReference Create(InputAction action)
         {

@@ -7,7 +7,6 @@ namespace UnityEngine.Networking
         private AudioClip m_Clip;
 
         public DownloadHandlerAudioClip(string url, AudioType audioType) { m_Url = url; }
-        public bool streamAudio { get; set; }
         public bool compressed { get; set; }
 
         public AudioClip audioClip

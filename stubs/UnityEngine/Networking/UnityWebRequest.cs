@@ -33,8 +33,6 @@ namespace UnityEngine.Networking
         public Uri uri { get => new Uri(url); set => url = value?.OriginalString; }
         public string method { get; set; } = kHttpVerbGET;
         public int timeout { get; set; }
-        public int redirectLimit { get; set; } = 32;
-        public bool useHttpContinue { get; set; } = true;
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
         public DownloadHandler downloadHandler { get; set; }
@@ -47,9 +45,6 @@ namespace UnityEngine.Networking
         public float downloadProgress { get; private set; } = -1f;
         public float uploadProgress { get; private set; } = -1f;
         public ulong downloadedBytes { get; private set; }
-        public ulong uploadedBytes { get; private set; }
-        [Obsolete] public bool isNetworkError => result == Result.ConnectionError;
-        [Obsolete] public bool isHttpError => result == Result.ProtocolError;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
         public static UnityWebRequest Get(Uri uri) => Get(uri.OriginalString);
@@ -65,8 +60,6 @@ namespace UnityEngine.Networking
             return r;
         }
 
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? string.Empty);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? string.Empty);
 
         public void SetRequestHeader(string name, string value)
         {
@@ -75,8 +68,6 @@ namespace UnityEngine.Networking
         }
 
         public string GetRequestHeader(string name) => m_RequestHeaders.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => m_ResponseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

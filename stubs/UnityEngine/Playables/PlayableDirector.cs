@@ -25,7 +25,6 @@ namespace UnityEngine.Playables
         public void Resume() { if (playableAsset != null) state = PlayState.Playing; }
         public void Stop() { state = PlayState.Paused; time = initialTime; stopped?.Invoke(this); }
         public void Evaluate() { }
-        public void RebuildGraph() { }
 
         private void Update()
         {

@@ -22,10 +22,7 @@ namespace TMPro
         [SerializeField] protected string m_Text = string.Empty;
 
         public TMP_Text textComponent { get; set; }
-        public RectTransform textViewport { get; set; }
         public Graphic placeholder { get; set; }
-        public TMP_FontAsset fontAsset { get; set; }
-        public float pointSize { get; set; }
         public ContentType contentType { get; set; }
         public InputType inputType { get; set; }
         public LineType lineType { get; set; }
@@ -36,16 +33,7 @@ namespace TMPro
         public bool multiLine => lineType != LineType.SingleLine;
         public bool shouldHideMobileInput { get; set; }
         public bool shouldHideSoftKeyboard { get; set; }
-        public bool onFocusSelectAll { get; set; } = true;
-        public bool resetOnDeActivation { get; set; } = true;
-        public bool restoreOriginalTextOnEscape { get; set; } = true;
-        public Color caretColor { get; set; }
-        public bool customCaretColor { get; set; }
-        public Color selectionColor { get; set; }
         public int caretPosition { get; set; }
-        public int stringPosition { get => caretPosition; set => caretPosition = value; }
-        public int selectionAnchorPosition { get; set; }
-        public int selectionFocusPosition { get; set; }
         public bool isFocused { get; private set; }
         public bool wasCanceled { get; private set; }
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
@@ -53,8 +41,6 @@ namespace TMPro
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public SelectionEvent onSelect { get; set; } = new SelectionEvent();
         public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
-        public TextSelectionEvent onTextSelection { get; set; } = new TextSelectionEvent();
-        public TextSelectionEvent onEndTextSelection { get; set; } = new TextSelectionEvent();
         public OnValidateInput onValidateInput { get; set; }
 
         public string text { get => m_Text; set => SetText(value, true); }
@@ -88,7 +74,6 @@ namespace TMPro
         public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_Text; }
         public void MoveTextEnd(bool shift) => caretPosition = m_Text.Length;
         public void MoveTextStart(bool shift) => caretPosition = 0;
-        public void ReleaseSelection() { }
 
         public override void OnSelect(BaseEventData eventData)
         {

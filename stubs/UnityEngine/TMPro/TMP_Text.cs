@@ -11,37 +11,21 @@ namespace TMPro
 
         public virtual string text { get => m_text; set => m_text = value ?? string.Empty; }
         public TMP_FontAsset font { get; set; }
-        public virtual Material fontSharedMaterial { get; set; }
-        public virtual Material fontMaterial { get; set; }
         public float fontSize { get; set; } = 36f;
-        public float fontSizeMin { get; set; } = 18f;
-        public float fontSizeMax { get; set; } = 72f;
-        public bool enableAutoSizing { get; set; }
-        public FontStyles fontStyle { get; set; }
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
-        public TextOverflowModes overflowMode { get; set; }
-        public bool enableWordWrapping { get; set; } = true;
         public bool richText { get; set; } = true;
         public Vector4 margin { get; set; }
-        public float characterSpacing { get; set; }
-        public float lineSpacing { get; set; }
-        public int maxVisibleCharacters { get; set; } = 99999;
-        public int maxVisibleLines { get; set; } = 99999;
         public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
-        public Color32 faceColor { get; set; } = new Color32(255, 255, 255, 255);
         public Color32 outlineColor { get; set; } = new Color32(0, 0, 0, 255);
         public float outlineWidth { get; set; }
-        public bool isTextOverflowing => false;
         public TMP_TextInfo textInfo => m_TextInfo;
         public virtual float preferredWidth => m_text.Length * fontSize * 0.5f;
-        public virtual float preferredHeight => fontSize * (1 + m_text.Split('\n').Length - 1);
+        public virtual float preferredHeight => fontSize * m_text.Split('\n').Length;
 
         public void SetText(string sourceText) => text = sourceText;
         public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
         public void SetText(System.Text.StringBuilder sourceText) => text = sourceText?.ToString();
 
-        public string GetParsedText() => System.Text.RegularExpressions.Regex.Replace(m_text, "<[^>]*>", string.Empty);
-        public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
         public Vector2 GetPreferredValues() => new Vector2(preferredWidth, preferredHeight);
         public Vector2 GetPreferredValues(string text) => new Vector2((text ?? string.Empty).Length * fontSize * 0.5f, fontSize);
         public Vector2 GetPreferredValues(float width, float height) => GetPreferredValues();

@@ -4,8 +4,6 @@ namespace TMPro
     public class TMP_TextInfo
     {
         public int characterCount;
-        public int linkCount;
-        public int lineCount;
         public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
     }
 }

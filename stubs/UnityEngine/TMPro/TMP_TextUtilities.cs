@@ -6,7 +6,5 @@ namespace TMPro
     public static class TMP_TextUtilities
     {
         public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera) => -1;
-        public static int FindIntersectingCharacter(TMP_Text text, Vector3 position, Camera camera, bool visibleOnly) => -1;
-        public static int FindIntersectingWord(TMP_Text text, Vector3 position, Camera camera) => -1;
     }
 }

@@ -5,9 +5,6 @@ namespace UnityEngine.Timeline
 {
     public class TimelineAsset : PlayableAsset
     {
-        public enum DurationMode { BasedOnClips, FixedLength }
-
-        public DurationMode durationMode { get; set; }
         public double fixedDuration { get; set; }
         public override double duration => fixedDuration;
     }

@@ -5,9 +5,6 @@ namespace UnityEngine.UI
 {
     public class AspectRatioFitter : UIBehaviour, ILayoutSelfController
     {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-
-        public AspectMode aspectMode { get; set; }
         public float aspectRatio { get; set; } = 1f;
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }

@@ -6,10 +6,7 @@ namespace UnityEngine.UI
 {
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None, TwoD, ThreeD, All }
-
         public bool ignoreReversedGraphics { get; set; } = true;
-        public BlockingObjects blockingObjects { get; set; }
         public LayerMask blockingMask { get; set; }
         public override Camera eventCamera => GetComponent<Canvas>()?.worldCamera;
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.LayoutGroup (Unity UI): padding, alignment and the sizes it reports; no child placement.
+// Stand-in for UnityEngine.UI.LayoutGroup (Unity UI): padding and the sizes it reports; no child placement.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -7,10 +7,8 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutGroup
     {
         [SerializeField] protected RectOffset m_Padding = new RectOffset();
-        [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
 
         public RectOffset padding { get => m_Padding; set => m_Padding = value; }
-        public TextAnchor childAlignment { get => m_ChildAlignment; set => m_ChildAlignment = value; }
         protected RectTransform rectTransform => transform as RectTransform ?? GetComponent<RectTransform>();
 
         protected List<RectTransform> rectChildren

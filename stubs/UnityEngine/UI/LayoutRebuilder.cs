@@ -5,8 +5,6 @@ namespace UnityEngine.UI
 {
     public class LayoutRebuilder
     {
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
-
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
             if (layoutRoot == null) return;

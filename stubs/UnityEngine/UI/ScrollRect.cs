@@ -20,12 +20,6 @@ namespace UnityEngine.UI
         public bool horizontal = true;
         public bool vertical = true;
         public MovementType movementType = MovementType.Elastic;
-        public float elasticity = 0.1f;
-        public bool inertia = true;
-        public float decelerationRate = 0.135f;
-        public float scrollSensitivity = 1f;
-        public ScrollbarVisibility horizontalScrollbarVisibility, verticalScrollbarVisibility;
-        public float horizontalScrollbarSpacing, verticalScrollbarSpacing;
         public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
@@ -42,8 +36,6 @@ namespace UnityEngine.UI
         }
 
         public Vector2 normalizedPosition { get => m_Normalized; set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); } }
-        public float horizontalNormalizedPosition { get => m_Normalized.x; set => SetNormalizedPosition(value, 0); }
-        public float verticalNormalizedPosition { get => m_Normalized.y; set => SetNormalizedPosition(value, 1); }
 
         private void SetHorizontalNormalizedPosition(float value) => SetNormalizedPosition(value, 0);
         private void SetVerticalNormalizedPosition(float value) => SetNormalizedPosition(value, 1);
@@ -57,8 +49,6 @@ namespace UnityEngine.UI
             m_OnValueChanged.Invoke(m_Normalized);
         }
 
-        public virtual void StopMovement() => velocity = Vector2.zero;
-        public virtual void Rebuild() { }
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) => velocity = Vector2.zero;
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnEndDrag(PointerEventData eventData) { }

@@ -15,16 +15,11 @@ namespace UnityEngine.UI
         private bool m_PointerInside, m_PointerDown, m_HasSelection;
 
         public static Selectable[] allSelectablesArray => s_Selectables.ToArray();
-        public static int allSelectableCount => s_Selectables.Count;
 
-        public Navigation navigation { get; set; } = Navigation.defaultNavigation;
         public Transition transition { get; set; } = Transition.ColorTint;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public SpriteState spriteState { get; set; }
-        public AnimationTriggers animationTriggers { get; set; } = new AnimationTriggers();
         public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
-        public Animator animator => GetComponent<Animator>();
 
         public bool interactable
         {
@@ -44,11 +39,6 @@ namespace UnityEngine.UI
 
         protected virtual void DoStateTransition(SelectionState state, bool instant) { }
 
-        public virtual Selectable FindSelectableOnLeft() => navigation.selectOnLeft;
-        public virtual Selectable FindSelectableOnRight() => navigation.selectOnRight;
-        public virtual Selectable FindSelectableOnUp() => navigation.selectOnUp;
-        public virtual Selectable FindSelectableOnDown() => navigation.selectOnDown;
-
         public virtual void Select()
         {
             if (EventSystem.current == null || EventSystem.current.alreadySelecting) { m_HasSelection = true; return; }
@@ -59,7 +49,7 @@ namespace UnityEngine.UI
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject, eventData);
+            if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject, eventData);
             m_PointerDown = true;
         }
         public virtual void OnPointerUp(PointerEventData eventData) { if (eventData == null || eventData.button == PointerEventData.InputButton.Left) m_PointerDown = false; }

@@ -37,16 +37,6 @@ namespace UnityEngine.UI
 
         public bool AnyTogglesOn() => m_Toggles.Any(t => t.isOn);
         public IEnumerable<Toggle> ActiveToggles() => m_Toggles.Where(t => t.isOn);
-        public Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            var old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray())
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            m_AllowSwitchOff = old;
-        }
 
         protected override void Start() { EnsureValidState(); base.Start(); }
     }

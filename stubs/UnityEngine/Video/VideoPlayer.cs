@@ -19,7 +19,6 @@ namespace UnityEngine.Video
         public bool isLooping { get; set; }
         public bool sendFrameReadyEvents { get; set; }
         public bool skipOnDrop { get; set; } = true;
-        public bool waitForFirstFrame { get; set; } = true;
         public float playbackSpeed { get; set; } = 1f;
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }

@@ -3,7 +3,5 @@ namespace UnityEngine.XR
 {
     public struct Bone
     {
-        public bool TryGetPosition(out Vector3 position) { position = default; return false; }
-        public bool TryGetRotation(out Quaternion rotation) { rotation = Quaternion.identity; return false; }
     }
 }

@@ -5,7 +5,5 @@ namespace UnityEngine.XR
 {
     public struct Hand
     {
-        public bool TryGetRootBone(out Bone boneOut) { boneOut = default; return false; }
-        public bool TryGetFingerBones(HandFinger finger, List<Bone> bonesOut) { bonesOut?.Clear(); return false; }
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine.XR
     {
         public bool isValid => false;
         public string name => null;
-        public string manufacturer => null;
-        public string serialNumber => null;
         public InputDeviceCharacteristics characteristics => InputDeviceCharacteristics.None;
         public XRInputSubsystem subsystem => null;
 
@@ -18,6 +16,5 @@ namespace UnityEngine.XR
         public bool TryGetFeatureValue(InputFeatureUsage<Quaternion> usage, out Quaternion value) { value = Quaternion.identity; return false; }
         public bool TryGetFeatureValue(InputFeatureUsage<Hand> usage, out Hand value) { value = default; return false; }
         public bool TryGetFeatureValue(InputFeatureUsage<InputTrackingState> usage, out InputTrackingState value) { value = default; return false; }
-        public bool SendHapticImpulse(uint channel, float amplitude, float duration = 1f) => false;
     }
 }

@@ -6,12 +6,7 @@ namespace UnityEngine.XR
 {
     public static class InputDevices
     {
-        public static event Action<InputDevice> deviceConnected { add { } remove { } }
-        public static event Action<InputDevice> deviceDisconnected { add { } remove { } }
-        public static event Action<InputDevice> deviceConfigChanged { add { } remove { } }
-
         public static InputDevice GetDeviceAtXRNode(XRNode node) => default;
-        public static void GetDevicesAtXRNode(XRNode node, List<InputDevice> inputDevices) => inputDevices?.Clear();
         public static void GetDevices(List<InputDevice> inputDevices) => inputDevices?.Clear();
         public static void GetDevicesWithCharacteristics(InputDeviceCharacteristics desiredCharacteristics, List<InputDevice> inputDevices) => inputDevices?.Clear();
     }

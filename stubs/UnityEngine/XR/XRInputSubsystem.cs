@@ -11,10 +11,5 @@ namespace UnityEngine.XR
         public void Start() => running = true;
         public void Stop() => running = false;
         public void Destroy() => running = false;
-        public bool TryGetBoundaryPoints(List<Vector3> boundaryPoints) { boundaryPoints?.Clear(); return false; }
-        public TrackingOriginModeFlags GetTrackingOriginMode() => TrackingOriginModeFlags.Unknown;
-        public TrackingOriginModeFlags GetSupportedTrackingOriginModes() => TrackingOriginModeFlags.Unknown;
-        public bool TrySetTrackingOriginMode(TrackingOriginModeFlags origin) => false;
-        public bool TryRecenter() => false;
     }
 }

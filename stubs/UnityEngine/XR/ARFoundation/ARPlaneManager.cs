@@ -8,8 +8,6 @@ namespace UnityEngine.XR.ARFoundation
     {
         private readonly List<ARPlane> m_Planes = new List<ARPlane>();
         public PlaneDetectionMode requestedDetectionMode { get; set; } = PlaneDetectionMode.Horizontal;
-        public PlaneDetectionMode currentDetectionMode => PlaneDetectionMode.None;
-        public GameObject planePrefab { get; set; }
         public TrackableCollection<ARPlane> trackables => new TrackableCollection<ARPlane>(m_Planes);
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine.XR.ARFoundation
     {
         public Pose pose { get; internal set; }
         public float distance { get; internal set; }
-        public TrackableType hitType { get; internal set; }
         public ARTrackable trackable { get; internal set; }
     }
 }

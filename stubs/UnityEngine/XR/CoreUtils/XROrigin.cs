@@ -7,8 +7,5 @@ namespace Unity.XR.CoreUtils
     {
         public Camera Camera { get; set; }
         public GameObject Origin { get; set; }
-        public GameObject CameraFloorOffsetObject { get; set; }
-        public float CameraYOffset { get; set; } = 1.1176f;
-        public Transform TrackablesParent => transform;
     }
 }

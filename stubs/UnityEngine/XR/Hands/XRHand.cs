@@ -5,7 +5,6 @@ namespace UnityEngine.XR.Hands
     {
         public Handedness handedness { get; internal set; }
         public bool isTracked => false;
-        public Pose rootPose => Pose.identity;
         public XRHandJoint GetJoint(XRHandJointID id) => new XRHandJoint { id = id, handedness = handedness };
     }
 }

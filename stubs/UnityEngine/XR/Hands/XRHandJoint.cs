@@ -6,6 +6,5 @@ namespace UnityEngine.XR.Hands
         public XRHandJointID id { get; internal set; }
         public Handedness handedness { get; internal set; }
         public bool TryGetPose(out Pose pose) { pose = Pose.identity; return false; }
-        public bool TryGetRadius(out float radius) { radius = 0f; return false; }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine.XR.Hands
     {
         public XRHand leftHand => new XRHand { handedness = Handedness.Left };
         public XRHand rightHand => new XRHand { handedness = Handedness.Right };
-        public event Action<XRHandSubsystem> trackingAcquired { add { } remove { } }
-        public event Action<XRHandSubsystem> trackingLost { add { } remove { } }
         public bool running { get; private set; }
         public void Start() => running = true;
         public void Stop() => running = false;

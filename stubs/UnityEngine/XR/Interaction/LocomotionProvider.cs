@@ -6,7 +6,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
     public abstract class LocomotionProvider : MonoBehaviour
     {
         public LocomotionSystem system { get; set; }
-        public event Action<LocomotionSystem> startLocomotion;
         public event Action<LocomotionSystem> beginLocomotion;
         public event Action<LocomotionSystem> endLocomotion;
     }

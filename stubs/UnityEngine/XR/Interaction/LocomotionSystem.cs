@@ -5,7 +5,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
 {
     public class LocomotionSystem : MonoBehaviour
     {
-        public XROrigin xrOrigin { get; set; }
         public bool busy => false;
     }
 }

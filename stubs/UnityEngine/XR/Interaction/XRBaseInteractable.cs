@@ -22,7 +22,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
         public List<IXRHoverInteractor> interactorsHovering { get; } = new List<IXRHoverInteractor>();
         public bool isSelected => interactorsSelecting.Count > 0;
         public bool isHovered => interactorsHovering.Count > 0;
-        public IXRSelectInteractor firstInteractorSelecting => interactorsSelecting.Count > 0 ? interactorsSelecting[0] : null;
         public SelectEnterEvent selectEntered { get; set; } = new SelectEnterEvent();
         public SelectExitEvent selectExited { get; set; } = new SelectExitEvent();
         public HoverEnterEvent hoverEntered { get; set; } = new HoverEnterEvent();
@@ -41,8 +40,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
 
         public virtual Transform GetAttachTransform(IXRInteractor interactor) => transform;
         public virtual void ProcessInteractable(XRInteractionUpdateOrder.UpdatePhase updatePhase) { }
-        public virtual bool IsSelectableBy(IXRSelectInteractor interactor) => isActiveAndEnabled;
-        public virtual bool IsHoverableBy(IXRHoverInteractor interactor) => isActiveAndEnabled;
 
         internal void SelectEntering(SelectEnterEventArgs args) => OnSelectEntering(args);
         internal void SelectEntered(SelectEnterEventArgs args) => OnSelectEntered(args);

@@ -16,8 +16,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
         public List<IXRHoverInteractable> interactablesHovered { get; } = new List<IXRHoverInteractable>();
         public bool hasSelection => interactablesSelected.Count > 0;
         public bool hasHover => interactablesHovered.Count > 0;
-        public bool allowSelect { get; set; } = true;
-        public bool allowHover { get; set; } = true;
 
         protected virtual void Awake()
         {

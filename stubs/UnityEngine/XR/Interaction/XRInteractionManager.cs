@@ -21,8 +21,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
             m_Interactables.Remove(interactable);
         }
 
-        public bool IsRegistered(IXRInteractable interactable) => m_Interactables.Contains(interactable);
-        public void GetRegisteredInteractables(List<IXRInteractable> results) { results.Clear(); results.AddRange(m_Interactables); }
 
         public virtual void SelectEnter(IXRSelectInteractor interactor, IXRSelectInteractable interactable)
         {

@@ -3,6 +3,5 @@ namespace UnityEngine.XR.Interaction.Toolkit
 {
     public class XRPokeInteractor : XRBaseInteractor
     {
-        public float pokeDepth { get; set; } = 0.1f;
     }
 }

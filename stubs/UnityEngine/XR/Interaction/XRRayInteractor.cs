@@ -12,10 +12,8 @@ namespace UnityEngine.XR.Interaction.Toolkit
         public LayerMask raycastMask { get; set; } = -1;
         public QueryTriggerInteraction raycastTriggerInteraction { get; set; } = QueryTriggerInteraction.Ignore;
         public float maxRaycastDistance { get; set; } = 30f;
-        public bool enableUIInteraction { get; set; } = true;
         public Transform rayOriginTransform { get => m_RayOriginTransform != null ? m_RayOriginTransform : transform; set => m_RayOriginTransform = value; }
         public Vector3 rayEndPoint => rayOriginTransform.position + rayOriginTransform.forward * maxRaycastDistance;
-        public Transform rayEndTransform => null;
 
         public void GetLineOriginAndDirection(out Vector3 origin, out Vector3 direction)
         {
@@ -25,11 +23,6 @@ namespace UnityEngine.XR.Interaction.Toolkit
 
         public bool TryGetCurrent3DRaycastHit(out RaycastHit raycastHit) { raycastHit = default; return false; }
         public bool TryGetCurrentUIRaycastResult(out RaycastResult raycastResult) { raycastResult = default; return false; }
-        public bool TryGetCurrentRaycast(out RaycastHit? raycastHit, out int raycastHitIndex, out RaycastResult? uiRaycastHit, out int uiRaycastHitIndex, out bool isUIHitClosest)
-        {
-            raycastHit = null; uiRaycastHit = null; raycastHitIndex = uiRaycastHitIndex = 0; isUIHitClosest = false;
-            return false;
-        }
 
         public bool IsOverUIGameObject() => false;
         public override void GetValidTargets(List<IXRInteractable> targets) => targets.Clear();

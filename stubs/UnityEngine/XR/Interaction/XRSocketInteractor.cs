@@ -3,7 +3,5 @@ namespace UnityEngine.XR.Interaction.Toolkit
 {
     public class XRSocketInteractor : XRBaseInteractor
     {
-        public bool showInteractableHoverMeshes { get; set; } = true;
-        public bool socketActive { get; set; } = true;
     }
 }

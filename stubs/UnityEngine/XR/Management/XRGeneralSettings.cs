@@ -6,7 +6,5 @@ namespace UnityEngine.XR.Management
         private static XRGeneralSettings s_Instance;
         public static XRGeneralSettings Instance => s_Instance ??= CreateInstance<XRGeneralSettings>();
         public XRManagerSettings Manager { get; set; } = CreateInstance<XRManagerSettings>();
-        public XRManagerSettings AssignedSettings => Manager;
-        public bool InitManagerOnStart { get; set; }
     }
 }

@@ -6,14 +6,10 @@ namespace UnityEngine.XR.Management
 {
     public sealed class XRManagerSettings : ScriptableObject
     {
-        public bool automaticLoading { get; set; }
-        public bool automaticRunning { get; set; }
         public bool isInitializationComplete { get; private set; }
         public XRLoader activeLoader { get; private set; }
-        public IReadOnlyList<XRLoader> activeLoaders => new List<XRLoader>();
 
         public void InitializeLoaderSync() { activeLoader = null; isInitializationComplete = false; }
-        public IEnumerator InitializeLoader() { InitializeLoaderSync(); yield break; }
         public void StartSubsystems() => activeLoader?.Start();
         public void StopSubsystems() => activeLoader?.Stop();
         public void DeinitializeLoader() { activeLoader?.Deinitialize(); activeLoader = null; isInitializationComplete = false; }

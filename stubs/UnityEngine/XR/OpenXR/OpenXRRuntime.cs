@@ -5,7 +5,5 @@ namespace UnityEngine.XR.OpenXR
     {
         public static string name => string.Empty;
         public static string version => string.Empty;
-        public static string apiVersion => string.Empty;
-        public static bool IsExtensionEnabled(string extensionName) => false;
     }
 }

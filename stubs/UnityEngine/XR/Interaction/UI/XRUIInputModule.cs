@@ -5,9 +5,6 @@ namespace UnityEngine.XR.Interaction.Toolkit.UI
 {
     public class XRUIInputModule : BaseInputModule
     {
-        public bool enableXRInput { get; set; } = true;
-        public bool enableMouseInput { get; set; } = true;
-        public bool enableTouchInput { get; set; } = true;
         public override void Process() { }
     }
 }
