@@ -1,0 +1,38 @@
+// Stand-in for DG.Tweening.Core.DOTweenComponent (DOTween): the hidden object, created with the first tween and
+// kept across scenes, that steps the running tweens each frame with the engine's time.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening.Core
+{
+    public class DOTweenComponent : MonoBehaviour
+    {
+        private static readonly List<Tween> s_Tweens = new List<Tween>();
+        private static DOTweenComponent s_Instance;
+
+        internal static IReadOnlyList<Tween> Tweens => s_Tweens;
+
+        internal static void Add(Tween t)
+        {
+            if (s_Instance == null)
+            {
+                var go = new GameObject("[DOTween]");
+                DontDestroyOnLoad(go);
+                s_Instance = go.AddComponent<DOTweenComponent>();
+            }
+            s_Tweens.Add(t);
+        }
+
+        internal static void Remove(Tween t) => s_Tweens.Remove(t);
+
+        private static void StepAll(UpdateType type, float dt, float unscaledDt)
+        {
+            foreach (var t in s_Tweens.ToArray())
+                if (t.updateType == type && t.active) t.Step(t.isIndependentUpdate ? unscaledDt : dt);
+        }
+
+        private void Update() => StepAll(UpdateType.Normal, Time.deltaTime, Time.unscaledDeltaTime);
+        private void LateUpdate() => StepAll(UpdateType.Late, Time.deltaTime, Time.unscaledDeltaTime);
+        private void FixedUpdate() => StepAll(UpdateType.Fixed, Time.fixedDeltaTime, Time.fixedUnscaledDeltaTime);
+    }
+}
