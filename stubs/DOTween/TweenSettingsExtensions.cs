@@ -54,6 +54,13 @@ namespace DG.Tweening
             return t;
         }
 
+        public static TweenerCore<Vector3, Vector3, VectorOptions> From(this TweenerCore<Vector3, Vector3, VectorOptions> t, float fromValue,
+            bool setImmediately = true, bool isRelative = false)
+        {
+            t.SetFrom(new Vector3(fromValue, fromValue, fromValue), setImmediately, false);
+            return t;
+        }
+
         public static TweenerCore<Color, Color, ColorOptions> From(this TweenerCore<Color, Color, ColorOptions> t, float fromAlphaValue,
             bool setImmediately = true, bool isRelative = false)
         {

@@ -17,7 +17,7 @@ namespace Talneto.LanraTix.Platform.Unity.GameObjectComponents
     // Use: ViewModelConnection<T> instead
     public abstract class ViewModelConnectionBase<T> : MonoBehaviour, IViewModelConnection<T>, IInitializable, IDisposable where T : class, IGameObjectViewModel
     {
-        [SerializeField][ReadOnly] private T        m_viewModel;
+        [SerializeField][NaughtyAttributes.ReadOnly] private T        m_viewModel;
         IGameObjectViewModel IViewModelConnection.ViewModel => ViewModel;
         public T                                    ViewModel
         {
