@@ -79,11 +79,11 @@ namespace Zenject
 
         public object Resolve(Type contractType) => ResolveCore(contractType, null, false, null);
 
-        public List<T> ResolveAll<T>() => FindAll(typeof(T), true).Select(b => (T)b.GetInstance(Context(typeof(T)))).ToList();
+        public List<T> ResolveAll<T>() => FindAll(typeof(T), true).Select(b => (T)b.GetInstance(MakeContext(typeof(T)))).ToList();
 
-        internal List<T> ResolveAllLocal<T>() => FindAll(typeof(T), false).Select(b => (T)b.GetInstance(Context(typeof(T)))).ToList();
+        internal List<T> ResolveAllLocal<T>() => FindAll(typeof(T), false).Select(b => (T)b.GetInstance(MakeContext(typeof(T)))).ToList();
 
-        private InjectContext Context(Type type, object id = null, bool optional = false, object target = null)
+        private InjectContext MakeContext(Type type, object id = null, bool optional = false, object target = null)
             => new InjectContext { Container = this, MemberType = type, Identifier = id, Optional = optional, ObjectInstance = target };
 
         private IEnumerable<BindInfo> FindAll(Type type, bool withParents)
@@ -107,7 +107,7 @@ namespace Zenject
         internal object ResolveCore(Type type, object id, bool optional, object target)
         {
             var found = Find(type, id);
-            if (found.Count == 1) return found[0].GetInstance(Context(type, id, optional, target));
+            if (found.Count == 1) return found[0].GetInstance(MakeContext(type, id, optional, target));
             if (found.Count > 1) throw new ZenjectException($"Found multiple matches for '{type}' while resolving for '{target?.GetType()}'.");
             if (type == typeof(DiContainer) && id == null) return this;
             if (optional) return null;
@@ -198,7 +198,7 @@ namespace Zenject
         internal void ResolveRoots()
         {
             while (m_InjectQueue.Count > 0) LazyInject(m_InjectQueue[0]);
-            foreach (var b in m_Bindings.ToArray()) if (b.NonLazy) b.GetInstance(Context(b.ContractTypes[0]));
+            foreach (var b in m_Bindings.ToArray()) if (b.NonLazy) b.GetInstance(MakeContext(b.ContractTypes[0]));
         }
 
         internal void InjectMembers(object target, TypeValuePair[] args)
