@@ -573,7 +573,7 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
             }
 
             // request ownership if not owner already.
-            Photon.Pun.PhotonView view = netTransform.GetComponent<Photon.Pun.PhotonView>();
+            global::Photon.Pun.PhotonView view = netTransform.GetComponent<global::Photon.Pun.PhotonView>();
             if (view != null)
             {
                 if (!view.IsMine)

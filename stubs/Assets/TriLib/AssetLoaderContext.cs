@@ -1,0 +1,15 @@
+// Stand-in for TriLibCore.AssetLoaderContext (TriLib 2): the state of one model load.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TriLibCore
+{
+    public class AssetLoaderContext
+    {
+        public string Filename;
+        public AssetLoaderOptions Options;
+        public GameObject WrapperGameObject;
+        public GameObject RootGameObject;
+        public List<Texture> UsedTextures = new List<Texture>();
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Vuplex.WebView.UrlChangedEventArgs (Vuplex 3D WebView).
+using System;
+
+namespace Vuplex.WebView
+{
+    public class UrlChangedEventArgs : EventArgs
+    {
+        public UrlChangedEventArgs(string url) { Url = url; }
+
+        public string Url { get; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for ExitGames.Client.Photon.SendOptions (Photon): how an event is sent.
+namespace ExitGames.Client.Photon
+{
+    public struct SendOptions
+    {
+        public static readonly SendOptions SendReliable = new SendOptions { Reliability = true };
+        public static readonly SendOptions SendUnreliable = new SendOptions { Reliability = false };
+        public bool Reliability;
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in for Photon.Realtime.LobbyType (Photon Realtime).
+namespace Photon.Realtime
+{
+    public enum LobbyType : byte { Default = 0, SqlLobby = 2, AsyncRandomLobby = 3 }
+}
