@@ -6,9 +6,8 @@ namespace ItSeez3D.AvatarSdk.Core
 {
     public class AsyncRequest : IEnumerator
     {
-        public AsyncRequest(string state = "") { State = state; }
+        public AsyncRequest(string state = "") { }
 
-        public string State { get; }
         public bool IsDone { get; set; }
         public bool IsError { get; private set; }
         public string ErrorMessage { get; private set; }

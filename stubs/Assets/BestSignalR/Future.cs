@@ -16,7 +16,6 @@ namespace Best.SignalR
             m_context = context;
         }
 
-        public T Value => m_task.IsCompletedSuccessfully ? m_task.Result : default;
         public Exception Error => m_task.IsCanceled ? new TaskCanceledException() : m_task.Exception?.GetBaseException();
 
         public Future<T> OnError(Action<Exception> callback) => Then(() => { if (!m_task.IsCompletedSuccessfully) callback(Error); });

@@ -8,7 +8,6 @@ public static class OVRColocationSession
     public struct Data
     {
         public Guid AdvertisementUuid;
-        public byte[] Metadata;
     }
 
     public static event Action<Data> ColocationSessionDiscovered;

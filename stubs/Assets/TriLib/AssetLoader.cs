@@ -14,17 +14,17 @@ namespace TriLibCore
         public static AssetLoaderContext LoadModelFromFile(string path, Action<AssetLoaderContext> onLoad, Action<AssetLoaderContext> onMaterialsLoad,
             Action<AssetLoaderContext, float> onProgress, Action<IContextualizedError> onError, GameObject wrapperGameObject, AssetLoaderOptions assetLoaderOptions)
         {
-            var context = new AssetLoaderContext { Filename = path, Options = assetLoaderOptions, WrapperGameObject = wrapperGameObject };
-            Run(() => Load(context, path, onLoad, onMaterialsLoad, onProgress), context, onError);
+            var context = new AssetLoaderContext { Filename = path, WrapperGameObject = wrapperGameObject };
+            Run(() => Load(context, path, onLoad, onMaterialsLoad, onProgress), onError);
             return context;
         }
 
-        internal static void Run(Action load, AssetLoaderContext context, Action<IContextualizedError> onError)
+        internal static void Run(Action load, Action<IContextualizedError> onError)
         {
             void Body()
             {
                 try { load(); }
-                catch (Exception e) { onError?.Invoke(new ContextualizedError(e, context)); }
+                catch (Exception e) { onError?.Invoke(new ContextualizedError(e)); }
             }
             var sync = SynchronizationContext.Current;
             if (sync != null) sync.Post(_ => Body(), null);

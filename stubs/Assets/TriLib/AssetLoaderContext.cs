@@ -7,7 +7,6 @@ namespace TriLibCore
     public class AssetLoaderContext
     {
         public string Filename;
-        public AssetLoaderOptions Options;
         public GameObject WrapperGameObject;
         public GameObject RootGameObject;
         public List<Texture> UsedTextures = new List<Texture>();

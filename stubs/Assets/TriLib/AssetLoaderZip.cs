@@ -13,7 +13,7 @@ namespace TriLibCore
         public static AssetLoaderContext LoadModelFromZipFile(string path, Action<AssetLoaderContext> onLoad, Action<AssetLoaderContext> onMaterialsLoad,
             Action<AssetLoaderContext, float> onProgress, Action<IContextualizedError> onError, GameObject wrapperGameObject, AssetLoaderOptions assetLoaderOptions)
         {
-            var context = new AssetLoaderContext { Filename = path, Options = assetLoaderOptions, WrapperGameObject = wrapperGameObject };
+            var context = new AssetLoaderContext { Filename = path, WrapperGameObject = wrapperGameObject };
             AssetLoader.Run(() =>
             {
                 var folder = Path.Combine(Path.GetTempPath(), "trilib-" + Guid.NewGuid().ToString("N"));
@@ -24,7 +24,7 @@ namespace TriLibCore
                     ?? files.FirstOrDefault()
                     ?? throw new FileNotFoundException("No model found in the zip file.", path);
                 AssetLoader.Load(context, model, onLoad, onMaterialsLoad, onProgress);
-            }, context, onError);
+            }, onError);
             return context;
         }
     }

@@ -5,11 +5,8 @@ namespace TriLibCore
 {
     public class ContextualizedError : Exception, IContextualizedError
     {
-        private readonly AssetLoaderContext m_context;
-
-        public ContextualizedError(Exception inner, AssetLoaderContext context) : base(inner.Message, inner) { m_context = context; }
+        public ContextualizedError(Exception inner) : base(inner.Message, inner) { }
 
         public Exception GetInnerException() => InnerException;
-        public AssetLoaderContext GetContext() => m_context;
     }
 }

@@ -6,6 +6,5 @@ namespace TriLibCore
     public interface IContextualizedError
     {
         Exception GetInnerException();
-        AssetLoaderContext GetContext();
     }
 }

@@ -5,6 +5,5 @@ namespace ExitGames.Client.Photon
     {
         public byte Code;
         public object CustomData;
-        public int Sender;
     }
 }

@@ -16,7 +16,6 @@ namespace Photon.Pun
             photonView = view;
         }
 
-        public int SentServerTimestamp => m_timeInt;
         public double SentServerTime => (uint)m_timeInt / 1000.0;
     }
 }

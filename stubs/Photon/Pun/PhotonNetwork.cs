@@ -30,7 +30,6 @@ namespace Photon.Pun
         public static string GameVersion { get; set; }
         public static bool AutomaticallySyncScene { get; set; }
         public static int SerializationRate { get; set; } = 10;
-        public static int SendRate { get; set; } = 30;
         public static float KeepAliveInBackground { get; set; } = 60;
 
         public static bool OfflineMode
@@ -136,7 +135,7 @@ namespace Photon.Pun
                     return;
                 }
                 options ??= new RoomOptions();
-                var room = new Room { Name = name, MaxPlayers = options.MaxPlayers, IsOpen = options.IsOpen, IsVisible = options.IsVisible, Options = options };
+                var room = new Room { Name = name, MaxPlayers = options.MaxPlayers, IsOpen = options.IsOpen, IsVisible = options.IsVisible };
                 if (options.CustomRoomProperties != null) Room.Merge(room.CustomProperties, options.CustomRoomProperties);
                 LocalPlayer.ActorNumber = 1;
                 room.Players[1] = LocalPlayer;
@@ -175,7 +174,6 @@ namespace Photon.Pun
         }
 
         public static void LoadLevel(string levelName) => UnityEngine.SceneManagement.SceneManager.LoadScene(levelName);
-        public static void LoadLevel(int levelNumber) => UnityEngine.SceneManagement.SceneManager.LoadScene(levelNumber);
 
         public static void AddCallbackTarget(object target)
         {
@@ -191,7 +189,7 @@ namespace Photon.Pun
             var toMe = o.TargetActors != null ? o.TargetActors.Contains(LocalPlayer.ActorNumber) : o.Receivers != ReceiverGroup.Others;
             if (toMe)
             {
-                var e = new EventData { Code = eventCode, CustomData = eventContent, Sender = LocalPlayer.ActorNumber };
+                var e = new EventData { Code = eventCode, CustomData = eventContent };
                 Enqueue(() =>
                 {
                     NetworkingClient.RaiseEventReceived(e);
@@ -254,11 +252,6 @@ namespace Photon.Pun
         public static void Destroy(GameObject targetGo)
         {
             if (targetGo != null) Object.Destroy(targetGo);
-        }
-
-        public static void Destroy(PhotonView targetView)
-        {
-            if (targetView != null) Object.Destroy(targetView.gameObject);
         }
 
         internal static void Dispatch<T>(Action<T> call) where T : class => Enqueue(() => ForEach(call));

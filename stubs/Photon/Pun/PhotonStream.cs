@@ -17,7 +17,6 @@ namespace Photon.Pun
 
         public bool IsWriting { get; }
         public bool IsReading => !IsWriting;
-        public int Count => m_data.Count;
 
         public void SendNext(object obj)
         {
@@ -31,7 +30,6 @@ namespace Photon.Pun
             return m_position < m_data.Count ? m_data[m_position++] : null;
         }
 
-        public object PeekNext() => IsReading && m_position < m_data.Count ? m_data[m_position] : null;
         public object[] ToArray() => m_data.ToArray();
     }
 }

@@ -5,13 +5,7 @@ namespace Photon.Realtime
 {
     public class AppSettings
     {
-        public string AppIdRealtime;
-        public string AppVersion;
         public string FixedRegion;
-        public bool UseNameServer = true;
-        public string Server;
-        public int Port;
         public ConnectionProtocol Protocol = ConnectionProtocol.Udp;
-        public DebugLevel NetworkLogging = DebugLevel.ERROR;
     }
 }

@@ -3,7 +3,6 @@ namespace Photon.Realtime
 {
     public static class ErrorCode
     {
-        public const short GameIdAlreadyExists = 32766;
         public const short GameDoesNotExist = 32758;
         public const short NoRandomMatchFound = 32760;
         public const short JoinFailedFoundInactiveJoiner = 32749;

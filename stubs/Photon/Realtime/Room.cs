@@ -9,7 +9,6 @@ namespace Photon.Realtime
         public Dictionary<int, Player> Players { get; } = new Dictionary<int, Player>();
         public override int PlayerCount => Players.Count;
         public int MasterClientId => Photon.Pun.PhotonNetwork.LocalPlayer.ActorNumber;
-        internal RoomOptions Options;
 
         public Player GetPlayer(int id) => Players.TryGetValue(id, out var p) ? p : null;
 

@@ -10,7 +10,6 @@ namespace Photon.Realtime
         public int MaxPlayers { get; set; }
         public bool IsOpen { get; set; } = true;
         public bool IsVisible { get; set; } = true;
-        public bool RemovedFromList { get; internal set; }
         public Hashtable CustomProperties { get; } = new Hashtable();
     }
 }
