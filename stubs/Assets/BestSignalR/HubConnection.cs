@@ -93,7 +93,7 @@ namespace Best.SignalR
         public Future<object> Send(string target, params object[] args)
         {
             Task<object> task;
-            try { task = SendCore(target, (args ?? Array.Empty<object>()).Select(Encode).ToArray()); }
+            try { task = SendCore(target, Encode(args ?? Array.Empty<object>())); }
             catch (Exception e) { task = Task.FromException<object>(e); }
             return new Future<object>(task, m_context);
         }
@@ -104,13 +104,14 @@ namespace Best.SignalR
             return null;
         }
 
-        // The encoder writes the JSON hub protocol's record separator after each value; the argument is the JSON before it.
-        private object Encode(object arg)
+        // The arguments are encoded together, as the hub message's argument array; the encoder ends it with the JSON hub
+        // protocol's record separator, which is left out.
+        private object[] Encode(object[] args)
         {
-            var segment = Protocol.Encoder.Encode(arg);
+            var segment = Protocol.Encoder.Encode(args);
             var count = segment.Count > 0 && segment.Data[segment.Offset + segment.Count - 1] == 30 ? segment.Count - 1 : segment.Count;
             using var doc = JsonDocument.Parse(new ReadOnlyMemory<byte>(segment.Data, segment.Offset, count));
-            return doc.RootElement.Clone();
+            return doc.RootElement.EnumerateArray().Select(e => (object)e.Clone()).ToArray();
         }
 
         private void Post(Action action)
