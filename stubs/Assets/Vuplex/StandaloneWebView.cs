@@ -67,7 +67,8 @@ namespace Vuplex.WebView
                     if (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps) return;
                     using var response = await client.GetAsync(uri, cts.Token);
                     if ((int)response.StatusCode < 300 || (int)response.StatusCode >= 400 || response.Headers.Location == null) return;
-                    url = new Uri(uri, response.Headers.Location).ToString();
+                    var location = response.Headers.Location;
+                    url = location.IsAbsoluteUri ? location.OriginalString : new Uri(uri, location).ToString();
                 }
             }
             catch (Exception e) when (!(e is OperationCanceledException))
