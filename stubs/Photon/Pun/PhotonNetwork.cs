@@ -42,12 +42,15 @@ namespace Photon.Pun
                 s_offline = value;
                 if (value)
                 {
+                    // An offline client is actor 1 from the start, as in PUN.
+                    LocalPlayer.ActorNumber = 1;
                     NetworkClientState = ClientState.ConnectedToMasterServer;
                     Dispatch<IConnectionCallbacks>(c => c.OnConnectedToMaster());
                 }
                 else
                 {
                     LeaveRoomNow();
+                    LocalPlayer.ActorNumber = -1;
                     NetworkClientState = ClientState.Disconnected;
                 }
             }
@@ -88,6 +91,7 @@ namespace Photon.Pun
             var wasInRoom = CurrentRoom != null;
             LeaveRoomNow();
             s_offline = false;
+            LocalPlayer.ActorNumber = -1;
             NetworkClientState = ClientState.Disconnecting;
             Enqueue(() =>
             {
@@ -136,7 +140,6 @@ namespace Photon.Pun
                 }
                 options ??= new RoomOptions();
                 var room = new Room { Name = name, MaxPlayers = options.MaxPlayers, IsOpen = options.IsOpen, IsVisible = options.IsVisible };
-                if (options.CustomRoomProperties != null) Room.Merge(room.CustomProperties, options.CustomRoomProperties);
                 LocalPlayer.ActorNumber = 1;
                 room.Players[1] = LocalPlayer;
                 CurrentRoom = room;
@@ -169,7 +172,7 @@ namespace Photon.Pun
             if (CurrentRoom == null) return;
             foreach (var view in Views.Values.Where(v => v != null && v.IsRuntimeInstantiated).ToList()) Object.Destroy(view.gameObject);
             CurrentRoom = null;
-            LocalPlayer.ActorNumber = -1;
+            LocalPlayer.ActorNumber = s_offline ? 1 : -1;
             s_lastViewId = 0;
         }
 

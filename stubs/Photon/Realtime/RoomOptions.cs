@@ -11,8 +11,6 @@ namespace Photon.Realtime
         public int PlayerTtl;
         public int EmptyRoomTtl;
         public bool CleanupCacheOnLeave { get; set; } = true;
-        public Hashtable CustomRoomProperties;
-        public string[] CustomRoomPropertiesForLobby;
         public bool PublishUserId;
         public bool DeleteNullProperties;
     }
