@@ -1,6 +1,4 @@
 // Stand-in for Photon.Realtime.RoomOptions (Photon Realtime): options for a new room.
-using ExitGames.Client.Photon;
-
 namespace Photon.Realtime
 {
     public class RoomOptions
