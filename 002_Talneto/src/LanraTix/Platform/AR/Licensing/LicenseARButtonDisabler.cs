@@ -8,7 +8,7 @@ namespace Talneto.LanraTix.Platform.AR.Licensing
 {
 	public class LicenseARButtonDisabler : LicenseBase
 	{
-		public License RequiredLicense = License.Viewer;
+		public LicenseType RequiredLicense = LicenseType.Viewer;
 		public ButtonType ButtonType;
 		public Button GameObjectsToDisable;
 

@@ -97,9 +97,9 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             if (SelectedProject == null)
                 return IMPORTTYPE.LOCAL;
 
-            // Unknown project types are treated as cloud imports. Any type not matched here falls
+            // Cloud projects and cloud demos are cloud imports. Any type not matched here falls
             // back to LOCAL.
-            if (SelectedProject.ProjectType == ProjectType.CloudDemo || SelectedProject.ProjectType == ProjectType.Unknown)
+            if (SelectedProject.ProjectType == ProjectType.CloudDemo || SelectedProject.ProjectType == ProjectType.CloudProject)
                 return IMPORTTYPE.CLOUD;
 
             if (SelectedProject.ProjectType == ProjectType.Sketch)

@@ -1,6 +1,7 @@
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using Assets.Talneto.LanraTixPlatform.Platform.Core.Cloud.Api;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using UnityEngine;
 
@@ -261,12 +262,12 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Api
         /// <summary>
         /// Get Configuration required for frontend
         /// </summary>
-        public Task<ServerConfig> GetConfig(CancellationToken token = default)
+        public Task<BzConfigModel> GetConfig(CancellationToken token = default)
         {
             // Returns null if the call is cancelled once the response has arrived.
             string path = "/api/v2/config";
 
-            return client.Get<ServerConfig>(path, token);
+            return client.Get<BzConfigModel>(path, token);
         }
     }
 }

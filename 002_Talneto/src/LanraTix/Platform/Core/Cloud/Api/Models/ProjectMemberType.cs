@@ -12,6 +12,8 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Api.Models
         ProjectMemberType1      = 1,
         ProjectMemberType2      = 2,
         ProjectMemberType3      = 3,
-        ProjectMemberType999    = 999
+        ProjectMemberType999    = 999,
+        Viewer = ProjectMemberType0, Guest = ProjectMemberType0, Owner = ProjectMemberType1,
+        Collaborator = ProjectMemberType2, CanView = ProjectMemberType3, Blocked = ProjectMemberType999
     }
 }

@@ -11,6 +11,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Api.Models
         ProjectState0           = 0,
         ProjectState1           = 1,
         ProjectState2           = 2,
-        ProjectState9           = 9
+        ProjectState9           = 9,
+        Deleting                = ProjectState9
     }
 }

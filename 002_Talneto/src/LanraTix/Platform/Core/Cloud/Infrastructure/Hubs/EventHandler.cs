@@ -43,7 +43,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Infrastructure.Hubs
             // Set authorization header
             if (m_connection.NegotiationResult?.AccessToken != null)
             {
-                request.SetHeader(Authorization.Name, Authorization.CreateHeader(m_connection.NegotiationResult.AccessToken));
+                request.SetHeader(Authorization.Header, Authorization.CreateHeader(m_connection.NegotiationResult.AccessToken));
                 return;
             }
 
