@@ -92,9 +92,19 @@ namespace Talneto.LanraTix.Platform.Core.Cloud
         void SignOut();
 
         /// <summary>
+        /// Whether an account is signed in.
+        /// </summary>
+        bool IsRegisteredUser();
+
+        /// <summary>
+        /// The workspace rooms are grouped by: the host of the connected server; null when not connected.
+        /// </summary>
+        string GetWorkSpace();
+
+        /// <summary>
         /// Signs in with the authorization code flow; the authorization code is obtained through getCode.
         /// </summary>
-        System.Threading.Tasks.Task<SignInResult> AuthorizationCodeLogin(Func<Uri, System.Threading.Tasks.Task<string?>> getCode, bool rememberMe, System.Threading.CancellationToken ct);
+        System.Threading.Tasks.Task<SignInResult> AuthorizationCodeLogin(Func<Uri, System.Threading.Tasks.Task<string?>> getCode, bool rememberMe, System.Threading.CancellationToken ct = default);
 
         System.Threading.Tasks.Task<ConnectResult> ConnectToLanraTix(LanraTixServer url);
 

@@ -130,7 +130,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             {
                 // retry signin - this can happen if the API server is temporary unavailable
                 var retryResult = await m_cloudService.ConnectToLanraTix(server);
-                if (retryResult != SignInResult.Success)
+                if (retryResult != ConnectResult.Success)
                 {
                     return SignInResult.NoConnection; // probably no connection
                 }
@@ -156,7 +156,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             // connect to server
             var connect = await m_cloudService.ConnectToLanraTix(server);
             // A failed connect is reported as Unknown here, not NoConnection as in Reconnect.
-            if (connect != SignInResult.Success)
+            if (connect != ConnectResult.Success)
             {
                 return SignInResult.Unknown; // no connection
             }

@@ -235,7 +235,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
             
             if (log.IsDiscrete)
             {
-                var mapper = new DiscretePropertyColorsetMapper();
+                var mapper = new Platform.Core.PropertyTemplates.DiscretePropertyColorsetMapper();
                 // Discrete values become class indexes, so the colour range is 0 to Classes.Count
                 // - 1 and the radius stays fixed.
                 dataValues = mapper.GetIndexedDiscreteValues(log, dataValues);

@@ -227,6 +227,10 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Services
             return SignInResult.Success;
         }
 
+        public bool IsRegisteredUser() => !string.IsNullOrEmpty(Account.Current?.Id);
+
+        public string GetWorkSpace() => Api == null ? null : new Uri(Api.BaseUrl).Host;
+
         public void SignOut()
         {
             // The project channel is closed before the client is disconnected, while the

@@ -39,7 +39,7 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.SignIn
 
             // If connecting to the server fails, the attempt ends here and the pincode page is
             // never shown.
-            if (await m_lanraTixCloudService.ConnectToLanraTix(server) != LanraTixCloudService.LOGINSTATE_OK)
+            if (await m_lanraTixCloudService.ConnectToLanraTix(server) != ConnectResult.Success)
                 return;
             
             // The flag is true only for the ARFOUNDATION application type.
@@ -52,7 +52,7 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.SignIn
                 return m_codeSource.Task;
             }, isHololens);
 
-            if (logged == LanraTixCloudService.LOGINSTATE_OK)
+            if (logged == SignInResult.Success)
             {
                 NewAccountSelected();
             }

@@ -53,7 +53,7 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.SignIn
             m_webViewService.OnURLChanged += OnWebViewOnUrlChanged;
             
 
-            if (await m_cloud.ConnectToLanraTix(server) != LanraTixCloudService.LOGINSTATE_OK)
+            if (await m_cloud.ConnectToLanraTix(server) != ConnectResult.Success)
                 return;
             
             var isHololens = m_settingsService.GetApplicationType() == ApplicationType.ARFOUNDATION;
@@ -69,7 +69,7 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.SignIn
                     }, onWebViewClosingViaButtonCallback, true, m_openScreenWebView);
                 return m_codeSource.Task;
             }, isHololens);
-            if (logged == LanraTixCloudService.LOGINSTATE_OK)
+            if (logged == SignInResult.Success)
             {
                 OnSuccesfullWebSignIn?.Invoke(this, EventArgs.Empty);
                 // The view is closed here only on success. On failure it stays in whatever state

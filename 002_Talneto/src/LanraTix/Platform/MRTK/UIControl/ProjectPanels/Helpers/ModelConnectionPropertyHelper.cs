@@ -3,7 +3,7 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.ProjectPanels.Helpers
     using System.Linq;
     using Core.Objects;
     using Core.Objects.Accessors;
-    using Core.Objects.Property;
+    using static Core.Objects.Property;
     using Geology.Unity.Viewer.ViewModels;
     using Platform.Unity.Controllers;
     using Platform.Unity.UIControl;
