@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Client.Data.Repository.ProjectDownloader.Data;
 using Talneto.LanraTix.Platform.Core.Cloud.Api;
 using System;
 

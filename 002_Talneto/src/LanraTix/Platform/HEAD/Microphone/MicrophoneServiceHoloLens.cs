@@ -4,7 +4,7 @@ using Talneto.LanraTix.Platform.Unity.Utils;
 using Photon.Voice.PUN;
 using Photon.Voice.Unity;
 using UnityEngine;
-using ProjectType = Talneto.LanraTix.Data.ProjectType;
+using ProjectType = Talneto.LanraTix.Platform.Core.Cloud.Api.Models.ProjectType;
 using Talneto.LanraTix.Platform.Unity.Microphone;
 using Talneto.LanraTix.Platform.Unity.Services;
 using UnityEngine.Android;

@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Data.Settings.Features;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Catalogs;
 using Talneto.LanraTix.Platform.Core.CommandSystem;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Talneto.LanraTix.Client.Data.Repository.API;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
-using Talneto.LanraTix.Client.Data.Repository.API;
 using Talneto.LanraTix.Geology.Unity.Application;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.Cloud;

@@ -6,6 +6,9 @@ using Talneto.LanraTix.Data.Geometry.Unity;
 using float2 = Unity.Mathematics.float2;
 using float3 = Unity.Mathematics.float3;
 using float4 = Unity.Mathematics.float4;
+using int2 = Unity.Mathematics.int2;
+using int3 = Unity.Mathematics.int3;
+using DataRange = Talneto.LanraTix.Platform.Unity.Mathematics.DataRange;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Converters
 {

@@ -2,6 +2,8 @@ using System.Linq;
 using Talneto.LanraTix.Data.Geometry;
 using Talneto.LanraTix.Data.Geometry.Unity;
 using Talneto.LanraTix.Platform.Core.Geometry;
+using Trimesh = Talneto.LanraTix.Platform.Core.Geometry.Trimesh;
+using ExtentT = Talneto.LanraTix.Data.Geometry.Unity.ExtentT;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Converters
 {

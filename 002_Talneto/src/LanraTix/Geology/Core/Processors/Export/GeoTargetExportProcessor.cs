@@ -9,6 +9,8 @@ using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Processors.Converters;
 using GeoScience.Mathematics.Converters.Unity;
 using UnityEngine;
+using GeoTarget = Talneto.LanraTix.Geology.Core.Objects.GeoTarget;
+using ExtentT = Talneto.LanraTix.Data.Geometry.Unity.ExtentT;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Export
 {

@@ -6,6 +6,7 @@ using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Geology.Core.Processors.Converters;
 using Talneto.LanraTix.Geology.Core.Services;
+using WellDesign = Talneto.LanraTix.Geology.Core.Objects.WellDesign;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Export
 {

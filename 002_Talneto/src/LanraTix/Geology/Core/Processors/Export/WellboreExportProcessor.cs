@@ -7,6 +7,7 @@ using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Geology.Core.Processors.Converters;
 using Talneto.LanraTix.Geology.Core.Services;
+using ExtentT = Talneto.LanraTix.Data.Geometry.Unity.ExtentT;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Export
 {

@@ -13,6 +13,7 @@ using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Enums;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Geology.Core.Objects;
+using CoreImage = Talneto.LanraTix.Geology.Core.Objects.CoreImage;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {

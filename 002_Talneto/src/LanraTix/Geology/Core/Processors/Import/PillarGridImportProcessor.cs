@@ -19,6 +19,7 @@ using UnityEngine;
 using Talneto.LanraTix.Data.Repository;
 using System.Linq;
 using float3 = Talneto.LanraTix.Data.Geometry.float3;
+using ExtentT = Talneto.LanraTix.Data.Geometry.Unity.ExtentT;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {

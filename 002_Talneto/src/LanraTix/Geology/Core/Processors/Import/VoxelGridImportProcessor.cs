@@ -18,6 +18,9 @@ using Talneto.LanraTix.Platform.Unity.Mathematics;
 using Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection;
 using Unity.Mathematics;
 using UnityEngine;
+using float3 = Unity.Mathematics.float3;
+using double3 = Unity.Mathematics.double3;
+using VoxelVolume = Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection.VoxelVolume;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {

@@ -14,6 +14,7 @@ using Talneto.LanraTix.Platform.Core.Objects.Accessors;
 using Talneto.LanraTix.Platform.Core.Objects.Property;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Core.Tasking;
+using LogSet = Talneto.LanraTix.Geology.Core.Objects.LogSet;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {

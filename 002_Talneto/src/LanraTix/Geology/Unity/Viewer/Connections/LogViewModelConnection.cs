@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Talneto.LanraTix.Client.Data.Repository.Models;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Geology.Core.Utils;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;

@@ -17,6 +17,7 @@ using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Tasks;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using UnityEngine;
+using IProcessor = Talneto.LanraTix.Platform.Core.Cloud.Processors.IProcessor;
 
 namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
 {
