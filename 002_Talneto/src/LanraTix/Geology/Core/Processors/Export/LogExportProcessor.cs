@@ -19,11 +19,12 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Export
             // classes.
             var content = new TreeBuilder(log.Name);
 
-            var header = DomainTransformations.ToEntityBlob(log, DomainTypes.Log,
-                ToStandAlonePropertyT);
+            var header = DomainTransformations.ToEntityBlob(log, DomainTypes.Log);
             content.Add(header);
 
             var data = context.Data.Add(log);
+            // The well the log belongs to, read back by StandAlonePropertyImportProcessor.
+            content.Add(data.Transform(ToStandAlonePropertyT).AsBlob("standalone-property"));
             var index = data.Transform(ToLogIndexT);
             content.Add(index.AsBlob("log-index"));
 

@@ -14,6 +14,7 @@ using Talneto.LanraTix.Geology.Unity.Enums;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Geology.Core.Objects;
 using CoreImage = Talneto.LanraTix.Geology.Core.Objects.CoreImage;
+using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {

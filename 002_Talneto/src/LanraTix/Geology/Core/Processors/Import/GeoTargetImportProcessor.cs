@@ -9,6 +9,7 @@ using Talneto.LanraTix.Geology.Core.Processors.Converters;
 using Talneto.LanraTix.Platform.Core.Cloud.Processors;
 using Talneto.LanraTix.Platform.Core.Objects;
 using UnityEngine;
+using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {

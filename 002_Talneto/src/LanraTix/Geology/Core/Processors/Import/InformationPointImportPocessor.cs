@@ -13,6 +13,7 @@ using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Geology.Core.Processors.Converters;
 using UnityEngine;
 using Talneto.LanraTix.Platform.Core.Objects.Accessors;
+using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {

@@ -42,9 +42,9 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
                         double2 range = new double2(0d, 1d);
                         // double.TryParse uses the current culture, so the decimal separator in
                         // the metadata has to match it.
-                        if (TryGetMetadata(entity, key: "ZMin", out string zMin) && double.TryParse(zMin, out double z))
+                        if (DomainTransformations.TryGetMetadata(entity, key: "ZMin", out string zMin) && double.TryParse(zMin, out double z))
                         {
-                            if (TryGetMetadata(entity, key: "ZMax", out string zMax1) && double.TryParse(zMax1, out double z2))
+                            if (DomainTransformations.TryGetMetadata(entity, key: "ZMax", out string zMax1) && double.TryParse(zMax1, out double z2))
                             {
                                 range = new double2(z, z2);
                             }
@@ -95,13 +95,13 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
                         break;
                 }
 
-                TryGetMetadata(entity, key: "TextureId", out string textureId);
+                DomainTransformations.TryGetMetadata(entity, key: "TextureId", out string textureId);
                 // Assigned whether or not the key exists, so a missing key sets whatever
                 // TryGetMetadata leaves in the out value.
                 surface1.TextureId = textureId;
                 // Triangulate is only ever switched on here; "false" or an unparsable value leaves
                 // the surface's existing setting.
-                if (TryGetMetadata(entity, key: "triangulate", out string triangulate) && bool.TryParse(triangulate, out bool flag) && flag)
+                if (DomainTransformations.TryGetMetadata(entity, key: "triangulate", out string triangulate) && bool.TryParse(triangulate, out bool flag) && flag)
                 {
                     surface1.Triangulate = true;
                 }

@@ -199,7 +199,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
             }
             var tree = await repository.GetTreeAsync(commit.Tree);
             // The context has no project, so metadata reading must not depend on one.
-            var root = new ProcessorContext(null, tree);
+            var root = new ProcessorContext((IProject)null, tree);
             return m_processorService.Get().ToArray().SelectMany(p => ReadMetadata(p, root)).ToArray();
         }
 
