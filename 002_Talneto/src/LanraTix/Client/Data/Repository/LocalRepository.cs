@@ -81,7 +81,7 @@ namespace Talneto.LanraTix.Client.Data.Repository
             var children = await Task.WhenAll((model.Entries ?? Array.Empty<TreeEntryModel>()).Select(async entry =>
             {
                 var entryHash = HashFactory.Default.Parse(entry.Hash);
-                return entry.ContentType == TreeModel.ContentType
+                return entry.ContentType == ObjectContentTypes.Tree
                     ? await LoadTreeAsync(entry.Name, entryHash)
                     : (IRepositoryObject)new RepositoryBlob(entry.Name, entryHash, entry.ContentType, entry.Length, m_local);
             }));
@@ -103,7 +103,7 @@ namespace Talneto.LanraTix.Client.Data.Repository
             var bytes = Serializer.Serialize(model);
             var hash = HashFactory.Default.Compute(bytes);
             Disk.Write(hash, bytes);
-            pending.Add((hash, CommitModel.ContentType));
+            pending.Add((hash, ObjectContentTypes.Commit));
             Disk.AddPending(pending);
             Disk.WriteHead(hash);
             return Task.FromResult<IRepositoryCommit>(new RepositoryCommit(hash, model));
@@ -122,7 +122,7 @@ namespace Talneto.LanraTix.Client.Data.Repository
                     if (tree.Content != null && !Disk.Contains(tree.Hash))
                     {
                         Disk.Write(tree.Hash, tree.Content);
-                        pending.Add((tree.Hash, TreeModel.ContentType));
+                        pending.Add((tree.Hash, ObjectContentTypes.Tree));
                     }
                     foreach (var child in tree.Children) Store(child, pending);
                     break;

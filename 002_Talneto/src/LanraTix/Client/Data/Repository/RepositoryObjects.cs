@@ -9,10 +9,16 @@ using Talneto.LanraTix.Data.Net;
 
 namespace Talneto.LanraTix.Client.Data.Repository
 {
+    /// <summary>Content types of the repository's own objects (documents hold no constants: the JSON mapper would write them).</summary>
+    public static class ObjectContentTypes
+    {
+        public const string Tree = "application/x-lanratix-tree+json";
+        public const string Commit = "application/x-lanratix-commit+json";
+    }
+
     /// <summary>JSON document of a tree: its entries sorted by name.</summary>
     public sealed class TreeModel
     {
-        public const string ContentType = "application/x-lanratix-tree+json";
         public TreeEntryModel[] Entries;
     }
 
@@ -27,7 +33,6 @@ namespace Talneto.LanraTix.Client.Data.Repository
     /// <summary>JSON document of a commit; Parent is the empty hash for the first commit, Date is ISO 8601 UTC.</summary>
     public sealed class CommitModel
     {
-        public const string ContentType = "application/x-lanratix-commit+json";
         public string Tree;
         public string Parent;
         public string Author;
@@ -169,7 +174,7 @@ namespace Talneto.LanraTix.Client.Data.Repository
                 {
                     Name = x.Name,
                     Hash = x.Hash.ToString(),
-                    ContentType = x is IRepositoryBlob blob ? blob.ContentType : TreeModel.ContentType,
+                    ContentType = x is IRepositoryBlob blob ? blob.ContentType : ObjectContentTypes.Tree,
                     Length = x is IRepositoryBlob b ? b.ContentLength : 0
                 }).ToArray()
             });
