@@ -17,7 +17,6 @@ public partial struct MDIndex : IFlatbufferObject
   public MDIndex __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public double Mds(int j) { int o = __p.__offset(4); return o != 0 ? __p.bb.GetDouble(__p.__vector(o) + j * 8) : (double)0; }
-  public int MdsLength { get { int o = __p.__offset(4); return o != 0 ? __p.__vector_len(o) : 0; } }
   public double[] GetMdsArray() { return __p.__vector_as_array<double>(4); }
 
   public static Offset<Talneto.LanraTix.Data.Domain.MDIndex> CreateMDIndex(FlatBufferBuilder builder,

@@ -19,7 +19,6 @@ public partial struct TexturedTrimesh : IFlatbufferObject
   public Talneto.LanraTix.Data.Geometry.Unity.Trimesh? Trimesh { get { int o = __p.__offset(4); return o != 0 ? (Talneto.LanraTix.Data.Geometry.Unity.Trimesh?)(new Talneto.LanraTix.Data.Geometry.Unity.Trimesh()).__assign(__p.__indirect(o + __p.bb_pos), __p.bb) : null; } }
   public Talneto.LanraTix.Data.Domain.Color? Color { get { int o = __p.__offset(6); return o != 0 ? (Talneto.LanraTix.Data.Domain.Color?)(new Talneto.LanraTix.Data.Domain.Color()).__assign(o + __p.bb_pos, __p.bb) : null; } }
   public Talneto.LanraTix.Data.Geometry.float2? Uvs(int j) { int o = __p.__offset(8); return o != 0 ? (Talneto.LanraTix.Data.Geometry.float2?)(new Talneto.LanraTix.Data.Geometry.float2()).__assign(__p.__vector(o) + j * 8, __p.bb) : null; }
-  public int UvsLength { get { int o = __p.__offset(8); return o != 0 ? __p.__vector_len(o) : 0; } }
   public Talneto.LanraTix.Data.Repository.Hash TextureType { get { int o = __p.__offset(10); return o != 0 ? (Talneto.LanraTix.Data.Repository.Hash)__p.bb.Get(o + __p.bb_pos) : Talneto.LanraTix.Data.Repository.Hash.NONE; } }
   public TTable? Texture<TTable>() where TTable : struct, IFlatbufferObject { int o = __p.__offset(12); return o != 0 ? (TTable?)__p.__union<TTable>(o + __p.bb_pos) : null; }
   public Talneto.LanraTix.Data.Repository.Sha256Hash TextureAsSha256Hash() { return Texture<Talneto.LanraTix.Data.Repository.Sha256Hash>().Value; }

@@ -20,13 +20,9 @@ public partial struct PillarGrid : IFlatbufferObject
   public Talneto.LanraTix.Data.Geometry.int3? Dimensions { get { int o = __p.__offset(6); return o != 0 ? (Talneto.LanraTix.Data.Geometry.int3?)(new Talneto.LanraTix.Data.Geometry.int3()).__assign(o + __p.bb_pos, __p.bb) : null; } }
   public Talneto.LanraTix.Data.Geometry.float3? Coord(int j) { int o = __p.__offset(8); return o != 0 ? (Talneto.LanraTix.Data.Geometry.float3?)(new Talneto.LanraTix.Data.Geometry.float3()).__assign(__p.__vector(o) + j * 12, __p.bb) : null; }
   public int CoordLength { get { int o = __p.__offset(8); return o != 0 ? __p.__vector_len(o) : 0; } }
-  public float ZCorn(int j) { int o = __p.__offset(10); return o != 0 ? __p.bb.GetFloat(__p.__vector(o) + j * 4) : (float)0; }
-  public int ZCornLength { get { int o = __p.__offset(10); return o != 0 ? __p.__vector_len(o) : 0; } }
   public Span<float> GetZCornBytes() { return System.Runtime.InteropServices.MemoryMarshal.Cast<byte, float>(__p.__vector_as_arraysegment(10).GetValueOrDefault().AsSpan()); }
   public Talneto.LanraTix.Data.Geometry.Unity.Pillar? Pillars(int j) { int o = __p.__offset(12); return o != 0 ? (Talneto.LanraTix.Data.Geometry.Unity.Pillar?)(new Talneto.LanraTix.Data.Geometry.Unity.Pillar()).__assign(__p.__indirect(__p.__vector(o) + j * 4), __p.bb) : null; }
   public int PillarsLength { get { int o = __p.__offset(12); return o != 0 ? __p.__vector_len(o) : 0; } }
-  public bool ActNum(int j) { int o = __p.__offset(14); return o != 0 ? 0!=__p.bb.Get(__p.__vector(o) + j * 1) : false; }
-  public int ActNumLength { get { int o = __p.__offset(14); return o != 0 ? __p.__vector_len(o) : 0; } }
   public bool[] GetActNumArray() { return __p.__vector_as_array<bool>(14); }
 }
 

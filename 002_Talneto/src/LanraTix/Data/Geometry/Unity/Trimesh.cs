@@ -17,9 +17,7 @@ public partial struct Trimesh : IFlatbufferObject
   public Trimesh __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public Talneto.LanraTix.Data.Geometry.float3? Vertices(int j) { int o = __p.__offset(4); return o != 0 ? (Talneto.LanraTix.Data.Geometry.float3?)(new Talneto.LanraTix.Data.Geometry.float3()).__assign(__p.__vector(o) + j * 12, __p.bb) : null; }
-  public int VerticesLength { get { int o = __p.__offset(4); return o != 0 ? __p.__vector_len(o) : 0; } }
   public int Tris(int j) { int o = __p.__offset(6); return o != 0 ? __p.bb.GetInt(__p.__vector(o) + j * 4) : (int)0; }
-  public int TrisLength { get { int o = __p.__offset(6); return o != 0 ? __p.__vector_len(o) : 0; } }
   public Span<int> GetTrisBytes() { return System.Runtime.InteropServices.MemoryMarshal.Cast<byte, int>(__p.__vector_as_arraysegment(6).GetValueOrDefault().AsSpan()); }
   public int[] GetTrisArray() { return __p.__vector_as_array<int>(6); }
 
