@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Talneto.LanraTix.Platform.Unity.UIControl.Factories
+namespace Talneto.LanraTix.Platform.Unity.UIControl
 {
     /// <summary>
     /// An immutable dropdown entry holding a label and an optional sprite.

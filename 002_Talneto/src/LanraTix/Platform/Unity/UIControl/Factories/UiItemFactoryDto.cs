@@ -1,7 +1,7 @@
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using System;
 
-namespace Talneto.LanraTix.Platform.Unity.UIControl.Factories
+namespace Talneto.LanraTix.Platform.Unity.UIControl
 {
     public class UiItemFactoryDto
     {
