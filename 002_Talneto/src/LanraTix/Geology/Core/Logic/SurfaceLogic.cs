@@ -2,6 +2,7 @@ using Talneto.LanraTix.Geology.Core.Objects;
 using UnityEngine;
 using UnityEngine.UI;
 using Talneto.LanraTix.Geology.Core.Logic;
+using Assets.Talneto.LanraTix.Platform.Core.Algorithms.Simplification;
 
 using WellBore = Talneto.LanraTix.Geology.Core.Objects.WellBore;
 using Talneto.LanraTix.Geology.Core.Services;
