@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
-using Talneto.LanraTix.Platform.Unity.Settings.LicenseSettings;
+using static Talneto.LanraTix.Platform.Unity.Settings.LicenseSettings;
 
 namespace Talneto.LanraTix.Platform.Unity.Services.Interfaces
 {
