@@ -1,5 +1,5 @@
 using Talneto.LanraTix.Platform.Core.Services;
-using Talneto.LanraTix.Platform.Unity.Networking.PhotonRoom;
+using static Talneto.LanraTix.Platform.Unity.Networking.PhotonRoom;
 using Talneto.LanraTix.Platform.Unity.Windows;
 using Photon.Pun;
 using UnityEngine;

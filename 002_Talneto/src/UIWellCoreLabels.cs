@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Talneto.LanraTix.Apps.GeologyApp.Scripts.Geology.MRTK.Tools;
 using Talneto.LanraTix.Geology.MRTK.Tools;
 using Talneto.LanraTix.Geology.Unity.Enums;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Talneto.LanraTix.Apps.GeologyApp.Scripts.Geology.MRTK.Tools;
 using Talneto.LanraTix.Geology.Core.WellCores;
 using Talneto.LanraTix.Geology.MRTK.Tools;
 using Talneto.LanraTix.Geology.Unity.Enums;
@@ -8,7 +7,6 @@ using Talneto.LanraTix.Geology.Unity.Factories;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Networking;
-using Talneto.LanraTix.Platform.Unity.Networking.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Photon;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Utils;

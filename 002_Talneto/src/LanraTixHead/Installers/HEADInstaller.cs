@@ -5,7 +5,6 @@ using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Zenject;
 using Talneto.LanraTix.Platform.HEAD.Services;
-using Talneto.LanraTix.Platform.HEAD.WorldSelectionPanel;
 using Talneto.LanraTix.HEAD.WorldTransition;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixHead.Systems.BlackFade;
@@ -16,7 +15,6 @@ using Talneto.LanraTix.Platform.HEAD.Microphone;
 using NaughtyAttributes;
 using System.Linq;
 using Talneto.LanraTixHead.Systems.ProjectLoading;
-using Talneto.LanraTixHead.Systems.ProjectLoading.Scripts;
 using Talneto.LanraTixPlatform.Platform.Unity.Services;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using Talneto.LanraTix.Geology.Core.Objects;
-using Talneto.LanraTix.Platform.Unity.Behaviors;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Services.MovementService;

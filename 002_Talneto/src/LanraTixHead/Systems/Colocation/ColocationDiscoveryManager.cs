@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Talneto.LanraTixHead.Systems.Avatar.Setup;
 using Talneto.LanraTixPlatform.Systems.Colocation;
 using UnityEngine;
 using Zenject;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTixHead.GridViewer;
 using UnityEngine;
 
 namespace Talneto.LanraTixHead.Systems.ContextMenus

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Buttons.Interfaces;
-using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Services;
 using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools;
 using Talneto.LanraTix.Platform.Systems.TimeAnimations.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Services;

@@ -1,5 +1,4 @@
 using System;
-using Talneto.LanraTixPlatform.Systems.Colocation.Scripts;
 using UnityEngine;
 
 namespace Talneto.LanraTixPlatform.Systems.Colocation

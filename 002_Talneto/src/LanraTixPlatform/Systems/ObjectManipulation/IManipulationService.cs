@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
-using Talneto.LanraTixPlatform.Platform.Unity.Movement;
 using UnityEngine;
 using UIManipulationTools.Scripts;
 

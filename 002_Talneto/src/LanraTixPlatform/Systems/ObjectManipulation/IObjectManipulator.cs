@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Talneto.LanraTix.Platform.Unity.Behaviors;
 using Talneto.LanraTixPlatform.Platform.Unity;
-using Talneto.LanraTixPlatform.Platform.Unity.Movement;
 using UnityEngine;
 
 namespace Talneto.LanraTixPlatform.Systems.ObjectManipulation

@@ -7,7 +7,6 @@ using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Services;
-using Talneto.LanraTix.Platform.Unity.Services.Api;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTix.Platform.Unity.ViewModelAdmin;

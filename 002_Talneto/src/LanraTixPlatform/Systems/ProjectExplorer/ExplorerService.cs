@@ -2,7 +2,6 @@ using System;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services;
-using Talneto.LanraTix.Platform.Unity.Services.Api;
 using Talneto.LanraTix.Platform.Unity.ViewModelAdmin;
 using Zenject;
 

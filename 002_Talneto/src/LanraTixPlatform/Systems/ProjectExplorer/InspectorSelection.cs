@@ -1,10 +1,7 @@
 using Talneto.LanraTix.Platform.Core.ProjectModel;
 using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
-using Talneto.LanraTix.Platform.Unity.AssetLoading;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Extensions;
-using Talneto.LanraTix.Platform.Unity.Objects;
-using Talneto.LanraTix.Platform.Unity.Phantoms;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.UIControl;

@@ -1,7 +1,6 @@
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services;
-using Talneto.LanraTix.Platform.Unity.Services.Api;
 using Talneto.LanraTix.Platform.Unity.UIControl;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using DG.Tweening;

@@ -11,7 +11,6 @@ using Talneto.LanraTix.Platform.Unity.ViewModels;
 using UnityEngine;
 using UnityEngine.UI;
 using Talneto.LanraTix.Platform.AR.Controls;
-using Talneto.LanraTix.Platform.AR.Extensions;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels;
 
 namespace Talneto.LanraTix.Geology.AR.Controls

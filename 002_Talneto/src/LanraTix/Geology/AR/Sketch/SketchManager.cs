@@ -9,7 +9,6 @@ using Talneto.LanraTix.Platform.Core.Services.SettingServices;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Serialization;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Platform.Unity.Settings.Common;
 
 
 namespace Talneto.LanraTix.Geology.AR.Sketch

@@ -5,8 +5,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Systems.TimeAnimations;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Unity.Controllers.Runtime;
-using Talneto.LanraTix.Platform.Unity.ViewModels.Data;
 using Talneto.LanraTixPlatform.Geology.Unity.Tools.ColorsetLegend;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using Talneto.LanraTix.Geology.MRTK.Tools.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
-using Talneto.LanraTix.Platform.MRTK.Controls.Tables;
-using Talneto.LanraTix.Platform.MRTK.Controls.Tables.Entry;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
-using Talneto.LanraTix.Platform.MRTK.Controls.Tables.Entry;
 using System.Collections.Generic;
 
 namespace Talneto.LanraTix.Geology.MRTK.Tools

@@ -1,5 +1,4 @@
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
-using Talneto.LanraTixPlatform.Platform.Unity.Settings.Views;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Geology.Unity.Application

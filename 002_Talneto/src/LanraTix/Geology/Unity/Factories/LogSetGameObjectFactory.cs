@@ -2,7 +2,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTixPlatform.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Factories;
-using Talneto.LanraTix.Platform.Unity.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Selection;
 
 using UnityEngine;

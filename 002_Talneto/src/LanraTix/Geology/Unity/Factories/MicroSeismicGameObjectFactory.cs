@@ -2,7 +2,6 @@ using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Unity.Factories;
-using Talneto.LanraTix.Platform.Unity.GameObjectComponents.Drillholes.WellPlanning;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using UnityEngine;
 

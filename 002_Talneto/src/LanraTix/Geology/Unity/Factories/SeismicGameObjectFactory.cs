@@ -5,7 +5,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Factories;
-using Talneto.LanraTix.Platform.Unity.GameObjectComponents.SeismicSlice;
 using Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Settings;

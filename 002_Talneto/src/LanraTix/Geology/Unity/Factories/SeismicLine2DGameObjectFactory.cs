@@ -1,7 +1,6 @@
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
-using Talneto.LanraTix.Platform.Unity.Controllers.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;

@@ -11,7 +11,6 @@ using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Platform.Unity.ViewerInformation.Interfaces;
 using UnityEngine;
 using Zenject;
 using Debug = UnityEngine.Debug;

@@ -19,7 +19,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels.Cursors;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Inspector;
-using Talneto.LanraTix.Platform.Unity.Salsa;
 using Talneto.LanraTix.Platform.Unity.Services;
 
 using System;

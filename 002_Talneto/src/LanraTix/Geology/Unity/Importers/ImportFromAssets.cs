@@ -15,7 +15,6 @@ using Talneto.LanraTix.Platform.Core.Networking;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Unity.Data.Serialization;
 using Talneto.LanraTix.Platform.Unity.IO;
 using Talneto.LanraTix.Platform.Unity.Utils;
 

@@ -1,6 +1,5 @@
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;
 using Talneto.LanraTix.Platform.Core.Services;
-using Talneto.LanraTix.Platform.Unity.Client;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.PopUps;
 using Talneto.LanraTix.Platform.Unity.Serialization;

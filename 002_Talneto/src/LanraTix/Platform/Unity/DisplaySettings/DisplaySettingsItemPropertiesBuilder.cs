@@ -4,7 +4,6 @@ using UnityEngine;
 using Talneto.LanraTix.Platform.Unity.UIControl;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Serialization;
-using Talneto.LanraTix.Platform.Unity.Tools;
 using Object = UnityEngine.Object;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.CommandSystem;

@@ -4,7 +4,6 @@ using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Core.Graphics;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Commands.CommandDtos;
-using Talneto.LanraTix.Platform.Unity.Commands.DisplaySettings;
 using Talneto.LanraTix.Platform.Unity.Serialization;
 
 namespace Talneto.LanraTix.Platform.Unity.DisplaySettings

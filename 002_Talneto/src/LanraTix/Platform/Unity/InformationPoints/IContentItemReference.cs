@@ -1,6 +1,5 @@
 using System;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Unity.Objects.Opportunities;
 
 namespace Talneto.LanraTix.Platform.Unity.InformationPoints
 {

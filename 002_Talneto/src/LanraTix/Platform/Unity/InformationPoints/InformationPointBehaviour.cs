@@ -15,7 +15,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Viewer.Label;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
-using Talneto.LanraTix.Platform.Unity.Layers;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.UIControl.PopUpPanels;
 using DG.Tweening;

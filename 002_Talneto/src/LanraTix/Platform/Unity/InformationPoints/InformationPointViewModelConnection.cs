@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Unity.Data.Serializers.Converters;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Inspector;
 using Talneto.LanraTix.Platform.Unity.Utils;

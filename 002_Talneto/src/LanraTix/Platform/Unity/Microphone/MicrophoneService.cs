@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTixPlatform.Platform.Core.Utils;
 using Photon.Voice;
 using Photon.Voice.PUN;
 using Photon.Voice.Unity;

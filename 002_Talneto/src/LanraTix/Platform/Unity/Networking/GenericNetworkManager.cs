@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Unity.Photon;
-using Talneto.LanraTix.Platform.Unity.UnityEvents;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using DG.Tweening;
 using Photon.Pun;

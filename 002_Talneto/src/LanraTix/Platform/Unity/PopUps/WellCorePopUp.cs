@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Geology.Core;
 using Talneto.LanraTix.Geology.Core.Objects;
-using Talneto.LanraTix.Platform.Unity.MeshUtils;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.UI.PanelComponents;
-using Talneto.LanraTix.Platform.Unity.Views;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

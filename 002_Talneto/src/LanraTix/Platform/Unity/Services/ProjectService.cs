@@ -9,7 +9,6 @@ using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Unity.Controllers.Admin;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;

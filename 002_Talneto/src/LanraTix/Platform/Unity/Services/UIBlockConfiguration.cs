@@ -1,4 +1,3 @@
-using Talneto.LanraTixPlatform.Systems.Networking.Proxy;
 using System;
 
 namespace Talneto.LanraTix.Platform.Unity.Services

@@ -1,7 +1,6 @@
 using System;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Inspector;
-using Talneto.LanraTix.Platform.Unity.PropertyViewModels;
 
 namespace Talneto.LanraTix.Platform.Unity.UIControl
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Inspector;
-using Talneto.LanraTix.Platform.Unity.PropertyViewModels;
 
 namespace Talneto.LanraTix.Platform.Unity.UIControl
 {

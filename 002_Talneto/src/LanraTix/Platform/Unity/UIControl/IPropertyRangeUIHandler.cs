@@ -1,6 +1,5 @@
 using System;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Unity.Properties;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Platform.Unity.UIControl

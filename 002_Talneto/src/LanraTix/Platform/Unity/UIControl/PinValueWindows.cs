@@ -1,5 +1,4 @@
 using System;
-using Talneto.LanraTix.Platform.Unity.Inputs;
 using Talneto.LanraTix.Platform.Unity.UIControl;
 using Talneto.LanraTixPlatform.Systems.Probe.InfoProviders;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Inputs;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Platform.Unity.UnityCallbacks

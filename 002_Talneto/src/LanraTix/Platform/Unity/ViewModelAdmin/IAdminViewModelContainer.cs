@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Talneto.LanraTix.Platform.Core.Logging;
-using Talneto.LanraTix.Platform.Unity.Behaviors;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Unity.Messages;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services;
-using Talneto.LanraTix.Platform.Unity.Services.Messaging;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using UnityEngine;
 using Zenject;

@@ -7,7 +7,6 @@ using System.Threading;
 using UnityEngine;
 
 using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
-using Talneto.LanraTix.Platform.Unity.UIControl.ThumbnailMenu;
 
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Serialization;

@@ -2,7 +2,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.Braille;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.ARRooms;
-using Talneto.LanraTix.Platform.Unity.ARRooms.Attachments;
 using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services;

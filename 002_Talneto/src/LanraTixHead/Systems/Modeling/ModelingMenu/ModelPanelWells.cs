@@ -5,7 +5,6 @@ using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Geology.Core.Services;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Unity.Ray.Events;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using TMPro;
 using UnityEngine;

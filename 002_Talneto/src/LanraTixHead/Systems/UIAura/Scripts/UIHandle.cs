@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Zenject;
 using DG.Tweening;
-using Talneto.LanraTixPlatform.MainContext.Services;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.Controls;

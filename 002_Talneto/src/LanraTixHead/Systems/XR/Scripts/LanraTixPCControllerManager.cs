@@ -1,6 +1,5 @@
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
-using Talneto.LanraTixPlatform.Systems.MPComms.TabletScripts.CommunicationsPanels.NotesSectionScripts;
 using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Assets.Talneto.LanraTix.Platform.Unity.Assets.Talneto.LanraTix.Platform.Unity.Screenshot;
 using Talneto.LanraTix.Geology.Unity.Viewer.Maps;
 using UnityEngine;
 using Talneto.LanraTix.Platform.Unity.Controllers;

@@ -7,7 +7,6 @@ using Talneto.LanraTixPlatform.Geology.Unity.EditorTools;
 using Talneto.LanraTixPlatform.Systems.InputSystem.CustomDropdown;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Unity.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

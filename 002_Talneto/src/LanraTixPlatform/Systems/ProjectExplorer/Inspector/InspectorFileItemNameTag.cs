@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
-using Talneto.LanraTix.Platform.Unity.ARRooms.ProjectSystem;
 using TMPro;
 using UnityEngine;
 

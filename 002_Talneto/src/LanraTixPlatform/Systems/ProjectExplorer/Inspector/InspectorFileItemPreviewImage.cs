@@ -1,10 +1,8 @@
 using System.Threading;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
-using Talneto.LanraTix.Platform.Unity.ARRooms.ProjectSystem;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Services;
-using Talneto.LanraTix.Platform.Unity.UIControl.Panels;
 using Talneto.LanraTix.Platform.Unity.Windows;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Talneto.LanraTix.Geology.AR.Scripts;
-using Talneto.LanraTixPlatform.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.AdminConsoleSystem.Services.Telemetry;
 using UnityEngine.SceneManagement;
 using Talneto.LanraTix.Platform.MenuConfiguration;

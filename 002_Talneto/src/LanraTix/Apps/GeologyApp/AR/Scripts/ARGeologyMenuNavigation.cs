@@ -17,7 +17,6 @@ using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTixPlatform.Platform.Unity.Services.Interfaces;
 using UnityEngine.SceneManagement;
 using Talneto.LanraTix.Platform.Core.Services;
-using Talneto.LanraTixPlatform.Platform.Unity.Services.Services;
 using System.Linq;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTix.Platform.Unity.Settings;

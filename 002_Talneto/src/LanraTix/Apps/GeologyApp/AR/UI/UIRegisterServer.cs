@@ -7,7 +7,6 @@ using GenericPopupSystem.Scripts.Services;
 using System.Threading.Tasks;
 using UnityEngine;
 using Zenject;
-using Talneto.LanraTix.Platform.Systems.ServerSelection;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Geology.Core;

@@ -8,7 +8,6 @@ using Talneto.LanraTix.Platform.Core.Cloud.Processors;
 using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 using Talneto.LanraTix.Platform.Core.Geometry;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Unity.Geometry;
 using UnityEngine;
 using SeismicLine2D = Talneto.LanraTix.Data.Geometry.Unity.SeismicLine2D;
 

@@ -10,7 +10,6 @@ using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Core.Services.Internal;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
-using Talneto.LanraTix.Platform.Unity.Mathematics.Extensions;
 using Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;

@@ -12,7 +12,6 @@ using Talneto.LanraTix.Platform.Unity.Meshes;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.Utils;
-using Talneto.LanraTix.Platform.Unity.Utils.UnityToCore;
 using Talneto.LanraTixPlatform.Platform.Unity;
 using Talneto.LanraTixPlatform.Platform.Unity.Extensions;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;

@@ -24,8 +24,6 @@ using Talneto.LanraTix.Geology.Unity.Enums;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Extensions;
-using Talneto.LanraTix.Platform.Unity.GameObjects;
-using Talneto.LanraTix.Platform.Unity.Services.Impl;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -18,7 +18,6 @@ using Talneto.LanraTix.Geology.Unity.ViewModels;
 using Talneto.LanraTix.Geology.Unity.Views;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Factories;
-using Talneto.LanraTix.Platform.Unity.GameObjects;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using System.Threading.Tasks;

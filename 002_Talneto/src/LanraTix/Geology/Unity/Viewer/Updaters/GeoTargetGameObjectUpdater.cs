@@ -11,7 +11,6 @@ using Talneto.LanraTix.Geology.Unity.Views;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Factories;
-using Talneto.LanraTix.Platform.Unity.GameObjects;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Utils;

@@ -16,7 +16,6 @@ using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Services.Shading;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Unity.Collections;
 using UnityEngine;

@@ -10,7 +10,6 @@ using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Unity.Extensions.Unity;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;

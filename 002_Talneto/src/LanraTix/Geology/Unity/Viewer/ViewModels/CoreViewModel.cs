@@ -9,7 +9,6 @@ using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Platform.Unity.UI.Models;
 using Talneto.LanraTix.Platform.Unity.ViewModelAdmin;
 using UnityEngine;
 

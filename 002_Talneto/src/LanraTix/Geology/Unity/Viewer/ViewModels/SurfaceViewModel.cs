@@ -11,7 +11,6 @@ using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.ViewModelAdmin;
-using Talneto.LanraTix.Platform.Unity.Views;
 using Talneto.LanraTixPlatform.Systems.ContextMenus;
 using Talneto.LanraTixPlatform.Systems.Probe;
 using Talneto.LanraTixPlatform.Systems.Probe.InfoProviders;

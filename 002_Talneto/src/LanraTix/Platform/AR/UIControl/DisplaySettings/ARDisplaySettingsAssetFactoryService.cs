@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Platform.AR.UIControl.Properties;
-using Talneto.LanraTix.Platform.MRTK.UIControl.DisplaySettings;
 using Talneto.LanraTix.Platform.Unity.DisplaySettings;
 using Talneto.LanraTix.Platform.Unity.Inspector;
 

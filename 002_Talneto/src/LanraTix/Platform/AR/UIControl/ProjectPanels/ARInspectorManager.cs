@@ -6,7 +6,6 @@ using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Platform.Unity.UIControl;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
-using Talneto.LanraTix.Platform.Unity.UIControl.ToggleButtons;
 using Talneto.LanraTix.Platform.Core.Services;
 using UnityEngine;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

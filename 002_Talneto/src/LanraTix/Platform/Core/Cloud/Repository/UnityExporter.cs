@@ -11,7 +11,6 @@ using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Tasks;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using UnityEngine;
 

@@ -14,7 +14,6 @@ using Talneto.LanraTix.Platform.Core.Extentions;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Tasks;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using UnityEngine;
 

@@ -16,7 +16,6 @@ using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
-using Talneto.LanraTixPlatform.IO;
 
 namespace Talneto.LanraTix.Platform.MRTK.UIControl.InformationPoints
 {

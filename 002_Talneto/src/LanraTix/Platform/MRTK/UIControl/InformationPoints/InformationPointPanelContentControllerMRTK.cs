@@ -6,7 +6,6 @@ using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.UIControl.Factories;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Platform.Unity.Windows;
-using Talneto.LanraTixPlatform.IO;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -15,9 +14,7 @@ using Talneto.LanraTix.Client.Data.Repository;
 using Talneto.LanraTix.ARUnity.InformationPoints;
 using Talneto.LanraTix.Platform.ARRooms.InformationPoints;
 using Talneto.LanraTix.Platform.Core.Cloud;
-using Talneto.LanraTix.Platform.MRTK.App.Services;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
-using Talneto.LanraTix.Platform.Unity.PlatformLogic;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using UnityEngine;
 

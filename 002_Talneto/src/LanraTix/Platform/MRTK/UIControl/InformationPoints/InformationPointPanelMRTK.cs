@@ -5,7 +5,6 @@ using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.MRTK.UIControl.PopUpPanels.Textures;
 using Talneto.LanraTix.Platform.ARRooms.CorePlacement;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.ErrorHandling;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using System;

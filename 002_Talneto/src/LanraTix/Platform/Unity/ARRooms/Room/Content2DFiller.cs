@@ -5,7 +5,6 @@ using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Enums;
 using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
-using Talneto.LanraTix.Platform.Unity.Events;
 using Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Settings;

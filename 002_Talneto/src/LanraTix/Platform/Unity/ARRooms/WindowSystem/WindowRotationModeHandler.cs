@@ -1,7 +1,6 @@
 using System;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.HolowindowControls;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Room;
-using Talneto.LanraTix.Platform.Unity.ARRooms.Utils;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
 using DG.Tweening;
 using NaughtyAttributes;

@@ -1,15 +1,12 @@
 using System;
-using Talneto.LanraTixPlatform.Platform.Ar.Instantiation.Instantiators;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
 
-using Talneto.LanraTix.Platform.Unity.ARRooms.Screenshots;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Networking;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Project;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Room;
-using Talneto.LanraTix.Platform.Unity.ARRooms.Utils;
 
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.HolowindowControls;
 using NaughtyAttributes;

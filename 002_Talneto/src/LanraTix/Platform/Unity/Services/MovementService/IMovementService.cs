@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Talneto.LanraTix.Geology.Core.Wells;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
-using Talneto.LanraTixPlatform.Platform.Unity.Movement;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Platform.Unity.Services.MovementService

@@ -1,9 +1,6 @@
 using Talneto.LanraTix.Platform.Core.Logging;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Behaviors;
-using Talneto.LanraTix.Platform.Unity.Messages;
 using Talneto.LanraTix.Platform.Unity.Services;
-using Talneto.LanraTixPlatform.Platform.Unity.Movement;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
 using Unity.XR.Oculus.Input;
 using UnityEngine;
 using Talneto.LanraTix.Platform.Unity.Selection;
-using Talneto.LanraTix.Platform.Unity.ARRooms.Attachments;
 
 namespace Talneto.LanraTix.Platform.Unity.UIControl.CloudItems
 {

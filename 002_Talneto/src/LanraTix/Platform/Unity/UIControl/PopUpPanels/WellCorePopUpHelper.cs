@@ -1,11 +1,8 @@
 using Talneto.LanraTix.Geology.Unity.Viewer.Label;
 using Talneto.LanraTix.Geology.Unity.Viewer.Scene;
-using Talneto.LanraTix.Platform.MRTK.InformationPoints;
 using Talneto.LanraTixPlatform.Platform.Core;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
-using Talneto.LanraTix.Platform.Unity.Components.UI;
 using Talneto.LanraTixPlatform.Systems.Utilities.Collections;
-using Talneto.LanraTix.Platform.Unity.Data.Models;
 using Talneto.LanraTix.Platform.Unity.PopUps;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Utils;

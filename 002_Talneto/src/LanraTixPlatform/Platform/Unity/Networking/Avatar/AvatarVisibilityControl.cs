@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Platform.Unity.Networking.Avatar;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using UnityEngine;
 using Zenject;

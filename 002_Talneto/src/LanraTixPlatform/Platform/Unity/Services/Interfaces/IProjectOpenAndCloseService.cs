@@ -1,8 +1,6 @@
 using System;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Behaviors;
-using Talneto.LanraTix.Platform.Unity.UIControl.MapPanel;
 using UnityEngine;
 
 namespace Talneto.LanraTixPlatform.Platform.Unity.Services.Interfaces

@@ -1,5 +1,4 @@
 using System;
-using Talneto.LanraTix.Platform.MRTK.InputSystem.Input;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Platform.HEAD.Systems.Presentation.Scripts

@@ -2,7 +2,6 @@ using Talneto.LanraTix.Geology.Demo;
 using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
 using Talneto.LanraTix.Platform.Core.Services;
-using Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Geology;
 using Talneto.LanraTix.Platform.Unity.Services;
 using System.Collections.Generic;
 using System.IO;

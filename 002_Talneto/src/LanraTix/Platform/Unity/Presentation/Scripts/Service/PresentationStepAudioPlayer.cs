@@ -1,10 +1,7 @@
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Plugins.Strings;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Platform.Unity.Utils.Extensions;
 using UnityEngine;
-using Talneto.LanraTix.Platform.Unity.Utils.Logging;
 
 namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service
 {
