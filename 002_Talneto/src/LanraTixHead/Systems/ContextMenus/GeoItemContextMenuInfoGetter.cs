@@ -55,7 +55,7 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
         /// Each call subscribes to the current view model again; OnDestroy removes the handler only
         /// from the view model current at that time.
         /// </summary>
-        private void OnTargetSet(Platform.Unity.Selection.Selectable obj)
+        private void OnTargetSet(LanraTix.Platform.Unity.Selection.Selectable obj)
         {
             if (m_contextMenuHead_GeoModelItem.ViewModel != null)
             {

@@ -6,7 +6,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
     /// <summary>
     /// Admin view model. It raises PropertyChanged on changes and can be reset to defaults.
     /// </summary>
-    public interface IAdminViewModel : IGameObjectViewModel,  INotifyPropertyChanged, Platform.Core.Services.Interfaces.IDefaultable
+    public interface IAdminViewModel : IGameObjectViewModel,  INotifyPropertyChanged, global::Talneto.LanraTix.Platform.Core.Services.Interfaces.IDefaultable
     {
         /// <summary>
         /// Order sets the sequence among admin view models.

@@ -24,7 +24,7 @@ namespace Talneto.LanraTix.Platform.Unity.GameObjectComponents
         protected IDisplayService       m_displayService;
         protected IProjectService       m_projectService;
         protected IPropertyService      m_propertyService;
-        protected DisplaySettings       m_settings;
+        protected Settings.DisplaySettings       m_settings;
         protected IUnityThreadHelperService    m_threadHelperService;
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Talneto.LanraTix.Platform.Unity.GameObjectComponents
         public bool     IsActive =>  ActiveInViewModelHierarchy();
 
         [Inject]
-        public void Construct(IDisplayService displayService, IProjectService projectService, IPropertyService propertyService, DisplaySettings settings, IUnityThreadHelperService unityThreadHelperService)
+        public void Construct(IDisplayService displayService, IProjectService projectService, IPropertyService propertyService, Settings.DisplaySettings settings, IUnityThreadHelperService unityThreadHelperService)
         {
             m_displayService = displayService;
             m_projectService = projectService;

@@ -38,7 +38,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
         ISettingsService m_settingsService;
         IUnityThreadHelperService m_unityThreadHelperService;
         IScalingService m_scalingService;
-        DisplaySettings m_displaySettings;
+        Settings.DisplaySettings m_displaySettings;
         RuntimeVariableSettings m_runtimeVariableSettings;
         float m_userOwnershipTime = 3;
 
@@ -99,7 +99,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
             ISettingsService settingsService,
             IUnityThreadHelperService unityThreadHelperService,
             IScalingService scalingService,
-            DisplaySettings displaySettings,
+            Settings.DisplaySettings displaySettings,
             RuntimeVariableSettings runtimeVariableSettings
 )
         {

@@ -30,11 +30,11 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
 
         public List<RoomInfo> lastRoomInfo;
 
-        private Photon.Realtime.Player[] photonPlayers;
+        private global::Photon.Realtime.Player[] photonPlayers;
 
         public static bool IsLocalRoom => PhotonNetwork.OfflineMode;
 
-        public event Action<Photon.Realtime.Player> OnRemotePlayerLeftRoom;
+        public event Action<global::Photon.Realtime.Player> OnRemotePlayerLeftRoom;
         public event Action OnLocalPlayerLeftRoom;
         public event Action OnRoomInfoUpdated;
 
@@ -181,7 +181,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
             }
         }
 
-        public override void OnPlayerEnteredRoom(Photon.Realtime.Player newPlayer)
+        public override void OnPlayerEnteredRoom(global::Photon.Realtime.Player newPlayer)
         {
             base.OnPlayerEnteredRoom(newPlayer);
             photonPlayers = PhotonNetwork.PlayerList;
@@ -229,7 +229,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
             base.OnDisconnected(cause);
         }
 
-        public override void OnPlayerLeftRoom(Photon.Realtime.Player otherPlayer)
+        public override void OnPlayerLeftRoom(global::Photon.Realtime.Player otherPlayer)
         {
             base.OnPlayerLeftRoom(otherPlayer);
             photonPlayers = PhotonNetwork.PlayerList;

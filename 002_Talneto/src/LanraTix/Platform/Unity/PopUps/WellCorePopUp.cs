@@ -42,11 +42,11 @@ namespace Talneto.LanraTix.Platform.Unity.PopUps
         /// Resolves the core by name and start MD each time it is called, waiting until FindCore
         /// returns one.
         /// </summary>
-        public async Task<Core> GetCore()
+        public async Task<Geology.Core.Objects.Core> GetCore()
         {
-            await UnityThreadHelperService.WaitUntil(() => Core.Utils.FindCore(CoreName, StartMD) != null);
+            await UnityThreadHelperService.WaitUntil(() => Geology.Core.Utils.FindCore(CoreName, StartMD) != null);
             // Looked up again after the wait rather than taken from inside the predicate.
-            return Core.Utils.FindCore(CoreName, StartMD);
+            return Geology.Core.Utils.FindCore(CoreName, StartMD);
         }
 
         /// <summary>

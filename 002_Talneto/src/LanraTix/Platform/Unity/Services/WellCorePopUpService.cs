@@ -66,17 +66,17 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             UpdateUnitSystemLabels();
         }
 
-        private string GetCoreID(Core core)
+        private string GetCoreID(Geology.Core.Objects.Core core)
         {
             return core.ItemId;
         }
 
-        public void CreatePopUp(Vector3 location, Core core)
+        public void CreatePopUp(Vector3 location, Geology.Core.Objects.Core core)
         {
             CreatePopUpAsync(location, core);
         }
 
-        private async void CreatePopUpAsync(Vector3 location, Core core)
+        private async void CreatePopUpAsync(Vector3 location, Geology.Core.Objects.Core core)
         {
             if (m_createdPopUps.TryGetValue(GetCoreID(core), out WellCorePopUpHelper popUp))
             {
@@ -99,7 +99,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
         /// <param name="core">The core related to the well core popup.</param>
         /// <param name="popUpPosition">The positions of the popup under the project.</param>
         /// <param name="isParented">A boolean whether these popups are parented to the project collection of wellcorepopups or in a extra collection</param>
-        private async Task CreatePopUpGameObject(Core core, Vector3 popUpPosition, bool isParented)
+        private async Task CreatePopUpGameObject(Geology.Core.Objects.Core core, Vector3 popUpPosition, bool isParented)
         {
             string coreID = GetCoreID(core);
 
@@ -171,7 +171,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
                 //differ from the ID of the core. The cause of this is the fact, that the ID was created without
                 //registering the core in the a list of cores. Thus, it's necessary to take the CoreID as the ID
                 //if this part for the ID matches.
-                Core core = await wellCorePopUp.GetCore();
+                Geology.Core.Objects.Core core = await wellCorePopUp.GetCore();
 
                 if (wellCorePopUp.ID == "PopUp_" + core.WellBore.Name + "_" + core.Name + "_" + core.Md.ToString().RemoveLocalPreferences())
                 {
@@ -189,7 +189,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
                     if (!PhotonNetwork.IsMasterClient)
                         continue;
 
-                    Core popUpCore = await wellCorePopUp.GetCore();
+                    Geology.Core.Objects.Core popUpCore = await wellCorePopUp.GetCore();
                     await CreatePopUpGameObject(popUpCore, wellCorePopUp.PlacementPosition, wellCorePopUp.IsParented);
                 }
             }

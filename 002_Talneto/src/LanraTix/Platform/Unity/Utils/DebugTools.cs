@@ -27,7 +27,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 
 		public static ILogFilter Filter;
 
-		public static Application.LogCallback OnLog;
+		public static UnityEngine.Application.LogCallback OnLog;
 
 		/// <summary>
 		/// When only DebugTools messages are wanted, the Unity logger is switched on just for this

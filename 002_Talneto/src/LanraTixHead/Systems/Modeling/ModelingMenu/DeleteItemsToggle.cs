@@ -80,7 +80,7 @@ namespace Talneto.LanraTixHead.Systems.Modeling.ModelingMenu
                         }
 
                         if (x.TargetObject.TryGetComponent(out IViewModelConnection viewModelConnection)
-                            && viewModelConnection.ViewModel is Platform.Unity.Controllers.IItemViewModel itemViewModel)
+                            && viewModelConnection.ViewModel is LanraTix.Platform.Unity.Controllers.IItemViewModel itemViewModel)
                         {
                             return itemViewModel.Item.IsModelled;
                         }
@@ -106,14 +106,14 @@ namespace Talneto.LanraTixHead.Systems.Modeling.ModelingMenu
         /// DeleteAction takes priority over the item view model, matching the hover predicate
         /// order.
         /// </summary>
-        private void OnObjectClicked(Platform.Unity.Selection.HitEventData data)
+        private void OnObjectClicked(LanraTix.Platform.Unity.Selection.HitEventData data)
         {
             if (data.TargetObject.TryGetComponent(out DeleteAction deleteAction) && deleteAction.GetIsValid())
             {
                 deleteAction.OnClick();
             }
             else if (data.TargetObject.TryGetComponent(out IViewModelConnection viewModelConnection)
-                            && viewModelConnection.ViewModel is Platform.Unity.Controllers.IItemViewModel itemViewModel)
+                            && viewModelConnection.ViewModel is LanraTix.Platform.Unity.Controllers.IItemViewModel itemViewModel)
             {
                 if (itemViewModel.Item.IsModelled == true)
                 {

@@ -94,7 +94,7 @@ namespace Talneto.LanraTixHead.Systems.Modeling.ModelingMenu
         /// <summary>
         /// Hover highlights only wellbores not already picked, matching the click rule.
         /// </summary>
-        protected override bool IsObjectHoveredSuitable(Platform.Unity.Selection.HitEventData hitEventData)
+        protected override bool IsObjectHoveredSuitable(LanraTix.Platform.Unity.Selection.HitEventData hitEventData)
         {
             if (hitEventData.TargetSelectable != null
                 && hitEventData.TargetSelectable.IsViewModel == true

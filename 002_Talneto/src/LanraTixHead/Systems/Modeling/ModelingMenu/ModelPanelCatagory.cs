@@ -46,7 +46,7 @@ namespace Talneto.LanraTixHead.Systems.Modeling.ModelingMenu
 
         protected T m_selectedViewModel;
 
-        protected Platform.Unity.Services.IPointerService m_pointerService;
+        protected LanraTix.Platform.Unity.Services.IPointerService m_pointerService;
         protected ISelectHoverService m_selectHoverService;
         protected IConceptModelingService m_conceptModelingService;
         private ICommandBusWithSync m_commandBusWithSync;
@@ -74,7 +74,7 @@ namespace Talneto.LanraTixHead.Systems.Modeling.ModelingMenu
 
         [Inject]
         private void Construct(IProjectService projectService,
-            Platform.Unity.Services.IPointerService pointerService,
+            LanraTix.Platform.Unity.Services.IPointerService pointerService,
             IScalingService scalingService,
             ISelectHoverService selectHoverService,
             IConceptModelingService conceptModelingService,

@@ -11,7 +11,7 @@ using Talneto.LanraTixPlatform.Systems.MenuPanels.Teleportation;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Photon.Pun;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;
-using Talneto.LanraTix.Geology.Core.Utils;
+using static Talneto.LanraTix.Geology.Core.Utils;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using ApplicationType = Talneto.LanraTix.Platform.Unity.Services.Interfaces.ApplicationType;
 

@@ -20,7 +20,6 @@ using Talneto.LanraTix.Platform.Core.Services;
 using System.Linq;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using ProjectService = Talneto.LanraTixPlatform.Platform.Unity.Services.Services.ProjectService;
 using Talneto.LanraTix.Platform.Core.Cloud.Exceptions;
 
 namespace Talneto.LanraTix.Apps.GeologyApp.AR.Scripts

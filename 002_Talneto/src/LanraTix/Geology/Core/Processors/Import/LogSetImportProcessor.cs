@@ -5,7 +5,7 @@ using Talneto.LanraTix.Data.Domain;
 using Talneto.LanraTix.Platform.Core.Cloud.Processors;
 using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Core.Objects.Property;
+using static Talneto.LanraTix.Platform.Core.Objects.Property;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Geology.Core.Processors.Converters;
 using Talneto.LanraTix.Geology.Core.Objects.ColorSets;

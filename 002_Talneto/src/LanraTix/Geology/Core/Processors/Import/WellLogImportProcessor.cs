@@ -11,7 +11,7 @@ using Talneto.LanraTix.Platform.Core.Cloud.Processors;
 using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Objects.Accessors;
-using Talneto.LanraTix.Platform.Core.Objects.Property;
+using static Talneto.LanraTix.Platform.Core.Objects.Property;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Core.Tasking;
 

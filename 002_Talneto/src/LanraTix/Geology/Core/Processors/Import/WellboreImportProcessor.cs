@@ -12,7 +12,7 @@ using Talneto.LanraTix.Geology.Core.Services;
 using Talneto.LanraTix.Platform.Core.Cloud.Processors;
 using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Core.Objects.Property;
+using static Talneto.LanraTix.Platform.Core.Objects.Property;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import

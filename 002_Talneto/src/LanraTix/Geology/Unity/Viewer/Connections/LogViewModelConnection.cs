@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using Talneto.LanraTix.Client.Data.Repository.Models;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Geology.Core.Utils;
+using static Talneto.LanraTix.Geology.Core.Utils;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.ViewModels;
 using Talneto.LanraTix.Geology.Unity.Viewer.Updaters;

@@ -1,4 +1,4 @@
-using Talneto.LanraTix.Platform.Core.Cloud.Projects.RoomPresentation;
+using static Talneto.LanraTix.Platform.Core.Cloud.Projects.RoomPresentation;
 using Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service;
 using Talneto.LanraTix.Platform.Core.Services;
 using TMPro;

@@ -5,10 +5,10 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.ProjectPanels.Helpers
     using Core.Objects;
     using Core.Services;
     using Geology.Unity.Services.Interfaces;
-    using Platform.Unity.Controllers;
-    using Platform.Unity.Services.Interfaces;
-    using Platform.Unity.Settings;
-    using Platform.Unity.UIControl;
+    using Talneto.LanraTix.Platform.Unity.Controllers;
+    using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+    using Talneto.LanraTix.Platform.Unity.Settings;
+    using Talneto.LanraTix.Platform.Unity.UIControl;
     using UnityEngine;
     /// <summary>
     /// Binds a min/max range (x = min, y = max) for a property to a colour-scale slider, tints it
@@ -354,7 +354,7 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.ProjectPanels.Helpers
             if (PropertyRangeItemViewModelConnection.ItemViewModel is IPropertyItemViewModel propertyItemViewModel)
             {
                 var cmd =
-                    new Platform.Unity.Commands.CommandDtos.ItemPropertyUpdateFilterCommandDto
+                    new Talneto.LanraTix.Platform.Unity.Commands.CommandDtos.ItemPropertyUpdateFilterCommandDto
                     {
                         ItemDescriptor = new ItemDescriptor(propertyItemViewModel.Item)
                     };

@@ -3,10 +3,10 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.ProjectPanels.Helpers
     using System.Linq;
     using Core.Objects;
     using Core.Objects.Accessors;
-    using Core.Objects.Property;
+    using static Core.Objects.Property;
     using Geology.Unity.Viewer.ViewModels;
-    using Platform.Unity.Controllers;
-    using Platform.Unity.UIControl;
+    using Talneto.LanraTix.Platform.Unity.Controllers;
+    using Talneto.LanraTix.Platform.Unity.UIControl;
 
     /// <summary>
     /// Resolves which property drives the colour range for each supported view model type. Unknown

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
-using Talneto.LanraTix.Platform.Core.Cloud.Projects.RoomPresentation;
+using static Talneto.LanraTix.Platform.Core.Cloud.Projects.RoomPresentation;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
 
 namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service

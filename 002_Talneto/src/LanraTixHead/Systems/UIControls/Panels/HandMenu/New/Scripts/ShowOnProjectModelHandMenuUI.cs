@@ -1,5 +1,5 @@
 using Talneto.LanraTix.Platform.Core.Cloud;
-using Talneto.LanraTix.Platform.Core.Cloud.Projects.RoomPresentation;
+using static Talneto.LanraTix.Platform.Core.Cloud.Projects.RoomPresentation;
 using Talneto.LanraTixPlatform.Platform.Unity.MainMenu;
 using Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service;
 using Talneto.LanraTix.Platform.Unity.Services;
