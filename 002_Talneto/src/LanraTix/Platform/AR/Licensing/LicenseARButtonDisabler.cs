@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Talneto.LanraTix.Platform.Unity.Licensing;
 using Talneto.LanraTix.Platform.Unity.Settings;

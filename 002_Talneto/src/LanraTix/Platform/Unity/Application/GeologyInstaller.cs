@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Geology.Unity.Views;
 using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools;
 using Assets.Talneto.LanraTixPlatform.Geology.Unity.Services;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;

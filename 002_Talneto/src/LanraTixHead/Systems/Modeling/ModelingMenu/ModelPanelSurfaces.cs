@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Geology.Core.Services;
 using Talneto.LanraTix.Geology.Core.Enums;
 using Talneto.LanraTix.Geology.Core.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Pointer.Seismic;

@@ -21,7 +21,7 @@ namespace Talneto.LanraTix.Platform.AR.UIControl.Properties
         public GameObject Create(IDisplayService model, UiItemFactoryDto dto)
         {
             var go = Object.Instantiate(Resources.Load(@"Prefabs\UIControls\ARInspectorColorAsset")) as GameObject;
-            var inspectorItem = go.GetComponent<Platform.AR.Controls.ARInspectorColorItemConfigHelper>();
+            var inspectorItem = go.GetComponent<Talneto.LanraTix.Platform.AR.UiControls.ARInspectorColorItemConfigHelper>();
             
             var bus = ServiceContainer.Instance.GetService<ICommandBusWithSync>();
             var id = ServiceContainer.Instance.GetService<IIdService>();

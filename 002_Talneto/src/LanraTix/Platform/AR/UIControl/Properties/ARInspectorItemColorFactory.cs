@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Platform.AR.UiControls;
 using Talneto.LanraTix.Platform.AR.Controls;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Inspector;

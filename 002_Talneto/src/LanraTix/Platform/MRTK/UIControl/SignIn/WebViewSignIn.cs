@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Platform.Core.Cloud.Services;
 using System;
 using System.Collections.Specialized;
 using Talneto.LanraTix.Geology.Unity.Application;

@@ -1,3 +1,4 @@
+using Talneto.LanraTixHead.Systems.UIAura.Scripts;
 using DG.Tweening;
 using UnityEngine;
 

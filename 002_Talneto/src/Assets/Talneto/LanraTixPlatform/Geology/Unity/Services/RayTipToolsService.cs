@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Geology.Unity.Viewer;
 using System;
 
 using Talneto.LanraTix.Geology.Unity.Serialization;

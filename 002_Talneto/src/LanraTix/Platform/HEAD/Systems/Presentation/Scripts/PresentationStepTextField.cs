@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Platform.Unity.Presentation.Scripts;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service;
 using DG.Tweening;
