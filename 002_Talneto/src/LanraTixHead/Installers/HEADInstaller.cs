@@ -1,5 +1,4 @@
 using Talneto.LanraTixHead.Scripts.Controllers;
-using Talneto.LanraTix.Platform.Browser;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using Talneto.LanraTix.Platform.Unity.Services;

@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Platform.Api.Providers;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels.ConfigHelpers;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Core.Services;

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Talneto.LanraTix.Geology.Core.WellCores;
 using Talneto.LanraTix.Geology.Unity.Factories;
-using Talneto.LanraTix.Platform.Infrastructure.Extensions;
 using Talneto.LanraTix.Platform.Unity.Photon;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Serialization;

@@ -12,7 +12,6 @@ using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
-using Talneto.LanraTix.Platform.Common;
 using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Core.CommandSystem.Commands;

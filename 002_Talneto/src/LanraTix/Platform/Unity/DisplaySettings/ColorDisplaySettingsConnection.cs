@@ -1,6 +1,5 @@
 using Talneto.LanraTix.Data.Settings.Features;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Catalogs;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Unity.Serialization;
 using UnityEngine;

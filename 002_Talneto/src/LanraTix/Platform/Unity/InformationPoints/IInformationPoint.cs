@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Data.Serialization;
 
 using UnityEngine;
 

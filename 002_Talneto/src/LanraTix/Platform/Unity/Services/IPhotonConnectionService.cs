@@ -1,5 +1,3 @@
-using Talneto.LanraTix.Photon;
-using Talneto.LanraTix.Photon.Enums;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using ExitGames.Client.Photon;
 using System;

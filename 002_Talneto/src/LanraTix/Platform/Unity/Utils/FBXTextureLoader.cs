@@ -4,8 +4,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Talneto.LanraTix.Platform.Core;
-using Talneto.LanraTix.Unity.Extensions;
-using Talneto.LanraTix.Unity.Startup;
 using Paroxe.PDFRenderer;
 using Unity.Mathematics;
 using UnityEngine;

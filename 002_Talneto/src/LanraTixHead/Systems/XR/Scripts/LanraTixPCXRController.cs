@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Utils;
-using Talneto.LanraTix.Services;
 using Talneto.LanraTixHead.Systems.ControllerInput;
 using NaughtyAttributes;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Talneto.LanraTix.Geology.AR.Scripts;
-using Talneto.LanraTix.Platform.AdminConsoleSystem.Services.Telemetry;
 using UnityEngine.SceneManagement;
-using Talneto.LanraTix.Platform.MenuConfiguration;
 using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Geology.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Application;

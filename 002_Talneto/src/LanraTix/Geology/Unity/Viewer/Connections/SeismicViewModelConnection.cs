@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.Threading;
-using Talneto.LanraTix.Core.Services.Interfaces;
-using Talneto.LanraTix.Core.Services.Interfaces.Settings;
 using Talneto.LanraTix.Geology.Unity.Pointer.Seismic;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;

@@ -13,7 +13,6 @@ using Talneto.LanraTix.Platform.Unity.Helpers;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Utils;
-using Talneto.LanraTix.Platform.ViewModels;
 using DG.Tweening;
 using Zenject;
 using System;

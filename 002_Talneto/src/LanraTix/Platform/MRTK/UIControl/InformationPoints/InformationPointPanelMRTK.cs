@@ -3,7 +3,6 @@ using Talneto.LanraTix.Platform.Core.Geology.Tools.Jewel.WellCore;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.MRTK.UIControl.PopUpPanels.Textures;
-using Talneto.LanraTix.Platform.ARRooms.CorePlacement;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
