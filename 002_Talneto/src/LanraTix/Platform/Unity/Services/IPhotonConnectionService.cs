@@ -4,11 +4,7 @@ using System;
 
 namespace Talneto.LanraTix.Platform.Unity.Services
 {
-    public interface IPhotonConnectionService
-    {
-        PhotonConnectionAttempt CurrentConnectionAttempt { get; set; }
-        event Action OnAfterRejoin;
-    }
+    // The IPhotonConnectionService interface itself is in IPhotonConnectionService.2.cs.
 
     /// <summary>
     /// Carries one connection attempt. Once finished it stays finished; an interrupt also cancels
