@@ -76,7 +76,7 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
             // windows offer free rotation where flat windows offer horizontal.
             if (m_rotationModeHandler.Window.Is3D)
             {
-                if (RotationMode == WindowRotationMode.Free)
+                if (RotationMode == WindowRotationMode.FreeRotate)
                 {
                     Tooltip.Text = SetFreeRotateText;
                     VerticalIcon.SetActive(true);
@@ -89,7 +89,7 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
             }
             else
             {
-                if (RotationMode == WindowRotationMode.Free)
+                if (RotationMode == WindowRotationMode.FreeRotate)
                 {
                     Tooltip.Text = SetHorizontalText;
                     VerticalIcon.SetActive(true);

@@ -30,7 +30,7 @@ namespace Talneto.LanraTixHead.Systems.Loading
 
         private void Awake()
         {
-            if (m_applicationType == ApplicationType.HoloLens2)
+            if (m_applicationType == ApplicationType.HOLOLENS)
             {
                 // Registered as method groups, so the removal in OnDestroy matches the same
                 // delegates.
@@ -49,7 +49,7 @@ namespace Talneto.LanraTixHead.Systems.Loading
         private void OnDestroy()
         {
             // Same check as in Awake, so only tasks that were registered get removed.
-            if (m_applicationType == ApplicationType.HoloLens2)
+            if (m_applicationType == ApplicationType.HOLOLENS)
             {
                 m_projectLoadingService.RemovePreloadTask(m_blackFadeService.FadeOut);
                 m_projectLoadingService.RemoveOnBeforeEndLoadTask(FadeIn);

@@ -29,6 +29,7 @@ namespace Talneto.LanraTixPlatform.Systems.AIIntegration
     public enum AssistantType
     {
         General,
-        LanraTix
+        LanraTix,
+        ChatCompletion
     }
 }

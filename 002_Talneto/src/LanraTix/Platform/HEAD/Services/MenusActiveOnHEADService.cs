@@ -101,7 +101,7 @@ namespace Talneto.LanraTix.Platform.HEAD.Services
         /// Only LEADER and NONE may see menus, so other roles never get them back through Activate.
         /// </summary>
         public bool IsVisibleBasedOnPresentationRole() =>
-            m_presentationService.SelectedPresentationRole == PresentationRole.LEADER ||
+            m_presentationService.SelectedPresentationRole == PresentationRole.CREATOR ||
             m_presentationService.SelectedPresentationRole == PresentationRole.NONE;
 
         private void Activate()

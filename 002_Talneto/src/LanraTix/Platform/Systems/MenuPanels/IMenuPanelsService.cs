@@ -54,6 +54,7 @@ namespace Talneto.LanraTix.Platform.Systems.MenuPanels
     /// </summary>
     public enum MenuPanelState
     {
+        Default,
         Closed,
         Open,
         NotAvailable

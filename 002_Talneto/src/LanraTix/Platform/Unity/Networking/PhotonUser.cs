@@ -184,7 +184,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
         /// </summary>
         private void LoadingChanged(ProgressType progressType)
         {
-            var isLoading = progressType != ProgressType.Done;
+            var isLoading = progressType != ProgressType.NONE;
 
             MuteAvatar(isLoading);
 

@@ -7,6 +7,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 	{
 		LOCAL,
 		SKETCH,
-		CLOUD
+		CLOUD,
+		LOCAL_PRESENTATION
 	}
 }

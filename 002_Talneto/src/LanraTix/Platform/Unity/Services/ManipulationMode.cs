@@ -8,6 +8,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 		None,
 		Translating,
 		Rotating,
-		Scaling
+		Scaling,
+		Player
 	}
 }

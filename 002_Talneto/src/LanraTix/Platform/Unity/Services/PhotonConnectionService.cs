@@ -149,7 +149,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             var joinOrCreate = await JoinOrCreateRoom(attempt, roomName, roomOptions, lobby, users);
             var state = joinOrCreate
                 ? DescriptiveConnectionState.RoomJoined
-                : DescriptiveConnectionState.RoomCreationFailed;
+                : DescriptiveConnectionState.Fail;
             
             SetAttemptState(attempt, state);
             FinishAttempt(attempt, joinOrCreate);

@@ -159,7 +159,7 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.UI
                 Url = inputURL.Text,
             });
 
-            if (connectionResult == ConnectResult.ValidVersion)
+            if (connectionResult == ConnectResult.Success)
             {
                 m_userServers.StoreServer(new UserDefinedServer
                 {

@@ -154,7 +154,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Room
             }
 
             // default resources' textures
-            if (item.ContentSource == ContentSource.Resources)
+            if (item.ContentSource == ContentSource.FromResources)
             {
                 texture = (Texture2D)Resources.Load(item.DownloadModel.Url);
             }
@@ -232,7 +232,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Room
                 pdfViewer.LoadDocumentFromFile(path);
             }
 
-            if (item.ContentSource == ContentSource.Resources)
+            if (item.ContentSource == ContentSource.FromResources)
             {
                 // A resources URL must have exactly a folder and a file name split by the platform
                 // directory separator; with no separator, split[1] is out of range.

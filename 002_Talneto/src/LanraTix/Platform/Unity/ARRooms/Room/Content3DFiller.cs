@@ -118,7 +118,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Room
             }
 
             // default resources' 3d model
-            if (item.ContentSource == ContentSource.Resources)
+            if (item.ContentSource == ContentSource.FromResources)
             {
                 var model = GameObject.Instantiate((GameObject)Resources.Load(item.DownloadModel.Url));
                 // Cameras inside a bundled model are disabled so they do not render alongside the

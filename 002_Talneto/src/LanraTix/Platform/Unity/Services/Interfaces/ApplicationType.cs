@@ -9,6 +9,9 @@ namespace Talneto.LanraTix.Platform.Unity.Services.Interfaces
 		OCULUS,
 		PCVR,
 		ARFOUNDATION,
-		PCIGLOO
+		PCIGLOO,
+		FLATSCREEN,
+		MOBILE_IGLOO,
+		ALL
 	}
 }

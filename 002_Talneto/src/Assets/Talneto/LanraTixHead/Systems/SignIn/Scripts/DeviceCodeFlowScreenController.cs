@@ -62,7 +62,7 @@ namespace Assets.Talneto.LanraTixHead.Systems.SignIn.Scripts
             var connectionResult = await m_lanraTixCloudService.ConnectToLanraTix(server);
 
             // A later TryStartLogin cancels this token, which stops a stale attempt here.
-            if (connectionResult != ConnectionResult.Succeeded || token.IsCancellationRequested)
+            if (connectionResult != ConnectResult.Success || token.IsCancellationRequested)
                 return;
 
             m_codeSource = new TaskCompletionSource<string>();
@@ -73,7 +73,7 @@ namespace Assets.Talneto.LanraTixHead.Systems.SignIn.Scripts
             if (token.IsCancellationRequested)
                 return;
 
-            if (signInResult == SignInResult.Succeeded)
+            if (signInResult == SignInResult.Success)
             {
                 NewAccountSelected();
             }

@@ -74,7 +74,7 @@ namespace Assets.Talneto.LanraTixHead.Systems.SignIn.Scripts
             var connectionResult = await m_lanraTixCloudService.ConnectToLanraTix(server);
 
             // Stops quietly if the connection failed or a newer attempt replaced this one.
-            if (connectionResult != ConnectionResult.Succeeded || token.IsCancellationRequested)
+            if (connectionResult != ConnectResult.Success || token.IsCancellationRequested)
                 return;
 
             m_codeSource = new TaskCompletionSource<string>();
@@ -84,7 +84,7 @@ namespace Assets.Talneto.LanraTixHead.Systems.SignIn.Scripts
             if (token.IsCancellationRequested)
                 return;
 
-            if (signInResult == SignInResult.Succeeded)
+            if (signInResult == SignInResult.Success)
             {
                 // The callback runs before the page hides, so its work starts while the page is
                 // still showing.

@@ -86,7 +86,7 @@ namespace Assets.Talneto.LanraTixPlatform.Platform.Unity.Services
         /// </summary>
         private void LoginAttempted(SignInResult result)
         {
-            if (result == SignInResult.Successful || result == SignInResult.InvalidPincodeLastTry)
+            if (result == SignInResult.Success || result == SignInResult.InvalidPincodeLastTry)
                 ClearSession();
         }
     }

@@ -55,7 +55,7 @@ namespace Talneto.LanraTix.Platform.HEAD.Systems.Presentation.Scripts
 
         private void ChangePresentationState(bool state)
         {
-            var newRole = state ? PresentationRole.PRESENT : PresentationRole.NONE;
+            var newRole = state ? PresentationRole.CREATOR : PresentationRole.NONE;
             m_presentationService.SelectedPresentationRole = newRole;
         }
     }
