@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Platform.Unity.ARRooms.Networking;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using UnityEngine;
 using Zenject;

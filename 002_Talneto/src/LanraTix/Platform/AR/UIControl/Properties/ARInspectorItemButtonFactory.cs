@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Platform.Unity.Inspector;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels.Helpers;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Factories;
