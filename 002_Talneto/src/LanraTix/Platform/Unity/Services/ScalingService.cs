@@ -388,7 +388,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
         /// </summary>
         public double LT(double xMin, double xMax, double pMin, double pMax, double pValue, bool isLogarithmic)
         {
-            if (pValue == Constants.Values.UndefinedDouble)
+            if (pValue == Values.UndefinedDouble)
                 return 0.0;
             if (isLogarithmic)
             {

@@ -1,0 +1,6 @@
+namespace Talneto.LanraTix.Geology.Core.Objects.Interfaces
+{
+    public interface IBoundary : ISurface
+    {
+    }
+}
