@@ -2,6 +2,7 @@ using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.DisplaySettings;
 using Talneto.LanraTix.Platform.Unity.Inspector;
 using Talneto.LanraTix.Platform.Unity.UIControl;
+using GeologyDisplaySettings = Talneto.LanraTix.Geology.Unity.Services.Interfaces.IDisplayService;
 
 namespace Talneto.LanraTix.Geology.Unity.Application
 {
