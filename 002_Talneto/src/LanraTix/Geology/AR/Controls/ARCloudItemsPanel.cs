@@ -135,7 +135,7 @@ namespace Talneto.LanraTix.Geology.AR.Controls
             if (cloudItemList == null)
             {
                 NoCloudItemsFoundText.gameObject.SetActive(true);
-                if (ServiceContainer.Instance.GetService<IProjectService>().ImportType == HoloProjectImportType.DEMO)
+                if (ServiceContainer.Instance.GetService<IProjectService>().ImportType == Platform.Unity.Services.IMPORTTYPE.LOCAL)
                     NoCloudItemsFoundText.text = "This is a demo, there are no cloud files available.";
                 else
                     NoCloudItemsFoundText.text = "No suitable items found on project timeline.";

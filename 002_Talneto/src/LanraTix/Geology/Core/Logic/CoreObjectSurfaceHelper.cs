@@ -200,7 +200,7 @@ namespace Talneto.LanraTix.Geology.Core.Logic
 			}
 
 
-			if (Image.Format == WellCoreImageFormat.Slab)
+			if (Image.Format == WellCoreImageFormat.Image2D)
 			{
 				float _angle = m_Settings.SlabFullAngleRotation;
 

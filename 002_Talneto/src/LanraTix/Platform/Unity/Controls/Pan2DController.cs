@@ -1,4 +1,5 @@
 using Talneto.LanraTix.Geology.AR.Sketch;
+using Talneto.LanraTix.Geology.Core.Sketch;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Platform.Unity.Controls
@@ -20,7 +21,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controls
     
         void Update()
         {
-            if (m_sketchManager.SketchMode != DrawingMode.None) return;
+            if (m_sketchManager.SketchMode != SKETCHMODE.NONE) return;
             if (Input.touchCount == 0)
                 return;
     

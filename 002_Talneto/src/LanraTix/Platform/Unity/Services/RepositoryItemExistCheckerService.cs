@@ -60,7 +60,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 		{
 			bool exists = false;
 			
-			if (m_projectService.ImportType == ProjectImportType.Local)
+			if (m_projectService.ImportType == IMPORTTYPE.LOCAL)
 			{
 				// The wait result is ignored, so a timeout still reads whatever item view models
 				// are loaded so far.

@@ -116,7 +116,7 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.ContentPoint
                     // zero and the cross fallbacks also return zero.
                     Vector3 normal = Vector3.zero;
 
-                    if (m_wellCoreItemBehaviour.CoreSurfaceHelper.Image.Format == WellCoreImageFormat.Image)
+                    if (m_wellCoreItemBehaviour.CoreSurfaceHelper.Image.Format == WellCoreImageFormat.Image2D)
                     {
                         normal = m_informationPointBehaviour.Parent.transform.up;
                     }
@@ -141,7 +141,7 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.ContentPoint
                 else if (m_wellCoreTextureHelper != null) {
                     Vector3 normal = Vector3.zero;
 
-                    if (m_wellCoreTextureHelper.WellCoreImage.Format == WellCoreImageFormat.Image)
+                    if (m_wellCoreTextureHelper.WellCoreImage.Format == WellCoreImageFormat.Image2D)
                     {
                         // Flat images face along the negative forward axis of the texture object.
                         normal = -m_wellCoreTextureHelper.TextureGO.transform.forward;

@@ -72,7 +72,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem
 
             // AR mobile builds and projects imported from a folder use the Unity player; every
             // other case uses the AVPro one.
-            bool useUnityPlayer = m_applicationType == ApplicationType.ARMobile ||  m_projectService.ImportType == ProjectImportType.FromFolder;
+            bool useUnityPlayer = m_applicationType == ApplicationType.ARMobile ||  m_projectService.ImportType == IMPORTTYPE.LOCAL;
             // The assignment inside the argument sets m_activeController before
             // EnableVideoController runs, so both hold the same controller.
             EnableVideoController( m_activeController = useUnityPlayer ? m_unityVideoPlayer : m_avproVideoPlayer);

@@ -1,4 +1,5 @@
 using Talneto.LanraTix.Geology.AR.Sketch;
+using Talneto.LanraTix.Geology.Core.Sketch;
 using UnityEngine;
 
 namespace Assets.Talneto.LanraTix.Platform.Unity.Controls
@@ -23,7 +24,7 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.Controls
         void Update ()
         {
             // Pinch zoom is only active in selection mode so it does not clash with drawing.
-            if (m_sketchManager.SketchMode != SketchMode.Selection)
+            if (m_sketchManager.SketchMode != SKETCHMODE.NONE)
                 return;
 
             // Zoom Camera

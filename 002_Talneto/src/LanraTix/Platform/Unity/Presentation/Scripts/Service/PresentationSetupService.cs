@@ -73,7 +73,7 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service
                 // Without a cloud presentation, only a local presentation import with at least one
                 // step counts as published; the feature flags are never consulted.
                 if (m_selectedPresentation == null)
-                    return m_projectService.ImportType == IMPORTTYPE.LOCAL_PRESENTATION && IsPresentationRoom;
+                    return m_projectService.ImportType == IMPORTTYPE.LOCAL && IsPresentationRoom;
 
                 // A cloud presentation counts as published only while its Published feature flag
                 // is set.

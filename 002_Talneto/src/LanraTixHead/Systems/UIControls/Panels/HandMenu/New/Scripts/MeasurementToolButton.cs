@@ -28,16 +28,16 @@ namespace Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts
 
         private void OnDisplayToolChanged(object sender, DisplayToolEventArgs e)
         {
-            // Any other display tool, including Default, shows this button as off.
+            // Any other display tool, including None, shows this button as off.
             m_toggleButtonHelper.SetToggle(e.DisplayTool == DisplayTool.Measure);
         }
 
         protected override void OnToggleClick()
         {
-            // Clicking while Measure is active returns the tool to Default; from any other tool it
+            // Clicking while Measure is active returns the tool to None; from any other tool it
             // switches to Measure.
             m_rayTipService.Tool = m_rayTipService.Tool == DisplayTool.Measure
-                ? DisplayTool.Default
+                ? DisplayTool.None
                 : DisplayTool.Measure;
         }
     }
