@@ -10,6 +10,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace CloudServer
@@ -65,7 +66,12 @@ namespace CloudServer
                     context.Response.StatusCode = 401;
                     return;
                 }
-                await next();
+                try { await next(); }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine($"{context.Request.Method} {context.Request.Path}: {e}");
+                    if (!context.Response.HasStarted) context.Response.StatusCode = 500;
+                }
             });
             Identity.Map(m_app);
             Accounts.Map(m_app);
@@ -79,6 +85,9 @@ namespace CloudServer
         }
 
         public Task StopAsync() => m_app.StopAsync();
+
+        /// <summary>Until Ctrl+C or SIGTERM stops the server.</summary>
+        public Task WaitForShutdownAsync() => m_app.WaitForShutdownAsync();
 
         private static bool NeedsToken(PathString path) =>
             path.StartsWithSegments("/hubs") || path.StartsWithSegments("/api") &&

@@ -49,9 +49,9 @@ namespace CloudServer
             return record;
         }
 
-        /// <summary>The content type sent with a body, else one guessed from the file name.</summary>
+        /// <summary>The content type sent with a body, else (or for a form type, which a file body is not) one guessed from the file name.</summary>
         public static string TypeOf(string sent, string fileName) =>
-            !string.IsNullOrWhiteSpace(sent) ? sent : Types.TryGetContentType(fileName ?? "", out var t) ? t : "application/octet-stream";
+            !string.IsNullOrWhiteSpace(sent) && !sent.StartsWith("application/x-www-form-urlencoded") ? sent : Types.TryGetContentType(fileName ?? "", out var t) ? t : "application/octet-stream";
 
         public static async Task<List<(string name, string type, byte[] data)>> Files(HttpRequest r)
         {

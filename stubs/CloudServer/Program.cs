@@ -4,7 +4,7 @@
 // --urls: where to listen (default http://127.0.0.1:5080). --user: the one user's e-mail (default demo@example.com);
 // --name: the user's display name. --data: keep what clients send in this folder (default: in memory).
 // --login-flow: the sign-in the config asks headsets for (default Code, the browser flow). --auto-approve: device codes
-// need no visit to /device. --token-lifetime: seconds an access token lives (default 3600). Runs until Ctrl+C.
+// need no visit to /device. --token-lifetime: seconds an access token lives (default 3600). Runs until Ctrl+C or SIGTERM.
 using System;
 using System.Threading.Tasks;
 
@@ -29,11 +29,7 @@ namespace CloudServer
             server.Identity.TokenLifetime = int.Parse(Arg("--token-lifetime", "3600"));
             await server.StartAsync(url);
             Console.WriteLine($"cloud stand-in on {server.Url} for {server.UserEmail}; sign in at {server.Url}/.well-known/openid-configuration");
-            var stop = new TaskCompletionSource();
-            Console.CancelKeyPress += (_, e) => { e.Cancel = true; stop.TrySetResult(); };
-            AppDomain.CurrentDomain.ProcessExit += (_, _) => stop.TrySetResult();
-            await stop.Task;
-            await server.StopAsync();
+            await server.WaitForShutdownAsync();
         }
     }
 }

@@ -171,7 +171,7 @@ namespace CloudServer
         /// <summary>A step from what was sent over the stored one (a new id when it has none).</summary>
         private static JsonObject Step(JsonObject sent, JsonObject old, int? index = null)
         {
-            var step = Http.Merge(old ?? new JsonObject { ["Id"] = Http.NewId(), ["Title"] = "", ["Description"] = "", ["IsChapter"] = false }, sent, "Index");
+            var step = Http.Merge((JsonObject)old?.DeepClone() ?? new JsonObject { ["Id"] = Http.NewId(), ["Title"] = "", ["Description"] = "", ["IsChapter"] = false }, sent, "Index");
             if (string.IsNullOrEmpty((string)step["Id"])) step["Id"] = Http.NewId();
             if (index != null) step["Index"] = index;
             return step;
