@@ -8,6 +8,7 @@ namespace Unity.Mathematics
     {
         public float x, y;
         public float2(float x, float y) { this.x = x; this.y = y; }
+        public float2(double2 v) { x = (float)v.x; y = (float)v.y; }
         public float2(float v) { x = v; y = v; }
         public static readonly float2 zero = default;
         public float this[int i]

@@ -8,6 +8,7 @@ namespace Unity.Mathematics
     {
         public float x, y, z;
         public float3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public float3(double3 v) { x = (float)v.x; y = (float)v.y; z = (float)v.z; }
         public float3(float v) { x = v; y = v; z = v; }
         public static readonly float3 zero = default;
         public float this[int i]

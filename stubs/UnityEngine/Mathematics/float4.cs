@@ -8,6 +8,7 @@ namespace Unity.Mathematics
     {
         public float x, y, z, w;
         public float4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public float4(double4 v) { x = (float)v.x; y = (float)v.y; z = (float)v.z; w = (float)v.w; }
         public float4(float v) { x = v; y = v; z = v; w = v; }
         public static readonly float4 zero = default;
         public float this[int i]

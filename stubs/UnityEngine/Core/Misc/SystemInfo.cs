@@ -3,14 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
-
     public static class SystemInfo
     {
         public const string unsupportedIdentifier = "n/a";
         public static string deviceName => Environment.MachineName;
         public static string deviceModel => "PC";
-        public static DeviceType deviceType => DeviceType.Desktop;
         public static string deviceUniqueIdentifier { get; set; } = Environment.MachineName.GetHashCode().ToString("x8");
         public static string operatingSystem => Environment.OSVersion.ToString();
         public static int processorCount => Environment.ProcessorCount;

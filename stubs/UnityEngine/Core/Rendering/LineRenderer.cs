@@ -32,5 +32,15 @@ namespace UnityEngine
         public void SetPositions(Vector3[] positions) { if (positions.Length > m_Positions.Length) positionCount = positions.Length; Array.Copy(positions, m_Positions, positions.Length); }
         public int GetPositions(Vector3[] positions) { var n = Math.Min(positions.Length, m_Positions.Length); Array.Copy(m_Positions, positions, n); return n; }
         public void Simplify(float tolerance) { }
+        public void BakeMesh(Mesh mesh, bool useTransform = false) => BakeMesh(mesh, Camera.main, useTransform);
+        public void BakeMesh(Mesh mesh, Camera camera, bool useTransform = false)
+        {
+            // Unity bakes the camera-facing ribbon; the stand-in keeps the points as a line strip.
+            mesh.Clear();
+            mesh.vertices = useTransform && useWorldSpace ? System.Array.ConvertAll(m_Positions, p => transform.InverseTransformPoint(p)) : m_Positions;
+            var idx = new int[m_Positions.Length];
+            for (int i = 0; i < idx.Length; i++) idx[i] = i;
+            mesh.SetIndices(idx, MeshTopology.LineStrip, 0);
+        }
     }
 }

@@ -27,6 +27,7 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
         public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
         public string[] shaderKeywords { get => m_Keywords.ToArray(); set => m_Keywords = new HashSet<string>(value ?? new string[0]); }
+        public LocalKeyword[] enabledKeywords { get => m_Keywords.Select(k => new LocalKeyword(shader, k)).ToArray(); set => m_Keywords = new HashSet<string>((value ?? new LocalKeyword[0]).Select(k => k.name)); }
         public bool enableInstancing { get; set; }
         public bool doubleSidedGI { get; set; }
         public int passCount => 1;

@@ -61,6 +61,7 @@ namespace UnityEngine
         public void SetUVs(int channel, List<Vector2> uvs) => SetUVs(channel, uvs?.ToArray());
         public void SetUVs(int channel, List<Vector3> uvs) { m_UVs[channel].Clear(); if (uvs != null) m_UVs[channel].AddRange(uvs.Select(u => (Vector4)u)); }
         public void SetUVs(int channel, Vector3[] uvs) { m_UVs[channel].Clear(); if (uvs != null) m_UVs[channel].AddRange(uvs.Select(u => (Vector4)u)); }
+        public void SetUVs(int channel, Vector4[] uvs) { m_UVs[channel].Clear(); if (uvs != null) m_UVs[channel].AddRange(uvs); }
         public void SetUVs(int channel, List<Vector4> uvs) { m_UVs[channel].Clear(); if (uvs != null) m_UVs[channel].AddRange(uvs); }
         public void GetUVs(int channel, List<Vector2> uvs) { uvs.Clear(); uvs.AddRange(GetUV2(channel)); }
         public void GetUVs(int channel, List<Vector3> uvs) { uvs.Clear(); uvs.AddRange(m_UVs[channel].Select(v => (Vector3)v)); }

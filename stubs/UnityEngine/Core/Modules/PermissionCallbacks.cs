@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.Android.PermissionCallbacks (Unity engine): the answers to a permission request.
+using System;
+
+namespace UnityEngine.Android
+{
+    public class PermissionCallbacks
+    {
+        public event Action<string> PermissionGranted;
+        public event Action<string> PermissionDenied;
+        public event Action<string> PermissionDeniedAndDontAskAgain;
+        internal void Deny(string permission) => PermissionDenied?.Invoke(permission);
+    }
+}
