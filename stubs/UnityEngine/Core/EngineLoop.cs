@@ -33,7 +33,6 @@ namespace UnityEngine
         /// <summary>Runs frames until Application.Quit() is called or maxFrames (when above 0) frames ran; returns the frames run.</summary>
         public static int Run(int maxFrames = 0)
         {
-            Application.s_QuitRequested = false;
             var clock = System.Diagnostics.Stopwatch.StartNew();
             int frames = 0;
             while (!Application.s_QuitRequested && (maxFrames <= 0 || frames < maxFrames))
@@ -90,11 +89,12 @@ namespace UnityEngine
             ProcessDestroys();
         }
 
-        /// <summary>Destroys every object at once and clears timers, coroutines and time: a fresh engine for the next test.</summary>
+        /// <summary>Destroys every object but the registered assets at once and clears timers, coroutines, time, scenes and
+        /// a quit request: a fresh engine for the next test. Registered scene builders and resources stay.</summary>
         public static void Reset()
         {
-            foreach (var go in GameObject.s_All.ToArray()) if (go.transform.parent is null) go.DestroyNow();
-            foreach (var so in ScriptableObject.s_All.ToArray()) so.DestroyNow();
+            foreach (var go in GameObject.s_All.ToArray()) if (go.transform.parent is null && go != Resources.s_Holder) go.DestroyNow();
+            foreach (var so in ScriptableObject.s_All.ToArray()) if (!Resources.Holds(so)) so.DestroyNow();
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Delayed.Clear(); s_DestroyQueue.Clear();
             Time.frameCount = 0; Time.timeAsDouble = Time.unscaledTimeAsDouble = Time.fixedTimeAsDouble = 0; Time.timeScale = 1f;
             s_FixedAccumulator = 0;

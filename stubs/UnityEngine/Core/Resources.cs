@@ -12,6 +12,8 @@ namespace UnityEngine
         private static GameObject s_HolderGo;
         internal static GameObject s_Holder => s_HolderGo;
 
+        internal static bool Holds(Object o) => s_Assets.Values.Any(l => l.Contains(o));
+
         private static string Key(string path) => path.Replace('\\', '/').Trim('/');
 
         /// <summary>For the start program: registers an asset under a Resources path (without extension).</summary>

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Canvas (Unity engine): draws nothing; holds its render settings. A screen-space root canvas'
-// RectTransform has the screen's size.
+// RectTransform has the screen's size; an overlay one is centred on the screen.
 namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -22,5 +22,8 @@ namespace UnityEngine
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
         public Canvas rootCanvas { get { var c = this; for (var t = transform.parent; t != null; t = t.parent) { var p = t.GetComponent<Canvas>(); if (p != null) c = p; } return c; } }
         public static void ForceUpdateCanvases() { }
+
+        // A screen-space overlay root canvas sits at the screen's centre, so world units are screen pixels.
+        private void OnEnable() { if (renderMode == RenderMode.ScreenSpaceOverlay && transform.parent == null) transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }
     }
 }

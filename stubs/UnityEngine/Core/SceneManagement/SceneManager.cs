@@ -28,9 +28,10 @@ namespace UnityEngine.SceneManagement
 
         internal static void ResetScenes()
         {
+            var ddol = Data(s_DontDestroy.m_Handle);
             s_Scenes.Clear(); s_Loaded.Clear(); s_Pending.Clear();
-            s_DontDestroy = NewScene("DontDestroyOnLoad", -1);
-            s_Loaded.Remove(s_DontDestroy.m_Handle);
+            if (ddol != null) s_Scenes[s_DontDestroy.m_Handle] = ddol;
+            else { s_DontDestroy = NewScene("DontDestroyOnLoad", -1); s_Loaded.Remove(s_DontDestroy.m_Handle); }
             s_Active = NewScene("", -1).m_Handle;
         }
 
