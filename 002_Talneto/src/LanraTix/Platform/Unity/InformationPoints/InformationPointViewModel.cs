@@ -10,11 +10,9 @@ using Talneto.LanraTix.Platform.Unity.Commands.CommandDtos;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
-using Talneto.LanraTix.Platform.Unity.Helpers.AssetLoadingHelper;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Platform.Unity.UserInterface.Pin;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Platform.Unity.ViewModelAdmin;
 using UnityEngine;
@@ -27,7 +25,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
     /// owner and referenced file contents when reconciled with its item.
     /// </summary>
     [Serializable]
-    public class InformationPointViewModel : ItemViewModel<Core.ObjectModel.Configuration.InformationPoint>
+    public class InformationPointViewModel : ItemViewModel<InformationPoint>
     {
         protected override Visibility DefaultVisibility => m_visibility.InfoPoint;
 
@@ -49,7 +47,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
         /// </summary>
         public RangeEnabledObservableCollection<string> FileContent = new RangeEnabledObservableCollection<string>();
         
-        public InformationPointViewModel(Core.ObjectModel.Configuration.InformationPoint item,
+        public InformationPointViewModel(InformationPoint item,
             IScalingService scalingService,
             IDisplayService displayService,
             IProjectService projectService,

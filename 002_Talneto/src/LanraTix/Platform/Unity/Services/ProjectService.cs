@@ -9,7 +9,6 @@ using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Unity.Controllers.Admin;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
@@ -97,9 +96,9 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             if (SelectedProject == null)
                 return IMPORTTYPE.LOCAL;
 
-            // Unknown project types are treated as cloud imports. Any type not matched here falls
+            // Cloud projects and cloud demos are cloud imports. Any type not matched here falls
             // back to LOCAL.
-            if (SelectedProject.ProjectType == ProjectType.CloudDemo || SelectedProject.ProjectType == ProjectType.Unknown)
+            if (SelectedProject.ProjectType == ProjectType.CloudDemo || SelectedProject.ProjectType == ProjectType.CloudProject)
                 return IMPORTTYPE.CLOUD;
 
             if (SelectedProject.ProjectType == ProjectType.Sketch)

@@ -16,7 +16,6 @@ using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Services.Shading;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Unity.Collections;
 using UnityEngine;
@@ -235,7 +234,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
             
             if (log.IsDiscrete)
             {
-                var mapper = new DiscretePropertyColorsetMapper();
+                var mapper = new Platform.Core.PropertyTemplates.DiscretePropertyColorsetMapper();
                 // Discrete values become class indexes, so the colour range is 0 to Classes.Count
                 // - 1 and the radius stays fixed.
                 dataValues = mapper.GetIndexedDiscreteValues(log, dataValues);
