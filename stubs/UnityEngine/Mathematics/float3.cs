@@ -37,6 +37,14 @@ namespace Unity.Mathematics
         public static float3 operator -(float3 a) => new float3(-a.x, -a.y, -a.z);
         public static bool operator ==(float3 a, float3 b) => a.Equals(b);
         public static bool operator !=(float3 a, float3 b) => !a.Equals(b);
+        public static bool3 operator <(float3 a, float3 b) => new bool3(a.x < b.x, a.y < b.y, a.z < b.z);
+        public static bool3 operator <(float3 a, float b) => new bool3(a.x < b, a.y < b, a.z < b);
+        public static bool3 operator >(float3 a, float3 b) => new bool3(a.x > b.x, a.y > b.y, a.z > b.z);
+        public static bool3 operator >(float3 a, float b) => new bool3(a.x > b, a.y > b, a.z > b);
+        public static bool3 operator <=(float3 a, float3 b) => new bool3(a.x <= b.x, a.y <= b.y, a.z <= b.z);
+        public static bool3 operator <=(float3 a, float b) => new bool3(a.x <= b, a.y <= b, a.z <= b);
+        public static bool3 operator >=(float3 a, float3 b) => new bool3(a.x >= b.x, a.y >= b.y, a.z >= b.z);
+        public static bool3 operator >=(float3 a, float b) => new bool3(a.x >= b, a.y >= b, a.z >= b);
         public static implicit operator float3(float v) => new float3(v);
         public static implicit operator double3(float3 v) => new double3(v.x, v.y, v.z);
         public static explicit operator int3(float3 v) => new int3((int)v.x, (int)v.y, (int)v.z);

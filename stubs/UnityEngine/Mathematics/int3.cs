@@ -33,6 +33,14 @@ namespace Unity.Mathematics
         public static int3 operator -(int3 a) => new int3(-a.x, -a.y, -a.z);
         public static bool operator ==(int3 a, int3 b) => a.Equals(b);
         public static bool operator !=(int3 a, int3 b) => !a.Equals(b);
+        public static bool3 operator <(int3 a, int3 b) => new bool3(a.x < b.x, a.y < b.y, a.z < b.z);
+        public static bool3 operator <(int3 a, int b) => new bool3(a.x < b, a.y < b, a.z < b);
+        public static bool3 operator >(int3 a, int3 b) => new bool3(a.x > b.x, a.y > b.y, a.z > b.z);
+        public static bool3 operator >(int3 a, int b) => new bool3(a.x > b, a.y > b, a.z > b);
+        public static bool3 operator <=(int3 a, int3 b) => new bool3(a.x <= b.x, a.y <= b.y, a.z <= b.z);
+        public static bool3 operator <=(int3 a, int b) => new bool3(a.x <= b, a.y <= b, a.z <= b);
+        public static bool3 operator >=(int3 a, int3 b) => new bool3(a.x >= b.x, a.y >= b.y, a.z >= b.z);
+        public static bool3 operator >=(int3 a, int b) => new bool3(a.x >= b, a.y >= b, a.z >= b);
         public static implicit operator int3(int v) => new int3(v);
         public static implicit operator float3(int3 v) => new float3(v.x, v.y, v.z);
         public static implicit operator double3(int3 v) => new double3(v.x, v.y, v.z);

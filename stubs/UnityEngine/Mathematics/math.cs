@@ -30,6 +30,11 @@ namespace Unity.Mathematics
         public static float3 mul(quaternion q, float3 v) => (UnityEngine.Quaternion)q * (UnityEngine.Vector3)v;
         public static float radians(float degrees) => degrees * (PI / 180f);
         public static float degrees(float radians) => radians * (180f / PI);
+        public static bool any(bool3 x) => x.x || x.y || x.z;
+        public static bool all(bool3 x) => x.x && x.y && x.z;
+        public static bool3 isnan(float3 x) => new bool3(float.IsNaN(x.x), float.IsNaN(x.y), float.IsNaN(x.z));
+        public static float3 round(float3 x) => new float3(round(x.x), round(x.y), round(x.z));
+        public static float saturate(float x) => clamp(x, 0f, 1f);
         public static float sqrt(float x) => (float)Math.Sqrt(x);
         public static int floor(int x) => x;
         public static float floor(float x) => (float)Math.Floor(x);

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public static class SubsystemManager
     {
-        public static void GetSubsystems<T>(List<T> subsystems) => subsystems.Clear();
-        public static void GetInstances<T>(List<T> subsystems) => subsystems.Clear();
+        public static void GetSubsystems<T>(List<T> subsystems) where T : ISubsystem => subsystems.Clear();
     }
 }
