@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Playables.PlayableDirector (Unity playables; a MonoBehaviour here so the frame loop updates it): holds the played asset and time (nothing is
-// animated); time advances with the engine's time while playing, and the wrap mode applies at the asset's end.
+// animated); time advances with the engine's time while playing, stopping at the asset's end.
 using System;
 
 namespace UnityEngine.Playables
@@ -7,7 +7,6 @@ namespace UnityEngine.Playables
     public sealed class PlayableDirector : MonoBehaviour
     {
         public PlayableAsset playableAsset { get; set; }
-        public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.None;
         public bool playOnAwake { get; set; } = true;
         public double time { get; set; }
         public double initialTime { get; set; }
@@ -20,7 +19,6 @@ namespace UnityEngine.Playables
 
         public void Play() { if (playableAsset == null) return; state = PlayState.Playing; played?.Invoke(this); }
         public void Play(PlayableAsset asset) { playableAsset = asset; time = initialTime; Play(); }
-        public void Play(PlayableAsset asset, DirectorWrapMode mode) { extrapolationMode = mode; Play(asset); }
         public void Pause() { if (state != PlayState.Playing) return; state = PlayState.Paused; paused?.Invoke(this); }
         public void Resume() { if (playableAsset != null) state = PlayState.Playing; }
         public void Stop() { state = PlayState.Paused; time = initialTime; stopped?.Invoke(this); }
@@ -30,10 +28,7 @@ namespace UnityEngine.Playables
         {
             if (state != PlayState.Playing) return;
             time += Time.deltaTime;
-            if (time < duration) return;
-            if (extrapolationMode == DirectorWrapMode.Loop && duration > 0) time %= duration;
-            else if (extrapolationMode == DirectorWrapMode.Hold) time = duration;
-            else Stop();
+            if (time >= duration) Stop();
         }
     }
 }

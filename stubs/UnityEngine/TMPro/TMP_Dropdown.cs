@@ -23,26 +23,16 @@ namespace TMPro
             public Color color { get; set; } = Color.white;
         }
 
-        [Serializable]
-        public class OptionDataList
-        {
-            public List<OptionData> options { get; set; } = new List<OptionData>();
-        }
-
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
-        private OptionDataList m_Options = new OptionDataList();
+        private List<OptionData> m_Options = new List<OptionData>();
         private int m_Value;
 
-        public RectTransform template { get; set; }
         public TMP_Text captionText { get; set; }
         public Image captionImage { get; set; }
         public Graphic placeholder { get; set; }
-        public TMP_Text itemText { get; set; }
-        public Image itemImage { get; set; }
-        public float alphaFadeSpeed { get; set; } = 0.15f;
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public List<OptionData> options { get => m_Options.options; set { m_Options.options = value; RefreshShownValue(); } }
+        public List<OptionData> options { get => m_Options; set { m_Options = value ?? new List<OptionData>(); RefreshShownValue(); } }
         public bool IsExpanded { get; private set; }
 
         public int value { get => m_Value; set => Set(value); }

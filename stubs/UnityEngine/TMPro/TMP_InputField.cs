@@ -9,28 +9,17 @@ namespace TMPro
 {
     public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum InputType { Standard, AutoCorrect, Password }
-        public enum CharacterValidation { None, Digit, Integer, Decimal, Alphanumeric, Name, Regex, EmailAddress, CustomValidator }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SelectionEvent : UnityEvent<string> { }
-        [Serializable] public class TextSelectionEvent : UnityEvent<string, int, int> { }
 
         [SerializeField] protected string m_Text = string.Empty;
 
         public TMP_Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
-        public ContentType contentType { get; set; }
-        public InputType inputType { get; set; }
-        public LineType lineType { get; set; }
-        public CharacterValidation characterValidation { get; set; }
         public int characterLimit { get; set; }
         public bool readOnly { get; set; }
         public bool richText { get; set; } = true;
-        public bool multiLine => lineType != LineType.SingleLine;
         public bool shouldHideMobileInput { get; set; }
         public bool shouldHideSoftKeyboard { get; set; }
         public int caretPosition { get; set; }
@@ -41,7 +30,6 @@ namespace TMPro
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public SelectionEvent onSelect { get; set; } = new SelectionEvent();
         public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
-        public OnValidateInput onValidateInput { get; set; }
 
         public string text { get => m_Text; set => SetText(value, true); }
         public void SetTextWithoutNotify(string input) => SetText(input, false);
