@@ -30,7 +30,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
         protected virtual void Awake()
         {
             if (m_Colliders.Count == 0) m_Colliders.AddRange(GetComponentsInChildren<Collider>());
-            if (m_InteractionManager == null) m_InteractionManager = FindFirstObjectByType<XRInteractionManager>();
+            if (m_InteractionManager == null) m_InteractionManager = XRInteractionManager.FindOrCreate();
         }
 
         protected virtual void Reset() { }

@@ -19,7 +19,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
 
         protected virtual void Awake()
         {
-            if (m_InteractionManager == null) m_InteractionManager = FindFirstObjectByType<XRInteractionManager>();
+            if (m_InteractionManager == null) m_InteractionManager = XRInteractionManager.FindOrCreate();
         }
 
         protected virtual void OnEnable() => m_InteractionManager?.RegisterInteractor(this);

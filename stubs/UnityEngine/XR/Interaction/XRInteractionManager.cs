@@ -9,6 +9,12 @@ namespace UnityEngine.XR.Interaction.Toolkit
         private readonly List<IXRInteractor> m_Interactors = new List<IXRInteractor>();
         private readonly List<IXRInteractable> m_Interactables = new List<IXRInteractable>();
 
+        internal static XRInteractionManager FindOrCreate()
+        {
+            var m = FindFirstObjectByType<XRInteractionManager>();
+            return m != null ? m : new GameObject("XR Interaction Manager").AddComponent<XRInteractionManager>();
+        }
+
         public void RegisterInteractor(IXRInteractor interactor) { if (!m_Interactors.Contains(interactor)) m_Interactors.Add(interactor); }
         public void UnregisterInteractor(IXRInteractor interactor) => m_Interactors.Remove(interactor);
 
