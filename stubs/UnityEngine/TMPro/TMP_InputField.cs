@@ -17,19 +17,13 @@ namespace TMPro
 
         public TMP_Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
-        public int characterLimit { get; set; }
-        public bool readOnly { get; set; }
-        public bool richText { get; set; } = true;
         public bool shouldHideMobileInput { get; set; }
         public bool shouldHideSoftKeyboard { get; set; }
-        public int caretPosition { get; set; }
         public bool isFocused { get; private set; }
-        public bool wasCanceled { get; private set; }
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public SelectionEvent onSelect { get; set; } = new SelectionEvent();
-        public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
 
         public string text { get => m_Text; set => SetText(value, true); }
         public void SetTextWithoutNotify(string input) => SetText(input, false);
@@ -37,10 +31,8 @@ namespace TMPro
         protected virtual void SetText(string value, bool sendCallback = true)
         {
             value ??= string.Empty;
-            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             if (m_Text == value) return;
             m_Text = value;
-            if (caretPosition > value.Length) caretPosition = value.Length;
             if (textComponent != null) textComponent.text = value;
             if (sendCallback) onValueChanged.Invoke(m_Text);
         }
@@ -49,7 +41,6 @@ namespace TMPro
         {
             if (!IsActive() || !IsInteractable() || isFocused) return;
             isFocused = true;
-            wasCanceled = false;
         }
 
         public void DeactivateInputField(bool clearSelection = false)
@@ -58,10 +49,6 @@ namespace TMPro
             isFocused = false;
             onEndEdit.Invoke(m_Text);
         }
-
-        public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_Text; }
-        public void MoveTextEnd(bool shift) => caretPosition = m_Text.Length;
-        public void MoveTextStart(bool shift) => caretPosition = 0;
 
         public override void OnSelect(BaseEventData eventData)
         {
@@ -74,7 +61,6 @@ namespace TMPro
         {
             DeactivateInputField();
             base.OnDeselect(eventData);
-            onDeselect.Invoke(m_Text);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData) => ActivateInputField();

@@ -14,12 +14,8 @@ namespace UnityEngine.UI
 
         public Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
-        public int characterLimit { get; set; }
-        public bool readOnly { get; set; }
         public bool shouldHideMobileInput { get; set; }
-        public int caretPosition { get; set; }
         public bool isFocused { get; private set; }
-        public bool wasCanceled { get; private set; }
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
@@ -30,7 +26,6 @@ namespace UnityEngine.UI
         protected virtual void SetText(string value, bool sendCallback = true)
         {
             value ??= string.Empty;
-            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             if (m_Text == value) return;
             m_Text = value;
             if (textComponent != null) textComponent.text = value;
@@ -46,9 +41,6 @@ namespace UnityEngine.UI
             onEndEdit.Invoke(m_Text);
         }
 
-        public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_Text; }
-        public void MoveTextEnd(bool shift) => caretPosition = m_Text.Length;
-        public void MoveTextStart(bool shift) => caretPosition = 0;
         public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
         public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
         public virtual void OnPointerClick(PointerEventData eventData) => ActivateInputField();
