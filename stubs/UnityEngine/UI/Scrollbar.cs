@@ -1,13 +1,11 @@
 // Stand-in for UnityEngine.UI.Scrollbar (Unity UI): a 0..1 value (stepped when numberOfSteps > 1) with onValueChanged.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Scrollbar : Selectable, IBeginDragHandler, IDragHandler, IInitializePotentialDragHandler
+    public class Scrollbar : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [Serializable] public class ScrollEvent : UnityEvent<float> { }
 
         [SerializeField] private float m_Value;
@@ -15,8 +13,6 @@ namespace UnityEngine.UI
         [SerializeField] private int m_NumberOfSteps;
         [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
 
-        public RectTransform handleRect { get; set; }
-        public Direction direction { get; set; }
         public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
         public int numberOfSteps { get => m_NumberOfSteps; set { m_NumberOfSteps = value; Set(m_Value); } }
@@ -40,9 +36,5 @@ namespace UnityEngine.UI
             m_Value = Mathf.Clamp01(input);
             if (old != value && sendCallback) m_OnValueChanged.Invoke(value);
         }
-
-        public virtual void OnBeginDrag(PointerEventData eventData) { }
-        public virtual void OnDrag(PointerEventData eventData) { }
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) => eventData.useDragThreshold = false;
     }
 }

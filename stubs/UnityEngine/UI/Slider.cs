@@ -1,13 +1,11 @@
 // Stand-in for UnityEngine.UI.Slider (Unity UI): a value clamped to min/max, rounded for whole numbers, with onValueChanged.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
+    public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
         [SerializeField] private float m_MinValue;
@@ -16,8 +14,6 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public RectTransform handleRect { get; set; }
-        public Direction direction { get; set; }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
@@ -47,8 +43,5 @@ namespace UnityEngine.UI
             m_Value = v;
             if (sendCallback) m_OnValueChanged.Invoke(v);
         }
-
-        public virtual void OnDrag(PointerEventData eventData) { }
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) => eventData.useDragThreshold = false;
     }
 }
