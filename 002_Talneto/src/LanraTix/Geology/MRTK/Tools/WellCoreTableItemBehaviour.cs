@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Talneto.LanraTix.Geology.Core.WellCores;
 using Talneto.LanraTix.Geology.Unity.Factories;
-using Talneto.LanraTix.Platform.Infrastructure.Extensions;
 using Talneto.LanraTix.Platform.Unity.Photon;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Serialization;
@@ -573,7 +572,7 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
             }
 
             // request ownership if not owner already.
-            Photon.Pun.PhotonView view = netTransform.GetComponent<Photon.Pun.PhotonView>();
+            global::Photon.Pun.PhotonView view = netTransform.GetComponent<global::Photon.Pun.PhotonView>();
             if (view != null)
             {
                 if (!view.IsMine)

@@ -3,22 +3,14 @@ using System.Collections;
 using System.Linq;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Networking;
-using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Networking.Data;
-using Assets.Talneto.LanraTix.Platform.Unity.Avatar.Colocation;
-using Assets.Talneto.LanraTix.Platform.Unity.Avatar.Generating;
-using Assets.Talneto.LanraTix.Platform.Unity.Networking.Avatar;
-using Assets.Talneto.LanraTix.Platform.Unity.Networking.Voice;
 using Talneto.LanraTixPlatform.Systems.Colocation;
-using Assets.Talneto.LanraTixPlatform.Systems.Job.Services;
 using Talneto.LanraTix.Platform.Core.Util.RuntimeInitializeOnLoadMany;
 using Talneto.LanraTix.Platform.Unity.Compass;
 using Talneto.LanraTix.Platform.Unity.Compass.Services;
-using Talneto.LanraTix.Platform.Unity.Dev.Tools;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Networking.Laser;
 using Talneto.LanraTix.Platform.Unity.Services;
-using Talneto.LanraTix.Platform.Unity.Services.Data;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.Utils;
@@ -192,7 +184,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
         /// </summary>
         private void LoadingChanged(ProgressType progressType)
         {
-            var isLoading = progressType != ProgressType.Done;
+            var isLoading = progressType != ProgressType.NONE;
 
             MuteAvatar(isLoading);
 
