@@ -79,6 +79,9 @@ namespace Zenject
 
         public object Resolve(Type contractType) => ResolveCore(contractType, null, false, null);
 
+        // Null when nothing is bound to the contract.
+        public object TryResolve(Type contractType) => ResolveCore(contractType, null, true, null);
+
         public List<T> ResolveAll<T>() => FindAll(typeof(T), true).Select(b => (T)b.GetInstance(MakeContext(typeof(T)))).ToList();
 
         internal List<T> ResolveAllLocal<T>() => FindAll(typeof(T), false).Select(b => (T)b.GetInstance(MakeContext(typeof(T)))).ToList();
