@@ -38,7 +38,7 @@ namespace DG.Tweening
         {
             var n = 0;
             foreach (var t in System.Linq.Enumerable.ToArray(DOTweenComponent.Tweens))
-                if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Kill(complete); n++; }
+                if (t.active && Equals(t.target, targetOrId)) { t.Kill(complete); n++; }
             return n;
         }
     }

@@ -5,17 +5,15 @@ namespace DG.Tweening
 {
     public abstract class Tween
     {
-        public float timeScale = 1f;
-        public object id;
         public object target;
-        public TweenCallback onPlay, onUpdate, onStepComplete, onComplete, onKill, onRewind;
+        public TweenCallback onUpdate, onComplete, onKill;
         internal TweenCallback onStart;
 
         internal float duration, delay, elapsedDelay, fullPosition;
         internal int loops = 1, completedLoops;
         internal LoopType loopType;
         internal Ease easeType = Ease.OutQuad;
-        internal float easeOvershoot = 1.70158f;
+        private const float EaseOvershoot = 1.70158f;
         internal UpdateType updateType;
         internal bool isIndependentUpdate, autoKill = true, isPlaying = true, isBackwards, started, isComplete;
         internal Sequence sequenceParent;
@@ -40,12 +38,11 @@ namespace DG.Tweening
                 if (elapsedDelay < delay) return;
                 dt = elapsedDelay - delay;
             }
-            var to = fullPosition + dt * timeScale * (isBackwards ? -1 : 1);
+            var to = fullPosition + (isBackwards ? -dt : dt);
             if (isBackwards && to <= 0f)
             {
                 Goto(0f);
                 isPlaying = false; isBackwards = false;
-                onRewind?.Invoke();
                 return;
             }
             Goto(to);
@@ -55,24 +52,22 @@ namespace DG.Tweening
         internal void Goto(float to)
         {
             if (!active) return;
-            if (!started) { started = true; Startup(); onStart?.Invoke(); onPlay?.Invoke(); }
+            if (!started) { started = true; Startup(); onStart?.Invoke(); }
             var end = loops >= 0 && to >= FullDuration;
             fullPosition = Math.Max(0f, end ? FullDuration : to);
             int loop; float local;
             if (end) { loop = Math.Max(0, loops - 1); local = duration; }
             else if (duration <= 0f) { loop = 0; local = 0f; }
             else { loop = (int)(fullPosition / duration); local = fullPosition - loop * duration; }
-            for (; completedLoops < loop; completedLoops++) onStepComplete?.Invoke();
             completedLoops = loop;
             if (loopType == LoopType.Yoyo && loop % 2 == 1) local = duration - local;
             var t = duration > 0f ? local / duration : 1f;
-            Apply(EaseCurve.Evaluate(easeType, t, easeOvershoot) * duration, loop);
+            Apply(EaseCurve.Evaluate(easeType, t, EaseOvershoot) * duration, loop);
             onUpdate?.Invoke();
             if (end && !isComplete)
             {
                 isComplete = true;
                 if (sequenceParent == null) isPlaying = false;
-                onStepComplete?.Invoke();
                 onComplete?.Invoke();
                 if (autoKill && sequenceParent == null) this.Kill();
             }

@@ -21,20 +21,7 @@ namespace DG.Tweening
         public static T Play<T>(this T t) where T : Tween { if (t.active) { t.isPlaying = true; t.isBackwards = false; } return t; }
         public static T Pause<T>(this T t) where T : Tween { t.isPlaying = false; return t; }
 
-        public static void Restart(this Tween t, bool includeDelay = true)
-        {
-            if (!t.active) return;
-            t.Rewind(includeDelay);
-            t.isPlaying = true;
-        }
 
-        public static void Rewind(this Tween t, bool includeDelay = true)
-        {
-            if (!t.active) return;
-            if (t.started) t.Goto(0f);
-            if (includeDelay) t.elapsedDelay = 0f;
-            t.completedLoops = 0; t.isPlaying = false; t.isBackwards = false;
-        }
 
         public static void SmoothRewind(this Tween t)
         {
@@ -45,7 +32,6 @@ namespace DG.Tweening
         public static bool IsActive(this Tween t) => t != null && t.active;
         public static bool IsPlaying(this Tween t) => t.active && t.isPlaying;
         public static bool IsComplete(this Tween t) => t.isComplete;
-        public static float Duration(this Tween t, bool includeLoops = true) => includeLoops ? t.FullDuration : t.duration;
         public static float Elapsed(this Tween t, bool includeLoops = true) =>
             includeLoops ? t.fullPosition : t.fullPosition - t.completedLoops * t.duration;
     }

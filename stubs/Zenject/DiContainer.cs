@@ -31,8 +31,6 @@ namespace Zenject
 
         public DiContainer(IEnumerable<DiContainer> parentContainers) { m_Parents = parentContainers.Where(p => p != null).ToArray(); }
 
-        public DiContainer[] ParentContainers => m_Parents;
-
         // ---- Binding ----
 
         public ConcreteIdBinderGeneric<TContract> Bind<TContract>() => new ConcreteIdBinderGeneric<TContract>(AddBinding(new[] { typeof(TContract) }, typeof(TContract)));
@@ -86,8 +84,7 @@ namespace Zenject
 
         internal List<T> ResolveAllLocal<T>() => FindAll(typeof(T), false).Select(b => (T)b.GetInstance(MakeContext(typeof(T)))).ToList();
 
-        private InjectContext MakeContext(Type type, object id = null, bool optional = false, object target = null)
-            => new InjectContext { Container = this, MemberType = type, Identifier = id, Optional = optional, ObjectInstance = target };
+        private InjectContext MakeContext(Type type, object target = null) => new InjectContext { Container = this, MemberType = type, ObjectInstance = target };
 
         private IEnumerable<BindInfo> FindAll(Type type, bool withParents)
         {
@@ -110,7 +107,7 @@ namespace Zenject
         internal object ResolveCore(Type type, object id, bool optional, object target)
         {
             var found = Find(type, id);
-            if (found.Count == 1) return found[0].GetInstance(MakeContext(type, id, optional, target));
+            if (found.Count == 1) return found[0].GetInstance(MakeContext(type, target));
             if (found.Count > 1) throw new ZenjectException($"Found multiple matches for '{type}' while resolving for '{target?.GetType()}'.");
             if (type == typeof(DiContainer) && id == null) return this;
             if (optional) return null;
@@ -121,11 +118,9 @@ namespace Zenject
 
         public T Instantiate<T>() => (T)Instantiate(typeof(T));
 
-        public T Instantiate<T>(IEnumerable<object> extraArgs) => (T)Instantiate(typeof(T), extraArgs);
 
         public object Instantiate(Type concreteType) => Construct(concreteType, null, true);
 
-        public object Instantiate(Type concreteType, IEnumerable<object> extraArgs) => Construct(concreteType, Args(extraArgs), true);
 
         public T InstantiateComponent<T>(GameObject gameObject) where T : Component => InstantiateComponent<T>(gameObject, null);
 

@@ -7,8 +7,6 @@ namespace Zenject
     {
         public DiContainer Container { get; set; }
         public Type MemberType { get; set; }
-        public object Identifier { get; set; }
-        public bool Optional { get; set; }
         public object ObjectInstance { get; set; }
     }
 }
