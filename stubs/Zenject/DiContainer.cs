@@ -121,6 +121,8 @@ namespace Zenject
 
         public object Instantiate(Type concreteType) => Construct(concreteType, null, true);
 
+        public object Instantiate(Type concreteType, IEnumerable<object> extraArgs) => Construct(concreteType, Args(extraArgs), true);
+
 
         public T InstantiateComponent<T>(GameObject gameObject) where T : Component => InstantiateComponent<T>(gameObject, null);
 
