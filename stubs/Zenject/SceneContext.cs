@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace Zenject
 {
+    [DefaultExecutionOrder(-9999)]
     public class SceneContext : Context
     {
         [SerializeField] private bool _autoRun = true;
