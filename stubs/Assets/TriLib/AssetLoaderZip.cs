@@ -1,4 +1,4 @@
-// Stand-in for TriLibCore.AssetLoaderZip (TriLib 2): unpacks the archive to a temporary folder and loads the first glTF model
+// Stand-in for TriLibCore.AssetLoaderZip (TriLib 2): unpacks the archive to a temporary folder (removed afterwards) and loads the first glTF model
 // in it (see AssetLoader).
 using System;
 using System.IO;
@@ -17,13 +17,20 @@ namespace TriLibCore
             AssetLoader.Run(() =>
             {
                 var folder = Path.Combine(Path.GetTempPath(), "trilib-" + Guid.NewGuid().ToString("N"));
-                ZipFile.ExtractToDirectory(path, folder);
-                var files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
-                var model = files.FirstOrDefault(f => f.EndsWith(".glb", StringComparison.OrdinalIgnoreCase))
-                    ?? files.FirstOrDefault(f => f.EndsWith(".gltf", StringComparison.OrdinalIgnoreCase))
-                    ?? files.FirstOrDefault()
-                    ?? throw new FileNotFoundException("No model found in the zip file.", path);
-                AssetLoader.Load(context, model, onLoad, onMaterialsLoad, onProgress);
+                try
+                {
+                    ZipFile.ExtractToDirectory(path, folder);
+                    var files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
+                    var model = files.FirstOrDefault(f => f.EndsWith(".glb", StringComparison.OrdinalIgnoreCase))
+                        ?? files.FirstOrDefault(f => f.EndsWith(".gltf", StringComparison.OrdinalIgnoreCase))
+                        ?? files.FirstOrDefault()
+                        ?? throw new FileNotFoundException("No model found in the zip file.", path);
+                    AssetLoader.Load(context, model, onLoad, onMaterialsLoad, onProgress);
+                }
+                finally
+                {
+                    if (Directory.Exists(folder)) Directory.Delete(folder, true);
+                }
             }, onError);
             return context;
         }
