@@ -1,21 +1,10 @@
-// Stand-in for OVRResult<TStatus> and OVRResult<TValue, TStatus> (Meta XR Core SDK): the status of an operation and its value.
+// Stand-in for OVRResult<TStatus> (Meta XR Core SDK): the status of an operation.
 public readonly struct OVRResult<TStatus>
 {
     public OVRResult(bool success, TStatus status) { Success = success; Status = status; }
 
     public bool Success { get; }
     public TStatus Status { get; }
-
-    public override string ToString() => Status.ToString();
-}
-
-public readonly struct OVRResult<TValue, TStatus>
-{
-    public OVRResult(bool success, TStatus status, TValue value) { Success = success; Status = status; Value = value; }
-
-    public bool Success { get; }
-    public TStatus Status { get; }
-    public TValue Value { get; }
 
     public override string ToString() => Status.ToString();
 }

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 
 namespace ExitGames.Client.Photon
 {
-    public delegate byte[] SerializeMethod(object customObject);
-    public delegate object DeserializeMethod(byte[] serializedCustomObject);
-
     public class PhotonPeer
     {
         internal static readonly Dictionary<Type, (byte Code, SerializeMethod Serialize, DeserializeMethod Deserialize)> CustomTypes = new();
