@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Talneto.LanraTix.Platform.AR.UIControl;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
-using Talneto.LanraTix.Platform.Core.Logging;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.CloudItems;

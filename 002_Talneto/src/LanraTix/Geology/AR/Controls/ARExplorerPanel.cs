@@ -5,7 +5,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.Seismic;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels;
 using Talneto.LanraTix.Platform.AR.Controls;
 using Talneto.LanraTix.Platform.Core.Data;
-using Talneto.LanraTix.Platform.Core.Data.DataServices;
 using System.Collections.Generic;
 using System.Linq;
 using Talneto.LanraTix.Platform.Unity.Selection;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Talneto.LanraTix.Geology.Core.Sketch;
 using Talneto.LanraTix.Platform.Core.Services;
-using Talneto.LanraTix.Platform.Core.Services.SettingServices;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Serialization;
 using Talneto.LanraTix.Platform.Unity.Settings;

@@ -1,7 +1,6 @@
 using Assets.Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Enums;
-using Talneto.LanraTix.Platform.Core.Algorithms.Extensions;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using System;

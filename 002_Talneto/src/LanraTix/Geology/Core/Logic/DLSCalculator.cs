@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Platform.Core.Algorithms.Calculator;
 using Talneto.LanraTix.Platform.Core.Algorithms.Interpolation;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Core.Graphics;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Objects.Accessors;
-using Talneto.LanraTix.Platform.Core.Objects.Interfaces;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Physics = Talneto.LanraTix.Platform.Core.Algorithms.Physics.Physics;
 
 namespace Talneto.LanraTix.Geology.Core.Logic
 {

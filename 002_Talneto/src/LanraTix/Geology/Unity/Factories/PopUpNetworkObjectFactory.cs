@@ -1,7 +1,6 @@
 using System;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
-using Talneto.LanraTix.Platform.Core.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.Networking;

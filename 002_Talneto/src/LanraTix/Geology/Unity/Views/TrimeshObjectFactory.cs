@@ -1,7 +1,7 @@
 using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Platform.Core.Data;
 using Talneto.LanraTix.Platform.Core.Geometry;
-using Talneto.LanraTix.Platform.Core.Geometry.Interfaces;
+using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using System;
 using System.Linq;

@@ -1,5 +1,3 @@
-using Talneto.LanraTix.Platform.Core.CommandSystem.Extenders;
-using Talneto.LanraTix.Platform.Core.Extensions;
 
 namespace Talneto.LanraTix.Platform.Core.CommandSystem
 {

@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Platform.Core.CommandSystem.Extenders;
 
 namespace Talneto.LanraTix.Platform.Core.CommandSystem
 {

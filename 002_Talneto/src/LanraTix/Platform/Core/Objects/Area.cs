@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Talneto.LanraTix.Geology.Core.Geometry;
-using Talneto.LanraTix.Platform.Core.Attributes;
 using Talneto.LanraTix.Platform.Core.Geometry;
 using Talneto.LanraTix.Platform.Core.Graphics;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;

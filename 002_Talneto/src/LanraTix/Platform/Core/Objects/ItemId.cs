@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Platform.Core.Attributes;
 using System;
 using System.Diagnostics;
 

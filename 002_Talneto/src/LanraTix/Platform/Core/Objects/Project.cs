@@ -7,7 +7,6 @@ using System.Linq;
 using Talneto.LanraTix.Data.Domain;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Platform.Core.Factories;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using Talneto.LanraTix.Geology.Core.Constants;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Platform.Core.Factories;
 using Talneto.LanraTix.Platform.Core.Graphics;
 using Talneto.LanraTix.Platform.Core.Objects.Accessors;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;

@@ -10,7 +10,6 @@ using Assets.Talneto.LanraTix.Platform.Unity.Networking.Avatar;
 using Assets.Talneto.LanraTix.Platform.Unity.Networking.Voice;
 using Talneto.LanraTixPlatform.Systems.Colocation;
 using Assets.Talneto.LanraTixPlatform.Systems.Job.Services;
-using Talneto.LanraTix.Platform.Core.Util.RuntimeInitializeOnLoadMany;
 using Talneto.LanraTix.Platform.Unity.Compass;
 using Talneto.LanraTix.Platform.Unity.Compass.Services;
 using Talneto.LanraTix.Platform.Unity.Dev.Tools;

@@ -7,12 +7,8 @@ using UnityEngine.UI;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Geology.Core.Objects.PropertyTemplates;
-using Talneto.LanraTix.Platform.Core.Geometry.Entities;
 using Talneto.LanraTix.Geology.Unity.EditorTools;
-using Talneto.LanraTix.Platform.Core.DebugTools;
-using Talneto.LanraTix.Platform.Core.Core.Config;
 using UnityEngine.Assertions;
-using static Talneto.LanraTix.Platform.Core.DebugTools.Log;
 using Talneto.LanraTix.Platform.Unity.Inspector;
 using Talneto.LanraTix.Platform.Unity.Services;
 

@@ -2,12 +2,10 @@ using Talneto.LanraTix.Geology.Core.Commands.Dtos;
 using Talneto.LanraTix.Geology.Core.Commands.Undo;
 using Talneto.LanraTix.Geology.Core.Exceptions;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
-using Talneto.LanraTix.Platform.Core.Logging;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 
 using System;
-using Talneto.LanraTix.Platform.Core.Commands.Undo;
 
 namespace Talneto.LanraTix.Geology.Core.Commands.Handlers
 {

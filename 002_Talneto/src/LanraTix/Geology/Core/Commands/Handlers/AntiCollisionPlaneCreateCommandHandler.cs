@@ -3,7 +3,6 @@ using Talneto.LanraTix.Geology.Core.Logic;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
-using Talneto.LanraTix.Platform.Core.Commands.Undo;
 using Talneto.LanraTix.Platform.Core.Objects;
 
 namespace Talneto.LanraTix.Geology.Core.Commands.Handlers

@@ -13,7 +13,6 @@ using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Objects.Accessors;
 using static Talneto.LanraTix.Platform.Core.Objects.Property;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
-using Talneto.LanraTix.Platform.Core.Tasking;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {

@@ -8,7 +8,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Core.Services;
-using Talneto.LanraTix.Platform.Core.Services.Internal;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Mathematics.Extensions;
 using Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection;

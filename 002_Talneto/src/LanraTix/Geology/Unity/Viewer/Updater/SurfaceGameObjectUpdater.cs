@@ -6,7 +6,6 @@ using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core.Geometry;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Core.Serializers;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Meshes;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

@@ -5,7 +5,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.Tools;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Geology.Unity.Views;
 using Talneto.LanraTix.Platform.Core;
-using Talneto.LanraTix.Platform.Core.Images;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.UnitSystems;
 using Talneto.LanraTix.Platform.Unity.Factories;

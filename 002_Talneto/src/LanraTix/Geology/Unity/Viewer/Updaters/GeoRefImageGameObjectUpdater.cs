@@ -23,8 +23,6 @@ using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Core.Geometry;
-using Talneto.LanraTix.Platform.Core.MeshBuilder;
-using Talneto.LanraTix.Platform.Core.ViewModels;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Platform.ViewModels;
 using TriLibCore.Utils;

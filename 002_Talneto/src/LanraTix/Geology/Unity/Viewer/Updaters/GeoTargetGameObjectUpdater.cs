@@ -20,8 +20,6 @@ using Talneto.LanraTix.Platform.Rest.Resources;
 using DG.Tweening;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Core.Geometry;
-using Talneto.LanraTix.Platform.Core.MeshBuilder;
-using Talneto.LanraTix.Platform.Core.ViewModels;
 using Talneto.LanraTix.Platform.ViewModels;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -7,7 +7,6 @@ using Talneto.LanraTix.Geology.Core.Services;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
-using Talneto.LanraTix.Platform.Core.Objects.Colors;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;

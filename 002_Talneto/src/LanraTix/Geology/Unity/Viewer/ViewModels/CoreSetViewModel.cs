@@ -19,7 +19,6 @@ using UnityEngine;
 using Zenject;
 using Object = UnityEngine.Object;
 
-using Talneto.LanraTix.Platform.Core.Attributes;
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 {
