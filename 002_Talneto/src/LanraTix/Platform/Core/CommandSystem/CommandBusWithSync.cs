@@ -33,7 +33,7 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
             this.m_syncQueue =
                 new GenericTimedQueue<ICommandDto>(async (x) =>
                         await this.m_commandSerializationService.SyncOverNetworkAsync(x), this.GetQueueKey,
-                    logProcessTime: true);
+                    UpdateSelf: true);
             // With MaxSyncCommandsPerPropertyPerSecond set to 10, Interval is 0.1 seconds. A
             // setting of 0 gives an infinite float, not an exception.
             this.m_syncQueue.Interval = 1f / applicationConfiguration.MaxSyncCommandsPerPropertyPerSecond;

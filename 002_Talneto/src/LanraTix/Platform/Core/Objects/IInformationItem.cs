@@ -22,7 +22,7 @@ namespace Talneto.LanraTix.Platform.Core.Objects
         /// Formats Value through the given unit system, so the display changes with the unit
         /// setting.
         /// </summary>
-        string GetDisplayString(Platform.Unity.Services.Interfaces.IUnitSystemService unitSystemService);
+        string GetDisplayString(Talneto.LanraTix.Platform.Unity.Services.Interfaces.IUnitSystemService unitSystemService);
     }
 
     /// <summary>

@@ -12,6 +12,7 @@ using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Unity.ViewModels;
 using JetBrains.Annotations;
 using UnityEngine;
+using Color = Talneto.LanraTix.Platform.Core.Graphics.Color;
 
 #endregion
 

@@ -25,7 +25,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
     /// owner and referenced file contents when reconciled with its item.
     /// </summary>
     [Serializable]
-    public class InformationPointViewModel : ItemViewModel<Core.ObjectModel.Configuration.InformationPoint>
+    public class InformationPointViewModel : ItemViewModel<InformationPoint>
     {
         protected override Visibility DefaultVisibility => m_visibility.InfoPoint;
 
@@ -47,7 +47,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
         /// </summary>
         public RangeEnabledObservableCollection<string> FileContent = new RangeEnabledObservableCollection<string>();
         
-        public InformationPointViewModel(Core.ObjectModel.Configuration.InformationPoint item,
+        public InformationPointViewModel(InformationPoint item,
             IScalingService scalingService,
             IDisplayService displayService,
             IProjectService projectService,

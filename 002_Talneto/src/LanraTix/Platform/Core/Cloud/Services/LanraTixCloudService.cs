@@ -298,7 +298,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Services
                 using (var discover = new HttpRequestMessage(HttpMethod.Get,
                            $"https://discovery.example/api/getservers"))
                 {
-                    var serversContainer = await RestClient.SendJsonRequest<LanraTixServer[]>(discover);
+                    var serversContainer = await RestClient.SendJsonRequest<LanraTixServer[]>(discover, default);
                     if (serversContainer == null)
                     {
                         return Array.Empty<LanraTixServer>();
