@@ -2,6 +2,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Cloud.Repository;
+using Talneto.LanraTix.Platform.Core.Data;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Serialization;
@@ -9,8 +11,8 @@ using Talneto.LanraTix.Platform.Unity.Serialization;
 namespace Talneto.LanraTix.Platform.Core.Imports
 {
     /// <summary>
-    /// Loads the active cloud project: pulls its repository into the project, then reads the saved view
-    /// state. Reports Done when finished, loaded or not.
+    /// Opens a cloud project: pulls its items from the project repository into the project, then
+    /// fetches the room's saved state files.
     /// </summary>
     public sealed class ImportFromCloud
     {
@@ -21,18 +23,23 @@ namespace Talneto.LanraTix.Platform.Core.Imports
             m_serializationManager = serializationManager;
         }
 
-        public async Task<bool> ImportAsync(IProjectViewModel projectViewModel, Action<ProgressModel> progress, CancellationToken token)
+        public async Task<bool> ImportAsync(ProjectViewModel projectViewModel, Action<ProgressModel> progress, CancellationToken token)
         {
-            var cloudProject = ServiceContainer.Instance.GetService<ILanraTixCloudService>()?.Projects?.ActiveProject;
-            progress?.Invoke(new ProgressModel { Progress = 0 });
-            var loaded = cloudProject != null && await cloudProject.LoadAsync(token);
-            if (loaded && !token.IsCancellationRequested)
+            var repositoryService = ServiceContainer.Instance.GetService<IRepositoryService>();
+            var projectId = ServiceContainer.Instance.GetService<ILanraTixCloudService>()?.Projects?.ActiveProject?.Id;
+            if (repositoryService == null || string.IsNullOrEmpty(projectId) || projectViewModel == null)
             {
-                await m_serializationManager.Read(m_serializationManager.FullPathBase);
+                return false;
             }
 
+            progress?.Invoke(new ProgressModel { Progress = 0 });
+            var pulled = await repositoryService.PullAsync(projectViewModel.Item, projectId, token);
+            token.ThrowIfCancellationRequested();
+            progress?.Invoke(new ProgressModel { Progress = 90 });
+
+            await m_serializationManager.GetFilesFromCloud();
             progress?.Invoke(new ProgressModel { Done = true, Progress = 100 });
-            return loaded;
+            return pulled;
         }
     }
 }

@@ -14,7 +14,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Viewer.Label;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
-using Talneto.LanraTix.Platform.Unity.Layers;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.UIControl.PopUpPanels;
 using DG.Tweening;
@@ -38,7 +37,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
         ISettingsService m_settingsService;
         IUnityThreadHelperService m_unityThreadHelperService;
         IScalingService m_scalingService;
-        DisplaySettings m_displaySettings;
+        Settings.DisplaySettings m_displaySettings;
         RuntimeVariableSettings m_runtimeVariableSettings;
         float m_userOwnershipTime = 3;
 
@@ -99,7 +98,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
             ISettingsService settingsService,
             IUnityThreadHelperService unityThreadHelperService,
             IScalingService scalingService,
-            DisplaySettings displaySettings,
+            Settings.DisplaySettings displaySettings,
             RuntimeVariableSettings runtimeVariableSettings
 )
         {

@@ -13,6 +13,8 @@ using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Enums;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Geology.Core.Objects;
+using CoreImage = Talneto.LanraTix.Geology.Core.Objects.CoreImage;
+using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {

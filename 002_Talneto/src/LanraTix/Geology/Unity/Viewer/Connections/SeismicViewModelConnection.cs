@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.Threading;
-using Talneto.LanraTix.Core.Services.Interfaces;
-using Talneto.LanraTix.Core.Services.Interfaces.Settings;
 using Talneto.LanraTix.Geology.Unity.Pointer.Seismic;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
@@ -9,7 +7,6 @@ using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
-using Talneto.LanraTix.Platform.Unity.Mathematics.Extensions;
 using Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;

@@ -5,8 +5,8 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.ProjectPanels.Helpers
     using Core.Objects.Accessors;
     using static Core.Objects.Property;
     using Geology.Unity.Viewer.ViewModels;
-    using Platform.Unity.Controllers;
-    using Platform.Unity.UIControl;
+    using Talneto.LanraTix.Platform.Unity.Controllers;
+    using Talneto.LanraTix.Platform.Unity.UIControl;
 
     /// <summary>
     /// Resolves which property drives the colour range for each supported view model type. Unknown
