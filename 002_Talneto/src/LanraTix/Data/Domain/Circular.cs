@@ -34,7 +34,6 @@ public partial struct Circular : IFlatbufferObject
     return Circular.EndCircular(builder);
   }
 
-  public static void StartCircular(FlatBufferBuilder builder) { builder.StartTable(4); }
   public static void AddRadius(FlatBufferBuilder builder, float radius) { builder.AddFloat(0, radius, 0.0f); }
   public static void AddThickness(FlatBufferBuilder builder, float thickness) { builder.AddFloat(1, thickness, 0.0f); }
   public static void AddDipAngle(FlatBufferBuilder builder, float dipAngle) { builder.AddFloat(2, dipAngle, 0.0f); }

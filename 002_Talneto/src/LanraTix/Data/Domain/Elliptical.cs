@@ -40,7 +40,6 @@ public partial struct Elliptical : IFlatbufferObject
     return Elliptical.EndElliptical(builder);
   }
 
-  public static void StartElliptical(FlatBufferBuilder builder) { builder.StartTable(6); }
   public static void AddSemiMajor(FlatBufferBuilder builder, float semiMajor) { builder.AddFloat(0, semiMajor, 0.0f); }
   public static void AddSemiMinor(FlatBufferBuilder builder, float semiMinor) { builder.AddFloat(1, semiMinor, 0.0f); }
   public static void AddThickness(FlatBufferBuilder builder, float thickness) { builder.AddFloat(2, thickness, 0.0f); }

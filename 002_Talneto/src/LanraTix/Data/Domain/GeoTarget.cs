@@ -28,7 +28,6 @@ public partial struct GeoTarget : IFlatbufferObject
     return GeoTarget.EndGeoTarget(builder);
   }
 
-  public static void StartGeoTarget(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddLocation(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.float3> locationOffset) { builder.AddStruct(0, locationOffset.Value, 0); }
   public static void AddShape(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Domain.Shape> shapeOffset) { builder.AddOffset(1, shapeOffset.Value, 0); }
   public static Offset<Talneto.LanraTix.Data.Domain.GeoTarget> EndGeoTarget(FlatBufferBuilder builder) {

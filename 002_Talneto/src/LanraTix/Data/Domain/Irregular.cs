@@ -35,7 +35,6 @@ public partial struct Irregular : IFlatbufferObject
     return Irregular.EndIrregular(builder);
   }
 
-  public static void StartIrregular(FlatBufferBuilder builder) { builder.StartTable(4); }
   public static void AddPoints(FlatBufferBuilder builder, VectorOffset pointsOffset) { builder.AddOffset(0, pointsOffset.Value, 0); }
   public static void StartPointsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(8, numElems, 4); }
   public static void AddDipAngle(FlatBufferBuilder builder, float dipAngle) { builder.AddFloat(1, dipAngle, 0.0f); }

@@ -30,7 +30,6 @@ public partial struct LogIndex : IFlatbufferObject
     return LogIndex.EndLogIndex(builder);
   }
 
-  public static void StartLogIndex(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddIndexType(FlatBufferBuilder builder, Talneto.LanraTix.Data.Domain.LogIndexType indexType) { builder.AddByte(0, (byte)indexType, 0); }
   public static void AddIndex(FlatBufferBuilder builder, int indexOffset) { builder.AddOffset(1, indexOffset, 0); }
   public static Offset<Talneto.LanraTix.Data.Domain.LogIndex> EndLogIndex(FlatBufferBuilder builder) {

@@ -26,7 +26,6 @@ public partial struct MDIndex : IFlatbufferObject
     return MDIndex.EndMDIndex(builder);
   }
 
-  public static void StartMDIndex(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddMds(FlatBufferBuilder builder, VectorOffset mdsOffset) { builder.AddOffset(0, mdsOffset.Value, 0); }
   public static VectorOffset CreateMdsVector(FlatBufferBuilder builder, double[] data) { builder.StartVector(8, data.Length, 8); for (int i = data.Length - 1; i >= 0; i--) builder.AddDouble(data[i]); return builder.EndVector(); }
   public static void StartMdsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(8, numElems, 8); }

@@ -28,7 +28,6 @@ public partial struct Metadata : IFlatbufferObject
     return Metadata.EndMetadata(builder);
   }
 
-  public static void StartMetadata(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddKey(FlatBufferBuilder builder, StringOffset keyOffset) { builder.AddOffset(0, keyOffset.Value, 0); }
   public static void AddValue(FlatBufferBuilder builder, StringOffset valueOffset) { builder.AddOffset(1, valueOffset.Value, 0); }
   public static Offset<Talneto.LanraTix.Data.Domain.Metadata> EndMetadata(FlatBufferBuilder builder) {

@@ -37,7 +37,6 @@ public partial struct PropertyClass : IFlatbufferObject
     return PropertyClass.EndPropertyClass(builder);
   }
 
-  public static void StartPropertyClass(FlatBufferBuilder builder) { builder.StartTable(5); }
   public static void AddName(FlatBufferBuilder builder, StringOffset nameOffset) { builder.AddOffset(0, nameOffset.Value, 0); }
   public static void AddColor(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Domain.Color> colorOffset) { builder.AddStruct(1, colorOffset.Value, 0); }
   public static void AddMin(FlatBufferBuilder builder, double min) { builder.AddDouble(2, min, 0.0); }

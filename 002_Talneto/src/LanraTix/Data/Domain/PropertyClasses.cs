@@ -26,7 +26,6 @@ public partial struct PropertyClasses : IFlatbufferObject
     return PropertyClasses.EndPropertyClasses(builder);
   }
 
-  public static void StartPropertyClasses(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddClasses(FlatBufferBuilder builder, VectorOffset classesOffset) { builder.AddOffset(0, classesOffset.Value, 0); }
   public static VectorOffset CreateClassesVector(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Domain.PropertyClass>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartClassesVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }

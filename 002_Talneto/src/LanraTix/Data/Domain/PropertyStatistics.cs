@@ -37,7 +37,6 @@ public partial struct PropertyStatistics : IFlatbufferObject
     return PropertyStatistics.EndPropertyStatistics(builder);
   }
 
-  public static void StartPropertyStatistics(FlatBufferBuilder builder) { builder.StartTable(5); }
   public static void AddMin(FlatBufferBuilder builder, double min) { builder.AddDouble(0, min, 0.0); }
   public static void AddMax(FlatBufferBuilder builder, double max) { builder.AddDouble(1, max, 0.0); }
   public static void AddMean(FlatBufferBuilder builder, double mean) { builder.AddDouble(2, mean, 0.0); }

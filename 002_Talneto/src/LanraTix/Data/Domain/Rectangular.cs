@@ -40,7 +40,6 @@ public partial struct Rectangular : IFlatbufferObject
     return Rectangular.EndRectangular(builder);
   }
 
-  public static void StartRectangular(FlatBufferBuilder builder) { builder.StartTable(6); }
   public static void AddHalfLength(FlatBufferBuilder builder, float halfLength) { builder.AddFloat(0, halfLength, 0.0f); }
   public static void AddHalfWidth(FlatBufferBuilder builder, float halfWidth) { builder.AddFloat(1, halfWidth, 0.0f); }
   public static void AddThickness(FlatBufferBuilder builder, float thickness) { builder.AddFloat(2, thickness, 0.0f); }

@@ -39,7 +39,6 @@ public partial struct Shape : IFlatbufferObject
     return Shape.EndShape(builder);
   }
 
-  public static void StartShape(FlatBufferBuilder builder) { builder.StartTable(3); }
   public static void AddLocation(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.float3> locationOffset) { builder.AddStruct(0, locationOffset.Value, 0); }
   public static void AddGeometryType(FlatBufferBuilder builder, Talneto.LanraTix.Data.Domain.ShapeType geometryType) { builder.AddByte(1, (byte)geometryType, 0); }
   public static void AddGeometry(FlatBufferBuilder builder, int geometryOffset) { builder.AddOffset(2, geometryOffset, 0); }

@@ -28,7 +28,6 @@ public partial struct StandAloneProperty : IFlatbufferObject
     return StandAloneProperty.EndStandAloneProperty(builder);
   }
 
-  public static void StartStandAloneProperty(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddTargetId(FlatBufferBuilder builder, StringOffset targetIdOffset) { builder.AddOffset(0, targetIdOffset.Value, 0); }
   public static void AddTargetName(FlatBufferBuilder builder, StringOffset targetNameOffset) { builder.AddOffset(1, targetNameOffset.Value, 0); }
   public static Offset<Talneto.LanraTix.Data.Domain.StandAloneProperty> EndStandAloneProperty(FlatBufferBuilder builder) {

@@ -31,7 +31,6 @@ public partial struct StepSize : IFlatbufferObject
     return StepSize.EndStepSize(builder);
   }
 
-  public static void StartStepSize(FlatBufferBuilder builder) { builder.StartTable(3); }
   public static void AddStart(FlatBufferBuilder builder, double start) { builder.AddDouble(0, start, 0.0); }
   public static void AddEnd(FlatBufferBuilder builder, double end) { builder.AddDouble(1, end, 0.0); }
   public static void AddStep(FlatBufferBuilder builder, double step) { builder.AddDouble(2, step, 0.0); }

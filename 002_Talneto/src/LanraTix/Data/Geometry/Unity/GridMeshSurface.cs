@@ -33,7 +33,6 @@ public partial struct GridMeshSurface : IFlatbufferObject
     return GridMeshSurface.EndGridMeshSurface(builder);
   }
 
-  public static void StartGridMeshSurface(FlatBufferBuilder builder) { builder.StartTable(3); }
   public static void AddVertices(FlatBufferBuilder builder, VectorOffset verticesOffset) { builder.AddOffset(0, verticesOffset.Value, 0); }
   public static void StartVerticesVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(12, numElems, 4); }
   public static void AddIndexes(FlatBufferBuilder builder, VectorOffset indexesOffset) { builder.AddOffset(1, indexesOffset.Value, 0); }

@@ -26,7 +26,6 @@ public partial struct MDBorehole : IFlatbufferObject
     return MDBorehole.EndMDBorehole(builder);
   }
 
-  public static void StartMDBorehole(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddStations(FlatBufferBuilder builder, VectorOffset stationsOffset) { builder.AddOffset(0, stationsOffset.Value, 0); }
   public static void StartStationsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(24, numElems, 4); }
   public static Offset<Talneto.LanraTix.Data.Geometry.Unity.MDBorehole> EndMDBorehole(FlatBufferBuilder builder) {

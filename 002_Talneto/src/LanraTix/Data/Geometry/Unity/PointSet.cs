@@ -26,7 +26,6 @@ public partial struct PointSet : IFlatbufferObject
     return PointSet.EndPointSet(builder);
   }
 
-  public static void StartPointSet(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddPoints(FlatBufferBuilder builder, VectorOffset pointsOffset) { builder.AddOffset(0, pointsOffset.Value, 0); }
   public static void StartPointsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(12, numElems, 4); }
   public static Offset<Talneto.LanraTix.Data.Geometry.Unity.PointSet> EndPointSet(FlatBufferBuilder builder) {

@@ -29,7 +29,6 @@ public partial struct Polyline : IFlatbufferObject
     return Polyline.EndPolyline(builder);
   }
 
-  public static void StartPolyline(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddPoints(FlatBufferBuilder builder, VectorOffset pointsOffset) { builder.AddOffset(0, pointsOffset.Value, 0); }
   public static void StartPointsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(12, numElems, 4); }
   public static void AddIsClosed(FlatBufferBuilder builder, bool isClosed) { builder.AddBool(1, isClosed, false); }

@@ -26,7 +26,6 @@ public partial struct PolylineSet : IFlatbufferObject
     return PolylineSet.EndPolylineSet(builder);
   }
 
-  public static void StartPolylineSet(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddPolylines(FlatBufferBuilder builder, VectorOffset polylinesOffset) { builder.AddOffset(0, polylinesOffset.Value, 0); }
   public static VectorOffset CreatePolylinesVector(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.Unity.Polyline>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartPolylinesVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }

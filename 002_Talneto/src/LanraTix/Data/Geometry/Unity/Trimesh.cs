@@ -30,7 +30,6 @@ public partial struct Trimesh : IFlatbufferObject
     return Trimesh.EndTrimesh(builder);
   }
 
-  public static void StartTrimesh(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddVertices(FlatBufferBuilder builder, VectorOffset verticesOffset) { builder.AddOffset(0, verticesOffset.Value, 0); }
   public static void StartVerticesVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(12, numElems, 4); }
   public static void AddTris(FlatBufferBuilder builder, VectorOffset trisOffset) { builder.AddOffset(1, trisOffset.Value, 0); }

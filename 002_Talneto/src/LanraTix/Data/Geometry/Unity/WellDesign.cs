@@ -32,7 +32,6 @@ public partial struct WellDesign : IFlatbufferObject
     return WellDesign.EndWellDesign(builder);
   }
 
-  public static void StartWellDesign(FlatBufferBuilder builder) { builder.StartTable(3); }
   public static void AddWellboreId(FlatBufferBuilder builder, StringOffset wellboreIdOffset) { builder.AddOffset(0, wellboreIdOffset.Value, 0); }
   public static void AddTargets(FlatBufferBuilder builder, VectorOffset targetsOffset) { builder.AddOffset(1, targetsOffset.Value, 0); }
   public static VectorOffset CreateTargetsVector(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.Unity.WellDesignTarget>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }

@@ -28,7 +28,6 @@ public partial struct WellDesignTarget : IFlatbufferObject
     return WellDesignTarget.EndWellDesignTarget(builder);
   }
 
-  public static void StartWellDesignTarget(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddName(FlatBufferBuilder builder, StringOffset nameOffset) { builder.AddOffset(0, nameOffset.Value, 0); }
   public static void AddLocation(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.float3> locationOffset) { builder.AddStruct(1, locationOffset.Value, 0); }
   public static Offset<Talneto.LanraTix.Data.Geometry.Unity.WellDesignTarget> EndWellDesignTarget(FlatBufferBuilder builder) {

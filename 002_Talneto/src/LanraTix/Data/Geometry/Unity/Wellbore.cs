@@ -36,7 +36,6 @@ public partial struct Wellbore : IFlatbufferObject
     return Wellbore.EndWellbore(builder);
   }
 
-  public static void StartWellbore(FlatBufferBuilder builder) { builder.StartTable(4); }
   public static void AddWellhead(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.float3> wellheadOffset) { builder.AddStruct(0, wellheadOffset.Value, 0); }
   public static void AddTieIn(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.Unity.Station> tieInOffset) { builder.AddStruct(1, tieInOffset.Value, 0); }
   public static void AddBoreholeType(FlatBufferBuilder builder, Talneto.LanraTix.Data.Geometry.Unity.Borehole boreholeType) { builder.AddByte(2, (byte)boreholeType, 0); }

@@ -26,7 +26,6 @@ public partial struct XyzBorehole : IFlatbufferObject
     return XyzBorehole.EndXyzBorehole(builder);
   }
 
-  public static void StartXyzBorehole(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddStations(FlatBufferBuilder builder, VectorOffset stationsOffset) { builder.AddOffset(0, stationsOffset.Value, 0); }
   public static void StartStationsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(12, numElems, 4); }
   public static Offset<Talneto.LanraTix.Data.Geometry.Unity.XyzBorehole> EndXyzBorehole(FlatBufferBuilder builder) {
