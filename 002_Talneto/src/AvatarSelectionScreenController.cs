@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Geology.Unity.Viewer;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable;
-using Talneto.LanraTix.Platform.Core.Debug;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

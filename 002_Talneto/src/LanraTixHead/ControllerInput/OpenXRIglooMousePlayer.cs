@@ -1,7 +1,5 @@
 using Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable;
 using Talneto.LanraTix.Platform.Core;
-using Talneto.LanraTix.Platform.Core.Debug;
-using Talneto.LanraTix.Platform.Core.Utilities;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

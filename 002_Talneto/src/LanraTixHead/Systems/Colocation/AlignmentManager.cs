@@ -3,7 +3,6 @@ using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTixPlatform.Systems.Colocation;
 using Zenject;
-using Talneto.LanraTix.Platform.Core.Extensions;
 
 namespace Talneto.LanraTixHead.Systems.Colocation
 {

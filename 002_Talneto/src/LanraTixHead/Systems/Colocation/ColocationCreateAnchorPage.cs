@@ -1,6 +1,5 @@
 using UnityEngine;
 using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
-using Talneto.LanraTix.Platform.Core.Extensions;
 
 namespace Talneto.LanraTixHead.Systems.Colocation
 {

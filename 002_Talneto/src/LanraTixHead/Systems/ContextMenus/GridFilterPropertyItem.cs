@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Platform.Core.Extensions;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;

@@ -11,6 +11,7 @@ using TMPro;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.UI;
+using Selectable = Talneto.LanraTix.Platform.Unity.Selection.Selectable;
 using Zenject;
 
 namespace Talneto.LanraTixHead.Systems.ContextMenus

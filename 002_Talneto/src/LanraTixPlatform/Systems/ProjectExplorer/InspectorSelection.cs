@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Platform.Core.ProjectModel;
 using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Extensions;

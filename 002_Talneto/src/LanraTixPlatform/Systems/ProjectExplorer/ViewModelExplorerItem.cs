@@ -3,6 +3,7 @@ using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using UnityEngine;
 using UnityEngine.UI;
+using Selectable = Talneto.LanraTix.Platform.Unity.Selection.Selectable;
 using UnlimitedScrollUI;
 using Zenject;
 

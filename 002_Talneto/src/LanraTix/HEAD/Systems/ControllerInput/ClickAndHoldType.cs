@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Platform.Core.CommandSystem;
-using Talneto.LanraTix.Platform.Core.Data.Gizmo.Command;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
 using System;
 using UnityEngine;

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using Talneto.LanraTix.Geology.INTERNAL.LanraTixProjectFiles.DataModel;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core;
-using Talneto.LanraTix.Platform.Core.Loaders.Registry.ObjectTypes.Models;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Room;

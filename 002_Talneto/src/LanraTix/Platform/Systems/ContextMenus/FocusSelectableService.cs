@@ -4,7 +4,6 @@ namespace Talneto.LanraTix.Platform.Systems.ContextMenus
     using System.Collections.Generic;
     using System.Linq;
     using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;
-    using Talneto.LanraTix.Platform.Core.Extensions;
     using Talneto.LanraTix.Platform.Core.Services.Interfaces;
     using Talneto.LanraTix.Platform.Unity.Selection;
     using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

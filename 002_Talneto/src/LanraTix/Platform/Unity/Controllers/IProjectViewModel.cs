@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
-using Talneto.LanraTix.Platform.Core.Errors;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Core.Objects.ComponentModel;
 using Talneto.LanraTix.Platform.Unity.DisplaySettings;
 using Talneto.LanraTix.Platform.Unity.ViewModelAdmin;
 

@@ -4,6 +4,7 @@ using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Core.Graphics;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Commands.CommandDtos;
+using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Serialization;
 
 namespace Talneto.LanraTix.Platform.Unity.DisplaySettings
@@ -39,6 +40,23 @@ namespace Talneto.LanraTix.Platform.Unity.DisplaySettings
 		/// <summary>
 		/// Set display setting property.
 		/// </summary>
+		/// <summary>Colours go by their own command; other values by the typed property command.</summary>
+		public void SetValue<T>(string propertyName, T value)
+		{
+			if (value is Color || value is UnityEngine.Color)
+			{
+				SetValue(propertyName, value is UnityEngine.Color unityColor ? unityColor.ConvertToTalneto() : (Color)(object)value);
+				return;
+			}
+
+			m_commandBus.DispatchAsync(new DisplaySettingsPropertyCommandDto<T>
+			{
+				Id = m_idService.GetId(m_displayService),
+				PropertyName = propertyName,
+				Value = value
+			});
+		}
+
 		public void SetValue(string propertyName, Color color)
 		{
 			// Only a colour command is built here, and the service is targeted by the id the

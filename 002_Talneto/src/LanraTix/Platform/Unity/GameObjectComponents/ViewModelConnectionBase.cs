@@ -15,7 +15,7 @@ using Zenject;
 namespace Talneto.LanraTix.Platform.Unity.GameObjectComponents
 {
     // Use: ViewModelConnection<T> instead
-    public abstract class ViewModelConnectionBase<T> : MonoBehaviour, IViewModelConnection<T>, IInitializable, IDisposable where T : class, IGameObjectViewModel
+    public abstract class ViewModelConnectionBase<T> : MonoBehaviour, IViewModelConnection<T>, IViewModelConnection, IInitializable, IDisposable where T : class, IGameObjectViewModel
     {
         [SerializeField][NaughtyAttributes.ReadOnly] private T        m_viewModel;
         IGameObjectViewModel IViewModelConnection.ViewModel => ViewModel;

@@ -1,6 +1,5 @@
 using Talneto.LanraTix.Geology.Core;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Core.Objects.Statistics;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using UnityEngine;

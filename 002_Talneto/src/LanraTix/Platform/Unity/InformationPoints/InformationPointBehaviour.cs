@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Platform.Core.Annotations;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

@@ -1,9 +1,6 @@
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Objects.Accessors;
-using Talneto.LanraTix.Platform.Core.Objects.Accessors.File;
-using Talneto.LanraTix.Platform.Core.Objects.Accessors.Remote;
-using Talneto.LanraTix.Platform.Core.Objects.Content;
 using Talneto.LanraTix.Platform.Core.Services;
 
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
-using Talneto.LanraTix.Platform.Core.Factories;
-using Talneto.LanraTix.Platform.Core.ObjectModel.Factories;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Commands.CommandDtos;
 using Talneto.LanraTix.Platform.Unity.Controllers;

@@ -4,7 +4,6 @@ using Talneto.LanraTix.Geology.Core.WellCores;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Newtonsoft.Json;
 using UnityEngine;
-using Talneto.LanraTix.Platform.Core.DependencyInjection;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity;
 using Talneto.LanraTix.Platform.Unity.Factories;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Talneto.LanraTix.Geology.Core.WellCores;
-using Talneto.LanraTix.Platform.Core.DependencyInjection;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity;

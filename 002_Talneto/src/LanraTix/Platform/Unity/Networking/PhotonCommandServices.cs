@@ -1,6 +1,5 @@
 using System;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
-using Talneto.LanraTix.Platform.Core.Util.RuntimeInitializeOnLoadMany;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Photon.Pun;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Platform.Core.Logging;
 using NaughtyAttributes;
 using UnityEngine;
 

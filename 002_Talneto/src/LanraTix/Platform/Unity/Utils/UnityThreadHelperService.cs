@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Talneto.LanraTix.Platform.Core.Service;
 using Talneto.LanraTix.Platform.Unity.Services;
 using UnityEngine;
 

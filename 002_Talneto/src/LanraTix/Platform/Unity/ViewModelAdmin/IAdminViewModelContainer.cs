@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Talneto.LanraTix.Platform.Core.Logging;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services;

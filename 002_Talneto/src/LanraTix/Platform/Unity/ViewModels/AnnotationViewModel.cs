@@ -12,7 +12,6 @@ using UnitsNet.Units;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTix.Platform.Unity.ViewModelAdmin;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
-using Talneto.LanraTix.Platform.Core.Objects.Commands;
 
 namespace Talneto.LanraTix.Platform.Unity.ViewModels
 {

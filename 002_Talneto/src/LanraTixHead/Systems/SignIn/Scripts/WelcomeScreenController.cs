@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Geology.Unity.Viewer;
 using Talneto.LanraTixHead.Systems.ProjectLoading;
 using System.Threading.Tasks;
 using UnityEngine;

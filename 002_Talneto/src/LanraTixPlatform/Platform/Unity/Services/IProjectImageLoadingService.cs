@@ -1,10 +1,8 @@
 using System.Threading.Tasks;
-using Talneto.LanraTix.Geology.Unity.Viewer.Maps;
 using UnityEngine;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
-using Talneto.LanraTix.Platform.Core.Logging;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using PrivateMeetingroom.Head.Scripts.Systems.World;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Talneto.LanraTix.Geology.AR.Scripts;
 using UnityEngine.SceneManagement;
 using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Geology.Unity.Application;

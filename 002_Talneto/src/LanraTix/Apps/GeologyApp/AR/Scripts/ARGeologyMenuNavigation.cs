@@ -3,7 +3,6 @@ using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
 using Talneto.LanraTix.Geology.AR.Sketch;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
-using Talneto.LanraTix.Platform.Core.Rest;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 
 using System.Collections.Generic;
@@ -20,7 +19,6 @@ using Talneto.LanraTix.Platform.Core.Services;
 using System.Linq;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Platform.Core.Cloud.Exceptions;
 
 namespace Talneto.LanraTix.Apps.GeologyApp.AR.Scripts
 {

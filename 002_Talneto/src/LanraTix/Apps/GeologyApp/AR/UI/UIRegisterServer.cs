@@ -3,7 +3,6 @@ using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
-using GenericPopupSystem.Scripts.Services;
 using System.Threading.Tasks;
 using UnityEngine;
 using Zenject;

@@ -1,9 +1,7 @@
 using System;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
-using Talneto.LanraTix.Platform.Core.Cloud.Api.Repositories.Helpers;
 using Talneto.LanraTix.Platform.Core.Objects.Accessors;
 using Talneto.LanraTix.Platform.Core.Services;
-using Talneto.LanraTix.Platform.Core.Services.Connectivity;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

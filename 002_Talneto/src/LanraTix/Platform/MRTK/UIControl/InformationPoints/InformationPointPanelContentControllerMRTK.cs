@@ -1,7 +1,5 @@
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
-using Talneto.LanraTix.Platform.Core.Cloud.Api.Repositories.Helpers;
 using Talneto.LanraTix.Platform.Core.Services;
-using Talneto.LanraTix.Platform.Core.Services.Connectivity;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.UIControl.Factories;
 using Talneto.LanraTix.Platform.Unity.Utils;

@@ -1,5 +1,3 @@
-using Talneto.LanraTix.Platform.Core.Geology.Tools.Jewel;
-using Talneto.LanraTix.Platform.Core.Geology.Tools.Jewel.WellCore;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.MRTK.UIControl.PopUpPanels.Textures;

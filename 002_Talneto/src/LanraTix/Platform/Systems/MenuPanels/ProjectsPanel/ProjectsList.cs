@@ -3,7 +3,6 @@ using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
 using Talneto.LanraTix.Platform.Core.Services;
-using Talneto.LanraTix.Platform.Core.Services.Http;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Unity.Services;
 using Talneto.LanraTixPlatform.Platform.Unity.Services.Interfaces;
@@ -14,7 +13,6 @@ using UnityEngine;
 using UnlimitedScrollUI;
 using Zenject;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
-using Talneto.LanraTix.Platform.Core.Cloud.Tenants.Models;
 using Talneto.LanraTix.Platform.Unity.Factories;
 
 using BZ = Talneto.LanraTix;

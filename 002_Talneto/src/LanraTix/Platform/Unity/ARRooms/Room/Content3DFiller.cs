@@ -1,6 +1,5 @@
 using System;
 using Talneto.LanraTix.Platform.Core.Cloud;
-using Talneto.LanraTix.Platform.Core.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Enums;
 using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;

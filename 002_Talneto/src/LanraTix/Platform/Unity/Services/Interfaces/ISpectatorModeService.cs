@@ -1,5 +1,4 @@
 using System;
-using Talneto.LanraTix.Platform.Core.Logging;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Services;
 using NaughtyAttributes;

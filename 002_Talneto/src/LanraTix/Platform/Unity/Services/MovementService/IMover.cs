@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Platform.Core.Logging;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Newtonsoft.Json.Linq;

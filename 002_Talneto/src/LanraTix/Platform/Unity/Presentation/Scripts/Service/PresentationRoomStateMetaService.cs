@@ -1,7 +1,5 @@
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
-using Talneto.LanraTix.Platform.Core.Contracts;
-using Talneto.LanraTix.Platform.Core.Logging;
 using Talneto.LanraTix.Platform.Core.Utils;
 using Talneto.LanraTix.Platform.Unity.Serialization;
 using System;

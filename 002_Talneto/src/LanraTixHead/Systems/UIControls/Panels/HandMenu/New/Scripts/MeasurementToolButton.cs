@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Geology.Unity.Viewer;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using UnityEngine;
 using Zenject;
