@@ -1,8 +1,6 @@
 using DG.Tweening;
 using Talneto.LanraTix.Geology.MRTK.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
-using Talneto.LanraTix.Geology.Unity.Services.Scalings;
-using Talneto.LanraTix.Geology.Unity.Utility;
 using Talneto.LanraTix.Platform.Unity;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;

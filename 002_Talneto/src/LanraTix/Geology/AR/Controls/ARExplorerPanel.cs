@@ -1,7 +1,6 @@
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Application;
-using Talneto.LanraTix.Geology.Unity.Viewer.Seismic;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels;
 using Talneto.LanraTix.Platform.AR.Controls;
 using Talneto.LanraTix.Platform.Core.Data;

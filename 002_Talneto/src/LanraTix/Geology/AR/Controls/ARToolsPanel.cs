@@ -10,7 +10,6 @@ using UnityEngine.UI;
 using Zenject;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Core.Objects;
-using Talneto.LanraTix.Geology.Core.Data;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 
 namespace Talneto.LanraTix.Geology.AR.Controls

@@ -1,6 +1,5 @@
 using Assets.Talneto.LanraTixPlatform.Platform.Core.Cloud.Api;
 using Talneto.LanraTix.Geology.Core.Sketch;
-using Talneto.LanraTix.Geology.MRTK.Sketch;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Geology.Core.Sketch;
-using Talneto.LanraTix.Geology.MRTK.Sketch;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Geology.AR.Sketch

@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Geology.Core.Objects.Extensions;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Platform.Core.Geometry;
 using Talneto.LanraTix.Platform.Core.Objects;

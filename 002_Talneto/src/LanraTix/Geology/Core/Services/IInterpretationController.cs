@@ -2,8 +2,6 @@ using Talneto.LanraTix.Geology.Core.Enums;
 using Talneto.LanraTix.Geology.Core.Logic;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Geology.Unity.Interpretation.Sketch;
-using Talneto.LanraTix.Geology.Unity.Unity.Tools;
 using Talneto.LanraTix.Platform.Core.Graphics;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;

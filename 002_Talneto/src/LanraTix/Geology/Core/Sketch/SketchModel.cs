@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using Talneto.LanraTix.Geology.AR.Sketch;
-using Talneto.LanraTix.Geology.Core.Managers;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Graphics;
 using Talneto.LanraTix.Platform.Core.Geometry;

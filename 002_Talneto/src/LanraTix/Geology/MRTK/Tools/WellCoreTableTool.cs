@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Talneto.LanraTix.Geology.Core.WellCores;
-using Talneto.LanraTix.Geology.Core.WellPicks;
-using Talneto.LanraTix.Geology.MRTK.Tools.WellBore;
 using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.Geology.Unity.Enums;
 using Talneto.LanraTix.Geology.Unity.Factories;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Talneto.LanraTix.Geology.Unity.Configurations;
-using Talneto.LanraTix.Geology.Unity.Extensions;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using Talneto.LanraTix.Geology.MRTK.Tools;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.WellCores;
 using Talneto.LanraTix.Geology.Unity.Enums;
-using Talneto.LanraTix.Geology.Unity.Extensions;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Application;

@@ -1,9 +1,7 @@
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Demo;
-using Talneto.LanraTix.Geology.Unity.Service.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
-using Talneto.LanraTix.Geology.Unity.Services.Updates;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Api;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;

@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Android;
-using static Talneto.LanraTix.Geology.Unity.Viewer.SEGYColormap2Texture;
 
 namespace Talneto.LanraTix.Geology.Unity.Views
 {

@@ -12,7 +12,6 @@ using Talneto.LanraTix.Platform.Unity.Utils;
 using JetBrains.Annotations;
 using UnityEngine;
 using Core = Talneto.LanraTix.Geology.Core.Objects.Core;
-using SurfaceMap = Talneto.LanraTix.Geology.Core.Objects.SurfaceMap;
 
 #endregion
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Talneto.LanraTix.Geology.INTERNAL.LanraTixProjectFiles.DataModel;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Platform.Core.Loaders.Registry.ObjectTypes.Models;

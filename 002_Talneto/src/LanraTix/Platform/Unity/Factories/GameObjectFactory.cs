@@ -1,5 +1,4 @@
 using System;
-using Talneto.LanraTix.Geology.Unity.GameObjectComponents;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;

@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Geology.Unity.Viewer.Braille;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.ARRooms;

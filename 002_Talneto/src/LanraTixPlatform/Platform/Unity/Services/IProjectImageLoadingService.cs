@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Assets.Talneto.LanraTix.Platform.Unity.Assets.Talneto.LanraTix.Platform.Unity.Screenshot;
-using Talneto.LanraTix.Geology.Unity.Viewer.Maps;
 using UnityEngine;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

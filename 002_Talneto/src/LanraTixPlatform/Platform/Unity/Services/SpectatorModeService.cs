@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Talneto.LanraTix.Geology.Unity.Viewer.Hierarchy.ViewModels;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTixPlatform.Platform.Unity.Commands.CommandDtos;
 using Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service;

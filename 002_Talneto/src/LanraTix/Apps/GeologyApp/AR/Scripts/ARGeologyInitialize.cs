@@ -1,5 +1,4 @@
 using UnityEngine;
-using Talneto.LanraTix.Geology.AR.Scripts;
 using Talneto.LanraTixPlatform.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.AdminConsoleSystem.Services.Telemetry;
 using UnityEngine.SceneManagement;

@@ -1,6 +1,4 @@
 using Talneto.LanraTix.Geology.Core.Commands.Dtos;
-using Talneto.LanraTix.Geology.Core.Commands.Undo;
-using Talneto.LanraTix.Geology.Core.Exceptions;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Core.Logging;
 using Talneto.LanraTix.Platform.Core.Objects;

@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
-using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels.Objects;
 using Talneto.LanraTix.Platform.Unity.Inspector;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
 using System;

@@ -86,8 +86,8 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
         private void SetScale()
         {
             // The vertical scale and reset location come from the area's SCALINGZ only when the
-            // import type is NotSpecified; other imports keep the current scale.
-            if (m_projectService.ImportType == LanraTix.Geology.Objects.CADFileImportType.NotSpecified)
+            // project is a cloud import; other imports keep the current scale.
+            if (m_projectService.ImportType == Platform.Unity.Services.IMPORTTYPE.CLOUD)
             {
                 m_control3DService.SetGeomodelVerticalScale((float)ViewModel.Item.SCALINGZ);
                 m_control3DService.SetResetLocation();

@@ -3,7 +3,6 @@ using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using UnityEngine;
 using Zenject;
 using Talneto.LanraTix.Geology.Unity.Viewer.Updaters;
-using Talneto.LanraTix.Geology.Unity.Viewer.Models;
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
 {

@@ -5,7 +5,6 @@ using Talneto.LanraTix.Client.Data.Repository.Models;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Geology.Core.Utils;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
-using Talneto.LanraTix.Geology.Unity.ViewModels;
 using Talneto.LanraTix.Geology.Unity.Viewer.Updaters;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Unity.Controllers;

@@ -1,7 +1,5 @@
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Geology.Core.Serializers;
-using Talneto.LanraTix.Geology.Unity.Serializers;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core.Geometry;

@@ -1,11 +1,9 @@
 using System;
-using Talneto.LanraTix.Geology.Core.Factories;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Enums;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.Tools;
-using Talneto.LanraTix.Geology.Unity.ViewModels;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Geology.Unity.Views;
 using Talneto.LanraTix.Platform.Core.Objects;

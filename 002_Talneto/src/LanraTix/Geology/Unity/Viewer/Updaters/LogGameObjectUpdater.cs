@@ -7,7 +7,6 @@ using Talneto.LanraTix.Geology.Core.Objects.ColorSets;
 using Talneto.LanraTix.Geology.Core.Services;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
-using Talneto.LanraTix.Geology.Unity.Services.Shading;
 using Talneto.LanraTix.Geology.Unity.Viewer.Tools;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core.Objects;

@@ -11,7 +11,6 @@ using Talneto.LanraTix.Platform.Core.Objects.Colors;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Geology.Unity.Viewer.Application.ViewModels;
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 {

@@ -3,7 +3,6 @@ using Talneto.LanraTix.Platform.Unity.ViewModelAdmin;
 using Talneto.LanraTixPlatform.Systems.ContextMenus;
 using Talneto.LanraTixPlatform.Systems.Probe;
 using System;
-using Talneto.LanraTix.Geology.Unity.Actions;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
@@ -13,7 +12,6 @@ using Talneto.LanraTix.Platform.Core.Objects.Colors;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Geology.Unity.Viewer.Application.ViewModels;
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 {

@@ -16,7 +16,6 @@ using Talneto.LanraTixPlatform.Systems.ContextMenus;
 using Talneto.LanraTixPlatform.Systems.Probe;
 using Talneto.LanraTixPlatform.Systems.Probe.InfoProviders;
 using Newtonsoft.Json;
-using JsonSerializer = Talneto.LanraTix.Geology.Core.Utility.JsonSerializer;
 using UnityEngine;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Controllers;
 

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Talneto.LanraTix.Geology.Core.Wells;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Unity.Movement;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Talneto.LanraTix.Geology.Unity.Viewer.Label;
-using Talneto.LanraTix.Geology.Unity.Viewer.Scene;
 using Talneto.LanraTix.Platform.MRTK.InformationPoints;
 using Talneto.LanraTixPlatform.Platform.Core;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;

@@ -1,8 +1,6 @@
-using Talneto.LanraTix.Geology.Unity.Wells;
 using UnityEngine;
 using System;
 using Talneto.LanraTix.Core.Interfaces;
-using Talneto.LanraTix.Geology.Unity.Viewer.Seismics;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity;

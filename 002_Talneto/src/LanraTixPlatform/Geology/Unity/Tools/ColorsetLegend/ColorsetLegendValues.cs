@@ -1,4 +1,3 @@
-using Talneto.LanraTix.Geology.Unity.Tools.ColorsetTools;
 using Newtonsoft.Json;
 using TriLibCore.Extensions;
 using UnityEngine;

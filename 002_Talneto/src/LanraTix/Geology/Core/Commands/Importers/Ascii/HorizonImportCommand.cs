@@ -1,6 +1,5 @@
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Enums;
-using Talneto.LanraTix.Geology.Core.Objects.Extensions;
 using Talneto.LanraTix.Geology.Core.Objects.Grids;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Platform.Core.Objects;
