@@ -1,6 +1,6 @@
 using System;
 
-namespace Talneto.LanraTix.Geology.Unity.Viewer
+namespace Talneto.LanraTix.Geology.Unity.Services.Interfaces
 {
     /// <summary>
     /// Carries both the outgoing and incoming display tool when the active tool changes.

@@ -1,7 +1,7 @@
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using System;
 
-namespace Talneto.LanraTix.Geology.Unity.Viewer
+namespace Talneto.LanraTix.Geology.Unity.Services.Interfaces
 {
     /// <summary>
     /// Names the seismic view model and the slice it refers to for slice-related events.

@@ -1,5 +1,5 @@
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
-namespace Talneto.LanraTix.Geology.Unity.Viewer
+namespace Talneto.LanraTix.Geology.Unity.Services.Interfaces
 {
     /// <summary>
     /// Holds how the app was launched and which server, user and project to open.

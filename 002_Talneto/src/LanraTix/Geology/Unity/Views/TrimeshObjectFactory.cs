@@ -12,7 +12,7 @@ using UnityEngine.Android;
 
 namespace Talneto.LanraTix.Geology.Unity.Views
 {
-    public class TrimeshObjectFactory : ITrimeshFactory
+    public class TrimeshObjectFactory : Services.Interfaces.ITrimeshFactory
     {
 
         protected IMappingService m_mappingService;

@@ -66,7 +66,7 @@ namespace Talneto.LanraTix.Platform.Unity.Application
 			// game-object factory service that first resolve is the InitGameObjectFactoryService
 			// call below.
 			Container.BindInterfacesAndSelfTo<GameObjectFactoryService>().AsSingle();
-			Container.BindInterfacesAndSelfTo<TrimeshObjectFactory>().AsSingle();
+			Container.BindInterfacesAndSelfTo<Geology.Unity.Views.TrimeshObjectFactory>().AsSingle();
 			Container.BindInterfacesAndSelfTo<ColorSetService>().AsSingle().NonLazy();
 			// ResolveAll only returns handlers that are bound when it runs, so these calls must
 			// stay after every binding above. A handler bound later is never passed to these

@@ -125,10 +125,10 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
         /// </summary>
         public async Task SetViewModelToCore(ICore core)
         {
-            await UnityThreadHelperService.WaitUntil(()=> mqa.ProjectViewModel.GetViewModel((string)core.ItemId) != null);
-            await UnityThreadHelperService.WaitUntil(()=> mqa.ProjectViewModel.GetViewModel((string)core.WellBore.ItemId) != null);
-            IItemViewModel viewModel = mqa.ProjectViewModel.GetViewModel((string)core.ItemId);
-            WellBoreViewModel wellBoreViewModel = mqa.ProjectViewModel.GetViewModel((string)core.WellBore.ItemId) as WellBoreViewModel;
+            await UnityThreadHelperService.WaitUntil(()=> m_projectService.ProjectViewModel.GetViewModel((string)core.ItemId) != null);
+            await UnityThreadHelperService.WaitUntil(()=> m_projectService.ProjectViewModel.GetViewModel((string)core.WellBore.ItemId) != null);
+            IItemViewModel viewModel = m_projectService.ProjectViewModel.GetViewModel((string)core.ItemId);
+            WellBoreViewModel wellBoreViewModel = m_projectService.ProjectViewModel.GetViewModel((string)core.WellBore.ItemId) as WellBoreViewModel;
             ViewModel = viewModel as CoreViewModel;
             m_updater.Initialize(ViewModel, wellBoreViewModel, gameObject);
         }

@@ -39,7 +39,7 @@ public class LogViewModelConnection : ViewModelConnection<LogViewModel>
         m_control3DService = control3DService;
         // The updater is built here, so Construct must run before any update; the first update
         // always rebuilds because the flag starts dirty.
-        m_updater = new LogGameObjectUpdater(m_colorSetService, mqa, m_scalingService, m_displayService, m_gameObjectLoadingService, m_threadHelperService, m_control3DService);
+        m_updater = new LogGameObjectUpdater(m_colorSetService, m_projectService, m_scalingService, m_displayService, m_gameObjectLoadingService, m_threadHelperService, m_control3DService);
         m_isDirty = true;
     }
 

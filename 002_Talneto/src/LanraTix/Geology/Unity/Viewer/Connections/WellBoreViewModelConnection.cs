@@ -52,14 +52,14 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
 		public override void Initialize()
 		{
 			m_behaviour = GetComponent<WellBoreBehaviour>();
-			// The updater needs the display service, thread helper and mqa from the base class, so
+			// The updater needs the display service, thread helper and m_projectService from the base class, so
 			// it is built here rather than in Construct.
 			m_updater = new WellBoreGameObjectUpdater(m_behaviour.lineRend,
 			                                          m_displayService, 
 			                                          m_scalingService, 
 			                                          m_geoResources, 
 			                                          m_threadHelperService, 
-			                                          mqa, 
+			                                          m_projectService, 
 			                                          m_control3DService);
 			AddListeners();
 			
@@ -408,7 +408,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
 		{
 			try
 			{
-				mqa.CreateGameobjectLazy(viewModel, parent);
+				m_projectService.CreateGameobjectLazy(viewModel, parent);
 			}
 			catch (Exception ex)
 			{

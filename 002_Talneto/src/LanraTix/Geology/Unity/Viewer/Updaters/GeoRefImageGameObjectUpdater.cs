@@ -2,6 +2,7 @@ using System;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using DG.Tweening;
 using Talneto.LanraTix.Geology.Core.Objects;
+using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Rest.Resources;
 using Talneto.LanraTix.Platform.Rest.Interfaces;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Geology.Core.Objects;
+using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
 using Talneto.LanraTix.Geology.Core.Objects.ColorSets;
 using Talneto.LanraTix.Geology.Core.Services;
 using Talneto.LanraTix.Geology.Unity.Services;
