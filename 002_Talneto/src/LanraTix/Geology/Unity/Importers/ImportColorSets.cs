@@ -8,7 +8,6 @@ using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels.Admins;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Inspector;
-using Talneto.LanraTix.Platform.Unity.Salsa;
 using Talneto.LanraTix.Platform.Unity.Services;
 
 using System;

@@ -1,3 +1,4 @@
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Talneto.LanraTix.Platform.Unity.Licensing;
 using Talneto.LanraTix.Platform.Unity.Settings;
@@ -8,7 +9,7 @@ namespace Talneto.LanraTix.Platform.AR.Licensing
 {
 	public class LicenseARButtonDisabler : LicenseBase
 	{
-		public License RequiredLicense = License.Viewer;
+		public LicenseType RequiredLicense = LicenseType.Viewer;
 		public ButtonType ButtonType;
 		public Button GameObjectsToDisable;
 

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Assets.Talneto.LanraTix.Platform.Unity.Assets.Talneto.LanraTix.Platform.Unity.Screenshot;
 using UnityEngine;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

@@ -1,9 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Talneto.LanraTix.Client.Data.Repository.Models;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Geology.Core.Utils;
+using static Talneto.LanraTix.Geology.Core.Utils;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.Updaters;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;

@@ -14,9 +14,9 @@ using Talneto.LanraTix.Platform.Core.Extentions;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Tasks;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using UnityEngine;
+using IProcessor = Talneto.LanraTix.Platform.Core.Cloud.Processors.IProcessor;
 
 namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
 {
@@ -198,7 +198,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
             }
             var tree = await repository.GetTreeAsync(commit.Tree);
             // The context has no project, so metadata reading must not depend on one.
-            var root = new ProcessorContext(null, tree);
+            var root = new ProcessorContext((IProject)null, tree);
             return m_processorService.Get().ToArray().SelectMany(p => ReadMetadata(p, root)).ToArray();
         }
 

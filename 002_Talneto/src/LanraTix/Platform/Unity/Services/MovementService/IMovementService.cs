@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
-using Talneto.LanraTixPlatform.Platform.Unity.Movement;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Platform.Unity.Services.MovementService

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Talneto.LanraTix.Core.Interfaces;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity;
