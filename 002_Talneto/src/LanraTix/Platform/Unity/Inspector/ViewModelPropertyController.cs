@@ -15,7 +15,7 @@ namespace Talneto.LanraTix.Platform.Unity.Inspector
         public static T GetValue<T>(IItemViewModel viewModel, string propertyName)
             => (T)viewModel.GetType().GetProperty(propertyName).GetValue(viewModel, null);
 
-        public static void SetValue<T>(IItemViewModel viewModel, string propertyName, T value)
+        public static void SetValue<T>(this IItemViewModel viewModel, string propertyName, T value)
         {
             ServiceContainer.Instance.GetService<ICommandBusWithSync>().DispatchAsync(new ItemPropertyCommandDto<T>
             {

@@ -65,16 +65,15 @@ namespace Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection
                 for (var i = 0; i < parameters.width; i++)
                 {
                     var position = parameters.origin + i * parameters.dx + j * parameters.dy;
-                    var sample = (int3)math.round(position / volume.size * (volume.samples - 1));
-                    if (math.any(sample < 0) || math.any(sample >= volume.samples) || math.any(math.isnan(position)))
+                    // NaN casts to a negative index and is skipped with the points outside.
+                    int x = SampleIndex(position.x, 0), y = SampleIndex(position.y, 1), z = SampleIndex(position.z, 2);
+                    if (x < 0 || y < 0 || z < 0 || x >= volume.samples.x || y >= volume.samples.y || z >= volume.samples.z)
                     {
                         continue;
                     }
 
-                    var chunk = sample / edge;
-                    var local = sample - chunk * edge;
-                    var chunkIndex = chunk.x + count.x * (chunk.y + count.y * chunk.z);
-                    plan[j * parameters.width + i] = new PlanPoint { sampled = true, chunkIndex = chunkIndex, dataIndex = local.x + edge * (local.y + edge * local.z) };
+                    var chunkIndex = x / edge + count.x * (y / edge + count.y * (z / edge));
+                    plan[j * parameters.width + i] = new PlanPoint { sampled = true, chunkIndex = chunkIndex, dataIndex = x % edge + edge * (y % edge + edge * (z % edge)) };
                     if (!m_cache.IsIn(chunkIndex) && !missing.Contains(chunkIndex))
                     {
                         missing.Add(chunkIndex);
@@ -102,6 +101,9 @@ namespace Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection
             return result;
         }
 
+        private int SampleIndex(float position, int axis) =>
+            (int)Math.Round(position / volume.size[axis] * (volume.samples[axis] - 1));
+
         private unsafe void Fill(PlanPoint[] plan, NativeArray<Color32> pixels)
         {
             var chunks = m_cache.AsNativeArray();
@@ -117,7 +119,7 @@ namespace Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection
                     continue;
                 }
 
-                var grey = (byte)(math.saturate(range.delta == 0 ? 0f : (value - range.minimum) / range.delta) * 255f);
+                var grey = (byte)(Mathf.Clamp01(range.delta == 0 ? 0f : (value - range.minimum) / range.delta) * 255f);
                 pixels[p] = new Color32(grey, grey, grey, 255);
             }
         }

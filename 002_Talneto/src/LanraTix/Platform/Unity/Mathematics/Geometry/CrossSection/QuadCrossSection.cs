@@ -69,8 +69,8 @@ namespace Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection
             var rotation = (quaternion)transform.localRotation;
             float3 axisX = math.mul(rotation, new float3(1, 0, 0)), axisY = math.mul(rotation, new float3(0, 1, 0));
             float3 samples = volume.volume.samples;
-            int width = math.max(2, (int)(math.dot(math.abs(axisX), samples) / math.dot(math.abs(axisX), lowResolution)));
-            int height = math.max(2, (int)(math.dot(math.abs(axisY), samples) / math.dot(math.abs(axisY), lowResolution)));
+            int width = System.Math.Max(2, (int)(math.dot(math.abs(axisX), samples) / math.dot(math.abs(axisX), lowResolution)));
+            int height = System.Math.Max(2, (int)(math.dot(math.abs(axisY), samples) / math.dot(math.abs(axisY), lowResolution)));
             var parameters = new RasterizationParams
             {
                 origin = (float3)transform.localPosition - axisX * m_size.x / 2 - axisY * m_size.y / 2,
