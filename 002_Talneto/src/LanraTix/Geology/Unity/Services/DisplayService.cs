@@ -798,6 +798,19 @@ namespace Talneto.LanraTix.Geology.Unity.Services
         }
 
         /// <summary>
+        /// The material a renderer should have follows its kind (log, grid or surface), whether it
+        /// is marked or temporarily transparent, and whether it already shows a time property.
+        /// </summary>
+        private bool NeedsMaterialUpdate(Renderer rend, out Material mat)
+        {
+            var current = rend.sharedMaterial;
+            var timeProperty = current != null && (current == m_shaderConfig.TimePropertySurfaceMaterial || current == m_shaderConfig.TimePropertySurfaceMaterialTransparent);
+            var surfaceType = m_logs.Contains(rend) ? DisplaySurfaceType.Log : m_grids.Contains(rend) ? DisplaySurfaceType.Grid : DisplaySurfaceType.DefaultSurface;
+            mat = GetMaterial(m_transparent.Contains(rend) || IsTempTransparent(rend), timeProperty, surfaceType);
+            return mat != current;
+        }
+
+        /// <summary>
         /// A renderer with no entry counts as zero, so it is not temporarily transparent.
         /// </summary>
         private bool IsTempTransparent(Renderer rend)
@@ -1494,6 +1507,20 @@ namespace Talneto.LanraTix.Geology.Unity.Services
         public T GetValue<T>(string propertyName)
         {
             return (T) GetType().GetProperty(propertyName).GetValue(this);
+        }
+
+        /// <summary>
+        /// Dispatches the change as a display settings command, so every participant takes it.
+        /// </summary>
+        public void SetValue<T>(string propertyName, T value)
+        {
+            if (value is Talneto.LanraTix.Platform.Core.Graphics.Color color)
+            {
+                SetValue(propertyName, color);
+                return;
+            }
+
+            m_commandBusWithSync.DispatchAsync(new DisplaySettingsPropertyCommandDto<T> { Id = this.ProvideID(), PropertyName = propertyName, Value = value });
         }
 
         /// <summary>
