@@ -1,7 +1,7 @@
 using Talneto.LanraTix.Platform.Core;
 using Talneto.LanraTix.Platform.Core.Data;
 using Talneto.LanraTix.Platform.Core.Geometry;
-using Talneto.LanraTix.Platform.Core.Geometry.Interfaces;
+using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using System;
 using System.Linq;
@@ -9,11 +9,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Android;
-using static Talneto.LanraTix.Geology.Unity.Viewer.SEGYColormap2Texture;
 
 namespace Talneto.LanraTix.Geology.Unity.Views
 {
-    public class TrimeshObjectFactory : ITrimeshFactory
+    public class TrimeshObjectFactory : Services.Interfaces.ITrimeshFactory
     {
 
         protected IMappingService m_mappingService;

@@ -7,12 +7,10 @@ using System.Linq;
 using Talneto.LanraTix.Data.Domain;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Platform.Core.Factories;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using JetBrains.Annotations;
 using UnityEngine;
 using Core = Talneto.LanraTix.Geology.Core.Objects.Core;
-using SurfaceMap = Talneto.LanraTix.Geology.Core.Objects.SurfaceMap;
 
 #endregion
 
