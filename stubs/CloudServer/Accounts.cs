@@ -14,9 +14,9 @@ namespace CloudServer
     public sealed class Accounts
     {
         private const string Collection = "accounts";
-        private readonly CloudServer m_server;
+        private readonly CloudHost m_server;
 
-        public Accounts(CloudServer server)
+        public Accounts(CloudHost server)
         {
             m_server = server;
             // The id follows from the e-mail, so a restarted server (and the client's kept sign-ins) know the same user.

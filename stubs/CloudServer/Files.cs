@@ -13,9 +13,9 @@ namespace CloudServer
 {
     public sealed class Files
     {
-        private readonly CloudServer m_server;
+        private readonly CloudHost m_server;
 
-        public Files(CloudServer server) => m_server = server;
+        public Files(CloudHost server) => m_server = server;
 
         public void Map(WebApplication app)
         {

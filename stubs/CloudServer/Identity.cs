@@ -18,7 +18,7 @@ namespace CloudServer
     public sealed class Identity
     {
         private const string Tokens = "tokens";
-        private readonly CloudServer m_server;
+        private readonly CloudHost m_server;
         private readonly ConcurrentDictionary<string, (string challenge, string redirect)> m_codes = new();
         private readonly ConcurrentDictionary<string, Device> m_devices = new();
 
@@ -29,7 +29,7 @@ namespace CloudServer
             public bool? Approved;
         }
 
-        public Identity(CloudServer server) => m_server = server;
+        public Identity(CloudHost server) => m_server = server;
 
         /// <summary>Seconds an access token lives.</summary>
         public int TokenLifetime { get; set; } = 3600;

@@ -11,9 +11,9 @@ namespace CloudServer
     public sealed class Posts
     {
         private const string Collection = "posts";
-        private readonly CloudServer m_server;
+        private readonly CloudHost m_server;
 
-        public Posts(CloudServer server) => m_server = server;
+        public Posts(CloudHost server) => m_server = server;
 
         public void Map(WebApplication app)
         {

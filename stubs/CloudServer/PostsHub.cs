@@ -10,9 +10,9 @@ namespace CloudServer
 {
     public sealed class PostsHub : Hub
     {
-        private readonly CloudServer m_server;
+        private readonly CloudHost m_server;
 
-        public PostsHub(CloudServer server) => m_server = server;
+        public PostsHub(CloudHost server) => m_server = server;
 
         public static string Group(string projectId) => "project:" + projectId;
 

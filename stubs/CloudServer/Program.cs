@@ -21,7 +21,7 @@ namespace CloudServer
             }
 
             var url = Arg("--urls", "http://127.0.0.1:5080");
-            var server = new CloudServer(Arg("--user", "demo@example.com"), Arg("--data", null), Arg("--name", null))
+            var server = new CloudHost(Arg("--user", "demo@example.com"), Arg("--data", null), Arg("--name", null))
             {
                 LoginFlow = Arg("--login-flow", "Code")
             };

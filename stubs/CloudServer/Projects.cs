@@ -13,9 +13,9 @@ namespace CloudServer
     public sealed class Projects
     {
         public const string Collection = "projects";
-        private readonly CloudServer m_server;
+        private readonly CloudHost m_server;
 
-        public Projects(CloudServer server) => m_server = server;
+        public Projects(CloudHost server) => m_server = server;
 
         public JsonObject Get(string id) => m_server.Store.Get(Collection, id);
 

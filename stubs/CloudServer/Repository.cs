@@ -16,9 +16,9 @@ namespace CloudServer
     {
         private const string Heads = "heads";
         private const string TreeType = "application/x-lanratix-tree+json";
-        private readonly CloudServer m_server;
+        private readonly CloudHost m_server;
 
-        public Repository(CloudServer server) => m_server = server;
+        public Repository(CloudHost server) => m_server = server;
 
         private static string Key(string projectId, string hash) => Projects.Key(projectId, "objects/" + hash.ToLowerInvariant());
 

@@ -14,9 +14,9 @@ namespace CloudServer
     public sealed class Rooms
     {
         private const string States = "states", StepStates = "stepstates", Presentations = "presentations";
-        private readonly CloudServer m_server;
+        private readonly CloudHost m_server;
 
-        public Rooms(CloudServer server) => m_server = server;
+        public Rooms(CloudHost server) => m_server = server;
 
         public void Map(WebApplication app)
         {

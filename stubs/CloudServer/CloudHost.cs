@@ -15,13 +15,13 @@ using Microsoft.Extensions.Logging;
 
 namespace CloudServer
 {
-    public sealed class CloudServer
+    public sealed class CloudHost
     {
         private WebApplication m_app;
 
         /// <param name="user">The user's e-mail (the name is its part before '@' unless given).</param>
         /// <param name="dataFolder">Where to keep what clients send; null keeps it in memory.</param>
-        public CloudServer(string user, string dataFolder = null, string name = null)
+        public CloudHost(string user, string dataFolder = null, string name = null)
         {
             UserEmail = user;
             UserName = name ?? user.Split('@')[0];
