@@ -8,8 +8,6 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20, PS4 = 25, XboxOne = 27, tvOS = 31, Switch = 32, Lumin = 33, Stadia = 34, LinuxServer = 43, VisionOS = 47 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
-    public enum ApplicationInstallMode { Unknown, Store, DeveloperBuild, Adhoc, Enterprise, Editor }
 
     public static class Application
     {
@@ -22,10 +20,7 @@ namespace UnityEngine
 
         public static string companyName { get; set; } = "DefaultCompany";
         public static string productName { get; set; } = "DefaultProduct";
-        public static string identifier { get; set; } = "com.DefaultCompany.DefaultProduct";
         public static string version { get; set; } = "1.0";
-        public static string unityVersion { get; set; } = "6000.0.0f1";
-        public static string buildGUID { get; set; } = "";
         public static string absoluteURL { get; set; } = "";
         public static string dataPath { get => s_DataPath ??= Path.Combine(AppContext.BaseDirectory, "Data"); set => s_DataPath = value; }
         public static string streamingAssetsPath { get => s_StreamingAssetsPath ??= Path.Combine(dataPath, "StreamingAssets"); set => s_StreamingAssetsPath = value; }
@@ -35,22 +30,14 @@ namespace UnityEngine
             set => s_PersistentDataPath = value;
         }
         public static string temporaryCachePath { get => s_TemporaryCachePath ??= Path.Combine(Path.GetTempPath(), companyName, productName); set => s_TemporaryCachePath = value; }
-        public static string consoleLogPath { get; set; } = "";
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor { get; set; }
         public static bool isPlaying { get; set; } = true;
         public static bool isBatchMode { get; set; } = true;
         public static bool isFocused { get; set; } = true;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static bool isConsolePlatform => false;
-        public static bool genuine => true;
-        public static bool genuineCheckAvailable => false;
-        public static ApplicationInstallMode installMode => ApplicationInstallMode.Unknown;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; } = true;
-        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
         public static CancellationToken exitCancellationToken => s_ExitCts.Token;
 
         public static event LogCallback logMessageReceived;
@@ -87,12 +74,7 @@ namespace UnityEngine
             s_ExitCts = new CancellationTokenSource();
         }
 
-        public static bool CanStreamedLevelBeLoaded(string levelName) => true;
-        public static bool HasUserAuthorization(UserAuthorization mode) => false;
-        public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
-    public enum UserAuthorization { WebCam = 1, Microphone = 2 }
     public enum LogType { Error, Assert, Warning, Log, Exception }
-    public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
 }

@@ -36,16 +36,12 @@ namespace UnityEngine
         public DepthTextureMode depthTextureMode { get; set; }
         public RenderTexture targetTexture { get; set; }
         public int targetDisplay { get; set; }
-        public bool allowHDR { get; set; } = true;
-        public bool allowMSAA { get; set; } = true;
-        public bool useOcclusionCulling { get; set; } = true;
 
         public static Camera main =>
             GameObject.s_All.Where(g => g.CompareTag("MainCamera") && g.activeInHierarchy && !g.IsAsset)
                 .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
         public static Camera current => null;
         public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         public Matrix4x4 projectionMatrix
         {
@@ -54,13 +50,10 @@ namespace UnityEngine
                 : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane));
             set => m_Projection = value;
         }
-        public void ResetProjectionMatrix() => m_Projection = null;
 
         // World to camera space: Unity's camera space looks down -Z.
         public Matrix4x4 worldToCameraMatrix =>
             Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
-        public Matrix4x4 previousViewProjectionMatrix => projectionMatrix * worldToCameraMatrix;
 
         public Matrix4x4 GetStereoProjectionMatrix(StereoscopicEye eye) => projectionMatrix;
         public Matrix4x4 GetStereoViewMatrix(StereoscopicEye eye) => worldToCameraMatrix;

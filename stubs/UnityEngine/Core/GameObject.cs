@@ -38,7 +38,6 @@ namespace UnityEngine
         public Transform transform => (Transform)m_Components[0];
         public GameObject gameObject => this;
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
         public SceneManagement.Scene scene => transform.root.gameObject.m_Scene;
         public bool activeSelf => m_ActiveSelf;

@@ -9,10 +9,6 @@ namespace UnityEngine
     {
         private CancellationTokenSource m_DestroyCts;
 
-        public bool useGUILayout { get; set; } = true;
-        public bool didAwake => m_Awoken;
-        public bool didStart => m_Started;
-        public CancellationToken destroyCancellationToken => (m_DestroyCts ??= new CancellationTokenSource()).Token;
 
         internal override void DestroyNow()
         {
@@ -20,7 +16,6 @@ namespace UnityEngine
             m_DestroyCts?.Cancel();
         }
 
-        public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

@@ -102,6 +102,5 @@ namespace UnityEngine
             for (int i = 0; i < 4; i++) corners[i] = m.MultiplyPoint3x4(corners[i]);
         }
 
-        public void ForceUpdateRectTransforms() { }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float unscaledTime => (float)unscaledTimeAsDouble;
         public static double unscaledTimeAsDouble { get; internal set; }
         public static float unscaledDeltaTime => s_InFixed ? fixedUnscaledDeltaTime : s_UnscaledDeltaTime;
-        public static float smoothDeltaTime => s_DeltaTime;
         public static float fixedTime => (float)fixedTimeAsDouble;
         public static double fixedTimeAsDouble { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -23,7 +22,6 @@ namespace UnityEngine
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static float captureDeltaTime { get; set; }
-        public static int captureFramerate { get => captureDeltaTime > 0f ? (int)System.Math.Round(1f / captureDeltaTime) : 0; set => captureDeltaTime = value > 0 ? 1f / value : 0f; }
         public static int frameCount { get; internal set; }
         public static bool inFixedTimeStep => s_InFixed;
         public static float timeSinceLevelLoad => (float)(timeAsDouble - s_LevelLoadTime);

@@ -15,6 +15,5 @@ namespace Unity.Mathematics
         public int NextInt(int min, int max) => max <= min ? min : min + (int)(NextState() % (uint)(max - min));
         public int NextInt(int max) => NextInt(0, max);
         public double NextDouble() => NextFloat();
-        public float3 NextFloat3(float3 min, float3 max) => new float3(NextFloat(min.x, max.x), NextFloat(min.y, max.y), NextFloat(min.z, max.z));
     }
 }

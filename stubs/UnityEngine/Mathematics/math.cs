@@ -35,7 +35,6 @@ namespace Unity.Mathematics
         public static bool3 isnan(float3 x) => new bool3(float.IsNaN(x.x), float.IsNaN(x.y), float.IsNaN(x.z));
         public static float3 round(float3 x) => new float3(round(x.x), round(x.y), round(x.z));
         public static float saturate(float x) => clamp(x, 0f, 1f);
-        public static float sqrt(float x) => (float)Math.Sqrt(x);
         public static int floor(int x) => x;
         public static float floor(float x) => (float)Math.Floor(x);
         public static float ceil(float x) => (float)Math.Ceiling(x);

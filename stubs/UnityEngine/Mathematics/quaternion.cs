@@ -18,7 +18,6 @@ namespace Unity.Mathematics
             var q = UnityEngine.Quaternion.Euler(xyz.x * UnityEngine.Mathf.Rad2Deg, xyz.y * UnityEngine.Mathf.Rad2Deg, xyz.z * UnityEngine.Mathf.Rad2Deg);
             return q;
         }
-        public static quaternion AxisAngle(float3 axis, float angle) => UnityEngine.Quaternion.AngleAxis(angle * UnityEngine.Mathf.Rad2Deg, axis);
         public static quaternion LookRotation(float3 forward, float3 up) => UnityEngine.Quaternion.LookRotation(forward, up);
 
         public static implicit operator UnityEngine.Quaternion(quaternion q) => new UnityEngine.Quaternion(q.value.x, q.value.y, q.value.z, q.value.w);

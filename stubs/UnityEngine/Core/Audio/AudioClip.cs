@@ -12,7 +12,6 @@ namespace UnityEngine
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
-        public bool LoadAudioData() => true;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, m_Data = new float[lengthSamples * channels] };
@@ -23,11 +22,5 @@ namespace UnityEngine
             return true;
         }
 
-        public bool SetData(float[] data, int offsetSamples)
-        {
-            var n = Math.Min(data.Length, Math.Max(0, m_Data.Length - offsetSamples * channels));
-            Array.Copy(data, 0, m_Data, offsetSamples * channels, n);
-            return true;
-        }
     }
 }

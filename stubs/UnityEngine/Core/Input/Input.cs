@@ -6,16 +6,9 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition => Vector3.zero;
         public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static bool mousePresent => false;
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static string inputString => "";
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
-        public static Vector3 acceleration => Vector3.zero;
         public static Touch GetTouch(int index) => throw new System.ArgumentException("Index out of bounds.");
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKey(string name) => false;
@@ -26,10 +19,5 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
-        public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
     }
 }

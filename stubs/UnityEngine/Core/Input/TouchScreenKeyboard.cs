@@ -9,7 +9,6 @@ namespace UnityEngine
 
         public static bool isSupported => false;
         public static bool visible => false;
-        public static bool hideInput { get; set; }
         public string text { get; set; }
         public bool active { get; set; }
         public Status status => Status.Done;

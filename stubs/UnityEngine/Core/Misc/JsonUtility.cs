@@ -41,13 +41,5 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? s_Pretty : s_Options);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, s_Options);
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            var src = FromJson(json, objectToOverwrite.GetType());
-            if (src == null) return;
-            for (var t = objectToOverwrite.GetType(); t != null && t != typeof(object); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) f.SetValue(objectToOverwrite, f.GetValue(src));
-        }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
         public string text => Encoding.UTF8.GetString(m_Bytes);
         public byte[] bytes => (byte[])m_Bytes.Clone();
-        public long dataSize => m_Bytes.Length;
         public override string ToString() => text;
     }
 }

@@ -4,7 +4,5 @@ namespace UnityEngine
     public sealed class EdgeCollider2D : Behaviour
     {
         public Vector2[] points { get; set; } = { Vector2.zero, Vector2.zero };
-        public float edgeRadius { get; set; }
-        public int pointCount => points.Length;
     }
 }

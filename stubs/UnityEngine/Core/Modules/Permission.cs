@@ -5,10 +5,7 @@ namespace UnityEngine.Android
     {
         public const string Camera = "android.permission.CAMERA";
         public const string Microphone = "android.permission.RECORD_AUDIO";
-        public const string FineLocation = "android.permission.ACCESS_FINE_LOCATION";
-        public const string CoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
         public const string ExternalStorageRead = "android.permission.READ_EXTERNAL_STORAGE";
-        public const string ExternalStorageWrite = "android.permission.WRITE_EXTERNAL_STORAGE";
 
         public static bool HasUserAuthorizedPermission(string permission) => false;
         public static void RequestUserPermission(string permission) { }

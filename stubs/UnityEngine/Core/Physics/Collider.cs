@@ -5,13 +5,11 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         public PhysicMaterial sharedMaterial { get; set; }
         public PhysicMaterial material { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
         public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
         internal virtual bool RaycastLocal(Ray localRay, out float distance, out Vector3 localNormal) { distance = 0f; localNormal = Vector3.zero; return false; }
 

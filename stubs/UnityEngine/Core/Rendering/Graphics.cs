@@ -7,6 +7,5 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
         public static void Blit(Texture source, Material mat) { }
-        public static void CopyTexture(Texture src, Texture dst) { if (src is Texture2D s && dst is Texture2D d) { d.Reinitialize(s.width, s.height); d.SetPixels32(s.GetPixels32()); } }
     }
 }

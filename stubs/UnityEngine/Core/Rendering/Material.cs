@@ -24,14 +24,8 @@ namespace UnityEngine
         public int renderQueue { get => m_RenderQueue >= 0 ? m_RenderQueue : shader?.renderQueue ?? 2000; set => m_RenderQueue = value; }
         public Color color { get => GetColor(s_Color); set => SetColor(s_Color, value); }
         public Texture mainTexture { get => GetTexture(s_MainTex); set => SetTexture(s_MainTex, value); }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
         public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
-        public string[] shaderKeywords { get => m_Keywords.ToArray(); set => m_Keywords = new HashSet<string>(value ?? new string[0]); }
         public LocalKeyword[] enabledKeywords { get => m_Keywords.Select(k => new LocalKeyword(shader, k)).ToArray(); set => m_Keywords = new HashSet<string>((value ?? new LocalKeyword[0]).Select(k => k.name)); }
-        public bool enableInstancing { get; set; }
-        public bool doubleSidedGI { get; set; }
-        public int passCount => 1;
-        public MaterialGlobalIlluminationFlags globalIlluminationFlags { get; set; }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -41,10 +35,6 @@ namespace UnityEngine
 
         public bool HasProperty(string name) => m_Props.Has(Shader.PropertyToID(name)) || shader != null;
         public bool HasProperty(int nameID) => m_Props.Has(nameID) || shader != null;
-        public bool HasFloat(string name) => HasProperty(name);
-        public bool HasColor(string name) => HasProperty(name);
-        public bool HasTexture(string name) => HasProperty(name);
-        public bool HasInt(string name) => HasProperty(name);
 
         public void SetFloat(string name, float value) => m_Props.Set(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => m_Props.Set(nameID, value);
@@ -54,9 +44,6 @@ namespace UnityEngine
         public void SetInt(int nameID, int value) => m_Props.Set(nameID, (float)value);
         public int GetInt(string name) => (int)GetFloat(name);
         public int GetInt(int nameID) => (int)GetFloat(nameID);
-        public void SetInteger(string name, int value) => SetInt(name, value);
-        public void SetInteger(int nameID, int value) => SetInt(nameID, value);
-        public int GetInteger(string name) => GetInt(name);
         public void SetColor(string name, Color value) => m_Props.Set(Shader.PropertyToID(name), value);
         public void SetColor(int nameID, Color value) => m_Props.Set(nameID, value);
         public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
@@ -82,22 +69,13 @@ namespace UnityEngine
         public void SetVectorArray(string name, Vector4[] values) => m_Props.Set(Shader.PropertyToID(name), values);
         public void SetVectorArray(int nameID, Vector4[] values) => m_Props.Set(nameID, values);
         public void SetVectorArray(string name, List<Vector4> values) => m_Props.Set(Shader.PropertyToID(name), values.ToArray());
-        public void SetColorArray(string name, Color[] values) => m_Props.Set(Shader.PropertyToID(name), values);
-        public void SetBuffer(string name, object value) => m_Props.Set(Shader.PropertyToID(name), value);
 
         public void EnableKeyword(string keyword) => m_Keywords.Add(keyword);
         public void DisableKeyword(string keyword) => m_Keywords.Remove(keyword);
         public bool IsKeywordEnabled(string keyword) => m_Keywords.Contains(keyword);
         public void EnableKeyword(in LocalKeyword keyword) => m_Keywords.Add(keyword.name);
         public void DisableKeyword(in LocalKeyword keyword) => m_Keywords.Remove(keyword.name);
-        public void SetKeyword(in LocalKeyword keyword, bool value) { if (value) m_Keywords.Add(keyword.name); else m_Keywords.Remove(keyword.name); }
         public bool IsKeywordEnabled(in LocalKeyword keyword) => m_Keywords.Contains(keyword.name);
         public void SetOverrideTag(string tag, string val) => m_Tags[tag] = val;
-        public string GetTag(string tag, bool searchFallbacks, string defaultValue = "") => m_Tags.TryGetValue(tag, out var v) ? v : defaultValue;
-        public void SetShaderPassEnabled(string passName, bool enabled) { }
-        public bool SetPass(int pass) => true;
     }
-
-    [System.Flags]
-    public enum MaterialGlobalIlluminationFlags { None = 0, RealtimeEmissive = 1, BakedEmissive = 2, EmissiveIsBlack = 4, AnyEmissive = 3 }
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
             get => m_SubMeshes.Count;
             set { while (m_SubMeshes.Count < value) m_SubMeshes.Add((Array.Empty<int>(), MeshTopology.Triangles)); if (value < m_SubMeshes.Count) m_SubMeshes.RemoveRange(value, m_SubMeshes.Count - value); }
         }
-        public int blendShapeCount => m_BlendShapes.Count;
 
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])(value ?? Array.Empty<Vector3>()).Clone(); RecalculateBounds(); } }
         public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])(value ?? Array.Empty<Vector3>()).Clone(); }
@@ -37,8 +36,6 @@ namespace UnityEngine
         public Color32[] colors32 { get => m_Colors.Select(c => (Color32)c).ToArray(); set => m_Colors = (value ?? Array.Empty<Color32>()).Select(c => (Color)c).ToArray(); }
         public Vector2[] uv { get => GetUV2(0); set => SetUVs(0, value); }
         public Vector2[] uv2 { get => GetUV2(1); set => SetUVs(1, value); }
-        public Vector2[] uv3 { get => GetUV2(2); set => SetUVs(2, value); }
-        public Vector2[] uv4 { get => GetUV2(3); set => SetUVs(3, value); }
         public int[] triangles
         {
             get => m_SubMeshes.SelectMany(s => s.indices).ToArray();
@@ -52,8 +49,6 @@ namespace UnityEngine
         public void GetVertices(List<Vector3> vertices) { vertices.Clear(); vertices.AddRange(m_Vertices); }
         public void SetNormals(Vector3[] inNormals) => normals = inNormals;
         public void SetNormals(List<Vector3> inNormals) => normals = inNormals.ToArray();
-        public void GetNormals(List<Vector3> normals) { normals.Clear(); normals.AddRange(m_Normals); }
-        public void SetTangents(List<Vector4> inTangents) => tangents = inTangents.ToArray();
         public void SetColors(Color[] inColors) => colors = inColors;
         public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
         public void SetColors(List<Color32> inColors) => colors32 = inColors.ToArray();
@@ -79,7 +74,6 @@ namespace UnityEngine
         }
         public void SetIndices(List<int> indices, MeshTopology topology, int submesh, bool calculateBounds = true) => SetIndices(indices.ToArray(), topology, submesh, calculateBounds);
         public int[] GetTriangles(int submesh) => (int[])m_SubMeshes[submesh].indices.Clone();
-        public int[] GetIndices(int submesh) => (int[])m_SubMeshes[submesh].indices.Clone();
         public void GetTriangles(List<int> triangles, int submesh) { triangles.Clear(); triangles.AddRange(m_SubMeshes[submesh].indices); }
         public MeshTopology GetTopology(int submesh) => m_SubMeshes[submesh].topology;
 
@@ -117,13 +111,9 @@ namespace UnityEngine
         }
 
         public void RecalculateTangents() { m_Tangents = new Vector4[m_Vertices.Length]; }
-        public void Optimize() { }
         public void MarkDynamic() { }
         public void UploadMeshData(bool markNoLongerReadable) { }
 
         public int GetBlendShapeIndex(string blendShapeName) => m_BlendShapes.IndexOf(blendShapeName);
-        public string GetBlendShapeName(int shapeIndex) => m_BlendShapes[shapeIndex];
-        public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents) { if (!m_BlendShapes.Contains(shapeName)) m_BlendShapes.Add(shapeName); }
-        public void ClearBlendShapes() => m_BlendShapes.Clear();
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int renderingLayerMask { get; set; } = 1;
         public virtual Bounds bounds
         {
             get
@@ -31,7 +30,6 @@ namespace UnityEngine
                 return b;
             }
         }
-        public Bounds localBounds => GetComponent<MeshFilter>()?.sharedMesh?.bounds ?? default;
 
         public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
         public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])(value ?? new Material[0]).Clone(); }
@@ -60,6 +58,5 @@ namespace UnityEngine
         public void GetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => GetPropertyBlock(properties);
         public void SetPropertyBlock(MaterialPropertyBlock properties) { m_Block ??= new MaterialPropertyBlock(); if (properties == null) m_Block.Clear(); else m_Block.CopyFrom(properties); }
         public void SetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => SetPropertyBlock(properties);
-        public void GetSharedMaterials(System.Collections.Generic.List<Material> m) { m.Clear(); m.AddRange(m_Materials); }
     }
 }

@@ -34,11 +34,7 @@ namespace UnityEngine
         public static bool IsKeywordEnabled(string keyword) { lock (s_Keywords) return s_Keywords.Contains(keyword); }
         public static void SetGlobalFloat(string name, float value) => SetGlobalFloat(PropertyToID(name), value);
         public static void SetGlobalFloat(int nameID, float value) { lock (s_Globals) s_Globals[nameID] = value; }
-        public static void SetGlobalInt(string name, int value) => SetGlobalFloat(PropertyToID(name), value);
         public static void SetGlobalColor(string name, Color value) => SetGlobalColor(PropertyToID(name), value);
         public static void SetGlobalColor(int nameID, Color value) { lock (s_Globals) s_Globals[nameID] = value; }
-        public static void SetGlobalVector(string name, Vector4 value) { lock (s_Globals) s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalTexture(string name, Texture value) { lock (s_Globals) s_Globals[PropertyToID(name)] = value; }
-        public static float GetGlobalFloat(string name) { lock (s_Globals) return s_Globals.TryGetValue(PropertyToID(name), out var v) && v is float f ? f : 0f; }
     }
 }

@@ -7,11 +7,8 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, float> m_Weights = new Dictionary<int, float>();
         public Mesh sharedMesh { get; set; }
-        public Transform rootBone { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public bool updateWhenOffscreen { get; set; }
         public void SetBlendShapeWeight(int index, float value) => m_Weights[index] = value;
-        public float GetBlendShapeWeight(int index) => m_Weights.TryGetValue(index, out var v) ? v : 0f;
         public void BakeMesh(Mesh mesh) { }
     }
 }

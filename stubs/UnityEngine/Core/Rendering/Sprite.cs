@@ -2,7 +2,6 @@
 namespace UnityEngine
 {
     public enum SpriteMeshType { FullRect, Tight }
-    public enum SpritePackingMode { Tight, Rectangle }
 
     public sealed class Sprite : Object
     {

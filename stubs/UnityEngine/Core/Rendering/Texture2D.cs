@@ -25,13 +25,11 @@ namespace UnityEngine
         }
 
         public static Texture2D whiteTexture => s_White ??= Filled(new Color32(255, 255, 255, 255));
-        public static Texture2D blackTexture => s_Black ??= Filled(new Color32(0, 0, 0, 255));
         private static Texture2D Filled(Color32 c) { var t = new Texture2D(4, 4); for (int i = 0; i < 16; i++) t.m_Pixels[i] = c; return t; }
 
         private Color32[] Pixels { get { if (m_Pixels == null || m_Pixels.Length != m_Width * m_Height) m_Pixels = new Color32[m_Width * m_Height]; return m_Pixels; } }
 
         public Color GetPixel(int x, int y) => Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
-        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * m_Width), (int)(v * m_Height));
         public Color[] GetPixels() => GetPixels(0, 0, m_Width, m_Height);
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -59,7 +57,6 @@ namespace UnityEngine
 
         public byte[] GetRawTextureData() => m_Raw ?? ToBytes();
         public NativeArray<T> GetRawTextureData<T>() where T : struct => new NativeArray<T>(System.Runtime.InteropServices.MemoryMarshal.Cast<byte, T>(GetRawTextureData()).ToArray(), Allocator.None);
-        public void LoadRawTextureData(byte[] data) { m_Raw = (byte[])data.Clone(); FromRaw(); }
         public void SetPixelData<T>(T[] data, int mipLevel, int sourceDataStartIndex = 0) where T : struct
         {
             m_Raw = System.Runtime.InteropServices.MemoryMarshal.AsBytes(new ReadOnlySpan<T>(data, sourceDataStartIndex, data.Length - sourceDataStartIndex)).ToArray();
@@ -121,8 +118,6 @@ namespace UnityEngine
             return false;
         }
 
-        public byte[] EncodeToJPG() => EncodeToPNG();
-        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
 
         public byte[] EncodeToPNG()
         {

@@ -15,9 +15,6 @@ namespace UnityEngine.SceneManagement
         public string path => Data?.path;
         public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data?.loaded ?? false;
-        public bool isDirty => false;
-        public bool isSubScene { get; set; }
-        public int rootCount => Roots().Count();
         public bool IsValid() => Data != null;
 
         private IEnumerable<GameObject> Roots()

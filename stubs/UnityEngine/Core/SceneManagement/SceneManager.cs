@@ -57,13 +57,10 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount => s_Loaded.Count;
-        public static int loadedSceneCount => s_Loaded.Count;
         public static int sceneCountInBuildSettings => s_Builders.Count;
         public static Scene GetActiveScene() => new Scene(s_Active);
-        public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(s_Loaded.FirstOrDefault(h => s_Scenes[h].name == name || s_Scenes[h].path == name));
         public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(s_Loaded.FirstOrDefault(h => s_Scenes[h].buildIndex == buildIndex));
-        public static Scene CreateScene(string sceneName) => NewScene(sceneName, -1);
 
         public static bool SetActiveScene(Scene scene)
         {
@@ -72,12 +69,6 @@ namespace UnityEngine.SceneManagement
             s_Active = scene.m_Handle;
             if (old != scene) Raise(() => activeSceneChanged?.Invoke(old, scene));
             return true;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go.transform.parent != null) { Debug.LogError("Gameobject is not a root in a scene"); return; }
-            go.m_Scene = scene;
         }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
