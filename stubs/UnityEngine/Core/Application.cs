@@ -51,7 +51,17 @@ namespace UnityEngine
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            try { logMessageReceivedThreaded?.Invoke(condition, stackTrace, type); logMessageReceived?.Invoke(condition, stackTrace, type); }
+            try { logMessageReceivedThreaded?.Invoke(condition, stackTrace, type); }
+            catch (Exception e) { Console.Error.WriteLine(e); }
+            // logMessageReceived only fires on the loop thread: a message from another thread is handed to it.
+            var context = (EngineSynchronizationContext)EngineLoop.synchronizationContext;
+            if (context.OffLoopThread) { context.Post(_ => RaiseMain(condition, stackTrace, type), null); return; }
+            RaiseMain(condition, stackTrace, type);
+        }
+
+        private static void RaiseMain(string condition, string stackTrace, LogType type)
+        {
+            try { logMessageReceived?.Invoke(condition, stackTrace, type); }
             catch (Exception e) { Console.Error.WriteLine(e); }
         }
 

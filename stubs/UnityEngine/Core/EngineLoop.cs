@@ -119,7 +119,15 @@ namespace UnityEngine
             try { s_InputUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
         }
 
-        internal static void Register(Component c) { if (c is MonoBehaviour) s_Behaviours.Add(c); }
+        // Scripts run in [DefaultExecutionOrder] order, then in the order they were added.
+        internal static void Register(Component c)
+        {
+            if (!(c is MonoBehaviour)) return;
+            var order = Lifecycle.Order(c.GetType());
+            var i = s_Behaviours.Count;
+            while (i > 0 && Lifecycle.Order(s_Behaviours[i - 1].GetType()) > order) i--;
+            s_Behaviours.Insert(i, c);
+        }
 
         internal static void Forget(Component c)
         {

@@ -17,6 +17,8 @@ namespace UnityEngine
             if (Current != this) SetSynchronizationContext(this);
         }
 
+        internal bool OffLoopThread => m_ThreadId != -1 && Environment.CurrentManagedThreadId != m_ThreadId;
+
         public override SynchronizationContext CreateCopy() => this;
         public override void Post(SendOrPostCallback d, object state) => m_Queue.Enqueue((d, state, null));
 

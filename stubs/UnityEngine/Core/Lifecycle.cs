@@ -24,6 +24,15 @@ namespace UnityEngine
             }
         }
 
+        private static readonly Dictionary<Type, int> s_Order = new Dictionary<Type, int>();
+
+        /// <summary>The script's [DefaultExecutionOrder], 0 without one.</summary>
+        internal static int Order(Type type)
+        {
+            lock (s_Order)
+                return s_Order.TryGetValue(type, out var o) ? o : s_Order[type] = (Attribute.GetCustomAttribute(type, typeof(DefaultExecutionOrder), false) as DefaultExecutionOrder)?.order ?? 0;
+        }
+
         internal static bool Has(Component c, string name) => Find(c.GetType(), name) != null;
 
         internal static void Send(Component c, string name) => Call(c, name, null, false);

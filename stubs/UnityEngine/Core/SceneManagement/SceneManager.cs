@@ -137,7 +137,10 @@ namespace UnityEngine.SceneManagement
             try { builder(); }
             catch (Exception e) { Debug.LogException(e); }
             finally { s_Building = null; }
-            foreach (var go in GameObject.s_All.Skip(first).Where(g => g.transform.parent is null).ToArray()) go.Activate();
+            // Awake and OnEnable of the scene's scripts, in [DefaultExecutionOrder] order, as Unity does on a scene load.
+            var roots = GameObject.s_All.Skip(first).Where(g => g.transform.parent is null).ToArray();
+            foreach (var c in roots.SelectMany(g => g.GetComponentsInChildren<Component>(true)).OrderBy(c => Lifecycle.Order(c.GetType())).ToArray())
+                if (c.gameObject.activeInHierarchy) Lifecycle.Enable(c);
             Time.s_LevelLoadTime = Time.timeAsDouble;
             if (mode == LoadSceneMode.Single || !new Scene(s_Active).isLoaded) SetActiveScene(scene);
             Raise(() => sceneLoaded?.Invoke(scene, mode));
