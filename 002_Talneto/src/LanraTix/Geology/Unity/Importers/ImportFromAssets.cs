@@ -1,17 +1,12 @@
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Demo;
-using Talneto.LanraTix.Geology.Unity.Service.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
-using Talneto.LanraTix.Geology.Unity.Services.Updates;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Api;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
-using Talneto.LanraTix.Platform.Core.Cloud.DataTransfer;
-using Talneto.LanraTix.Platform.Core.Cloud.Parser.Interfaces;
 using Talneto.LanraTix.Platform.Core.Cloud.Services;
 using Talneto.LanraTix.Platform.Core.Data;
-using Talneto.LanraTix.Platform.Core.Networking;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Controllers;

@@ -1,12 +1,9 @@
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Geology.Core.Serializers;
-using Talneto.LanraTix.Geology.Unity.Serializers;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core.Geometry;
 using Talneto.LanraTix.Platform.Core.Objects;
-using Talneto.LanraTix.Platform.Core.Serializers;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Meshes;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

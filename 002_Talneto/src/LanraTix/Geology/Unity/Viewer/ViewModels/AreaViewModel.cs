@@ -5,11 +5,9 @@ using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Controllers;
-using Talneto.LanraTix.Platform.Core.Objects.Colors;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Geology.Unity.Viewer.Application.ViewModels;
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 {
