@@ -26,7 +26,7 @@ namespace UnityEngine
         public static string streamingAssetsPath { get => s_StreamingAssetsPath ??= Path.Combine(dataPath, "StreamingAssets"); set => s_StreamingAssetsPath = value; }
         public static string persistentDataPath
         {
-            get => s_PersistentDataPath ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity3d", companyName, productName);
+            get => s_PersistentDataPath ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", companyName, productName);
             set => s_PersistentDataPath = value;
         }
         public static string temporaryCachePath { get => s_TemporaryCachePath ??= Path.Combine(Path.GetTempPath(), companyName, productName); set => s_TemporaryCachePath = value; }

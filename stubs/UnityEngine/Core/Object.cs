@@ -13,7 +13,8 @@ namespace UnityEngine
     public class Object
     {
         private static int s_NextId;
-        private readonly int m_InstanceId = System.Threading.Interlocked.Increment(ref s_NextId);
+        internal int m_InstanceId = NextId();
+        internal static int NextId() => System.Threading.Interlocked.Increment(ref s_NextId);
         internal bool m_Destroyed;
         private string m_Name = "";
 
