@@ -19,8 +19,6 @@ namespace UnityEngine
         private static readonly List<(double due, Action action)> s_Delayed = new List<(double, Action)>();
         private static readonly List<Object> s_DestroyQueue = new List<Object>();
         private static readonly EngineSynchronizationContext s_Context = new EngineSynchronizationContext();
-        private static Action s_InputUpdate;
-        private static bool s_InputLooked;
         private static double s_FixedAccumulator;
 
         /// <summary>Game time a frame advances when Time.captureDeltaTime is not set (seconds, before Time.timeScale).</summary>
@@ -110,13 +108,7 @@ namespace UnityEngine
 
         private static void UpdateInput()
         {
-            if (!s_InputLooked)
-            {
-                s_InputLooked = true;
-                var m = typeof(EngineLoop).Assembly.GetType("UnityEngine.InputSystem.InputSystem")?.GetMethod("Update", Type.EmptyTypes);
-                if (m != null && m.IsStatic) s_InputUpdate = (Action)Delegate.CreateDelegate(typeof(Action), m);
-            }
-            try { s_InputUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+            try { InputSystem.InputSystem.Update(); Input.NewFrame(); } catch (Exception e) { Debug.LogException(e); }
         }
 
         // Scripts run in [DefaultExecutionOrder] order, then in the order they were added.
