@@ -12,7 +12,7 @@ namespace UnityEngine
         private Color32[] m_Pixels;
         private byte[] m_Encoded;
         private byte[] m_Raw;
-        private static Texture2D s_White, s_Black;
+        private static Texture2D s_White;
 
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 
@@ -21,13 +21,13 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
             m_Width = width; m_Height = height; format = textureFormat;
-            m_Pixels = new Color32[Math.Max(0, width * height)];
         }
 
         public static Texture2D whiteTexture => s_White ??= Filled(new Color32(255, 255, 255, 255));
-        private static Texture2D Filled(Color32 c) { var t = new Texture2D(4, 4); for (int i = 0; i < 16; i++) t.m_Pixels[i] = c; return t; }
+        private static Texture2D Filled(Color32 c) { var t = new Texture2D(4, 4); for (int i = 0; i < 16; i++) t.Pixels[i] = c; return t; }
 
-        private Color32[] Pixels { get { if (m_Pixels == null || m_Pixels.Length != m_Width * m_Height) m_Pixels = new Color32[m_Width * m_Height]; return m_Pixels; } }
+        // The pixels are allocated on first use.
+        private Color32[] Pixels { get { if (m_Pixels == null || m_Pixels.Length != m_Width * m_Height) m_Pixels = new Color32[Math.Max(0, m_Width * m_Height)]; return m_Pixels; } }
 
         public Color GetPixel(int x, int y) => Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
         public Color[] GetPixels() => GetPixels(0, 0, m_Width, m_Height);
