@@ -33,7 +33,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor { get; set; }
         public static bool isPlaying { get; set; } = true;
-        public static bool isBatchMode { get; set; } = true;
         public static bool isFocused { get; set; } = true;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;

@@ -54,7 +54,6 @@ namespace UnityEngine
             Time.frameCount++;
             Time.s_UnscaledDeltaTime = dt;
             Time.s_DeltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
-            Time.unscaledTimeAsDouble += dt;
             Time.timeAsDouble += Time.s_DeltaTime;
 
             UpdateInput();
@@ -65,7 +64,6 @@ namespace UnityEngine
                 while (s_FixedAccumulator >= Time.fixedDeltaTime)
                 {
                     s_FixedAccumulator -= Time.fixedDeltaTime;
-                    Time.fixedTimeAsDouble += Time.fixedDeltaTime;
                     Time.s_InFixed = true;
                     try { Phase("FixedUpdate"); StepCoroutines(w => w is WaitForFixedUpdate); }
                     finally { Time.s_InFixed = false; }
@@ -94,7 +92,7 @@ namespace UnityEngine
             foreach (var go in GameObject.s_All.ToArray()) if (go.transform.parent is null && go != Resources.s_Holder) go.DestroyNow();
             foreach (var so in ScriptableObject.s_All.ToArray()) if (!Resources.Holds(so)) so.DestroyNow();
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Delayed.Clear(); s_DestroyQueue.Clear();
-            Time.frameCount = 0; Time.timeAsDouble = Time.unscaledTimeAsDouble = Time.fixedTimeAsDouble = 0; Time.timeScale = 1f;
+            Time.frameCount = 0; Time.timeAsDouble = 0; Time.timeScale = 1f;
             s_FixedAccumulator = 0;
             Application.s_QuitRequested = false;
             SceneManagement.SceneManager.ResetScenes();

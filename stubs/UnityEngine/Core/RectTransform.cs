@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Edge { Left, Right, Top, Bottom }
         public enum Axis { Horizontal, Vertical }
 
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f), m_Pivot = new Vector2(0.5f, 0.5f);
@@ -76,31 +75,5 @@ namespace UnityEngine
             s[i] = size - ParentSize()[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
             sizeDelta = s;
         }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int i = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            var a = end ? 1f : 0f;
-            m_AnchorMin[i] = a; m_AnchorMax[i] = a;
-            var s = m_SizeDelta; s[i] = size; m_SizeDelta = s;
-            var p = m_AnchoredPosition; p[i] = end ? -inset - size * (1f - m_Pivot[i]) : inset + size * m_Pivot[i]; m_AnchoredPosition = p;
-            Changed();
-        }
-
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-        }
-
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            GetLocalCorners(corners);
-            var m = localToWorldMatrix;
-            for (int i = 0; i < 4; i++) corners[i] = m.MultiplyPoint3x4(corners[i]);
-        }
-
     }
 }

@@ -12,21 +12,13 @@ namespace UnityEngine
         public static float time => (float)timeAsDouble;
         public static double timeAsDouble { get; internal set; }
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_DeltaTime;
-        public static float unscaledTime => (float)unscaledTimeAsDouble;
-        public static double unscaledTimeAsDouble { get; internal set; }
         public static float unscaledDeltaTime => s_InFixed ? fixedUnscaledDeltaTime : s_UnscaledDeltaTime;
-        public static float fixedTime => (float)fixedTimeAsDouble;
-        public static double fixedTimeAsDouble { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedUnscaledDeltaTime => timeScale > 0f ? fixedDeltaTime / timeScale : fixedDeltaTime;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static float captureDeltaTime { get; set; }
         public static int frameCount { get; internal set; }
-        public static bool inFixedTimeStep => s_InFixed;
-        public static float timeSinceLevelLoad => (float)(timeAsDouble - s_LevelLoadTime);
-        internal static double s_LevelLoadTime;
         public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
-        public static double realtimeSinceStartupAsDouble => s_Clock.Elapsed.TotalSeconds;
     }
 }

@@ -93,7 +93,6 @@ namespace UnityEngine
             return t;
         }
 
-        public void DetachChildren() { foreach (var c in Children) c.SetParent(null, true); }
 
         private List<GameObject> Siblings() =>
             m_Parent != null ? m_Parent.m_Children.Select(c => c.gameObject).ToList()

@@ -13,7 +13,6 @@ namespace UnityEngine
         public KeyCode keyCode { get; set; }
         public char character { get; set; }
         public bool isMouse => type <= EventType.MouseDrag && type != EventType.KeyDown;
-        public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
         public void Use() => type = EventType.Used;
     }
 }

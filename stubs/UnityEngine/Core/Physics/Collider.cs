@@ -1,13 +1,10 @@
 // Stand-in for UnityEngine.Collider (Unity engine): no physics engine; bounds and Raycast against the collider's own
-// shape are computed for real where the shape is a box or a sphere.
+// shape are computed for real where the shape is a box (or a mesh, by its bounds).
 namespace UnityEngine
 {
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        public PhysicMaterial sharedMaterial { get; set; }
-        public PhysicMaterial material { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
         public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
 

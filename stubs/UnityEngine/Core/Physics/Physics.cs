@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         public static bool queriesHitBackfaces { get; set; }
 
         public static bool Raycast(Vector3 origin, Vector3 direction) => false;

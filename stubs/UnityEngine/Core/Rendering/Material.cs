@@ -59,8 +59,6 @@ namespace UnityEngine
         public void SetTexture(int nameID, Texture value) => m_Props.Set(nameID, value);
         public Texture GetTexture(string name) => m_Props.Get<Texture>(Shader.PropertyToID(name));
         public Texture GetTexture(int nameID) => m_Props.Get<Texture>(nameID);
-        public void SetTextureOffset(string name, Vector2 value) => m_Props.Set(Shader.PropertyToID(name + "_ST_Offset"), value);
-        public Vector2 GetTextureOffset(string name) => m_Props.Get<Vector2>(Shader.PropertyToID(name + "_ST_Offset"));
         public void SetTextureScale(string name, Vector2 value) => m_Props.Set(Shader.PropertyToID(name + "_ST_Scale"), value);
         public Vector2 GetTextureScale(string name) => m_Props.Get(Shader.PropertyToID(name + "_ST_Scale"), Vector2.one);
         public void SetFloatArray(string name, float[] values) => m_Props.Set(Shader.PropertyToID(name), values);

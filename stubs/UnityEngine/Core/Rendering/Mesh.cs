@@ -44,14 +44,7 @@ namespace UnityEngine
 
         private Vector2[] GetUV2(int channel) => m_UVs[channel].Select(v => new Vector2(v.x, v.y)).ToArray();
 
-        public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
-        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
         public void GetVertices(List<Vector3> vertices) { vertices.Clear(); vertices.AddRange(m_Vertices); }
-        public void SetNormals(Vector3[] inNormals) => normals = inNormals;
-        public void SetNormals(List<Vector3> inNormals) => normals = inNormals.ToArray();
-        public void SetColors(Color[] inColors) => colors = inColors;
-        public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
-        public void SetColors(List<Color32> inColors) => colors32 = inColors.ToArray();
         public void SetUVs(int channel, Vector2[] uvs) { m_UVs[channel].Clear(); if (uvs != null) m_UVs[channel].AddRange(uvs.Select(u => new Vector4(u.x, u.y, 0f, 0f))); }
         public void SetUVs(int channel, List<Vector2> uvs) => SetUVs(channel, uvs?.ToArray());
         public void SetUVs(int channel, List<Vector3> uvs) { m_UVs[channel].Clear(); if (uvs != null) m_UVs[channel].AddRange(uvs.Select(u => (Vector4)u)); }
@@ -62,10 +55,6 @@ namespace UnityEngine
         public void GetUVs(int channel, List<Vector3> uvs) { uvs.Clear(); uvs.AddRange(m_UVs[channel].Select(v => (Vector3)v)); }
         public void GetUVs(int channel, List<Vector4> uvs) { uvs.Clear(); uvs.AddRange(m_UVs[channel]); }
 
-        public void SetTriangles(int[] triangles, int submesh) => SetIndices(triangles, MeshTopology.Triangles, submesh);
-        public void SetTriangles(int[] triangles, int submesh, bool calculateBounds) => SetIndices(triangles, MeshTopology.Triangles, submesh);
-        public void SetTriangles(List<int> triangles, int submesh) => SetIndices(triangles.ToArray(), MeshTopology.Triangles, submesh);
-        public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds) => SetIndices(triangles.ToArray(), MeshTopology.Triangles, submesh);
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) => SetIndices(indices, topology, submesh, true);
         public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds)
         {
@@ -75,7 +64,6 @@ namespace UnityEngine
         public void SetIndices(List<int> indices, MeshTopology topology, int submesh, bool calculateBounds = true) => SetIndices(indices.ToArray(), topology, submesh, calculateBounds);
         public int[] GetTriangles(int submesh) => (int[])m_SubMeshes[submesh].indices.Clone();
         public void GetTriangles(List<int> triangles, int submesh) { triangles.Clear(); triangles.AddRange(m_SubMeshes[submesh].indices); }
-        public MeshTopology GetTopology(int submesh) => m_SubMeshes[submesh].topology;
 
         public void Clear() => Clear(true);
         public void Clear(bool keepVertexLayout)
@@ -111,8 +99,6 @@ namespace UnityEngine
         }
 
         public void RecalculateTangents() { m_Tangents = new Vector4[m_Vertices.Length]; }
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
 
         public int GetBlendShapeIndex(string blendShapeName) => m_BlendShapes.IndexOf(blendShapeName);
     }

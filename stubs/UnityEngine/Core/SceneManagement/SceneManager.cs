@@ -141,7 +141,6 @@ namespace UnityEngine.SceneManagement
             var roots = GameObject.s_All.Skip(first).Where(g => g.transform.parent is null).ToArray();
             foreach (var c in roots.SelectMany(g => g.GetComponentsInChildren<Component>(true)).OrderBy(c => Lifecycle.Order(c.GetType())).ToArray())
                 if (c.gameObject.activeInHierarchy) Lifecycle.Enable(c);
-            Time.s_LevelLoadTime = Time.timeAsDouble;
             if (mode == LoadSceneMode.Single || !new Scene(s_Active).isLoaded) SetActiveScene(scene);
             Raise(() => sceneLoaded?.Invoke(scene, mode));
         }
