@@ -88,9 +88,9 @@ namespace UnityEngine
             var t = clone.transform; var st = sourceGo.transform;
             if (parent != null)
             {
-                if (pose.HasValue) { t.SetParent(parent, false); t.SetPositionAndRotation(pose.Value.Item1, pose.Value.Item2); }
-                else if (worldStays) { t.SetParent(parent, false); t.SetPositionAndRotation(st.position, st.rotation); }
-                else t.SetParent(parent, false);
+                t.SetParentRaw(parent);
+                if (pose.HasValue) t.SetPositionAndRotation(pose.Value.Item1, pose.Value.Item2);
+                else if (worldStays) t.SetPositionAndRotation(st.position, st.rotation);
             }
             else if (pose.HasValue) { t.localPosition = pose.Value.Item1; t.localRotation = pose.Value.Item2; }
             else { t.localPosition = st.position; t.localRotation = st.rotation; }
