@@ -19,8 +19,6 @@ namespace UnityEngine
         private static readonly List<(double due, Action action)> s_Delayed = new List<(double, Action)>();
         private static readonly List<Object> s_DestroyQueue = new List<Object>();
         private static readonly EngineSynchronizationContext s_Context = new EngineSynchronizationContext();
-        private static Action s_InputUpdate;
-        private static bool s_InputLooked;
         private static double s_FixedAccumulator;
 
         /// <summary>Game time a frame advances when Time.captureDeltaTime is not set (seconds, before Time.timeScale).</summary>
@@ -56,7 +54,6 @@ namespace UnityEngine
             Time.frameCount++;
             Time.s_UnscaledDeltaTime = dt;
             Time.s_DeltaTime = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
-            Time.unscaledTimeAsDouble += dt;
             Time.timeAsDouble += Time.s_DeltaTime;
 
             UpdateInput();
@@ -67,7 +64,6 @@ namespace UnityEngine
                 while (s_FixedAccumulator >= Time.fixedDeltaTime)
                 {
                     s_FixedAccumulator -= Time.fixedDeltaTime;
-                    Time.fixedTimeAsDouble += Time.fixedDeltaTime;
                     Time.s_InFixed = true;
                     try { Phase("FixedUpdate"); StepCoroutines(w => w is WaitForFixedUpdate); }
                     finally { Time.s_InFixed = false; }
@@ -96,7 +92,7 @@ namespace UnityEngine
             foreach (var go in GameObject.s_All.ToArray()) if (go.transform.parent is null && go != Resources.s_Holder) go.DestroyNow();
             foreach (var so in ScriptableObject.s_All.ToArray()) if (!Resources.Holds(so)) so.DestroyNow();
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Delayed.Clear(); s_DestroyQueue.Clear();
-            Time.frameCount = 0; Time.timeAsDouble = Time.unscaledTimeAsDouble = Time.fixedTimeAsDouble = 0; Time.timeScale = 1f;
+            Time.frameCount = 0; Time.timeAsDouble = 0; Time.timeScale = 1f;
             s_FixedAccumulator = 0;
             Application.s_QuitRequested = false;
             SceneManagement.SceneManager.ResetScenes();
@@ -110,16 +106,18 @@ namespace UnityEngine
 
         private static void UpdateInput()
         {
-            if (!s_InputLooked)
-            {
-                s_InputLooked = true;
-                var m = typeof(EngineLoop).Assembly.GetType("UnityEngine.InputSystem.InputSystem")?.GetMethod("Update", Type.EmptyTypes);
-                if (m != null && m.IsStatic) s_InputUpdate = (Action)Delegate.CreateDelegate(typeof(Action), m);
-            }
-            try { s_InputUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+            try { InputSystem.InputSystem.Update(); Input.NewFrame(); } catch (Exception e) { Debug.LogException(e); }
         }
 
-        internal static void Register(Component c) { if (c is MonoBehaviour) s_Behaviours.Add(c); }
+        // Scripts run in [DefaultExecutionOrder] order, then in the order they were added.
+        internal static void Register(Component c)
+        {
+            if (!(c is MonoBehaviour)) return;
+            var order = Lifecycle.Order(c.GetType());
+            var i = s_Behaviours.Count;
+            while (i > 0 && Lifecycle.Order(s_Behaviours[i - 1].GetType()) > order) i--;
+            s_Behaviours.Insert(i, c);
+        }
 
         internal static void Forget(Component c)
         {
