@@ -24,6 +24,8 @@ namespace UnityEngine.Playables
         public void Stop() { state = PlayState.Paused; time = initialTime; stopped?.Invoke(this); }
         public void Evaluate() { }
 
+        private void OnEnable() { if (playOnAwake) Play(); }
+
         private void Update()
         {
             if (state != PlayState.Playing) return;

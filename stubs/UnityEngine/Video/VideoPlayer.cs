@@ -10,10 +10,13 @@ namespace UnityEngine.Video
 
         private readonly System.Collections.Generic.Dictionary<ushort, float> m_Volumes = new System.Collections.Generic.Dictionary<ushort, float>();
         private double m_Time;
+        private string m_Url;
+        private VideoClip m_Clip;
 
         public VideoSource source { get; set; }
-        public string url { get; set; }
-        public VideoClip clip { get; set; }
+
+        public string url { get => m_Url; set { m_Url = value; Stop(); } }
+        public VideoClip clip { get => m_Clip; set { m_Clip = value; Stop(); } }
         public RenderTexture targetTexture { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool isLooping { get; set; }
@@ -39,7 +42,7 @@ namespace UnityEngine.Video
         public void Prepare()
         {
             if (isPrepared) return;
-            if (source == VideoSource.Url && string.IsNullOrEmpty(url)) { errorReceived?.Invoke(this, "No URL"); return; }
+            if (source == VideoSource.Url ? string.IsNullOrEmpty(url) : clip == null) { errorReceived?.Invoke(this, "Nothing to play"); return; }
             isPrepared = true;
             prepareCompleted?.Invoke(this);
         }
@@ -57,6 +60,8 @@ namespace UnityEngine.Video
         public void Stop() { isPlaying = isPaused = isPrepared = false; m_Time = 0; }
         public float GetDirectAudioVolume(ushort trackIndex) => m_Volumes.TryGetValue(trackIndex, out var v) ? v : 1f;
         public void SetDirectAudioVolume(ushort trackIndex, float volume) => m_Volumes[trackIndex] = Mathf.Clamp01(volume);
+
+        private void OnEnable() { if (playOnAwake) Play(); }
 
         private void Update()
         {
