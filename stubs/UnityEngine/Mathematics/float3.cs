@@ -8,6 +8,7 @@ namespace Unity.Mathematics
     {
         public float x, y, z;
         public float3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public float3(double3 v) { x = (float)v.x; y = (float)v.y; z = (float)v.z; }
         public float3(float v) { x = v; y = v; z = v; }
         public static readonly float3 zero = default;
         public float this[int i]
@@ -36,6 +37,14 @@ namespace Unity.Mathematics
         public static float3 operator -(float3 a) => new float3(-a.x, -a.y, -a.z);
         public static bool operator ==(float3 a, float3 b) => a.Equals(b);
         public static bool operator !=(float3 a, float3 b) => !a.Equals(b);
+        public static bool3 operator <(float3 a, float3 b) => new bool3(a.x < b.x, a.y < b.y, a.z < b.z);
+        public static bool3 operator <(float3 a, float b) => new bool3(a.x < b, a.y < b, a.z < b);
+        public static bool3 operator >(float3 a, float3 b) => new bool3(a.x > b.x, a.y > b.y, a.z > b.z);
+        public static bool3 operator >(float3 a, float b) => new bool3(a.x > b, a.y > b, a.z > b);
+        public static bool3 operator <=(float3 a, float3 b) => new bool3(a.x <= b.x, a.y <= b.y, a.z <= b.z);
+        public static bool3 operator <=(float3 a, float b) => new bool3(a.x <= b, a.y <= b, a.z <= b);
+        public static bool3 operator >=(float3 a, float3 b) => new bool3(a.x >= b.x, a.y >= b.y, a.z >= b.z);
+        public static bool3 operator >=(float3 a, float b) => new bool3(a.x >= b, a.y >= b, a.z >= b);
         public static implicit operator float3(float v) => new float3(v);
         public static implicit operator double3(float3 v) => new double3(v.x, v.y, v.z);
         public static explicit operator int3(float3 v) => new int3((int)v.x, (int)v.y, (int)v.z);

@@ -1,6 +1,9 @@
-// Stand-in for UnityEngine.RectOffset (Unity engine): left/right/top/bottom offsets, as a layout group's padding.
+// Stand-in for UnityEngine.RectOffset (Unity engine): the four insets of a rectangle.
+using System;
+
 namespace UnityEngine
 {
+    [Serializable]
     public class RectOffset
     {
         public RectOffset() { }
