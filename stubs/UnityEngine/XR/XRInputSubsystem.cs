@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.XR
 {
-    public class XRInputSubsystem
+    public class XRInputSubsystem : ISubsystem
     {
         public event Action<XRInputSubsystem> boundaryChanged;
         public bool running { get; private set; }

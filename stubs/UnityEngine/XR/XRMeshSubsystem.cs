@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.XR.XRMeshSubsystem (Unity XR): the meshing subsystem; none is ever created here.
 namespace UnityEngine.XR
 {
-    public class XRMeshSubsystem
+    public class XRMeshSubsystem : ISubsystem
     {
         public bool running { get; private set; }
         public void Start() => running = true;

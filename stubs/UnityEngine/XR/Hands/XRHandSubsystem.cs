@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine.XR.Hands
 {
-    public class XRHandSubsystem
+    public class XRHandSubsystem : ISubsystem
     {
         public XRHand leftHand => new XRHand { handedness = Handedness.Left };
         public XRHand rightHand => new XRHand { handedness = Handedness.Right };
