@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;
-using Talneto.LanraTix.Geology.Unity.Peers;
+using JetBrains.Annotations;
 using Talneto.LanraTix.Platform.Core.Commands.CommandDtos;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;

@@ -10,7 +10,7 @@ namespace Talneto.LanraTix.Platform.Core.Objects
     /// Property values come through Accessor. Min and Max are read-only, while DisplayMin and
     /// DisplayMax are user-settable.
     /// </summary>
-    public interface IProperty : IItemBase
+    public interface IProperty : IItem
     {
         IPropertyAccessor Accessor { get; set; }
         string? Template { get; set; }

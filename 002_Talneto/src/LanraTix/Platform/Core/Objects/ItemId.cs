@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using JetBrains.Annotations;
 
 namespace Talneto.LanraTix.Platform.Core.Objects
 {

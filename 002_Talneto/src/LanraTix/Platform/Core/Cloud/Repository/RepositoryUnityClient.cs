@@ -26,7 +26,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
 		public async Task<bool> ExistsAsync(Uri requestUri)
 		{
 			using var request = new HttpRequestMessage(HttpMethod.Head, requestUri);
-			using var ctx = await m_client.RestClient.SendRequestAsync(request);
+			using var ctx = await m_client.RestClient.SendRequestAsync(request, default);
 			return ctx.IsSuccessStatusCode;
 		}
 
