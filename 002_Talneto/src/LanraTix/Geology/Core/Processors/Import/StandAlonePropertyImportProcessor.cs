@@ -19,7 +19,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
     internal sealed class StandAlonePropertyImportProcessor : ProcessorBase<StandAlonePropertyT>
     {
         public StandAlonePropertyImportProcessor()
-            : base(item: typeof(Property), name: "Property")
+            : base(typeof(Property), "Property")
         {
             // Lowest possible affinity, so any other processor that can handle the same data is
             // preferred over this one.

@@ -16,7 +16,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
     internal abstract class SurfaceImportProcessorBase<T> : BufferProcessorBase<T>
     {
         protected SurfaceImportProcessorBase()
-            : base(typeof(Surface), name: "Surface")
+            : base(typeof(Surface), "Surface")
         {
         }
 

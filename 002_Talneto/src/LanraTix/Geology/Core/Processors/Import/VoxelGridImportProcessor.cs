@@ -31,7 +31,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
     internal sealed class VoxelGridImportProcessor : ProcessorBase<VoxelVolumeT>
     {
         public VoxelGridImportProcessor()
-            : base(item: typeof(Seismic), name: "Seismic")
+            : base(typeof(Seismic), "Seismic")
         {
 
         }
