@@ -9,11 +9,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Android;
-using static Talneto.LanraTix.Geology.Unity.Viewer.SEGYColormap2Texture;
 
 namespace Talneto.LanraTix.Geology.Unity.Views
 {
-    public class TrimeshObjectFactory : ITrimeshFactory
+    public class TrimeshObjectFactory : Services.Interfaces.ITrimeshFactory
     {
 
         protected IMappingService m_mappingService;

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Talneto.LanraTix.Geology.Unity.Viewer.Maps;
 using UnityEngine;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;

@@ -10,7 +10,6 @@ using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Geology.Unity.Viewer.Application.ViewModels;
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 {
