@@ -139,8 +139,8 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Api
                 }
 
                 var record = JObject.Parse(stored);
-                var refreshToken = Decrypt(record, pincode);
-                if (refreshToken == null)
+                var kept = Decrypt(record, pincode);
+                if (kept == null)
                 {
                     var tries = (int)record["tries"] + 1;
                     if (tries >= MaxPincodeTries)
@@ -154,10 +154,28 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Api
                     return tries == MaxPincodeTries - 1 ? SignInResult.InvalidPincodeLastTry : SignInResult.InvalidPincode;
                 }
 
-                var result = await RequestToken(new Dictionary<string, string>
+                var token = JObject.Parse(kept);
+                var refreshToken = (string)token["refresh"];
+                var expiry = (DateTime)token["expiry"];
+                SignInResult result;
+                if (refreshToken != null)
                 {
-                    ["grant_type"] = "refresh_token", ["refresh_token"] = refreshToken
-                }, ct);
+                    result = await RequestToken(new Dictionary<string, string>
+                    {
+                        ["grant_type"] = "refresh_token", ["refresh_token"] = refreshToken
+                    }, ct);
+                }
+                else if (DateTime.UtcNow < expiry)
+                {
+                    m_token = new TokenResponse { AccessToken = (string)token["access"] };
+                    m_tokenExpiry = expiry;
+                    result = SignInResult.Success;
+                }
+                else
+                {
+                    return SignInResult.TokenExpired;
+                }
+
                 if (result == SignInResult.Success)
                 {
                     SetPincode(userName, pincode);
@@ -168,11 +186,12 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Api
         }
 
         /// <summary>
-        /// Keeps the current sign-in on this device, encrypted with the pincode.
+        /// Keeps the current sign-in (its refresh token, else its access token until it expires) on this
+        /// device, encrypted with the pincode.
         /// </summary>
         public void SetPincode(string userName, string pincode)
         {
-            if (m_token?.RefreshToken == null)
+            if (m_token?.AccessToken == null)
             {
                 throw new InvalidOperationException("Not signed in");
             }
@@ -181,7 +200,8 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Api
             var (key, check) = DeriveKeys(pincode, salt);
             using var aes = Aes.Create();
             aes.Key = key;
-            var cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(m_token.RefreshToken), aes.IV);
+            var token = new JObject { ["refresh"] = m_token.RefreshToken, ["access"] = m_token.AccessToken, ["expiry"] = m_tokenExpiry };
+            var cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(token.ToString(Formatting.None)), aes.IV);
             var record = new JObject
             {
                 ["salt"] = Convert.ToBase64String(salt), ["check"] = Convert.ToBase64String(check),
