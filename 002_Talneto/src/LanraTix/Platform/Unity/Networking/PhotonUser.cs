@@ -4,7 +4,7 @@ using System.Linq;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Networking;
 using Talneto.LanraTixPlatform.Systems.Colocation;
-using Talneto.LanraTix.Platform.Core.Cloud.Api;
+using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Generating;
 using Talneto.LanraTix.Platform.Unity.Compass;
 using Talneto.LanraTix.Platform.Unity.Compass.Services;
 using Talneto.LanraTix.Platform.Unity.Factories;
