@@ -19,6 +19,10 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
 
         public unsafe MemoryMappedByteBufferAllocator(FileStream fileStream)
         {
+#if !ENABLE_SPAN_T
+            // The served Google.FlatBuffers build reads through a byte[] Buffer only, so ReadMapped falls back to memory.
+            throw new NotSupportedException("This FlatBuffers build cannot read a mapped span");
+#endif
             var length = fileStream.Length;
             // Span lengths are int, and an empty file cannot be mapped, so only 1 to int.MaxValue
             // bytes are accepted.
@@ -43,6 +47,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
             m_memory = new UnmanagedMemoryManager(m_pointer, Length);
         }
 
+#if ENABLE_SPAN_T
         public override unsafe Span<byte> Span => new(m_pointer, Length);
 
         public override unsafe ReadOnlySpan<byte> ReadOnlySpan => new(m_pointer, Length);
@@ -50,6 +55,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
         public override Memory<byte> Memory => m_memory.Memory;
 
         public override ReadOnlyMemory<byte> ReadOnlyMemory => m_memory.Memory;
+#endif
 
         /// <summary>
         /// Growing would require writing to the map, which is opened read-only.
