@@ -24,10 +24,10 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
         {
             // The entity definition is a sibling of the root blob, while properties are looked up
             // two folders up; a missing grandparent passes null to FindProperties.
-            yield return ProcessorPart.For(definitionBlob: root.FindSibling<EntityT>(), @readonly: false);
+            yield return ProcessorPart.For(root.FindSibling<EntityT>());
             foreach (IRepositoryBlob propertyBlob in PropertyImportProcessor.FindProperties(folder: root.Parent?.Parent))
             {
-                yield return ProcessorPart.For(definitionBlob: propertyBlob, @readonly: false);
+                yield return ProcessorPart.For(propertyBlob);
             }
         }
 

@@ -38,11 +38,11 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
 
         protected override IEnumerable<ProcessorPart> GetParts(IRepositoryBlob root)
         {
-            yield return ProcessorPart.For(definitionBlob: root.FindSibling<EntityT>(), @readonly: false);
-            yield return ProcessorPart.For(definitionBlob: root.FindSibling<ExtentT>(), @readonly: false);
+            yield return ProcessorPart.For(root.FindSibling<EntityT>());
+            yield return ProcessorPart.For(root.FindSibling<ExtentT>());
             // All three siblings are declared as parts so they are fetched together with the
             // volume definition.
-            yield return ProcessorPart.For(definitionBlob: root.FindSibling<VoxelData>(), @readonly: false);
+            yield return ProcessorPart.For(root.FindSibling<VoxelData>());
         }
 
         protected override async Task<IEnumerable<IItem>> ImportAsync
@@ -130,7 +130,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
 
             if (blob.TryFindSibling<ColorTableT>(out IRepositoryBlob colorTableBlob))
             {
-                ColorTable colorTable = await colorTableBlob.ReadBuffered(loader: ColorTable.GetRootAsColorTable);
+                ColorTable colorTable = await colorTableBlob.ReadBuffered(ColorTable.GetRootAsColorTable);
                 ColorSet ctColorSet = PropertyImportProcessor.SetupContinuousColorSet(name: "Seismic", colorTable: colorTable);
                 
                 if (ctColorSet != null)
