@@ -47,7 +47,7 @@ namespace Talneto.LanraTix.Platform.Core.Geometry
         /// No check for an existing triple is made here, so calling this twice with the same triple
         /// creates duplicates. Use EnsurePolyline to avoid that.
         /// </summary>
-        public Polyline AddPolyLine(int slice, int index, int id)
+        public Polyline AddPolyLine(int slice, int index, int id = 0)
         {
             var result = new Polyline(slice, index, id);
             m_polyLines.Add(result);

@@ -155,7 +155,7 @@ namespace Talneto.LanraTix.Platform.Core.Commands.Import
         /// Joins the values from startIndex onward with single spaces, which rebuilds names that
         /// were split on spaces. Returns an empty string when startIndex is past the end.
         /// </summary>
-        protected string GetName(string[] values, int startIndex)
+        protected string GetName(string[] values, int startIndex = 1)
         {
             var result = string.Empty;
             for (var i = startIndex; i < values.Length; i++)
