@@ -41,11 +41,12 @@ namespace Talneto.LanraTix.Systems.Probe
         public Dictionary<string, string> ProvideProbeInfo_Instant();
 
         /// <summary>
-        /// Gets the probe info through a callback.
+        /// Gets the probe info through a callback; a provider without a long calculation gives its instant info.
         /// </summary>
         /// <param name="probeInfoCallback">The action that will be called when info becomes available.</param>
         /// <param name="cancellationToken">Make sure that the long calculation can be cancelled outside the method.</param>
         /// <returns></returns>
-        public Dictionary<string,string> ProvideProbeInfo_LongCalculation(Action<Dictionary<string, string>> probeInfoCallback, CancellationToken cancellationToken);
+        public Dictionary<string,string> ProvideProbeInfo_LongCalculation(Action<Dictionary<string, string>> probeInfoCallback, CancellationToken cancellationToken)
+            => ProvideProbeInfo_Instant();
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Talneto.LanraTix.Geology.Core.Constants;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
@@ -14,6 +15,9 @@ namespace Talneto.LanraTix.Systems.Probe
     public class ProbeLogPropertyProvider : ProbePropertyProviderBase
     {
         public ILog Log { get; set; }
+
+        protected override Task<(float value, bool isNormalized)> GetValueAsync(IProperty property)
+            => Task.FromResult(GetValue_Instant(property));
 
         protected override (float value, bool isNormalized) GetValue_Instant(IProperty property)
         {

@@ -22,7 +22,7 @@ namespace Talneto.LanraTix.Platform.Systems.ContextMenus
     /// Keeps the focus target IDs, writes them to the session and sends them to other participants
     /// as a comma-joined command.
     /// </summary>
-    public class FocusSelectableService : IFocusSelectableService
+    public class FocusSelectableService : IFocusSelectableService, IPhotonSerializationHandler
     {
         public List<string> FocusTargetIDs { get; private set; } = new List<string>();
 

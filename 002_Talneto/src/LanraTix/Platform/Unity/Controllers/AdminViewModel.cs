@@ -36,7 +36,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 
 		public Func<Visibility> GetDefaultVisibility { get; set; }
 
-		public bool Check(IItemViewModel itemViewModel)
+		public bool Check(IGameObjectViewModel itemViewModel)
 			=> itemViewModel is T viewModel && (Predicate == null || Predicate(viewModel));
 
 		public override void ResetToDefaults()

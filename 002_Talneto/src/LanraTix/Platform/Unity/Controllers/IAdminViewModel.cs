@@ -16,7 +16,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
         /// <summary>
         /// Checks whether the model applies to the given item view model.
         /// </summary>
-        bool Check(IItemViewModel itemViewModel);
+        bool Check(IGameObjectViewModel itemViewModel);
         Guid Guid { get; set; }
         /// <summary>
         /// ViewModelType is the type this admin view model is tied to.

@@ -17,7 +17,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controls
 
         private bool IsEditor
         {
-            get { return Application.isEditor; }
+            get { return UnityEngine.Application.isEditor; }
         }
 
         [Inject] private ISelectHoverService m_selectionService;

@@ -11,7 +11,7 @@ namespace Talneto.LanraTix.Platform.Unity.FirstTimeUser
     /// Runs the first-run panel sequence: terms, then welcome, then sign-in or tour. Progress is
     /// stored in PlayerPrefs, where only the key's presence counts.
     /// </summary>
-    public class FirstTimeUserService : IFirstTimeUserService
+    public class FirstTimeUserService : IFirstTimeUserService, IProjectCloseHandler
     {
 
         public static string WelcomeShown_PlayerPrefKey = "WelcomeShown";
@@ -126,7 +126,7 @@ namespace Talneto.LanraTix.Platform.Unity.FirstTimeUser
                 RunningFirstTimeUserFlow = false;
                 
                 // Sign-out is skipped on the AR Foundation application type.
-                if (m_settingsService.GetApplicationType() != Platform.Unity.Services.Interfaces.ApplicationType.ARFOUNDATION)
+                if (m_settingsService.GetApplicationType() != Talneto.LanraTix.Platform.Unity.Services.Interfaces.ApplicationType.ARFOUNDATION)
                 {
                     ApplicationServices.OnSignOut();
                 }

@@ -92,19 +92,19 @@ namespace Talneto.LanraTix.Platform.Unity.IO
         /// </summary>
         public static async Task<string> ReadAllTextAsync(string path)
         {
-            path = Path.Combine(Application.streamingAssetsPath, path);
+            path = Path.Combine(UnityEngine.Application.streamingAssetsPath, path);
             return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
         }
 
         public static string ReadAllText(string path)
         {
-            path = Path.Combine(Application.streamingAssetsPath, path);
+            path = Path.Combine(UnityEngine.Application.streamingAssetsPath, path);
             return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
         }
 
         public static byte[] ReadAllBytes(string path)
         {
-            path = Path.Combine(Application.streamingAssetsPath, path);
+            path = Path.Combine(UnityEngine.Application.streamingAssetsPath, path);
             // A missing file gives an empty array rather than throwing.
             return File.Exists(path) ? File.ReadAllBytes(path) : Array.Empty<byte>();
         }
@@ -115,7 +115,7 @@ namespace Talneto.LanraTix.Platform.Unity.IO
         /// </summary>
         public static Stream OpenRead(string path)
         {
-            path = Path.Combine(Application.streamingAssetsPath, path);
+            path = Path.Combine(UnityEngine.Application.streamingAssetsPath, path);
             return File.OpenRead(path);
         }
     }

@@ -68,7 +68,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
 
         private bool InternetAvailable()
         {
-            return Application.internetReachability != NetworkReachability.NotReachable;
+            return UnityEngine.Application.internetReachability != NetworkReachability.NotReachable;
         }
     }
 }

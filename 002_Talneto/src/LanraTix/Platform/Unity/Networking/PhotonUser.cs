@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar;
+using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Generating;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Networking;
 using Talneto.LanraTixPlatform.Systems.Colocation;
 using Talneto.LanraTix.Platform.Unity.Compass;
@@ -149,7 +150,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
             if (!m_photonView.IsMine)
             {
                 m_compassService.AddPoI(new PointOfInterest(m_playerModel.AvatarModel.Id, transform,
-                    title: m_playerModel.AvatarModel.Name, pinColor: m_playerModel.AvatarModel.ClothingColor.ToColor()));
+                    name: m_playerModel.AvatarModel.Name, pointerColor: m_playerModel.AvatarModel.ClothingColor.ToColor()));
 
                 m_nameTag.SetName(m_playerModel.AvatarModel.Name);
 

@@ -14,7 +14,7 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation
     /// Room-wide switch for automatic voice playback in presentations, shared over a network
     /// command and stored with the session.
     /// </summary>
-    public class DisablePresentationVoiceService : IDisablePresentationVoiceService, IIDProvider
+    public class DisablePresentationVoiceService : IDisablePresentationVoiceService, IIDProvider, ISerializationHandler
     {
         public bool IsVoiceEnabled => m_isVoiceEnabled;
         public int ProjectLoadCallbackIndex => 0;

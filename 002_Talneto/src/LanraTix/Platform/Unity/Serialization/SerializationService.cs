@@ -74,9 +74,9 @@ namespace Talneto.LanraTix.Platform.Unity.Serialization
             m_sessionService = sessionService;
             m_colorSetService = colorSetService;
 
-            // Application.persistentDataPath must be read on the main thread, so it is cached here
+            // UnityEngine.Application.persistentDataPath must be read on the main thread, so it is cached here
             // for later background use.
-            m_persistentDataPath = Application.persistentDataPath;
+            m_persistentDataPath = UnityEngine.Application.persistentDataPath;
         }
 
         public void InitializeServices(IEnumerable<ISerializationHandlerBase> projectHandlers)

@@ -17,7 +17,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
     ///     Helps to control the modalities of the 3d objects
     /// </summary>
     [SuppressMessage(category: "ReSharper", checkId: "Unity.InefficientPropertyAccess")]
-    public class Control3DService : IControl3DService
+    public class Control3DService : IControl3DService, IPhotonSerializationHandler
     {
         /// <summary>
         /// Controls 3D mode, lock and rotate state, and shared scale and reset of the project

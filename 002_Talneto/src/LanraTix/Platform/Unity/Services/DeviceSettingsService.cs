@@ -20,7 +20,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
         /// Settings are stored under the persistent data path, in a "Settings" subfolder, as one
         /// file named by ProvideID().
         /// </summary>
-        private readonly string m_folderPathBase = Path.Combine(Application.persistentDataPath, "Settings");
+        private readonly string m_folderPathBase = Path.Combine(UnityEngine.Application.persistentDataPath, "Settings");
         private UIAuraSettings m_uiAuraSettings;
         private static DefaultDeviceSettings m_defaultDeviceSettings;
         private static ApplicationType m_applicationType;

@@ -37,13 +37,13 @@ namespace Talneto.LanraTix.Platform.Unity.Services
                 Filepath = Path.Combine(UnityEngine.Application.temporaryCachePath, $"recording_{DateTime.Now:yyyyMMdd_HHmmss}.wav")
             };
 
-            if (IsRecording || Microphone.devices.Length == 0)
+            if (IsRecording || UnityEngine.Microphone.devices.Length == 0)
             {
                 result.Failed = true;
                 return Task.FromResult(result);
             }
 
-            m_clip = Microphone.Start(null, false, k_maxSeconds, k_sampleRate);
+            m_clip = UnityEngine.Microphone.Start(null, false, k_maxSeconds, k_sampleRate);
             result.Failed = m_clip == null;
             ActiveRecording = result.Failed ? null : result;
             return Task.FromResult(result);
@@ -57,8 +57,8 @@ namespace Talneto.LanraTix.Platform.Unity.Services
                 return false;
             }
 
-            var sampleCount = Microphone.GetPosition(null) * m_clip.channels;
-            Microphone.End(null);
+            var sampleCount = UnityEngine.Microphone.GetPosition(null) * m_clip.channels;
+            UnityEngine.Microphone.End(null);
             var samples = new float[m_clip.samples * m_clip.channels];
             m_clip.GetData(samples, 0);
             WriteWav(result.Filepath, samples, Mathf.Clamp(sampleCount, 0, samples.Length), m_clip.channels, m_clip.frequency);

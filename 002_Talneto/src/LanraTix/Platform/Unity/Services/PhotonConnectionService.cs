@@ -747,7 +747,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
                 return false;
             }
 
-            if (Application.internetReachability == NetworkReachability.NotReachable)
+            if (UnityEngine.Application.internetReachability == NetworkReachability.NotReachable)
             {
                 DebugTools.LogError("Internet reachability is not reachable. Validation failed.");
                 return false;

@@ -21,7 +21,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 {
     public class ProjectContentService : IProjectContentService
     {
-        public static string GetFileBufferPath => Application.persistentDataPath + "/" + TempFileBuffer + "/";
+        public static string GetFileBufferPath => UnityEngine.Application.persistentDataPath + "/" + TempFileBuffer + "/";
 
         public static string REPOID = "Repo";
         public static string TempFileBuffer = "TempBufferFiles";

@@ -36,7 +36,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 
             // Cloud sources are skipped when the device reports no network; local demos are still
             // listed.
-            if (m_projectListSettings.CloudProjectLocation == viewType && Application.internetReachability != NetworkReachability.NotReachable)
+            if (m_projectListSettings.CloudProjectLocation == viewType && UnityEngine.Application.internetReachability != NetworkReachability.NotReachable)
             {
                 var cloudProjects = await GetCloudProjects();
                 if (cloudProjects != null && cloudProjects.Any())
@@ -45,7 +45,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
                 }
             }
 
-            if (m_projectListSettings.DemoCloudProjectLocation == viewType && Application.internetReachability != NetworkReachability.NotReachable)
+            if (m_projectListSettings.DemoCloudProjectLocation == viewType && UnityEngine.Application.internetReachability != NetworkReachability.NotReachable)
 			{
                 var cloudDemoProjects = await GetDemoCloudProjects();
 				if (cloudDemoProjects != null && cloudDemoProjects.Any())

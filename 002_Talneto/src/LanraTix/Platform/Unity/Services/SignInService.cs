@@ -97,7 +97,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             }
 
             var json = JsonUtility.ToJson(model);
-            var path = Application.persistentDataPath + "/" + accountId + ".json";
+            var path = UnityEngine.Application.persistentDataPath + "/" + accountId + ".json";
 
             File.WriteAllText(path, json);
         }
@@ -107,7 +107,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
         /// </summary>
         public AvatarModel GetAvatar(string accountId)
         {
-            var path = Application.persistentDataPath + "/" + accountId + ".json";
+            var path = UnityEngine.Application.persistentDataPath + "/" + accountId + ".json";
 
             if (!File.Exists(path))
             {

@@ -109,7 +109,7 @@ namespace Talneto.LanraTix.Platform.Unity.Settings
             /// Formats the build number into "Build {0}", so the template needs exactly one
             /// placeholder.
             /// </summary>
-            public string BuildVersionWithBuildNumberText => string.Format(buildVersionText, Platform.Unity.Application.ApplicationConstants.BuildNumber);
+            public string BuildVersionWithBuildNumberText => string.Format(buildVersionText, Application.ApplicationConstants.BuildNumber);
         }
 
         [System.Serializable]

@@ -13,7 +13,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 {
     public class ZipFileTextureImporter : ITextureImporter
     {
-        private static string BasePath = Application.persistentDataPath + "/TempTextures/";
+        private static string BasePath = UnityEngine.Application.persistentDataPath + "/TempTextures/";
         
         public Func<string, bool> IsValidTextureFile;
         

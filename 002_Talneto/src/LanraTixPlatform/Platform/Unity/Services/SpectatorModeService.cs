@@ -21,7 +21,7 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.Services
     /// int.MinValue meaning the spot is free. Changes are dispatched as commands so every client
     /// applies them through SetPlayer.
     /// </summary>
-    public class SpectatorModeService : ISpectatorModeService
+    public class SpectatorModeService : ISpectatorModeService, IPhotonSerializationHandler
     {
         public event Action OnUsersOnSpectatorModeChanged;
         public event Action OnNewUsersOnSpectatorModeChanged;

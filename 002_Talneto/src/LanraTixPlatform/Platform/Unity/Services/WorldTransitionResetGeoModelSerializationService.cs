@@ -13,7 +13,7 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.Services
 	/// Remembers where the project collection sat, turned and was scaled in each world, keyed by
 	/// world name, so each world's model placement is saved with the session.
 	/// </summary>
-	public class WorldTransitionResetGeoModelSerializationService : IWorldTransitionResetGeoModelSerializationService
+	public class WorldTransitionResetGeoModelSerializationService : IWorldTransitionResetGeoModelSerializationService, IPhotonSerializationHandler
 	{
 		public void AddOrOverwriteWorldTransform(WorldProjectTransform worldProjectTransform)
 		{

@@ -8,7 +8,7 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.Services
 	/// <summary>
 	/// Holds the chosen world's name. Any local change is written straight to the session.
 	/// </summary>
-	public class WorldTransitionSerializationService : IWorldTransitionSerializationService
+	public class WorldTransitionSerializationService : IWorldTransitionSerializationService, IPhotonSerializationHandler
 	{
 		public event Action<string> OnWorldChanged;
 

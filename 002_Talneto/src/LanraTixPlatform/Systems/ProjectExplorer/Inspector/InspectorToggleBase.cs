@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using UnityEngine.Assertions;
-using static Talneto.LanraTix.Platform.Core.DebugTools.Log;
 using Talneto.LanraTix.Platform.Unity.Inspector;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;

@@ -45,7 +45,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Domain
 
 
             //we need to copy the (zip)file not in StreamingAssets otherwise the textures are not loaded from an absolute path??
-            if (fileName.Contains(Application.streamingAssetsPath))//only when the file is in the streaming asset folder. We will not load a file twice if it has been downloaded first.
+            if (fileName.Contains(UnityEngine.Application.streamingAssetsPath))//only when the file is in the streaming asset folder. We will not load a file twice if it has been downloaded first.
             {
                 // From here on the copy in the temporary cache path is loaded and used as the key,
                 // so the original streaming assets path is never stored.
@@ -191,7 +191,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Domain
         /// </summary>
         private static string CopyFiles(string fileName)
         {
-            var destinationPath = Application.temporaryCachePath;
+            var destinationPath = UnityEngine.Application.temporaryCachePath;
             var destinationFile = Path.Combine(destinationPath, Path.GetFileName(fileName));
             var path = Path.GetDirectoryName(fileName);
 

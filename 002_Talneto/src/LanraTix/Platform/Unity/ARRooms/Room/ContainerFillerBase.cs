@@ -211,7 +211,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Room
             if (filename.Contains(streamingAssetsPath))
             {
                 int pathIndex = filename.IndexOf(streamingAssetsPath);
-                return Application.streamingAssetsPath + filename.Substring(pathIndex + streamingAssetsPath.Length);
+                return UnityEngine.Application.streamingAssetsPath + filename.Substring(pathIndex + streamingAssetsPath.Length);
             }
 
             return filename;

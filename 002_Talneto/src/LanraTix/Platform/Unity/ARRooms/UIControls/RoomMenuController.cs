@@ -4,7 +4,6 @@ using UnityEngine;
 
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Project;
-using NetworkObject = Talneto.LanraTix.Platform.Unity.ARRooms.Networking.NetworkObject;
 
 namespace Talneto.LanraTix.Platform.Unity.ARRooms.UIControls
 {

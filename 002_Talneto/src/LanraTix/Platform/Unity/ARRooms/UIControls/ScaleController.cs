@@ -6,7 +6,6 @@ using UnityEngine.AI;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Networking;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Project;
-using NetworkObject = Talneto.LanraTix.Platform.Unity.ARRooms.Networking.NetworkObject;
 using Talneto.LanraTix.Platform.Unity.Networking;
 
 namespace Talneto.LanraTix.Platform.Unity.ARRooms.UIControls

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Networking;
-using NetworkObject = Talneto.LanraTix.Platform.Unity.ARRooms.Networking.NetworkObject;
 
 namespace Talneto.LanraTix.Platform.Unity.ARRooms.UIControls
 {

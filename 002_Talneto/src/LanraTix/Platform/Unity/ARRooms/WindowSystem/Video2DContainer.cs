@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Talneto.LanraTix.Platform.Core.Interfaces.Serialization;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Project;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Room;

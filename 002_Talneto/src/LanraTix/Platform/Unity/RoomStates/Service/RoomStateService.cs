@@ -52,7 +52,7 @@ namespace Talneto.LanraTix.Platform.Unity.RoomStates.Service
             // anything here.
             m_connectionService.OnAfterRejoin += OnReconnected;
 
-            m_persistentPath = Application.persistentDataPath;
+            m_persistentPath = UnityEngine.Application.persistentDataPath;
             m_zipUtlility = new ZipUtlility();
         }
 

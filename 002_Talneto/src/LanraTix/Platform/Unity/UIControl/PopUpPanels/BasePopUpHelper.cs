@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using DG.Tweening;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.HolowindowControls;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
+using TMPro;
 using UnityEngine;
 
 namespace Talneto.LanraTix.Platform.Unity.UIControl.PopUpPanels
@@ -17,6 +18,11 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl.PopUpPanels
         [SerializeField] private UIManipulationMediator m_manipulationMediator;
         [SerializeField] private Transform m_detachedParent;
         [SerializeField] private float m_moveDuration = 0.3f;
+
+        public GameObject Background;
+        public TMP_Text TitleText;
+        public TMP_Text SubTitleText;
+        public Transform HeaderButtons;
 
         private Transform m_anchor;
         private Vector3 m_homePosition;

@@ -2,7 +2,6 @@ using Talneto.LanraTix.Platform.Unity.Services;
 using NaughtyAttributes;
 using Newtonsoft.Json;
 using UnityEngine;
-using static Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts.DeviceSettings;
 
 namespace Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts
 {

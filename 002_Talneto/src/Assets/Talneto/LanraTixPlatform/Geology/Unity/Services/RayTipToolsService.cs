@@ -12,7 +12,7 @@ namespace Assets.Talneto.LanraTixPlatform.Geology.Unity.Services
     /// <summary>
     /// This service stores the currently selected tool for the laser ray
     /// </summary>
-    public class RayTipToolsService : IRayTipToolsService
+    public class RayTipToolsService : IRayTipToolsService, ISerializationHandler
     {
         /// <summary>
         /// Tool currently attached to the laser ray tip; persisted with the project through the DTO

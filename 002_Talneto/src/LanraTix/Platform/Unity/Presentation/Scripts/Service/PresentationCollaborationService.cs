@@ -19,7 +19,7 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service
     /// Shares the selected step ID between participants through a network command and the saved
     /// session state.
     /// </summary>
-    public class PresentationCollaborationService: IPresentationCollaborationService
+    public class PresentationCollaborationService: IPresentationCollaborationService, ISerializationHandler
     {
         public string RoomState { get; set; }
         /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Generating;
-using Talneto.LanraTix.Platform.Core.Cloud.Api;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using UnityEngine;
 using Random = UnityEngine.Random;
