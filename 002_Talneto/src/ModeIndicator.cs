@@ -70,7 +70,7 @@ public class ModeIndicator : MonoBehaviour
         // An unknown controller type leaves the active state as it was.
         if (m_lanraTixInputSettings.TryGetInfo(controllerType, out InputTypeInfo inputTypeInfo))
         {
-            gameObject.SetActive(inputTypeInfo.Type == DeviceType.MOUSE || m_isAlwaysVisible);
+            gameObject.SetActive(inputTypeInfo.Type == InputType.Mouse || m_isAlwaysVisible);
         }
     }
 }

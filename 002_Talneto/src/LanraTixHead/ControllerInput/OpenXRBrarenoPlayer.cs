@@ -193,7 +193,7 @@ namespace Talneto.LanraTixHead.ControllerInput
             Vector3 origin = default;
             Vector3 direction = default;
 
-            if (m_brarenoReceiver != null && m_brarenoReceiver.TryGetRoutedRay(ref origin, ref direction))
+            if (m_brarenoReceiver != null && m_brarenoReceiver.TryGetRoutedRay(out origin, out direction))
             {
                 // A routed ray gives only a direction; the ray's parent keeps its position and
                 // just turns to face it.

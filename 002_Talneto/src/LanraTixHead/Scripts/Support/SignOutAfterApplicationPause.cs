@@ -104,7 +104,7 @@ namespace Talneto.LanraTixHead.Scripts.Support
 	            await Task.Delay(Mathf.RoundToInt(m_delayInSeconds * 1000));
 	            
                 // Sign-out runs as the close callback, after the project has been closed.
-                m_projectClosingService.CloseProject(SignOut, skipSaveSettings:false,skipApplicationRegisterSave:false);
+                m_projectClosingService.CloseProject(SignOut);
             }
             else
             {

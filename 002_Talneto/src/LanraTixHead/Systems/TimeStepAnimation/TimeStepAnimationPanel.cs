@@ -484,7 +484,7 @@ namespace Talneto.LanraTixHead.Systems.TimeStepAnimation
         /// </summary>
         private async void HidePanels(CancellationToken cancelToken)
         {
-            await TaskUtils.WaitTime(m_closePanelTime, cancelToken, stopOnDestroy:true);
+            await TaskUtils.WaitTime(m_closePanelTime, cancelToken);
 
             if (cancelToken.IsCancellationRequested)
                 return;

@@ -6,6 +6,7 @@ namespace Talneto.LanraTix.Platform.Systems.ContextMenus
     using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
     using UnityEngine;
     using UnityEngine.UI;
+    using Selectable = Talneto.LanraTix.Platform.Unity.Selection.Selectable;
 
     /// <summary>
     /// Lock state goes through SendValue so every participant applies the same value; the click

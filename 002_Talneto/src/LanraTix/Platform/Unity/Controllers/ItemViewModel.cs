@@ -28,7 +28,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		protected readonly IDisplayService m_displayService;
 		protected readonly IProjectService m_projectService;
 		protected readonly IUnitSystemService m_unitSystemService;
-		protected readonly DefaultVisibilitySettings m_visibility;
+		private readonly DefaultVisibilitySettings m_visibilitySettings;
 		protected readonly IColorSetService m_colorSetService;
 		protected readonly IUnityThreadHelperService m_threadHelper;
 		protected readonly ICommandBusWithSync m_commandBusWithSync;
@@ -45,7 +45,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 			m_displayService = displayService;
 			m_projectService = projectService;
 			m_unitSystemService = unitSystemService;
-			m_visibility = visiblity;
+			m_visibilitySettings = visiblity;
 			m_colorSetService = colorSetService;
 			m_threadHelper = threadHelper;
 			m_commandBusWithSync = commandBusWithSync;
@@ -58,6 +58,9 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		public bool Transparent { get => m_transparent; set => Set(ref m_transparent, value); }
 
 		public float Opacity { get => m_opacity; set => Set(ref m_opacity, value); }
+
+		/// <summary>The default visibilities for the kind of project that is open now.</summary>
+		protected VisibilitySettings m_visibility => m_visibilitySettings.GetDefaultVisibilitySettings(m_projectService?.SelectedProject);
 
 		/// <summary>The visibility a new or reset view model gets.</summary>
 		protected virtual Visibility DefaultVisibility => new Visibility();

@@ -166,7 +166,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 
         public static string DisplayValueToDisplayString(IUnitSystemService unitSystemService, IProperty property, float value)
         {
-            return unitSystemService.ToDisplayString((double)value, property.PropertyTemplate.Name);
+            return unitSystemService.ToDisplayString(value, property.PropertyTemplate.Name);
         }
 
         public static string GetFormatString(IProperty prop)

@@ -132,7 +132,7 @@ namespace Talneto.LanraTix.Platform.Unity.DefectsReporter
 				// The collaboration keys are written only while a project is selected and are
 				// never reset.
 				metaDataDictionary.Add("Collaboration", $"{m_projectService.IsCollaboration()}");
-				metaDataDictionary.Add("OfflineMode", $"{global::Photon.Pun.PhotonNetwork.OfflineMode}");
+				metaDataDictionary.Add("OfflineMode", $"{(global::Photon.Pun.PhotonNetwork.OfflineMode)}");
 				metaDataDictionary.Add("Live users", $"{m_collaborationService.CurrentRoomPlayerCount}" );
 			}
 			else

@@ -95,11 +95,11 @@ namespace Talneto.LanraTix.Platform.Unity.Extensions
         
         /// <summary>
         /// Instant mode sets the values at once and calls the callback synchronously; otherwise
-        /// each of the three tweens runs over animationLength.
+        /// each of the three tweens runs over time, after delay.
         /// </summary>
         public static void MoveLocalTransform(this Transform t, Vector3 localPosition, Quaternion localRotation,
             Vector3 localScale, Action animationFinishedAction = null, bool instant = false,
-            float animationLength = 1.0f, Ease easeType = Ease.OutQuint)
+            float time = 1.0f, Ease ease = Ease.OutQuint, float delay = 0f)
         {
             TweenCallback dotweenCallback = null;
 
@@ -125,11 +125,11 @@ namespace Talneto.LanraTix.Platform.Unity.Extensions
                 // Kills running tweens on this transform so the new move does not compete with an
                 // earlier one.
                 t.DOKill();
-                var positionTween = t.DOLocalMove(localPosition, animationLength).SetEase(easeType);
-                var rotationTween = t.DOLocalRotateQuaternion(localRotation, animationLength).SetEase(easeType);
+                var positionTween = t.DOLocalMove(localPosition, time).SetEase(ease).SetDelay(delay);
+                var rotationTween = t.DOLocalRotateQuaternion(localRotation, time).SetEase(ease).SetDelay(delay);
                 // The callback is attached only to the scale tween, because all three tweens share
                 // the same duration.
-                var scaleTween = t.DOScale(localScale, animationLength).SetEase(easeType).OnComplete(dotweenCallback);
+                var scaleTween = t.DOScale(localScale, time).SetEase(ease).SetDelay(delay).OnComplete(dotweenCallback);
             }
         }
 

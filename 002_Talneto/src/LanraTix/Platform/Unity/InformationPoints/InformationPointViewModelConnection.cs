@@ -309,7 +309,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
 
     private async Task SetContent(System.Collections.Generic.List<string> references)
     {
-      this.Behaviour?.SetContentFromString((IEnumerable<string>) references);
+      this.Behaviour?.SetContentFromString(references);
     }
 
     public override void VisualizeTransition(float target, float time, CancellationToken token = default (CancellationToken))

@@ -175,7 +175,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
       InformationPointBehaviour behaviour = infopointObject.GetComponent<InformationPointBehaviour>();
       behaviour.SetScaleReference(ScaleReferenceTransform);
       // The point is parented to this loader's object, so UpdateScale picks the core size factor.
-      behaviour.SetParent(parentObject: this.gameObject,
+      behaviour.SetParent(parent: this.gameObject,
       false);
       m_loadedPoints.Add(behaviour);
     }

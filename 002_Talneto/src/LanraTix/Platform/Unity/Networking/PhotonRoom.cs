@@ -250,7 +250,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
 
         private static void WriteToOutput(ExitGames.Client.Photon.Hashtable hashtable)
         {
-            foreach (DictionaryEntry e in hashtable)
+            foreach (var e in hashtable)
             {
                 DebugTools.Log($"[KEY] {e.Key} : [VALUE] {e.Value}");
             }

@@ -316,7 +316,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
 		/// <param name="rotation">optional rotation</param>
 		/// <param name="OnSpawned">Delegated called after spawning (but before remote side spawning completion provides reference)</param>
 		/// <returns></returns>
-		public async Task<bool> SpawnAndRegister(PhotonPrefabArgs prefabArgs, string id, Action<GameObject> OnSpawned)
+		public async Task<bool> SpawnAndRegister(PhotonPrefabArgs prefabArgs, string id, Action<GameObject> OnSpawned = null)
 		{
 			DebugTools.Log("start spawn network object: " + id);
 			if (PhotonNetwork.IsMasterClient)

@@ -111,7 +111,7 @@ namespace Talneto.LanraTix.Platform.Unity.Serialization
 
                         // Recursive and includes empty directories, so the folder layout is
                         // restored as it was.
-                        zip.CreateZip(output, folderPath, true, null, null, true);
+                        zip.CreateZip(output, folderPath, true, (string)null, (string)null, true);
                     });
 
                     // Rewinds the stream so the upload reads from the start rather than from the

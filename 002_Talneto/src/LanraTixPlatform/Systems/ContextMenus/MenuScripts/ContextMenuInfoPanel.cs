@@ -44,7 +44,7 @@ namespace Talneto.LanraTixPlatform.Systems.ContextMenus.MenuScripts
 			// same time.
 			m_sequence?.Kill();
 			m_sequence = toggle
-				? m_animationSettings.OpenPanelAnimation(m_panelCanvasGroup.transform, m_panelCanvasGroup, alphaStartInvisible: false)
+				? m_animationSettings.OpenPanelAnimation(m_panelCanvasGroup.transform, m_panelCanvasGroup, setToClosedFirst: false)
 				: m_animationSettings.ClosePanelAnimation(m_panelCanvasGroup.transform, m_panelCanvasGroup);
 		}
 		public void SetInformation(List<IInformationItem> informationItems)

@@ -47,7 +47,7 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.UI
 
         public async Task Close()
         {
-            await m_animHandler.AnimateOut();
+            await m_animHandler.AnimateOut(null);
             // The object is deactivated only after the animation ends, so the fade out stays
             // visible.
             gameObject.SetActive(false);

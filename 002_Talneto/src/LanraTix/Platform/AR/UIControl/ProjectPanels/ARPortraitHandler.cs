@@ -46,7 +46,7 @@ namespace Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels
         {
             m_orientationHandler.OrientationChanged += OnOrientationChanged;
             
-            while(m_orientationHandler.State == AROrientationHandler.OrientationState.UNKNOWN)
+            while(m_orientationHandler.State == AROrientationHandler.OrientationState.NOTSET)
             {
                 await Task.Delay(50);
             }

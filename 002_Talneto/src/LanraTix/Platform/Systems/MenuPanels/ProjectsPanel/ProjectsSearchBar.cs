@@ -59,7 +59,7 @@ namespace Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel
         {
             // Removed without rethinking, presumably so destroying a bar does not trigger a
             // re-filter while the menu is shutting down.
-            m_projectListCategoryService.RemoveFilter(this, doRethink:false);
+            m_projectListCategoryService.RemoveFilter(this, sendEvent:false);
             s_onSharedSearchTermChanged -= OnSharedSearchTermChanged;
         }
 

@@ -65,7 +65,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Room
                 await System.Threading.Tasks.Task.Delay(100);
             }
 
-            var prefabArgs = new PhotonPrefabArgs("Photon/Prefabs/RemoteWindow", position, rotation, args: args);
+            var prefabArgs = new PhotonPrefabArgs("Photon/Prefabs/RemoteWindow", position, rotation, data: args);
             await PhotonRoom.room.PhotonSyncService.SpawnAndRegister(prefabArgs, id);
         }
     }

@@ -130,7 +130,7 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts
             // The slider value is a 0 to 1 fraction of clip length, e.g. 0.25 of a 40 s clip seeks
             // to 10 s.
             var timePosition = m_currentClip.length * value;
-            m_presentationAudioService.SetCurrentClipTime(timePosition, userControl: true);
+            m_presentationAudioService.SetCurrentClipTime(timePosition, userUpdate: true);
             UnpauseClip(userControl: true);
         }
 
@@ -138,14 +138,14 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts
         {
             if (m_presentationAudioService.ControlsLocked) return;
                         
-            m_presentationAudioService.PauseStepAudio(userControl: userControl);
+            m_presentationAudioService.PauseStepAudio(userUpdate: userControl);
         }
 
         private void UnpauseClip(bool userControl)
         {   
             if (m_presentationAudioService.ControlsLocked) return;
 
-            m_presentationAudioService.UnpauseStepAudio(userControl: userControl);
+            m_presentationAudioService.UnpauseStepAudio(userUpdate: userControl);
         }
 
         private void CheckSliderReset()

@@ -46,13 +46,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                         // indexes.x to the bottom of layer k + indexes.y.
                         yield return new Quad(indexes.z,
                             availablePillar1.GetLocation(k + indexes.x, 
-                                topLocation: true, PillarDirection.NW),
+                                top: true, PillarDirection.NW),
                             availablePillar3.GetLocation(k + indexes.x,
-                                topLocation: true, PillarDirection.SW),
+                                top: true, PillarDirection.SW),
                             availablePillar1.GetLocation(k + indexes.y,
-                                topLocation: false, PillarDirection.NW),
+                                top: false, PillarDirection.NW),
                             availablePillar3.GetLocation(k + indexes.y, 
-                                topLocation: false, PillarDirection.SW));
+                                top: false, PillarDirection.SW));
                     }
                 }    
             }

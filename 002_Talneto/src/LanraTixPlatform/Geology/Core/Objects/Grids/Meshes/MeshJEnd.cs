@@ -48,13 +48,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                        // layer k + indexes.x to the bottom of layer k + indexes.y.
                        yield return new Quad(indexes.z,
                             availablePillar2.GetLocation(k + indexes.x, 
-                                topLocation: true, PillarDirection.SE),
+                                top: true, PillarDirection.SE),
                             availablePillar3.GetLocation(k + indexes.x,
-                                topLocation: true, PillarDirection.SW),
+                                top: true, PillarDirection.SW),
                             availablePillar2.GetLocation(k + indexes.y,
-                                topLocation: false, PillarDirection.SE),
+                                top: false, PillarDirection.SE),
                             availablePillar3.GetLocation(k + indexes.y, 
-                                topLocation: false, PillarDirection.SW));
+                                top: false, PillarDirection.SW));
                    }
                 } 
             }

@@ -47,13 +47,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                         
                         yield return new Quad(indexes.z,
                             availablePillar0.GetLocation(k + indexes.x, 
-                                topLocation: true, PillarDirection.NE),
+                                top: true, PillarDirection.NE),
                             availablePillar1.GetLocation(k + indexes.x,
-                                topLocation: true, PillarDirection.NW),
+                                top: true, PillarDirection.NW),
                             availablePillar0.GetLocation(k + indexes.y,
-                                topLocation: false, PillarDirection.NE),
+                                top: false, PillarDirection.NE),
                             availablePillar1.GetLocation(k + indexes.y, 
-                                topLocation: false, PillarDirection.NW));
+                                top: false, PillarDirection.NW));
                     }
                 } 
             }

@@ -49,13 +49,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                         // indexes.x is how many layers down that is.
                         yield return new Quad(indexes.y, 
                             pillar0.GetLocation(k - indexes.x,
-                                topLocation: false, PillarDirection.NE),
+                                top: false, PillarDirection.NE),
                             pillar1.GetLocation(k - indexes.x, 
-                                topLocation: false, PillarDirection.NW),
+                                top: false, PillarDirection.NW),
                             pillar2.GetLocation(k - indexes.x,
-                                topLocation: false, PillarDirection.SE),
+                                top: false, PillarDirection.SE),
                             pillar3.GetLocation(k - indexes.x, 
-                                topLocation: false, PillarDirection.SW));
+                                top: false, PillarDirection.SW));
                     }
                 }
             }

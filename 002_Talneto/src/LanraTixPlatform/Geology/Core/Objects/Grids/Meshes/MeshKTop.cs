@@ -48,13 +48,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                         // indexes.y, all at the top of those layers.
                         yield return new Quad(indexes.z, 
                             pillar0.GetLocation(k + indexes.x,
-                                topLocation: true, PillarDirection.NE),
+                                top: true, PillarDirection.NE),
                             pillar1.GetLocation(k + indexes.x, 
-                                topLocation: true, PillarDirection.NW),
+                                top: true, PillarDirection.NW),
                             pillar2.GetLocation(k + indexes.y,
-                                topLocation: true, PillarDirection.SE),
+                                top: true, PillarDirection.SE),
                             pillar3.GetLocation(k + indexes.y, 
-                                topLocation: true, PillarDirection.SW));
+                                top: true, PillarDirection.SW));
                     }
                 }
             }

@@ -232,7 +232,7 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools
             if (selectedItemViewModel is IPropertyItemViewModel peIvm)
             {
                 // avoid restetting state, make sure this listener is not invoked
-                if (!string.IsNullOrEmpty(changedPropertyName) && changedPropertyName == nameof(peIvm.PropertyTimeStep))
+                if (!string.IsNullOrEmpty(changedPropertyName) && changedPropertyName == nameof(Grid3DViewModel.PropertyTimeStep))
                     return;
 
                 m_property = property;
