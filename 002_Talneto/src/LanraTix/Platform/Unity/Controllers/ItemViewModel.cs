@@ -92,8 +92,12 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		{
 			Name = Item.Name;
 			Location = m_scalingService != null ? m_scalingService.GetLocation(Item.Location) : Item.Location;
+			Information = GetInformation();
 			InformationItems = GetInformationItems();
 		}
+
+		/// <summary>The item's information as text, in the units of the current unit system.</summary>
+		protected string GetInformation() => InformationItem.GetInformationFormatted(GetInformationItems(), m_unitSystemService);
 
 		public override List<IInformationItem> GetInformationItems()
 			=> Item?.GetInformation()?.ToList() ?? new List<IInformationItem>();
@@ -110,6 +114,9 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 			viewModelConnection = candidates.FirstOrDefault(c => c.ViewModel == this);
 			return viewModelConnection != null;
 		}
+
+		/// <summary>Changes a property through the synced command path, like SetAndSyncValue.</summary>
+		public void SetValue<K>(string propertyName, K value) => SetAndSyncValue(propertyName, value);
 
 		public void SetAndSyncValue<K>(string propertyName, K value)
 		{

@@ -40,6 +40,15 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		public ObservableCollection<IPropertyViewModel> Properties { get; } =
 			new ObservableCollection<IPropertyViewModel>();
 
+		// The selected property's settings, under the names its changes are passed on with.
+		public bool Contours => GetSelectedProperty().Contours;
+		public int NrOfContourLines => GetSelectedProperty().NrOfContourLines;
+		public string ColorSet => GetSelectedProperty().ColorSet;
+		public Vector2 DisplayRange => GetSelectedProperty().DisplayRange;
+		public bool InvertRange => GetSelectedProperty().InvertRange;
+		public bool PropertyFilter => GetSelectedProperty().PropertyFilter;
+		public Vector2 FilterRange => GetSelectedProperty().FilterRange;
+
 		public PropertyItemViewModel([NotNull] T item,
 			[NotNull] IScalingService scalingService,
 			[NotNull] IDisplayService displayService,

@@ -19,6 +19,13 @@ namespace Talneto.LanraTix.Platform.Unity.Helpers
             ? Mathf.Clamp01(m_handle.localPosition.y / m_limit + 0.5f)
             : 0.5f;
 
+        /// <summary>Allows or blocks grabbing the core: its collider and handle are shown or hidden.</summary>
+        public void Show(bool show)
+        {
+            if (ColliderMesh != null) ColliderMesh.SetActive(show);
+            if (m_handle != null) m_handle.gameObject.SetActive(show);
+        }
+
         /// <summary>Sets how far the handle moves along the core, and keeps it within that length.</summary>
         public void SetLimit(float limit)
         {
