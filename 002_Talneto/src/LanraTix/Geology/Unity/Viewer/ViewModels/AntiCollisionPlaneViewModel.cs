@@ -7,11 +7,9 @@ using Talneto.LanraTix.Geology.Core.Services;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
-using Talneto.LanraTix.Platform.Core.Objects.Colors;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using Talneto.LanraTix.Geology.Unity.Viewer.Application.ViewModels;
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 {
