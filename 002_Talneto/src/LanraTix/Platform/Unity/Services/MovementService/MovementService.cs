@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using JetBrains.Annotations;
 using Talneto.LanraTix.Geology.Unity.Serialization;
-using Talneto.LanraTix.Platform.Core.Attributes;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
