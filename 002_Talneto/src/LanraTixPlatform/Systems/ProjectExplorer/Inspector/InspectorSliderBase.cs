@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
-using Talneto.LanraTix.Geology.Core.Objects.PropertyTemplates;
-using Talneto.LanraTix.Geology.Unity.EditorTools;
 using UnityEngine.Assertions;
 using Talneto.LanraTix.Platform.Unity.Inspector;
 using Talneto.LanraTix.Platform.Unity.Services;
