@@ -807,6 +807,38 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
 			}
 		}
 
+		/// <summary>
+		/// The table listens to the active wellbores for their core logs, which set the cell
+		/// padding.
+		/// </summary>
+		public void SetActiveWellBores(List<WellBoreViewModel> viewModels)
+		{
+			viewModels ??= new List<WellBoreViewModel>();
+			foreach (var wellBore in activeWellBoreViewModels)
+				wellBore.PropertyChanged -= OnWellBorePropertyChanged;
+			foreach (var wellBore in viewModels)
+				wellBore.PropertyChanged += OnWellBorePropertyChanged;
+
+			activeWellBoreViewModels = viewModels;
+			UpdateCellPadding();
+			SetActiveItemsChanged();
+		}
+
+		public void SetActiveCoreSets(List<CoreSetViewModel> viewModels)
+		{
+			activeCoreSetViewModels = viewModels ?? new List<CoreSetViewModel>();
+			SetActiveItemsChanged();
+		}
+
+		private void SetActiveItemsChanged()
+		{
+			m_itemsDirty = true;
+			if (UpdateActiveItemsOnEvent)
+			{
+				SetItemUpdateNeeded();
+			}
+		}
+
 		private void OnWellBorePropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			switch (e.PropertyName)

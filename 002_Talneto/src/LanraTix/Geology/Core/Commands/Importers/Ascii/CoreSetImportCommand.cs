@@ -53,7 +53,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
                         AddLastImportedCore(coreSet, wellBore, wellBores, coreDto);
                     }
 
-                    var coreSetName = GetName(components);
+                    var coreSetName = GetName(components, 1);
 
                     // Only sets created in this file are looked up, so a repeated set name reuses
                     // the same CoreSet rather than creating a duplicate.
@@ -82,7 +82,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
                 else if (components[0].Contains("WELLBORE") ||
                          components[0].Contains("REFERENCE"))
                 {
-                    var coreName = GetName(components);
+                    var coreName = GetName(components, 1);
 
                     // An unknown well leaves isWellBoreLoaded false, so the core fields that
                     // follow are ignored until a known well appears.

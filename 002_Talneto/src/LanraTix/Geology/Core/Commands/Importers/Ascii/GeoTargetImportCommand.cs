@@ -43,7 +43,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
 
                     geoTarget = new GeoTarget(ItemId.NewItemId())
                     {
-                        Name = GetName(components),
+                        Name = GetName(components, 1),
                         Color = Talneto.LanraTix.Platform.Core.Graphics.Color.NextColor()
                     };
                 }

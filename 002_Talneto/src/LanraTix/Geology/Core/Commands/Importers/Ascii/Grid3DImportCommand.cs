@@ -215,7 +215,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
             grid3d.CreateDefaultProperties();
             grid3d.CreateTestGridHelperProperty();
             // The call blocks until the asynchronous step finishes.
-            grid3d.EnsureActnumAsync().Wait();
+            grid3d.EnsureActnumAsync(null).Wait();
             // set location
             CalculateGridLocation(grid3d, grid3DDto);
             items.Add(grid3d);

@@ -49,7 +49,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
 			Surface surface = null;
 			bool bVertices = false;
 			bool bTriangles = false;
-			Dictionary<int, string[]>.KeyCollection keys = FileComponents.Keys;
+			var keys = FileComponents.Keys;
             foreach( int key in keys)
             {
 				string[] values= FileComponents[ key].ToArray();

@@ -41,7 +41,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
             TopSet topSet = null;
             WellBore wellbore = null;
             string topSetName = string.Empty;
-            Dictionary<int, string[]>.KeyCollection keys = FileComponents.Keys;
+            var keys = FileComponents.Keys;
             foreach (int key in keys)
             {
                 string[] values = FileComponents[key].ToArray();

@@ -42,7 +42,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
             // Tracks whether the next position should also set the wellbore's Location.
             var firstStation = true; // Should be true first well, and then a new dto has this value 
             IWellBore wellbore = null;
-            Dictionary<int, string[]>.KeyCollection keys = FileComponents.Keys;
+            var keys = FileComponents.Keys;
             foreach (int key in keys)
             {
                 string[] values = FileComponents[key].ToArray();

@@ -45,7 +45,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
             Dictionary<WellBore, WellDesign> wellDesigns =  new Dictionary<WellBore, WellDesign>();
 
             bool isWellDesign = false;
-            Dictionary<int, string[]>.KeyCollection keys = FileComponents.Keys;
+            var keys = FileComponents.Keys;
             foreach (int key in keys)
             {
                 string[] values = FileComponents[key].ToArray();
