@@ -57,7 +57,7 @@ namespace Talneto.LanraTix.Geology.Core.Logic
             // unchanged and is not remapped.
             if (surface.EnsureValidSlice(s))
             {
-                var polyline = surface.EnsurePolyline(s, i);
+                var polyline = surface.EnsurePolyline(s, i, 0);
                 polyline.IsSeedLine = true;
                 surface.AddPolyLineNode(polyline, v);
                 surface.Map(projectService.Project);

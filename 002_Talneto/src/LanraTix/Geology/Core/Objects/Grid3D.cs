@@ -461,10 +461,10 @@ public class Grid3D : ItemWithProperties, IGrid3D
         var depthAccessor = new ValuesPropertyAccessor(valuesDepth);
         var volumeAccessor = new ValuesPropertyAccessor(valuesVolume);
         AddProperty(
-            new Property(ItemId.NewItemId(), accessor: depthAccessor, template: JewelPropertyTemplate.Depth) {
+            new Property(ItemId.NewItemId(), accessor: depthAccessor, propertyTemplate: JewelPropertyTemplate.Depth) {
                 Name = DepthPropertyName
             });
-        AddProperty(new Property(ItemId.NewItemId(), accessor: volumeAccessor, template: JewelPropertyTemplate.Volume) 
+        AddProperty(new Property(ItemId.NewItemId(), accessor: volumeAccessor, propertyTemplate: JewelPropertyTemplate.Volume) 
                     { Name = VolumePropertyName});
     }
 

@@ -43,7 +43,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
                 var polyline = data.Polylines(i).Value;
 
                 // Each stored polyline keeps its index in the buffer as its position in the set.
-                var p = surface.PolylineSet.AddPolyLine(-1, i);
+                var p = surface.PolylineSet.AddPolyLine(-1, i, 0);
                 // Points are copied into a new list, so the surface does not share memory with the
                 // buffer.
                 p.Points = polyline.GetPointsAs<Vector3>().ToArray().ToList();

@@ -19,7 +19,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
     internal sealed class StandAlonePropertyImportProcessor : ProcessorBase<StandAlonePropertyT>
     {
         public StandAlonePropertyImportProcessor()
-            : base(item: typeof(Property), name: "Property")
+            : base(typeof(Property), "Property")
         {
             // Lowest possible affinity, so any other processor that can handle the same data is
             // preferred over this one.
@@ -35,7 +35,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
         {
             // The id lookup wins; the case-insensitive name lookup is used only when no item has
             // the id.
-            IItem target = (IItem) context.Project.FindById(data.TargetId) ?? context.Project.FindByName(name: data.TargetName, ignoreCase: true);
+            IItem target = (IItem) context.Project.FindById(data.TargetId) ?? context.Project.FindByName(data.TargetName, false);
             // Wells are tested first, so a well that also provides properties gets its data as
             // logs, not as generic properties.
             if (target is Well well)
@@ -45,7 +45,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
 
             if (target is IPropertyProvider propertyProvider)
             {
-                await PropertyImportProcessor.AddPropertiesAsync(propertyProvider: propertyProvider, context: context);
+                await PropertyImportProcessor.AddPropertiesAsync(provider: propertyProvider, context: context);
                 // Properties are added to an item that already exists, so no new item is reported.
                 return Enumerable.Empty<IItem>();
             }

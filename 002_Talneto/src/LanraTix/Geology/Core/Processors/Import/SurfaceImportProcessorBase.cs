@@ -16,7 +16,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
     internal abstract class SurfaceImportProcessorBase<T> : BufferProcessorBase<T>
     {
         protected SurfaceImportProcessorBase()
-            : base(typeof(Surface), name: "Surface")
+            : base(typeof(Surface), description: "Surface")
         {
         }
 
@@ -24,10 +24,10 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
         {
             // The entity definition is a sibling of the root blob, while properties are looked up
             // two folders up; a missing grandparent passes null to FindProperties.
-            yield return ProcessorPart.For(definitionBlob: root.FindSibling<EntityT>(), @readonly: false);
-            foreach (IRepositoryBlob propertyBlob in PropertyImportProcessor.FindProperties(folder: root.Parent?.Parent))
+            yield return ProcessorPart.For(root.FindSibling<EntityT>());
+            foreach (IRepositoryBlob propertyBlob in PropertyImportProcessor.FindProperties(root: root.Parent?.Parent))
             {
-                yield return ProcessorPart.For(definitionBlob: propertyBlob, @readonly: false);
+                yield return ProcessorPart.For(propertyBlob);
             }
         }
 

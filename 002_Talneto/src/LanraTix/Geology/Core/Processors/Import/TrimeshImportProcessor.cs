@@ -14,9 +14,9 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
         {
             // Reads the flat buffer root; vertices are copied to an array before being stored on
             // the surface.
-            Trimesh trimesh = await blob.ReadBuffered(loader: Trimesh.GetRootAsTrimesh);
+            Trimesh trimesh = await blob.ReadBuffered(getRoot: Trimesh.GetRootAsTrimesh);
 
-            surface.Trimesh.Set(vertices: trimesh.GetVerticesAs<Vector3>().ToArray(), tris: trimesh.GetTrisArray());
+            surface.Trimesh.Set(vertices: trimesh.GetVerticesAs<Vector3>().ToArray(), triangles: trimesh.GetTrisArray());
             return Representation.TRIMESH;
         }
     }

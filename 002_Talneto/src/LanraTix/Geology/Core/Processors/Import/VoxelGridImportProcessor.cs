@@ -31,18 +31,18 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
     internal sealed class VoxelGridImportProcessor : ProcessorBase<VoxelVolumeT>
     {
         public VoxelGridImportProcessor()
-            : base(item: typeof(Seismic), name: "Seismic")
+            : base(typeof(Seismic), "Seismic")
         {
 
         }
 
         protected override IEnumerable<ProcessorPart> GetParts(IRepositoryBlob root)
         {
-            yield return ProcessorPart.For(definitionBlob: root.FindSibling<EntityT>(), @readonly: false);
-            yield return ProcessorPart.For(definitionBlob: root.FindSibling<ExtentT>(), @readonly: false);
+            yield return ProcessorPart.For(root.FindSibling<EntityT>());
+            yield return ProcessorPart.For(root.FindSibling<ExtentT>());
             // All three siblings are declared as parts so they are fetched together with the
             // volume definition.
-            yield return ProcessorPart.For(definitionBlob: root.FindSibling<VoxelData>(), @readonly: false);
+            yield return ProcessorPart.For(root.FindSibling<VoxelData>());
         }
 
         protected override async Task<IEnumerable<IItem>> ImportAsync
@@ -80,7 +80,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
 
                 try
                 {
-                    (hasPMin, pMin) = PropertyImportProcessor.GetPropertyValue(entity: e, name: "pmin");
+                    (hasPMin, pMin) = PropertyImportProcessor.GetPropertyValue(entity: e, key: "pmin");
                     // When the entity has no pmin, fall back to the volume minimum instead of the
                     // value returned.
                     pMin = hasPMin ? pMin : volume.dataRange.minimum;
@@ -91,7 +91,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
 
                 try
                 {
-                    (hasPMax, pMax) = PropertyImportProcessor.GetPropertyValue(entity: e, name: "pmax");
+                    (hasPMax, pMax) = PropertyImportProcessor.GetPropertyValue(entity: e, key: "pmax");
                     pMax = hasPMax ? pMax : volume.dataRange.maximum;
                 }
                 catch
@@ -130,8 +130,8 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
 
             if (blob.TryFindSibling<ColorTableT>(out IRepositoryBlob colorTableBlob))
             {
-                ColorTable colorTable = await colorTableBlob.ReadBuffered(loader: ColorTable.GetRootAsColorTable);
-                ColorSet ctColorSet = PropertyImportProcessor.SetupContinuousColorSet(name: "Seismic", colorTable: colorTable);
+                ColorTable colorTable = await colorTableBlob.ReadBuffered(getRoot: ColorTable.GetRootAsColorTable);
+                ColorSet ctColorSet = PropertyImportProcessor.SetupContinuousColorSet(propertyName: "Seismic", colorTableInput: colorTable);
                 
                 if (ctColorSet != null)
                 {
@@ -144,8 +144,8 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
             Property property =
                 seismic.CreateSeismicProperty(
                     propertyTemplate: template,
-                    displayMin: hasPMin ? pMin : ctDisplayMin,
-                    displayMax: hasPMax ? pMax : ctDisplayMax
+                    pMin: hasPMin ? pMin : ctDisplayMin,
+                    pMax: hasPMax ? pMax : ctDisplayMax
                 );
 
             property.CustomColorsetName = ctColorSetName;
@@ -154,7 +154,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
             property.DisplayMin = ctDisplayMin;
             property.DisplayMax = ctDisplayMax;
 
-            seismic.SetInformation(information: GetInformation(volume: volume, type: data.Type));
+            seismic.SetInformation(informationItems: GetInformation(volume: volume, type: data.Type));
             Debug.Log(message: $"Imported: {seismic.Name}");
             return new List<IItem> {seismic};
         }
@@ -166,15 +166,15 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
                 locationAndRotation =
                 {
                     location = new double3(extent.MinX ?? 0, extent.MinY ?? 0, extent.MinZ ?? 0),
-                    rotation = GeometryConverter.ToFloat4(array: extent.Rotation).ToDouble()
+                    rotation = GeometryConverter.ToFloat4(value: extent.Rotation).ToDouble()
                 },
-                size = GeometryConverter.ToFloat3(array: extent.Size),
-                samples = GeometryConverter.ToInt3(array: data.Samples),
+                size = GeometryConverter.ToFloat3(value: extent.Size),
+                samples = GeometryConverter.ToInt3(value: data.Samples),
                 chunkEdgeLength = data.EdgeLength,
                 dataRange = GeometryConverter.ToDataRange(data.Range),
                 dataType = GetNumericDataType(type: data.Type),
-                start = GeometryConverter.ToInt3(array: data.Start, fill: 1),
-                stepSize = GeometryConverter.ToInt3(array: data.StepSize, fill: 1)
+                start = GeometryConverter.ToInt3(value: data.Start, defaultValue: 1),
+                stepSize = GeometryConverter.ToInt3(value: data.StepSize, defaultValue: 1)
             };
         }
 

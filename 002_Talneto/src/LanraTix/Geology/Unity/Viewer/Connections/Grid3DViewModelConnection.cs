@@ -112,7 +112,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
 		        case nameof(ViewModel.MeshWireframe):
 			        SetMeshWireframe(viewModel);
 			        break;
-		        case nameof(Grid3DViewModel.Contours):
+		        case nameof(IPropertyViewModel.Contours):
 			        SetContours(viewModel);
 			        break;
 		        case nameof(Grid3DViewModel.Transparent):
@@ -124,14 +124,14 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
 		        case nameof(Grid3DViewModel.Color):
 			        SetColor(viewModel);
 			        break;
-		        case nameof(Grid3DViewModel.ColorSet):
+		        case nameof(IPropertyViewModel.ColorSet):
 			        SetColorSet(viewModel);
 			        break;
-		        case nameof(ViewModel.DisplayRange):
-		        case nameof(ViewModel.InvertRange):
+		        case nameof(IPropertyViewModel.DisplayRange):
+		        case nameof(IPropertyViewModel.InvertRange):
 			        SetPropertyRange(viewModel);
 			        break;
-				case nameof(ViewModel.NrOfContourLines): 
+				case nameof(IPropertyViewModel.NrOfContourLines): 
 					SetContourLinesCount(viewModel);
 					break;
 				case nameof(Grid3DViewModel.ActiveSelf): 
@@ -180,10 +180,10 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
 				case nameof(ViewModel.PropertyTimeStep):
 					SetTimeStep(gameObject, viewModel);
 					break;
-				case nameof(ViewModel.PropertyFilter): 
+				case nameof(IPropertyViewModel.PropertyFilter): 
 					SetSlices(viewModel, PropertyFilterTokenSource.Token); 
 					break;
-				case nameof(ViewModel.FilterRange): 
+				case nameof(IPropertyViewModel.FilterRange): 
 					SetSlices(viewModel, PropertyFilterTokenSource.Token); 
 					break;
 				case nameof(ViewModel.OnFilterUpdated): 

@@ -39,14 +39,14 @@ public class SeismicLine2DViewModelConnection : ViewModelConnection<SeismicLine2
                 // Both properties feed one call because opacity only applies while transparent.
                 SetTransparent(viewModel.Transparent, viewModel.Opacity);
                 break;
-            case nameof(viewModel.ColorSet):
+            case nameof(IPropertyViewModel.ColorSet):
                 SetColorSet(viewModel.GetSelectedProperty().ColorSet);
                 break;
             case nameof(viewModel.Smooth):
                 SetSmooth(viewModel.Smooth);
                 break;
-            case nameof(viewModel.InvertRange):
-            case nameof(viewModel.DisplayRange):
+            case nameof(IPropertyViewModel.InvertRange):
+            case nameof(IPropertyViewModel.DisplayRange):
             // An UpdateSeismic notice reapplies the selected range without a rebuild by the
             // updater.
             case nameof(viewModel.UpdateSeismic):

@@ -64,10 +64,10 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
                 case "DisplayRange":
                     SetPropertyRange(gameObject, viewModel);
                     break;
-                case nameof(viewModel.Contours):
+                case nameof(IPropertyViewModel.Contours):
                     SetContours(gameObject, viewModel);
                     break;
-                case nameof(viewModel.NrOfContourLines):
+                case nameof(IPropertyViewModel.NrOfContourLines):
                     SetContourLinesCount(gameObject, viewModel);
                     break;
                 case nameof(viewModel.Transparent):
@@ -79,7 +79,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
                 case nameof(viewModel.Color):
                     SetColor(gameObject, viewModel);
                     break;
-                case nameof(viewModel.ColorSet):
+                case nameof(IPropertyViewModel.ColorSet):
                     SetColorSet(gameObject, viewModel);
                     break;
                 case "UpdateSurface":

@@ -311,7 +311,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
             {
                 // Collider cones are left open at the ends, unlike render cones, which are built
                 // with closedCone true.
-                mesh = await GraphicsTools.GetConeMesh(wellBore, stations, values, pMin, pMax, rMin, rMax, nSegments, closedCone: false, m_control3DService.GetGeomodelVerticalScale());
+                mesh = await GraphicsTools.GetConeMesh(wellBore, stations, values, pMin, pMax, rMin, rMax, nSegments, false, m_control3DService.GetGeomodelVerticalScale());
             }
             else
             {

@@ -7,13 +7,12 @@ using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using UnityEngine;
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 {
 	/// <summary>
-	/// A 2D seismic line shown through its selected property; the colour set and ranges are those
-	/// of that property, whose changes arrive under the same names.
+	/// A 2D seismic line shown through its selected property, whose changes arrive under the
+	/// property's own names.
 	/// </summary>
 	[Serializable]
 	public class SeismicLine2DViewModel : PropertyItemViewModel<SeismicLine2D>
@@ -39,10 +38,6 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 				OnPropertyChanged();
 			}
 		}
-
-		public string ColorSet { get => GetSelectedProperty().ColorSet; set => GetSelectedProperty().ColorSet = value; }
-		public bool InvertRange { get => GetSelectedProperty().InvertRange; set => GetSelectedProperty().InvertRange = value; }
-		public Vector2 DisplayRange { get => GetSelectedProperty().DisplayRange; set => GetSelectedProperty().DisplayRange = value; }
 
 		/// <summary>
 		/// Raises a change named after this method so the connection reapplies the range.
