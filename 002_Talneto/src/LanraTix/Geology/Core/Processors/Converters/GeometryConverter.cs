@@ -91,6 +91,6 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Converters
                 new float4((float)value.X, (float)value.Y, (float)value.Z, (float)value.W);
         }
 
-        public static double4 ToDouble(this float4 value) => new double4(value.x, value.y, value.z, value.w);
+        public static global::Unity.Mathematics.double4 ToDouble(this float4 value) => new global::Unity.Mathematics.double4(value.x, value.y, value.z, value.w);
     }
 }
