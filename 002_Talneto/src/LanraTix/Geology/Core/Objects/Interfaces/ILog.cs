@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 namespace Talneto.LanraTix.Geology.Core.Objects.Interfaces
 {
-    public interface ILog : IProperty, IItemBase
+    public interface ILog : IProperty, IItem
     {
         /// <summary>
         /// Redeclared with new, so this LogSet hides the one on the base interface.
