@@ -38,7 +38,7 @@ namespace Talneto.LanraTix.Geology.Unity.Services
         }
     }
 
-    public class ClippingToolService : IClippingToolService
+    public class ClippingToolService : IClippingToolService, ISerializationHandler
     {
         #region Events
         public event Action<ClippingShapeEventArgs> ClippingShapeChanged;

@@ -6,6 +6,7 @@ using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Unity.Mathematics;
 using static Talneto.LanraTix.Geology.Core.Processors.Converters.DomainTransformations;
+using Talneto.LanraTix.Geology.Core.Processors.Converters;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Import
 {
