@@ -188,26 +188,26 @@ namespace Talneto.LanraTix.Geology.Core.Objects.Grids
       return depth;
     }
 
-    public Vector3 GetLocation(int k, bool top, PillarDirection direction)
+    public Vector3 GetLocation(int k, bool topLocation, PillarDirection direction)
     {
       Vector3 location;
 
       switch (direction)
       {
         case PillarDirection.SW:
-          location = GetLocationInternal(k, top, Depths);
+          location = GetLocationInternal(k, topLocation, Depths);
           break;
         case PillarDirection.SE:
-          location = GetLocationInternal(k, top, DepthsSE);
+          location = GetLocationInternal(k, topLocation, DepthsSE);
           break;
         case PillarDirection.NW:
-          location = GetLocationInternal(k, top, DepthsNW);
+          location = GetLocationInternal(k, topLocation, DepthsNW);
           break;
         case PillarDirection.NE:
-          location = GetLocationInternal(k, top, DepthsNE);
+          location = GetLocationInternal(k, topLocation, DepthsNE);
           break;
         default:
-          location = GetLocationInternal(k, top, Depths);
+          location = GetLocationInternal(k, topLocation, Depths);
           break;
       }
 

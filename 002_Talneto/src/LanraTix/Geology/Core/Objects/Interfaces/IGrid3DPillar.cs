@@ -25,6 +25,6 @@ namespace Talneto.LanraTix.Geology.Core.Objects.Interfaces
         /// <summary>
         /// The top flag chooses the top or the base location of layer k.
         /// </summary>
-        Vector3 GetLocation(int k, bool top, PillarDirection direction);
+        Vector3 GetLocation(int k, bool topLocation, PillarDirection direction);
     }
 }

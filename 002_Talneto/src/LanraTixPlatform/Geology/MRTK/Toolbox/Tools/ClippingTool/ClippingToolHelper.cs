@@ -105,8 +105,8 @@ namespace Talneto.LanraTixPlatform.Geology.MRTK.Toolbox.Tools.ClippingTool
             if (m_activeClippingShape != null)
             {
                 m_activeClippingShape.ClippingSide = m_clippingToolService.ClippingSide
-                    ? ClippingShapeBase.Side.Back
-                    : ClippingShapeBase.Side.Front;
+                    ? ClippingShapeBase.Side.Outside
+                    : ClippingShapeBase.Side.Inside;
                 
                 m_activeClippingShape.gameObject.SetActive(true);
             }
@@ -117,8 +117,8 @@ namespace Talneto.LanraTixPlatform.Geology.MRTK.Toolbox.Tools.ClippingTool
             if (m_activeClippingShape != null)
             {
                 m_activeClippingShape.ClippingSide = m_clippingToolService.ClippingSide
-                    ? ClippingShapeBase.Side.Back
-                    : ClippingShapeBase.Side.Front;
+                    ? ClippingShapeBase.Side.Outside
+                    : ClippingShapeBase.Side.Inside;
             }
         }
 
