@@ -6,13 +6,13 @@ using System.ComponentModel;
 using System.Linq;
 using Talneto.LanraTix.Geology.Core.Constants;
 using Talneto.LanraTix.Geology.Core.Objects.Interfaces;
-using Talneto.LanraTix.Platform.Core.Factories;
 using Talneto.LanraTix.Platform.Core.Graphics;
 using Talneto.LanraTix.Platform.Core.Objects.Accessors;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Unity.ViewModels;
 using JetBrains.Annotations;
 using UnityEngine;
+using Color = Talneto.LanraTix.Platform.Core.Graphics.Color;
 
 #endregion
 

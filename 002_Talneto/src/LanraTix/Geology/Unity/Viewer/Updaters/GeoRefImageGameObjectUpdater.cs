@@ -19,8 +19,6 @@ using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Core.Geometry;
-using Talneto.LanraTix.Platform.Core.MeshBuilder;
-using Talneto.LanraTix.Platform.Core.ViewModels;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using TriLibCore.Utils;
 using TMPro;

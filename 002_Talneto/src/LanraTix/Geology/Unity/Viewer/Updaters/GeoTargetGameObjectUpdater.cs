@@ -15,8 +15,6 @@ using Talneto.LanraTix.Platform.Unity.Utils;
 using DG.Tweening;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Core.Geometry;
-using Talneto.LanraTix.Platform.Core.MeshBuilder;
-using Talneto.LanraTix.Platform.Core.ViewModels;
 using UnityEngine;
 using UnityEngine.Networking;
 using Vector3 = UnityEngine.Vector3;
