@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;
-using Talneto.LanraTix.Geology.Unity.Peers;
 using Talneto.LanraTix.Platform.Core.Attributes;
 using Talneto.LanraTix.Platform.Core.Commands.CommandDtos;
 using Talneto.LanraTix.Platform.Core.Services;

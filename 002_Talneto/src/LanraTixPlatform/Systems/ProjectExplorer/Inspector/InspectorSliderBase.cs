@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
-using Talneto.LanraTix.Geology.Core.Objects.PropertyTemplates;
-using Talneto.LanraTix.Geology.Unity.EditorTools;
 using Talneto.LanraTix.Platform.Core.Geometry.Entities;
 using Talneto.LanraTix.Platform.Core.DebugTools;
 using Talneto.LanraTix.Platform.Core.Core.Config;

@@ -7,7 +7,6 @@ using Talneto.LanraTix.Data.Geometry.Trimesh;
 using Talneto.LanraTix.Data.Geometry.Unity;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Processors.Converters;
-using GeoScience.Mathematics.Converters.Unity;
 using UnityEngine;
 using GeoTarget = Talneto.LanraTix.Geology.Core.Objects.GeoTarget;
 using ExtentT = Talneto.LanraTix.Data.Geometry.Unity.ExtentT;

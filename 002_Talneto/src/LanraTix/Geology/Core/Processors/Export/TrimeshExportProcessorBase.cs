@@ -6,7 +6,6 @@ using Talneto.LanraTix.Data.Geometry.Trimesh;
 using Talneto.LanraTix.Data.Geometry.Unity;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Processors.Converters;
-using GeoScience.Mathematics.Converters.Unity;
 
 namespace Talneto.LanraTix.Geology.Core.Processors.Export
 {
