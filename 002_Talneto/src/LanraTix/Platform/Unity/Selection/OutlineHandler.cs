@@ -437,7 +437,7 @@ namespace Talneto.LanraTix.Platform.Unity.Selection
                     return m_outlineSettings.PointSet;
                 else if (representation == Geology.Core.Objects.Representation.POLYLINESET)
                     return m_outlineSettings.Polyline;
-                else if (representation == Geology.Core.Objects.Representation.TRIANGLES)
+                else if (representation == Geology.Core.Objects.Representation.TRIMESH)
                     return m_outlineSettings.Surface;
             }
             else if (viewModel is Grid3DViewModel)
