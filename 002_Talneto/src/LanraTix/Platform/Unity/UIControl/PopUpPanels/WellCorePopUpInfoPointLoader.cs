@@ -57,7 +57,7 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl.PopUpPanels
 
 		public override bool GetIsMDVisible(float md)
 		{
-			return CoreSurfaceHelper.GetIsMDVisible(md);
+			return CoreSurfaceHelper.GetIsMDVisible(md, CoreSurfaceHelper.Image.EndMd - CoreSurfaceHelper.Image.StartMd);
 		}
 
 		public override Vector3 GetPosFromMD(float md, out bool InRange, float angle = 0)
