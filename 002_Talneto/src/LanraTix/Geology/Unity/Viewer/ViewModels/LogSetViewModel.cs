@@ -73,14 +73,6 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 				? Enumerable.Empty<LogViewModel>()
 				: m_projectService.ProjectViewModel.ItemViewModels.OfType<LogViewModel>().Where(x => x.Item.LogSet == Item).ToArray();
 
-		private bool Set<TValue>(ref TValue field, TValue value, [CallerMemberName] string propertyName = null)
-		{
-			if (EqualityComparer<TValue>.Default.Equals(field, value)) return false;
-			field = value;
-			OnPropertyChanged(propertyName);
-			return true;
-		}
-
 		protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
 		{
 			base.OnPropertyChanged(propertyName);

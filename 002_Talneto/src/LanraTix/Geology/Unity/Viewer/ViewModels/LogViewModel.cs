@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using Talneto.LanraTix.Geology.Core;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
@@ -66,14 +64,6 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 		/// Null when the log has no set or the set has no view model yet.
 		/// </summary>
 		public LogSetViewModel GetLogSetViewModel() => Item.LogSet == null ? null : Utils.GetLogSetViewModel(this);
-
-		private bool Set<TValue>(ref TValue field, TValue value, [CallerMemberName] string propertyName = null)
-		{
-			if (EqualityComparer<TValue>.Default.Equals(field, value)) return false;
-			field = value;
-			OnPropertyChanged(propertyName);
-			return true;
-		}
 
 		public override void ResetToDefaults()
 		{

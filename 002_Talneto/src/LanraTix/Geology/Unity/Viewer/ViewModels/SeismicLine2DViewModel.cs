@@ -28,16 +28,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 
 		protected override Visibility DefaultVisibility => m_visibility.SeismicLine2D;
 
-		public bool Smooth
-		{
-			get => m_smooth;
-			set
-			{
-				if (value == m_smooth) return;
-				m_smooth = value;
-				OnPropertyChanged();
-			}
-		}
+		public bool Smooth { get => m_smooth; set => Set(ref m_smooth, value); }
 
 		/// <summary>
 		/// Raises a change named after this method so the connection reapplies the range.

@@ -35,13 +35,13 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
 		public int NY => Item.NY;
 		public int NZ => Item.NZ;
 
-		public int I { get => m_i; set { if (value == m_i) return; m_i = value; OnPropertyChanged(); } }
-		public int J { get => m_j; set { if (value == m_j) return; m_j = value; OnPropertyChanged(); } }
-		public int K { get => m_k; set { if (value == m_k) return; m_k = value; OnPropertyChanged(); } }
-		public bool ShowI { get => m_showI; set { if (value == m_showI) return; m_showI = value; OnPropertyChanged(); } }
-		public bool ShowJ { get => m_showJ; set { if (value == m_showJ) return; m_showJ = value; OnPropertyChanged(); } }
-		public bool ShowK { get => m_showK; set { if (value == m_showK) return; m_showK = value; OnPropertyChanged(); } }
-		public bool Smooth { get => m_smooth; set { if (value == m_smooth) return; m_smooth = value; OnPropertyChanged(); } }
+		public int I { get => m_i; set => Set(ref m_i, value); }
+		public int J { get => m_j; set => Set(ref m_j, value); }
+		public int K { get => m_k; set => Set(ref m_k, value); }
+		public bool ShowI { get => m_showI; set => Set(ref m_showI, value); }
+		public bool ShowJ { get => m_showJ; set => Set(ref m_showJ, value); }
+		public bool ShowK { get => m_showK; set => Set(ref m_showK, value); }
+		public bool Smooth { get => m_smooth; set => Set(ref m_smooth, value); }
 
 		/// <summary>
 		/// First and last sample index of an axis (0 = I, 1 = J, 2 = K).
