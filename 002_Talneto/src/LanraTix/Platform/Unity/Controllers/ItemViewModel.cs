@@ -28,7 +28,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		protected readonly IDisplayService m_displayService;
 		protected readonly IProjectService m_projectService;
 		protected readonly IUnitSystemService m_unitSystemService;
-		protected readonly DefaultVisibilitySettings m_visibility;
+		private readonly DefaultVisibilitySettings m_visibilitySettings;
 		protected readonly IColorSetService m_colorSetService;
 		protected readonly IUnityThreadHelperService m_threadHelper;
 		protected readonly ICommandBusWithSync m_commandBusWithSync;
@@ -45,7 +45,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 			m_displayService = displayService;
 			m_projectService = projectService;
 			m_unitSystemService = unitSystemService;
-			m_visibility = visiblity;
+			m_visibilitySettings = visiblity;
 			m_colorSetService = colorSetService;
 			m_threadHelper = threadHelper;
 			m_commandBusWithSync = commandBusWithSync;
@@ -58,6 +58,9 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		public bool Transparent { get => m_transparent; set => Set(ref m_transparent, value); }
 
 		public float Opacity { get => m_opacity; set => Set(ref m_opacity, value); }
+
+		/// <summary>The default visibilities for the kind of project that is open now.</summary>
+		protected VisibilitySettings m_visibility => m_visibilitySettings.GetDefaultVisibilitySettings(m_projectService?.SelectedProject);
 
 		/// <summary>The visibility a new or reset view model gets.</summary>
 		protected virtual Visibility DefaultVisibility => new Visibility();
@@ -89,8 +92,12 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		{
 			Name = Item.Name;
 			Location = m_scalingService != null ? m_scalingService.GetLocation(Item.Location) : Item.Location;
+			Information = GetInformation();
 			InformationItems = GetInformationItems();
 		}
+
+		/// <summary>The item's information as text, in the units of the current unit system.</summary>
+		protected string GetInformation() => InformationItem.GetInformationFormatted(GetInformationItems(), m_unitSystemService);
 
 		public override List<IInformationItem> GetInformationItems()
 			=> Item?.GetInformation()?.ToList() ?? new List<IInformationItem>();
@@ -107,6 +114,9 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 			viewModelConnection = candidates.FirstOrDefault(c => c.ViewModel == this);
 			return viewModelConnection != null;
 		}
+
+		/// <summary>Changes a property through the synced command path, like SetAndSyncValue.</summary>
+		public void SetValue<K>(string propertyName, K value) => SetAndSyncValue(propertyName, value);
 
 		public void SetAndSyncValue<K>(string propertyName, K value)
 		{
