@@ -82,13 +82,14 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		/// <summary>Takes the state of the item for the first time.</summary>
 		protected virtual void Reconcile()
 		{
-			Name = Item.Name;
 			Color = Item.Color.ConvertToUnity();
-			Refresh();
+			TakeItemState();
 		}
 
 		/// <summary>Takes the item's changes: name, scaled location and information.</summary>
-		public virtual void Refresh()
+		public virtual void Refresh() => TakeItemState();
+
+		private void TakeItemState()
 		{
 			Name = Item.Name;
 			Location = m_scalingService != null ? m_scalingService.GetLocation(Item.Location) : Item.Location;
