@@ -8,7 +8,7 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
     {
         private PDFControlHandler m_pdfControlHandler;
 
-        private bool m_showsWholePage => m_pdfControlHandler.PDFViewer.PageFitting == Paroxe.PdfRenderer.PDFViewer.PageFittingType.FitToPageHeight;
+        private bool m_showsWholePage => m_pdfControlHandler.PDFViewer.PageFitting == Paroxe.PdfRenderer.PDFViewer.PageFittingType.FitPageFully;
 
         protected override void OnTargetSet(Selectable selectable)
         {

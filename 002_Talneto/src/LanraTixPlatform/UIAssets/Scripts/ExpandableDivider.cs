@@ -1,7 +1,7 @@
 using Talneto.LanraTix.Geology.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using DG.Tweening;
-using GG.Extensions;
+using Talneto.LanraTixPlatform.Platform.Unity.Extensions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -44,7 +44,7 @@ namespace Talneto.LanraTixPlatform.UIAssets.Scripts
 
         protected override void SafeAwake()
         {
-            m_contentMessages = m_content.GetOrAddComponent<RectTransformMessages>();
+            m_contentMessages = m_content.gameObject.GetOrAddComponent<RectTransformMessages>();
             m_contentMessages._RectTransformChanged += UpdateContent;
         }
 

@@ -362,7 +362,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 
                         // makeNoLongerReadable is false so the CPU copy remains usable after
                         // upload.
-                        texture.Apply(generateMipMaps: true, makeNoLongerReadable: false);
+                        texture.Apply(updateMipmaps: true, makeNoLongerReadable: false);
 
                         await handler(context);
 

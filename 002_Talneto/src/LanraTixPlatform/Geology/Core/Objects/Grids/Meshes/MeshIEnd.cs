@@ -46,13 +46,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                         // indexes.x to the bottom of layer k + indexes.y.
                         yield return new Quad(indexes.z,
                             availablePillar1.GetLocation(k + indexes.x, 
-                                top: true, PillarDirection.NW),
+                                topLocation: true, PillarDirection.NW),
                             availablePillar3.GetLocation(k + indexes.x,
-                                top: true, PillarDirection.SW),
+                                topLocation: true, PillarDirection.SW),
                             availablePillar1.GetLocation(k + indexes.y,
-                                top: false, PillarDirection.NW),
+                                topLocation: false, PillarDirection.NW),
                             availablePillar3.GetLocation(k + indexes.y, 
-                                top: false, PillarDirection.SW));
+                                topLocation: false, PillarDirection.SW));
                     }
                 }    
             }

@@ -48,13 +48,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                        // layer k + indexes.x to the bottom of layer k + indexes.y.
                        yield return new Quad(indexes.z,
                             availablePillar2.GetLocation(k + indexes.x, 
-                                top: true, PillarDirection.SE),
+                                topLocation: true, PillarDirection.SE),
                             availablePillar3.GetLocation(k + indexes.x,
-                                top: true, PillarDirection.SW),
+                                topLocation: true, PillarDirection.SW),
                             availablePillar2.GetLocation(k + indexes.y,
-                                top: false, PillarDirection.SE),
+                                topLocation: false, PillarDirection.SE),
                             availablePillar3.GetLocation(k + indexes.y, 
-                                top: false, PillarDirection.SW));
+                                topLocation: false, PillarDirection.SW));
                    }
                 } 
             }

@@ -47,13 +47,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                         
                         yield return new Quad(indexes.z,
                             availablePillar0.GetLocation(k + indexes.x, 
-                                top: true, PillarDirection.NE),
+                                topLocation: true, PillarDirection.NE),
                             availablePillar1.GetLocation(k + indexes.x,
-                                top: true, PillarDirection.NW),
+                                topLocation: true, PillarDirection.NW),
                             availablePillar0.GetLocation(k + indexes.y,
-                                top: false, PillarDirection.NE),
+                                topLocation: false, PillarDirection.NE),
                             availablePillar1.GetLocation(k + indexes.y, 
-                                top: false, PillarDirection.NW));
+                                topLocation: false, PillarDirection.NW));
                     }
                 } 
             }

@@ -49,13 +49,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                         // indexes.x is how many layers down that is.
                         yield return new Quad(indexes.y, 
                             pillar0.GetLocation(k - indexes.x,
-                                top: false, PillarDirection.NE),
+                                topLocation: false, PillarDirection.NE),
                             pillar1.GetLocation(k - indexes.x, 
-                                top: false, PillarDirection.NW),
+                                topLocation: false, PillarDirection.NW),
                             pillar2.GetLocation(k - indexes.x,
-                                top: false, PillarDirection.SE),
+                                topLocation: false, PillarDirection.SE),
                             pillar3.GetLocation(k - indexes.x, 
-                                top: false, PillarDirection.SW));
+                                topLocation: false, PillarDirection.SW));
                     }
                 }
             }

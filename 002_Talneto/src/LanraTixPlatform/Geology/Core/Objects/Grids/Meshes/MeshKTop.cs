@@ -48,13 +48,13 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                         // indexes.y, all at the top of those layers.
                         yield return new Quad(indexes.z, 
                             pillar0.GetLocation(k + indexes.x,
-                                top: true, PillarDirection.NE),
+                                topLocation: true, PillarDirection.NE),
                             pillar1.GetLocation(k + indexes.x, 
-                                top: true, PillarDirection.NW),
+                                topLocation: true, PillarDirection.NW),
                             pillar2.GetLocation(k + indexes.y,
-                                top: true, PillarDirection.SE),
+                                topLocation: true, PillarDirection.SE),
                             pillar3.GetLocation(k + indexes.y, 
-                                top: true, PillarDirection.SW));
+                                topLocation: true, PillarDirection.SW));
                     }
                 }
             }
