@@ -19,7 +19,7 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
 
         public ICore Core { get; }
 
-        public float GetWellCoreLength() => Image.EndMd - Image.StartMd;
+        public float GetWellCoreLength() => Image.GetWellCoreLength();
 
         /// <summary>
         /// Diameter across, length along y.

@@ -32,6 +32,7 @@ namespace Talneto.LanraTix.Geology.Core.Objects.Interfaces
         float StartMd { get; }
         float EndMd { get; }
         float Diameter { get; }
+        float GetWellCoreLength() => EndMd - StartMd;
 
         /// <summary>
         /// A technical ID that will reference this core image thru the resource manager,

@@ -16,6 +16,7 @@ namespace Talneto.LanraTix.Platform.Unity.Mathematics.Geometry.CrossSection
 
         protected override async Task<byte[]> ReadChunks(int[] indexes, int chunkSizeInBytes)
         {
+            if (Seismic?.Loader == null) return null;
             var stream = await Seismic.Loader(new Seismic.ChunkLoader { Indexes = indexes, ChunkSize = chunkSizeInBytes }, CancellationToken.None);
             if (stream == null) return null;
             using (stream)
