@@ -22,9 +22,11 @@ namespace Talneto.LanraTix.Geology.Unity.Enums
         }
         
         /// <summary>
-        /// The name shown for a core image type: the type name as registered.
+        /// The name shown for a core image type: "core_image_UV" shows as "UV"; other names as they
+        /// are.
         /// </summary>
-        public static string GetDisplayName(string typeName) => typeName ?? string.Empty;
+        public static string GetDisplayName(string typeName) =>
+            typeName == null ? string.Empty : typeName.StartsWith("core_image_") ? typeName.Substring(11) : typeName;
 
         public static void ClearTypes()
         {
