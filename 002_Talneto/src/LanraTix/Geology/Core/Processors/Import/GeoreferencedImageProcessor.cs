@@ -68,8 +68,8 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
         {
             var extent = await ReadExtent(blob);
             var img = await blob.ReadSibling<GeoReferencedImageT>();
-            var image = await (await blob.ReadBytesAsync()).AsyncImageLoaderLoad();
-            image.SetDefaultTextureFiltering();
+            var image = await TextureService.AsyncImageLoaderLoad(await blob.ReadBytesAsync());
+            TextureService.SetDefaultTextureFiltering(image);
 
             var item = await blob.FromEntityBlob(e => new GeoRefImage(e.Id));
             // Location comes from the extent center, while the plane itself is built from the
