@@ -16,7 +16,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
     internal abstract class SurfaceImportProcessorBase<T> : BufferProcessorBase<T>
     {
         protected SurfaceImportProcessorBase()
-            : base(typeof(Surface), description: "Surface")
+            : base(typeof(Surface), "Surface")
         {
         }
 
@@ -25,7 +25,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
             // The entity definition is a sibling of the root blob, while properties are looked up
             // two folders up; a missing grandparent passes null to FindProperties.
             yield return ProcessorPart.For(root.FindSibling<EntityT>());
-            foreach (IRepositoryBlob propertyBlob in PropertyImportProcessor.FindProperties(root: root.Parent?.Parent))
+            foreach (IRepositoryBlob propertyBlob in PropertyImportProcessor.FindProperties(folder: root.Parent?.Parent))
             {
                 yield return ProcessorPart.For(propertyBlob);
             }

@@ -130,8 +130,8 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
 
             if (blob.TryFindSibling<ColorTableT>(out IRepositoryBlob colorTableBlob))
             {
-                ColorTable colorTable = await colorTableBlob.ReadBuffered(getRoot: ColorTable.GetRootAsColorTable);
-                ColorSet ctColorSet = PropertyImportProcessor.SetupContinuousColorSet(propertyName: "Seismic", colorTableInput: colorTable);
+                ColorTable colorTable = await colorTableBlob.ReadBuffered(ColorTable.GetRootAsColorTable);
+                ColorSet ctColorSet = PropertyImportProcessor.SetupContinuousColorSet(name: "Seismic", colorTable: colorTable);
                 
                 if (ctColorSet != null)
                 {
