@@ -32,12 +32,6 @@ namespace Talneto.LanraTix.Geology.Unity.Enums
         {
             DWellCoreImageTypes.Clear();
         }
-
-        /// <summary>
-        /// The name shown for a core image type: the registered name, or the type itself.
-        /// </summary>
-        public static string GetDisplayName(string typeName)
-            => DWellCoreImageTypes.Find(x => string.Equals(x, typeName, System.StringComparison.OrdinalIgnoreCase)) ?? typeName;
         
      }
 

@@ -25,7 +25,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
             // The entity definition is a sibling of the root blob, while properties are looked up
             // two folders up; a missing grandparent passes null to FindProperties.
             yield return ProcessorPart.For(root.FindSibling<EntityT>());
-            foreach (IRepositoryBlob propertyBlob in PropertyImportProcessor.FindProperties(folder: root.Parent?.Parent))
+            foreach (IRepositoryBlob propertyBlob in PropertyImportProcessor.FindProperties(root: root.Parent?.Parent))
             {
                 yield return ProcessorPart.For(propertyBlob);
             }

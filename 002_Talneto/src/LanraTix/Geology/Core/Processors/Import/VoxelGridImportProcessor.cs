@@ -131,7 +131,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
             if (blob.TryFindSibling<ColorTableT>(out IRepositoryBlob colorTableBlob))
             {
                 ColorTable colorTable = await colorTableBlob.ReadBuffered(ColorTable.GetRootAsColorTable);
-                ColorSet ctColorSet = PropertyImportProcessor.SetupContinuousColorSet(name: "Seismic", colorTable: colorTable);
+                ColorSet ctColorSet = PropertyImportProcessor.SetupContinuousColorSet(propertyName: "Seismic", colorTableInput: colorTable);
                 
                 if (ctColorSet != null)
                 {
