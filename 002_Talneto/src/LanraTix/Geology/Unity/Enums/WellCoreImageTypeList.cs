@@ -21,16 +21,17 @@ namespace Talneto.LanraTix.Geology.Unity.Enums
             return typeName;
         }
         
+        /// <summary>
+        /// The name shown for a core image type: "core_image_UV" shows as "UV"; other names as they
+        /// are.
+        /// </summary>
+        public static string GetDisplayName(string typeName) =>
+            typeName == null ? string.Empty : typeName.StartsWith("core_image_") ? typeName.Substring(11) : typeName;
+
         public static void ClearTypes()
         {
             DWellCoreImageTypes.Clear();
         }
-
-        /// <summary>
-        /// The name shown for a core image type: the registered name, or the type itself.
-        /// </summary>
-        public static string GetDisplayName(string typeName)
-            => DWellCoreImageTypes.Find(x => string.Equals(x, typeName, System.StringComparison.OrdinalIgnoreCase)) ?? typeName;
         
      }
 
