@@ -87,8 +87,8 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video
         {
             base.Awake();
 
-            m_dataService = Platform.Core.Services.ServiceContainer.Instance.GetService<IGenericCommandDataService>();
-            m_threadHelper = Platform.Core.Services.ServiceContainer.Instance.GetService<IUnityThreadHelperService>();
+            m_dataService = Core.Services.ServiceContainer.Instance.GetService<IGenericCommandDataService>();
+            m_threadHelper = Core.Services.ServiceContainer.Instance.GetService<IUnityThreadHelperService>();
 
             AddListeners();
         }
