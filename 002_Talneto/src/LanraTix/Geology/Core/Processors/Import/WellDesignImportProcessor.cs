@@ -64,7 +64,7 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
             wellBore.WellDesign = design;
             // Refresh runs after the design is assigned so the wellbore is updated with its new
             // design.
-            context.Project.Refresh(wellBore);
+            context.Project.Refresh(new IItem[] { wellBore });
             
             return new List<IItem>();
         }
