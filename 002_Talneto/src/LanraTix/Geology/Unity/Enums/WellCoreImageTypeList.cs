@@ -21,10 +21,21 @@ namespace Talneto.LanraTix.Geology.Unity.Enums
             return typeName;
         }
         
+        /// <summary>
+        /// The name shown for a core image type: the type name as registered.
+        /// </summary>
+        public static string GetDisplayName(string typeName) => typeName ?? string.Empty;
+
         public static void ClearTypes()
         {
             DWellCoreImageTypes.Clear();
         }
+
+        /// <summary>
+        /// The name shown for a core image type: the registered name, or the type itself.
+        /// </summary>
+        public static string GetDisplayName(string typeName)
+            => DWellCoreImageTypes.Find(x => string.Equals(x, typeName, System.StringComparison.OrdinalIgnoreCase)) ?? typeName;
         
      }
 
