@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;
 using JetBrains.Annotations;
-using Talneto.LanraTix.Platform.Core.Attributes;
 using Talneto.LanraTix.Platform.Core.Commands.CommandDtos;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;

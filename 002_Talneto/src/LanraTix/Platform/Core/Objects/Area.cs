@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Talneto.LanraTix.Platform.Core.Attributes;
 using Talneto.LanraTix.Platform.Core.Geometry;
 using Talneto.LanraTix.Platform.Core.Graphics;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;

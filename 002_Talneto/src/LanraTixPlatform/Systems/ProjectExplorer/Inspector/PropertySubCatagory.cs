@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
-using Talneto.LanraTix.Platform.Core.Geometry.Entities;
 using Talneto.LanraTixPlatform.Geology.Unity.EditorTools;
 
 namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
