@@ -14,7 +14,7 @@ namespace Talneto.LanraTix.Geology.Core.Objects
     /// A log on a well bore: values along measured depth, looked up through a LogRenderer that is
     /// built once by EnsureLogRenderer.
     /// </summary>
-    public class Log : Property, ILog
+    public class Log : Property, ILog, IItem
 	{
 		public float Start { get; set; }
 		public float End { get; set; } = 1.0f;

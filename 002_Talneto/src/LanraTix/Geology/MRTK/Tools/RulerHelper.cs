@@ -17,7 +17,7 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
                 // Spreads values evenly from start to the last tick at end; e.g. 5 ticks over
                 // 0–100 gives 0, 25, 50, 75, 100. A single tick divides 0 by 0 and gets NaN.
                 float value = Mathf.Lerp(start, end, (float)i / (Ticks.Count - 1));
-                Ticks[i].text = unitSystemService.ToDisplayString(value, PropertyTemplates.JewelPropertyTemplate.Depth.Name);
+                Ticks[i].text = unitSystemService.ToDisplayString(value, Platform.Core.PropertyTemplates.JewelPropertyTemplate.Depth.Name);
             }
         }
 

@@ -31,7 +31,7 @@ using Zenject;
 
 namespace Talneto.LanraTix.Geology.MRTK.Tools
 {
-    public class WellCoreTableTool : ToolBase, IWellCoreTableTool, IProjectLoadHandler
+    public class WellCoreTableTool : Talneto.LanraTixPlatform.Systems.Tools.ToolBase, IWellCoreTableTool, IProjectLoadHandler
     {
         protected IProjectService m_projectService;
 

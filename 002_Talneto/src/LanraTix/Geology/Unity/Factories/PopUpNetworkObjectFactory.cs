@@ -26,7 +26,7 @@ namespace Talneto.LanraTix.Geology.Unity.Factories
         /// reads this data depends on that order.
         /// </summary>
         public async Task<GameObject> SpawnNetworkedPopUp(
-            Core item,
+            Core.Objects.Core item,
             string ID,
             string labelName,
             bool isParented)

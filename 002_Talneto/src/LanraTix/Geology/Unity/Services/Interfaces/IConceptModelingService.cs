@@ -4,7 +4,7 @@ using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using System;
 using UnityEngine;
-using static Talneto.LanraTixPlatform.Systems.Pointers.PointerVisual;
+using Talneto.LanraTixPlatform.Systems.Pointers.PointerVisual;
 
 namespace Talneto.LanraTix.Geology.Unity.Services.Interfaces
 {
