@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using JetBrains.Annotations;
 using Talneto.LanraTix.Geology.Unity.Serialization;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Serialization;
 using Talneto.LanraTix.Platform.Core.Services.Interfaces;
