@@ -21,11 +21,6 @@ namespace Talneto.LanraTix.Geology.Unity.Enums
             return typeName;
         }
         
-        /// <summary>
-        /// The name shown for a core image type: the type name as registered.
-        /// </summary>
-        public static string GetDisplayName(string typeName) => typeName ?? string.Empty;
-
         public static void ClearTypes()
         {
             DWellCoreImageTypes.Clear();

@@ -28,7 +28,7 @@ namespace Talneto.LanraTix.Geology.Unity.Factories
             // core.
             object[] data = { (string)image.ItemId, image.Format };
 
-            var args = new PhotonSyncService.PhotonPrefabArgs("Photon/Prefabs/SyncedWellCore", instantiationData: data);
+            var args = new PhotonSyncService.PhotonPrefabArgs("Photon/Prefabs/SyncedWellCore", data: data);
             args.Pos = pos.HasValue ? pos.Value : args.Pos;
             GameObject coreInstance = null;
             var callbackTriggered = false;
