@@ -6,6 +6,7 @@ using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Utils;
+using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Zenject;
 

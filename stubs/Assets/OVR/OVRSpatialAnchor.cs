@@ -30,7 +30,7 @@ public class OVRSpatialAnchor : MonoBehaviour
 
     public static OVRTask<OVRResult<OperationResult>> ShareAsync(List<OVRSpatialAnchor> anchors, Guid groupUuid) => Fail();
 
-    public static OVRTask<OVRResult<List<UnboundAnchor>, OperationResult>> LoadUnboundAnchorsAsync(IEnumerable<Guid> uuids, List<UnboundAnchor> unboundAnchors)
+    public static OVRTask<OVRResult<List<UnboundAnchor>, OperationResult>> LoadUnboundAnchorsAsync(IEnumerable<Guid> uuids, List<UnboundAnchor> unboundAnchors, Action<List<UnboundAnchor>, int> onIncrementalResultsAvailable = null)
         => LoadFail(unboundAnchors);
 
     public static OVRTask<OVRResult<List<UnboundAnchor>, OperationResult>> LoadUnboundSharedAnchorsAsync(Guid groupUuid, List<UnboundAnchor> unboundAnchors)

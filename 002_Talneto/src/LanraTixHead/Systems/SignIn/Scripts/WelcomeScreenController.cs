@@ -8,6 +8,7 @@ using Talneto.LanraTix.Platform.Unity.FirstTimeUser;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Demo;
 using Talneto.LanraTix.Platform.Unity.Application;
+using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
