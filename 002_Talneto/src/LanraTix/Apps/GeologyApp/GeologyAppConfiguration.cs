@@ -10,12 +10,14 @@ namespace Talneto.LanraTix.Apps.GeologyApp
     public static class GeologyAppConfiguration
     {
         /// <summary>
-        /// The menu state is set to sign-in before the prefabs are created.
+        /// The menu state is set to sign-in before the prefabs are created; the datasets are
+        /// registered once the installers have bound the dataset service.
         /// </summary>
         public static void Setup()
         {
             ARGeologyMenuNavigation.SetState(MenuNavigationStateEnum.SignIn);
             SetupPrefabs();
+            SetupDatasets();
         }
 
         private static void SetupPrefabs()

@@ -1,5 +1,6 @@
 using System.Runtime;
 using System.Threading.Tasks;
+using Talneto.LanraTix.Platform.Unity.Extensions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
