@@ -32,6 +32,8 @@ namespace Player
             var buildConfig = ScriptableObject.CreateInstance<BuildConfig>();
             buildConfig.LanraTixServersToForce = servers;
             Resources.Register("BuildConfig", buildConfig);
+            // The avatar generator prefab the configuration instantiates; its art is missing, so it stays blank.
+            Resources.Register(@"Prefabs\AvatarGenerator", new GameObject("AvatarGenerator"));
 
             Scenes.Register(servers);
             SceneManager.LoadScene(SignInScene);
