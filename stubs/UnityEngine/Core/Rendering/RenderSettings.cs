@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RenderSettings (Unity engine): the scene's lighting settings, held only.
+// Stand-in for UnityEngine.RenderSettings (Unity engine): the scene's sky, ambient light and fog, held as set.
 namespace UnityEngine
 {
     public static class RenderSettings
