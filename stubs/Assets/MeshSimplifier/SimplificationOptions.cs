@@ -7,5 +7,6 @@ namespace UnityMeshSimplifier
     public struct SimplificationOptions
     {
         public static readonly SimplificationOptions Default = new SimplificationOptions();
+        public bool PreserveBorderEdges;
     }
 }

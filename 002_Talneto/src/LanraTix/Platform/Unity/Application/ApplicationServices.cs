@@ -61,7 +61,7 @@ namespace Talneto.LanraTix.Platform.Unity.Application
         }
 
         /// <summary>
-        /// Awaiting an AsyncOperation relies on the awaiter from AsyncAwaitUtil. The scene at build
+        /// Awaiting an AsyncOperation relies on the awaiter from AsyncExtensions. The scene at build
         /// index 1 is unloaded before index 0 loads.
         /// </summary>
         public static async Task OnSignOutAsync()

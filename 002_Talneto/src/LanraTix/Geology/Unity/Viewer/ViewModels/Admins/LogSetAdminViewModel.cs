@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System;
 using JetBrains.Annotations;
 using System.Collections.Generic;
