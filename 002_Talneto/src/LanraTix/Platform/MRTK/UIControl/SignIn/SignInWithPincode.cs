@@ -5,6 +5,7 @@ using Assets.Talneto.LanraTixPlatform.Platform.Unity.Settings;
 using Talneto.LanraTix.Geology.Unity.Application;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Unity.Application;
+using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
 using Talneto.LanraTixPlatform.Systems.Login.Pincode;
