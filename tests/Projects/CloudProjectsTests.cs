@@ -1,10 +1,14 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using CloudServer;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Api;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Core.Cloud.Infrastructure.Rest;
 using Tests.WindowInput;
 using Xunit;
 
@@ -37,6 +41,34 @@ namespace Tests.Projects
             var overview = await projects.GetOverview(made.Id);
             Assert.Equal(1, overview.NrOfMembers);
             Assert.Empty(overview.Content3D);
+            await server.StopAsync();
+        }
+
+        [Fact]
+        public async Task PostsAPictureThatTheProjectListsAsAnAttachment()
+        {
+            var (server, connection) = await SignedIn();
+            var api = connection.Api;
+            var project = await api.Projects.PutProjects(new CreateProjectModel { Name = "Outcrop" });
+            var post = await api.Posts.PostByProjectId(project.Id, new CreatePostModel { Content = "Layer" });
+            var form = new MultipartFormDataContent();
+            form.Add(new ByteArrayContent(new byte[] { 1, 2, 3 }) { Headers = { ContentType = new MediaTypeHeaderValue("image/png") } }, "files", "a.png");
+            (await api.Posts.PostById(project.Id, post.Id, form)).EnsureSuccessStatusCode();
+
+            var file = Assert.Single(await api.Posts.GetFiles(project.Id));
+            Assert.Equal("a.png", file.FileName);
+            using var download = await api.Posts.GetByAttachmentId(project.Id, post.Id, file.Id);
+            Assert.Equal(new byte[] { 1, 2, 3 }, await download.Content.ReadAsByteArrayAsync());
+            Assert.Equal("Images", Assert.Single((await api.Projects.GetOverview(project.Id)).Files).Type);
+            await server.StopAsync();
+        }
+
+        [Fact]
+        public async Task AMissingProjectIsNotFound()
+        {
+            var (server, connection) = await SignedIn();
+            var e = await Assert.ThrowsAsync<RestException>(() => connection.Api.Projects.GetOverview("missing"));
+            Assert.Equal(HttpStatusCode.NotFound, e.StatusCode);
             await server.StopAsync();
         }
     }
