@@ -1,7 +1,9 @@
 // Unity's part at start-up: the player settings (Application), the assets the code loads from Resources, the scenes
 // in build order (one builder each, see Scenes.cs), then the first scene's load.
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Talneto.LanraTix.Platform.Unity.Configurations;
 using Talneto.LanraTixPlatform.Platform.Build;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using UnityEngine;
@@ -34,6 +36,9 @@ namespace Player
             Resources.Register("BuildConfig", buildConfig);
             // The avatar generator prefab the configuration instantiates; its art is missing, so it stays blank.
             Resources.Register(@"Prefabs\AvatarGenerator", new GameObject("AvatarGenerator"));
+            var layouts = new GameObject("LanraTixLayoutConfiguration");
+            layouts.AddComponent<LanraTixLayoutConfiguration>().ConfigurationOptions = new List<GameObject>();
+            Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
 
             Scenes.Register(servers);
             SceneManager.LoadScene(SignInScene);
