@@ -71,11 +71,12 @@ namespace Talneto.LanraTix.Platform.Unity.Services
         {
             LicenseType licenseType = LicenseType.Explorer;
             // Offline sign-in falls back to Explorer and keeps any previously fetched licence
-            // object.
+            // object; a licence the server refuses or lacks falls back to Explorer too.
             if (m_lanraTixCLoudService.Connected)
             {
-                m_license = await m_lanraTixCLoudService.Account.GetLicense();
-                licenseType = m_license.Type;
+                try { m_license = await m_lanraTixCLoudService.Account.GetLicense(); }
+                catch (Talneto.LanraTix.Platform.Core.Cloud.Infrastructure.Rest.RestException) { m_license = null; }
+                licenseType = m_license?.Type ?? LicenseType.Explorer;
             }
 
             LicenseConfiguration = GetLicense(licenseType);

@@ -39,16 +39,14 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 
         public string GetRefreshToken(string serverUrl)
         {
-            // The raw serverUrl is used as the key here, while StoreRefreshToken uses only the
-            // host.
-            var encoded = PlayerPrefs.GetString(serverUrl);
+            var encoded = PlayerPrefs.GetString(CleanUrl(serverUrl));
 
             return Encoding.UTF8.GetString(Convert.FromBase64String(encoded));
         }
 
         public void DeleteRefreshToken(string serverUrl)
         {
-            PlayerPrefs.DeleteKey(serverUrl);
+            PlayerPrefs.DeleteKey(CleanUrl(serverUrl));
         }
 
         public void SetUseFallback(string appkey, bool enabled)
