@@ -14,6 +14,9 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
+// The engine stand-in is static: tests that drive it (or reset it) must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests.Player
 {
     public class StartTests
