@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using CloudServer;
 using Player;
@@ -24,19 +22,10 @@ namespace Tests.Player
         // The engine loop installs its own SynchronizationContext on this thread; server calls run off it.
         static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
 
-        static string FreeUrl()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return $"http://127.0.0.1:{port}";
-        }
-
         [Fact]
         public void TheAppStartsFromAppManagerToTheFirstSignInScreen()
         {
-            var url = FreeUrl();
+            var url = Tests.WindowInput.StreamTests.FreeUrl();
             var cloud = new CloudHost("demo@example.com");
             Run(() => cloud.StartAsync(url));
             try

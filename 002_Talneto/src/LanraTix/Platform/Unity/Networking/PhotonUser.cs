@@ -5,7 +5,6 @@ using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Generating;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Networking;
 using Talneto.LanraTixPlatform.Systems.Colocation;
-using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Generating;
 using Talneto.LanraTix.Platform.Unity.Compass;
 using Talneto.LanraTix.Platform.Unity.Compass.Services;
 using Talneto.LanraTix.Platform.Unity.Factories;

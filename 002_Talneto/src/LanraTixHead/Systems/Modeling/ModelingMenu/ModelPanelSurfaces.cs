@@ -1,6 +1,5 @@
 using Talneto.LanraTix.Geology.Core.Services;
 using Talneto.LanraTix.Geology.Core.Enums;
-using Talneto.LanraTix.Geology.Core.Services;
 using Talneto.LanraTix.Geology.Unity.Pointer.Seismic;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;

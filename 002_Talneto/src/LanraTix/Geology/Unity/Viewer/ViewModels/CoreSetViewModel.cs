@@ -19,7 +19,6 @@ using Talneto.LanraTix.Platform.Unity.ViewModelAdmin;
 using UnityEngine;
 using Zenject;
 using Object = UnityEngine.Object;
-using JetBrains.Annotations;
 
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels

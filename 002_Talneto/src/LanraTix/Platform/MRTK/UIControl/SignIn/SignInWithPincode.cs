@@ -13,7 +13,6 @@ using TriLibCore.Extensions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
-using Talneto.LanraTix.Platform.Unity.Extensions;
 
 namespace Talneto.LanraTix.Platform.MRTK.UIControl.SignIn
 {

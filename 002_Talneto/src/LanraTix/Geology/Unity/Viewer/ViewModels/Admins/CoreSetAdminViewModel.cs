@@ -8,7 +8,6 @@ using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
-using JetBrains.Annotations;
 
 namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels.Admins
 {
