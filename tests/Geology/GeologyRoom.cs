@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CloudServer;
+using Player;
+using Talneto.LanraTix.Client.Data.Repository;
+using Talneto.LanraTix.Data.Domain;
+using Talneto.LanraTix.Data.Geometry;
+using Talneto.LanraTix.Data.Geometry.Unity;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Core.Cloud.Processors;
+using Talneto.LanraTix.Platform.Core.Cloud.Repository;
+using Talneto.LanraTix.Platform.Core.Objects;
+using Talneto.LanraTix.Platform.Unity.Controllers;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
+using Talneto.LanraTix.Platform.Unity.Factories;
+using Talneto.LanraTix.Platform.Unity.Project;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
+
+namespace Tests.Geology
+{
+    // The app started as the player starts it, the room scene loaded, a project made and geology items imported into it
+    // through the repository processors from FlatBuffers blobs, as a cloud project's pull does.
+    public sealed class GeologyRoom : IDisposable
+    {
+        private readonly CloudHost m_cloud = new CloudHost("demo@example.com");
+        public DiContainer Container { get; private set; }
+        public IProjectService Projects => Container.Resolve<IProjectService>();
+        public IProject Project => Projects.Project;
+        public ProjectViewModel ViewModel => (ProjectViewModel)Projects.ProjectViewModel;
+
+        public GeologyRoom()
+        {
+            var url = Tests.WindowInput.StreamTests.FreeUrl();
+            Run(() => m_cloud.StartAsync(url));
+            var data = Path.Combine(Path.GetTempPath(), "talneto-geology-" + Guid.NewGuid().ToString("N"));
+            Startup.Start(Options.Parse(new[] { "--server", url, "--data", data }));
+            EngineLoop.Run(3);
+            SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
+            EngineLoop.Run(3);
+            Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.ParentContractNames != null && c.ParentContractNames.Any()).Container;
+            // The room's space and the project root as PhotonRoom spawns it (Resources "Photon/Prefabs/ProjectCollection").
+            new GameObject("SharedProject");
+            new GameObject("Space3D");
+            new GameObject("Spaces").AddComponent<SpaceController>();
+            var prefab = new GameObject("ProjectCollection");
+            prefab.SetActive(false);
+            prefab.AddComponent<ProjectCollection>();
+            Projects.SelectedProject = new ProjectModel { Id = Guid.NewGuid().ToString(), Name = "Geology", ProjectType = ProjectType.CloudProject };
+            _ = Projects.JoinOrCreateRoomAsync(false, "");
+            var root = Resolve<BZProjectFactory>().Create(prefab);
+            root.SetActive(true);
+            for (var i = 0; i < 50 && !Projects.Loaded; i++) EngineLoop.RunFrame();
+        }
+
+        public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
+
+        public T Resolve<T>() => Container.Resolve<T>();
+
+        // The repository tree of the items, imported by every processor as UnityImporter.PullAsync does, then added to the project.
+        public IItem[] Import(params IRepositoryObject[] folders)
+        {
+            var root = RepositoryTree.Create("", folders, new JsonSerializer());
+            var context = new ProcessorContext(Project, root);
+            var tasks = new List<ImportTask>();
+            foreach (var processor in new ProcessorService().Get()) Tasks(processor, context, tasks);
+            var items = Pump(async () => (await Task.WhenAll(tasks.Select(t => t.ImportAsync(new Progress<long>(), default)))).SelectMany(x => x).ToArray());
+            Project.AddRange(items);
+            EngineLoop.Run(10);
+            return items;
+        }
+
+        private static void Tasks(IProcessor processor, ProcessorContext context, List<ImportTask> tasks)
+        {
+            foreach (var child in context.Tree.Children)
+                if (child is IRepositoryBlob blob && processor.CanHandle(blob, context)) tasks.Add(new ImportTask(processor, blob, context));
+                else if (child is IRepositoryTree tree) Tasks(processor, context.With(tree), tasks);
+        }
+
+        public static T Pump<T>(Func<Task<T>> work)
+        {
+            var task = work();
+            var end = DateTime.UtcNow.AddSeconds(20);
+            while (!task.IsCompleted && DateTime.UtcNow < end) EngineLoop.RunFrame();
+            return task.GetAwaiter().GetResult();
+        }
+
+        public static IRepositoryObject Folder(string name, params IRepositoryObject[] children) => RepositoryTree.Create(name, children, new JsonSerializer());
+
+        public static IRepositoryObject Blob<T>(string name, T value)
+        {
+            var mapping = DataMapping.Default[typeof(T)];
+            return new RepositoryBlob(name, mapping.ContentType, mapping.Serializer(value));
+        }
+
+        public static IRepositoryObject Entity(string id, string name, string domainType) =>
+            Blob("entity", new EntityT { Id = id, Name = name, DomainType = domainType, Color = new ColorT { R = 1, G = 0.5f, B = 0, A = 1 }, Metadata = new List<MetadataT>() });
+
+        // A horizon: a 2x2 quad trimesh at the given depth.
+        public static IRepositoryObject Horizon(string id, string name, float depth) => Folder(name, Entity(id, name, "horizon"),
+            Blob("trimesh", new TrimeshT
+            {
+                Vertices = new List<float3T> { new() { X = 0, Y = 0, Z = depth }, new() { X = 100, Y = 0, Z = depth }, new() { X = 0, Y = 100, Z = depth - 10 }, new() { X = 100, Y = 100, Z = depth - 10 } },
+                Tris = new List<int> { 0, 1, 2, 2, 1, 3 }
+            }));
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            Run(() => m_cloud.StopAsync());
+        }
+    }
+}
