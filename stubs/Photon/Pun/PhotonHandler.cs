@@ -1,5 +1,5 @@
 // Stand-in for Photon.Pun.PhotonHandler (Photon PUN 2): the hidden object whose Update delivers the queued callbacks and messages
-// and runs the views' serialization each frame.
+// and runs the views' serialization each frame. Destroyed (the engine reset for the next run), it ends the client's session.
 using UnityEngine;
 
 namespace Photon.Pun
@@ -11,5 +11,7 @@ namespace Photon.Pun
             PhotonNetwork.DispatchQueued();
             PhotonNetwork.Serialize();
         }
+
+        private void OnDestroy() => PhotonNetwork.Shutdown();
     }
 }

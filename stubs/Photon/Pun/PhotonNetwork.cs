@@ -45,7 +45,7 @@ namespace Photon.Pun
                     // An offline client is actor 1 from the start, as in PUN.
                     LocalPlayer.ActorNumber = 1;
                     NetworkClientState = ClientState.ConnectedToMasterServer;
-                    Dispatch<IConnectionCallbacks>(c => c.OnConnectedToMaster());
+                    ForEach<IConnectionCallbacks>(c => c.OnConnectedToMaster());
                 }
                 else
                 {
@@ -128,7 +128,8 @@ namespace Photon.Pun
             if (!s_offline && NetworkClientState is not (ClientState.ConnectedToMasterServer or ClientState.JoinedLobby)) return false;
             if (s_offline && CurrentRoom != null) return false;
             NetworkClientState = ClientState.Joining;
-            Enqueue(() =>
+            // Offline, PUN enters the room at once, its callbacks called before the join returns.
+            Action join = () =>
             {
                 if (NetworkClientState != ClientState.Joining) return;
                 if (!create)
@@ -146,7 +147,8 @@ namespace Photon.Pun
                 NetworkClientState = ClientState.Joined;
                 ForEach<IMatchmakingCallbacks>(c => c.OnCreatedRoom());
                 ForEach<IMatchmakingCallbacks>(c => c.OnJoinedRoom());
-            });
+            };
+            if (s_offline) join(); else Enqueue(join);
             return true;
         }
 
@@ -154,16 +156,16 @@ namespace Photon.Pun
         {
             if (CurrentRoom == null) return false;
             NetworkClientState = ClientState.Leaving;
-            Enqueue(() =>
+            Action leave = () =>
             {
                 if (CurrentRoom == null) return;
                 LeaveRoomNow();
                 NetworkClientState = s_offline ? ClientState.ConnectedToMasterServer : ClientState.ConnectingToMasterServer;
                 ForEach<IMatchmakingCallbacks>(c => c.OnLeftRoom());
-                if (s_offline) return;
                 NetworkClientState = ClientState.ConnectedToMasterServer;
                 ForEach<IConnectionCallbacks>(c => c.OnConnectedToMaster());
-            });
+            };
+            if (s_offline) leave(); else Enqueue(leave);
             return true;
         }
 
@@ -286,6 +288,15 @@ namespace Photon.Pun
                 try { s_queue.Dequeue()(); }
                 catch (Exception e) { UnityEngine.Debug.LogException(e); }
             }
+        }
+
+        internal static void Shutdown()
+        {
+            s_queue.Clear(); s_targets.Clear(); Views.Clear();
+            CurrentRoom = null; s_offline = false; s_lastViewId = 0; AuthValues = null;
+            LocalPlayer.ActorNumber = -1; LocalPlayer.CustomProperties.Clear();
+            PhotonServerSettings.AppSettings = new AppSettings();
+            NetworkClientState = ClientState.PeerCreated;
         }
 
         internal static void Serialize()

@@ -1,0 +1,68 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using CloudServer;
+using Player;
+using Photon.Pun;
+using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+namespace Tests.Collab
+{
+    // The app as the player starts it, against the cloud stand-in, pumped until Photon's lobby is joined.
+    sealed class CollabApp : IDisposable
+    {
+        public const string User = "collab@example.com";
+        readonly CloudHost m_cloud = new CloudHost(User);
+        public readonly DiContainer Container;
+        public readonly string Url = Tests.WindowInput.StreamTests.FreeUrl();
+
+        public static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
+
+        public CollabApp(bool signIn = true)
+        {
+            Run(async () => { await m_cloud.StartAsync(Url); return 0; });
+            Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-collab-" + Guid.NewGuid().ToString("N")) }));
+            EngineLoop.RunFrame();
+            Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
+            Assert.True(Pump(() => PhotonNetwork.InLobby));
+            if (!signIn) return;
+            var cloud = Container.Resolve<ILanraTixCloudService>();
+            Assert.Equal(ConnectResult.Success, Run(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = Url })));
+            Assert.Equal(SignInResult.Success, Run(() => cloud.PasswordSignIn(User, "x")));
+        }
+
+        public T Resolve<T>() => Container.Resolve<T>();
+
+        // Frames until the condition holds (async continuations and Photon's callbacks run inside them), at most 8 s.
+        public static bool Pump(Func<bool> done, int ms = 8000)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done())
+            {
+                if (clock.ElapsedMilliseconds > ms) return false;
+                EngineLoop.RunFrame();
+                Thread.Sleep(1);
+            }
+            return true;
+        }
+
+        // Runs an async call of the app on the frame loop, pumping frames until it ends.
+        public static T Await<T>(Task<T> task)
+        {
+            Assert.True(Pump(() => task.IsCompleted, 15000));
+            return task.GetAwaiter().GetResult();
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            Run(async () => { await m_cloud.StopAsync(); return 0; });
+        }
+    }
+}
