@@ -1,0 +1,42 @@
+using System.IO;
+using System.Linq;
+using Talneto.LanraTix.Platform.Unity.Services;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Present
+{
+    public class SettingsTests
+    {
+        internal static GameObject Screen(string name) => Object.FindObjectsOfType<Transform>(true).First(t => t.name == name).gameObject;
+
+        [Fact]
+        public void TheSettingsPanelsChoicesAreTheUsersAndKeptInTheSettingsFile()
+        {
+            using var app = new App();
+            Screen("SettingsPanel").SetActive(true);
+            app.Frames(1);
+            var settings = app.Get<IDeviceSettingsService>().Settings;
+            Assert.Equal("Metric", settings.PersonalUnitSystem.Value);
+
+            Object.FindObjectOfType<PersonalUnitSystemDropdown>().GetComponent<TMP_Dropdown>().value = 1;
+            Object.FindObjectOfType<UnitySystemDropdown>().GetComponent<TMP_Dropdown>().value = 3;
+            Object.FindObjectOfType<MovementSensitivitySlider>().GetComponent<Slider>().value = 0.25f;
+            Object.FindObjectOfType<PlayerMovementToggle>().GetComponent<Button>().onClick.Invoke();
+
+            Assert.Equal("Field", settings.PersonalUnitSystem.Value);
+            Assert.Equal("SI", app.Get<IUnitSystemService>().UnitSystemName);
+            Assert.Equal(0.25f, settings.ObjectMovementSensitivitySetting.Value);
+            Assert.False(settings.AllowPlayerMovement.Value);
+            Assert.False(Object.FindObjectOfType<PlayerMovementToggle>().GetComponent<ToggleButtonHelper>().IsToggledOn);
+            var file = File.ReadAllText(Path.Combine(Application.persistentDataPath, "Settings", "ab00f18d-7ef9-4b14-8954-b6922715d445.json"));
+            Assert.Contains("Field", file);
+            Assert.Contains(DeviceSettingsService.GetUserID(), file);
+        }
+    }
+}
