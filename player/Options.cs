@@ -11,6 +11,7 @@ namespace Player
         public string DataFolder = Path.Combine(Path.GetTempPath(), "talneto");
         public int Frames;
         public string[] Args = Array.Empty<string>();
+        public string Front => Array.IndexOf(Args, "--front") is var i && i >= 0 && i + 1 < Args.Length ? Args[i + 1] : "";
 
         public static Options Parse(string[] args)
         {

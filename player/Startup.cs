@@ -41,6 +41,7 @@ namespace Player
             Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
 
             Scenes.Register(servers);
+            if (options.Front == "ar") { Scenes.StartAR(servers); return; }
             SceneManager.LoadScene(SignInScene);
         }
     }

@@ -37,6 +37,8 @@ namespace Zenject
             foreach (var root in injectRoots)
                 foreach (var behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
                     if (behaviour is not Context) Container.QueueForInject(behaviour);
+            foreach (var root in injectRoots)
+                foreach (var binding in root.GetComponentsInChildren<ZenjectBinding>(true)) binding.Bind(Container);
             foreach (var installer in _monoInstallers)
             {
                 if (installer == null) continue;

@@ -1,0 +1,20 @@
+using Talneto.LanraTix.Platform.Unity.Services;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Zenject;
+
+namespace Talneto.LanraTix.Apps.GeologyApp.AR.Scripts
+{
+    /// <summary>
+    /// The AR front end's own bindings in ARGeology-1-Base, beside BaseInstaller and GeologyInstaller: the settings
+    /// service keeps its ARFOUNDATION default.
+    /// </summary>
+    public class ARInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            var settingsService = new SettingsService();
+            Container.Bind<ISettingsService>().FromInstance(settingsService).AsSingle().NonLazy();
+            Container.Bind<ApplicationType>().FromInstance(settingsService.GetApplicationType()).AsSingle().NonLazy();
+        }
+    }
+}

@@ -1,0 +1,218 @@
+// The scenes of the AR (phone/tablet) front end, chosen with --front ar: the intro, the base scene with the installers
+// and ARGeologyInitialize, the menu (ARGeology-2-Startup), the project viewer and the sketch scene, as their builders
+// make them. Each menu screen is a hidden object of ARGeologyMenuNavigation's state list; multilayout fields hold
+// their portrait element only.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.Talneto.LanraTixPlatform.Installers;
+using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
+using Assets.Talneto.LanraTixPlatform.Platform.Unity.Settings;
+using Talneto.LanraTix.Platform.Platform.Unity.Settings;
+using Talneto.LanraTix.Platform.Unity.Microphone;
+using Talneto.LanraTix.Platform.Unity.Selection;
+using Talneto.LanraTix.Platform.Unity.Settings;
+using Talneto.LanraTix.Platform.Unity.Utils;
+using Talneto.LanraTixPlatform.Platform.Unity.Settings;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
+using Talneto.LanraTixPlatform.Systems.Pointers.PointerVisual;
+using Talneto.LanraTixHead.Systems.UIAura.Scripts;
+using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
+using Talneto.LanraTix.Apps.GeologyApp.AR.UI;
+using Talneto.LanraTix.Geology.Unity.Application;
+using Talneto.LanraTix.Geology.Unity.Configurations;
+using Talneto.LanraTix.HEAD.Systems.FirstTimeUser;
+using Talneto.LanraTix.Platform.Unity.Application;
+using Talneto.LanraTix.Platform.Unity.Configurations;
+using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using Zenject;
+using Assets.Talneto.LanraTixHead.Systems.SignIn.Scripts;
+using Talneto.LanraTix.Platform.MRTK.UIControl.SignIn;
+using Talneto.LanraTixAR.Systems.WebView;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.General;
+using Vuplex.WebView;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        public const string ARIntro = "ARGeology-0-IntroVideo", ARBase = "ARGeology-1-Base", ARStartup = "ARGeology-2-Startup",
+            ARViewer = "ARGeology-6-ProjectViewer", ARSketch = "ARGeology-7-Sketch";
+        private const string ARBaseContract = "ARBase";
+
+        public static void StartAR(List<LanraTixServer> servers)
+        {
+            SceneManager.RegisterSceneBuilder(ARIntro, BuildARIntro);
+            SceneManager.RegisterSceneBuilder(ARBase, () => BuildARBase(servers));
+            SceneManager.RegisterSceneBuilder(ARStartup, BuildARStartup);
+            SceneManager.LoadScene(ARIntro);
+        }
+
+        private static void BuildARIntro()
+        {
+            var canvas = new GameObject("IntroCanvas", typeof(RectTransform));
+            canvas.AddComponent<Canvas>();
+            canvas.AddComponent<ScreenLog>();
+            var intro = canvas.AddComponent<IntroSceneManager>();
+            intro.videoTime = 1;
+            intro.AnimSizeX = intro.AnimSizeY = 256;
+            intro.videoPlayer = canvas.AddComponent<VideoPlayer>();
+            intro.videoImage = Child(canvas, "Video").AddComponent<RawImage>();
+            intro.fadeIn = Child(canvas, "Logo").AddComponent<CanvasGroup>();
+            intro.fadeOut = Child(canvas, "VideoGroup").AddComponent<CanvasGroup>();
+            intro.lanraTixIcon = Child(canvas, "Icon").GetComponent<RectTransform>();
+            intro.DontRemoveInstantly = new GameObject("IntroOverlay", typeof(RectTransform)).AddComponent<Canvas>();
+        }
+
+        private static void BuildARBase(List<LanraTixServer> servers)
+        {
+            var contextGo = new GameObject("SceneContext");
+            var context = contextGo.AddComponent<SceneContext>();
+            context.ContractNames = new[] { ARBaseContract };
+            var references = new GameObject("SceneReferences");
+            var lobby = references.AddComponent<PhotonLobby>();
+            Set(references.AddComponent<SceneReferences>(), "m_photonLobby", lobby);
+            var config = Asset<ApplicationConfiguration>();
+            Set(config, "m_activeServerURLs", servers.ToArray());
+            Set(config, "activeServerURL", servers[0].Url);
+            var baseInstaller = contextGo.AddComponent<BaseInstaller>();
+            var configurations = new GameObject("Configurations");
+            Set(baseInstaller, "m_prefabs", configurations.AddComponent<LanraTixPrefabsConfiguration>());
+            Set(baseInstaller, "m_images", configurations.AddComponent<LanraTixImagesConfiguration>());
+            Set(baseInstaller, "m_networkLobbyCallbacks", lobby);
+            Set(baseInstaller, "m_sceneReferences", references.GetComponent<SceneReferences>());
+            baseInstaller.Scriptables = Scriptables(Asset<ColorSettings>(), Asset<DebugSettings>(), Asset<DefaultDeviceSettings>(),
+                Asset<UIAuraSettings>(), Asset<DefaultVisibilitySettings>(), Asset<GenericPopupBuilder>(), Asset<MicrophoneSettings>(),
+                Asset<PhotonNetworkSettings>(), Asset<PointerGraphicTemplate>(), Asset<VersionSettings>(), Asset<OutlineSettings>(),
+                Asset<LoginSettings>(), Asset<AssetReferencesScriptable>(), Asset<ShaderConfig>(), Asset<AnimationSettings>(),
+                Asset<RuntimeVariableSettings>(), Asset<SoundSettings>(), Asset<LanraTixInputSettings>(), Asset<CameraRenderSettings>(), Asset<DisplayStringSettings>(), Asset<AvatarSettings>(),
+                Asset<GeologyPrefabsConfiguration>(), Asset<LicenseSettings>(), Asset<SaveAndCloseSettings>(), Asset<ProjectListSettings>(),
+                Asset<PlacementSettings>(), Asset<MiscellaneousStringSettings>(), Asset<PlatformSpecificRuntimeVariableSettings>(), Asset<DeepLinkSettings>());
+            baseInstaller.appConfigEditor = baseInstaller.appConfigDev = baseInstaller.appConfigProd = config;
+            var geologyInstaller = contextGo.AddComponent<GeologyInstaller>();
+            Set(geologyInstaller, "geologyLoadConfiguration", configurations.AddComponent<GeologyLoadConfiguration>());
+            var factoryInstaller = contextGo.AddComponent<FactoryInstaller>();
+            Set(factoryInstaller, "m_gameObjectFactoryAssets", Asset<GameObjectFactoryAssets>());
+            context.Installers = new MonoInstaller[] { baseInstaller, contextGo.AddComponent<ARInstaller>(), factoryInstaller, geologyInstaller };
+            new GameObject("ARGeologyInitialize").AddComponent<ARGeologyInitialize>();
+        }
+
+        private static void BuildARStartup()
+        {
+            var contextGo = new GameObject("SceneContext");
+            var context = contextGo.AddComponent<SceneContext>();
+            context.ParentContractNames = new[] { ARBaseContract };
+            context.Installers = new MonoInstaller[] { contextGo.AddComponent<StartupInstaller>() };
+
+            var canvas = new GameObject("MenuCanvas", typeof(RectTransform));
+            canvas.AddComponent<Canvas>();
+            var screens = new Dictionary<MenuNavigationStateEnum, GameObject>();
+            GameObject Screen(MenuNavigationStateEnum state)
+            {
+                var go = Panel(canvas, state.ToString()).gameObject;
+                Set(go.AddComponent<UIGenericTransitionAnimationHandler>(), "PanelCanvas", go);
+                return screens[state] = go;
+            }
+
+            var terms = canvas.AddComponent<TermsPanelController>();
+            terms.PanelCanvas = Screen(MenuNavigationStateEnum.TermsOfService).GetComponent<CanvasGroup>();
+            terms.ConfirmationWindow = Child(terms.PanelCanvas.gameObject, "Confirmation");
+            terms.TermsTextWindow = Child(terms.PanelCanvas.gameObject, "TermsText");
+            terms.ContinueButton = Child(terms.ConfirmationWindow, "Continue").AddComponent<Button>();
+            terms.TermsButton = Child(terms.ConfirmationWindow, "Terms").AddComponent<Button>();
+            terms.TermsBackButton = Child(terms.TermsTextWindow, "Back").AddComponent<Button>();
+            var welcome = canvas.AddComponent<WelcomePanelController>();
+            welcome.PanelCanvas = Screen(MenuNavigationStateEnum.Welcome).GetComponent<CanvasGroup>();
+            welcome.TakeTourButton = Child(welcome.PanelCanvas.gameObject, "TakeTour").AddComponent<Button>();
+            welcome.SkipButton = Child(welcome.PanelCanvas.gameObject, "Skip").AddComponent<Button>();
+
+            var signIn = Screen(MenuNavigationStateEnum.SignIn);
+            signIn.AddComponent<WebViewSignInAR>();
+            var page = Child(signIn, "DeviceCodePage").AddComponent<MovingPage>();
+            Set(page, "m_rectTransform", page.GetComponent<RectTransform>());
+            var deviceCode = signIn.AddComponent<DeviceCodeFlowScreenControllerAR>();
+            Set(deviceCode, "m_page", page);
+            Set(deviceCode, "m_codeText", Child(page.gameObject, "Code").AddComponent<TMPro.TextMeshProUGUI>());
+            Set(deviceCode, "m_loadingIndicator", Child(page.gameObject, "Loading"));
+            Layouts<UIProjectTypeSelection>(Screen(MenuNavigationStateEnum.ProjectTypeSelection));
+            var list = Layouts<UIProjectListView>(Screen(MenuNavigationStateEnum.ProjectList));
+            list.ListItemPrefab = ListItem(list.gameObject);
+            list.noProjectsMessage = Child(list.gameObject, "NoProjects");
+            list.noProjectsMessage.AddComponent<CanvasGroup>();
+            list.noInternetMessage = Child(list.gameObject, "NoInternet");
+            list.noInternetMessage.AddComponent<CanvasGroup>();
+            list.ActiveProjectItems = new List<UIProjectListElement>();
+            Screen(MenuNavigationStateEnum.ProjectDetails);
+            Layouts<UIRegisterServer>(Screen(MenuNavigationStateEnum.AddServer));
+
+            var profile = Layouts<UIProfilePanel>(Panel(canvas, "ProfilePanel").gameObject);
+            profile.director = profile.gameObject.AddComponent<UnityEngine.Playables.PlayableDirector>();
+            var details = Layouts<UIAppDetailsPanel>(Panel(canvas, "AppDetailsPanel").gameObject);
+            details.m_animHandler = details.gameObject.AddComponent<UIMenuScreenAnimationHandler>();
+            var web = Child(canvas, "WebView").AddComponent<WebViewObject>();
+            Set(web, "m_webView", Child(web.gameObject, "View").AddComponent<CanvasWebViewPrefab>());
+            Set(web, "m_loadingIcon", Child(web.gameObject, "Loading"));
+            foreach (var button in new[] { "m_backButton", "m_forwardButton", "m_refreshButton", "m_closeButton", "m_urlEnterButton" })
+                Set(web, button, Child(web.gameObject, button).AddComponent<Button>());
+            Set(web, "m_urlBar", Child(web.gameObject, "Url").AddComponent<TMPro.TMP_InputField>());
+            var navigation = canvas.AddComponent<ARGeologyMenuNavigation>();
+            navigation.UIProfilePanel = profile;
+            navigation.UIAppDetailsPanel = details;
+            navigation.MenuStateUIObjects = screens.Select(s => new ARGeologyMenuNavigation.MenuStateUIObjectPair { NavState = s.Key, UIObject = s.Value }).ToList();
+            canvas.AddComponent<ZenjectBinding>().Components = new Component[] { navigation };
+            canvas.GetComponent<ZenjectBinding>().BindType = ZenjectBinding.BindTypes.AllInterfacesAndSelf;
+            canvas.AddComponent<ARUIMenuController>().ProfilePanel = profile;
+        }
+
+        // The list's item prefab: an inactive template holding the element with its texts and open button.
+        private static GameObject ListItem(GameObject parent)
+        {
+            var item = Child(parent, "ProjectListItem");
+            item.SetActive(false);
+            item.AddComponent<CanvasGroup>();
+            var element = item.AddComponent<UIProjectListElement>();
+            element.txtProjectTitle = Child(item, "Title").AddComponent<TMPro.TextMeshProUGUI>();
+            element.txtProjectLastOpenTime = Child(item, "LastOpened").AddComponent<TMPro.TextMeshProUGUI>();
+            element.btnOpenProject = Child(item, "Open").AddComponent<Button>();
+            element.btnOpenProject.image = element.btnOpenProject.gameObject.AddComponent<Image>();
+            return item;
+        }
+
+        // A multilayout screen controller on a hidden screen: its LayoutSignal as serialized, then the controller, whose
+        // multilayout fields each get one portrait element (a child named after the field; buttons carry a label).
+        private static T Layouts<T>(GameObject screen) where T : MultilayoutController
+        {
+            var signal = screen.AddComponent<LayoutSignal>();
+            signal.OnLayout = new UnityEvent<LayoutSignal.Layout>();
+            signal.layoutEventProviders = Array.Empty<RectTransformChangeSignal>();
+            var controller = screen.AddComponent<T>();
+            for (var t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var element = ElementType(f.FieldType);
+                    if (element == null) continue;
+                    var child = Child(screen, f.Name);
+                    var component = element == typeof(Transform) || element == typeof(RectTransform) ? child.transform : child.AddComponent(element);
+                    if (component is UnityEngine.UI.Selectable) Child(child, "Label").AddComponent<TMPro.TextMeshProUGUI>();
+                    var layouts = Activator.CreateInstance(f.FieldType);
+                    f.FieldType.GetField("PortraitObject").SetValue(layouts, component);
+                    f.SetValue(controller, layouts);
+                }
+            return controller;
+        }
+
+        private static Type ElementType(Type type)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(MultilayoutUIObject<>)) return t.GetGenericArguments()[0];
+            return null;
+        }
+    }
+}

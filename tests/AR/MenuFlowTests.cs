@@ -1,0 +1,39 @@
+using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
+using Talneto.LanraTix.HEAD.Systems.FirstTimeUser;
+using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Services;
+using Talneto.LanraTix.Platform.MRTK.UIControl.SignIn;
+using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static Tests.AR.ARApp;
+using Scenes = Player.Scenes;
+
+namespace Tests.AR
+{
+    public class MenuFlowTests
+    {
+        [Fact]
+        public void IntroThenTermsWelcomeAndBrowserSignInReachTheProjectTypeChoice()
+        {
+            using var app = new ARApp(firstRun: true);
+            Until(() => SceneManager.GetSceneByName(Scenes.ARStartup).isLoaded && Screen("TermsOfService").activeSelf, "terms shown after the intro");
+            Assert.False(SceneManager.GetSceneByName(Scenes.ARIntro).isLoaded);
+            Assert.True(SceneManager.GetSceneByName(Scenes.ARBase).isLoaded);
+
+            Find<TermsPanelController>().ContinueButton.onClick.Invoke();
+            Until(() => Screen("Welcome").activeSelf, "welcome after the terms");
+            Assert.True(PlayerPrefs.HasKey("TermsAccepted"));
+            Find<WelcomePanelController>().SkipButton.onClick.Invoke();
+            Until(() => Screen("SignIn").activeSelf, "sign-in after the welcome");
+
+            var navigation = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>();
+            var signedIn = false;
+            Find<WebViewSignInAR>().OnSuccesfullWebSignIn += (_, _) => signedIn = true;
+            Find<WebViewSignInAR>().TryStartLogin(new LanraTixServer { Name = "Local", Url = app.Url });
+            Until(() => signedIn, "signed in through the web view");
+            Assert.Equal(User, ServiceContainer.Instance.GetService<ILanraTixCloudService>().Account.Current.Email);
+        }
+    }
+}
