@@ -3,17 +3,13 @@ using System.Reflection;
 using System.Threading.Tasks;
 using CloudServer;
 using Talneto.LanraTix.Platform.Core.Cloud;
-using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Cloud.Services;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTixPlatform.Platform.Unity.Settings;
 using Talneto.LanraTixPlatform.Systems.ServerSelection;
-using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using UnityEngine;
-using Vuplex.WebView;
 using Xunit;
 
 namespace Tests.SignIn
@@ -27,11 +23,10 @@ namespace Tests.SignIn
         // The cloud stand-in on a free loopback port, and the cloud service joined as BaseInstaller binds it.
         readonly UserDefinedLoginServerCollection m_servers = new UserDefinedLoginServerCollection();
 
-        (CloudHost, LanraTixCloudService, LanraTixServer) Start(bool deviceCode = false)
+        (CloudHost, LanraTixCloudService, LanraTixServer) Start()
         {
             PlayerPrefs.DeleteAll();
-            var server = new CloudHost(User) { LoginFlow = deviceCode ? "DeviceCode" : "Code" };
-            server.Identity.AutoApprove = true;
+            var server = new CloudHost(User);
             Run(async () => { await server.StartAsync(Tests.WindowInput.StreamTests.FreeUrl()); return 0; });
             var cloud = new LanraTixCloudService(ScriptableObject.CreateInstance<VersionSettings>(), m_servers, new SettingsService(), null);
             cloud.Initialize(null);
@@ -41,46 +36,12 @@ namespace Tests.SignIn
         }
 
         [Fact]
-        public void PasswordSignInReachesTheSignedInUser()
+        public void APasswordSignInOfAnotherUserIsRefused()
         {
             var (server, cloud, _) = Start();
             Assert.Equal(SignInResult.Success, Run(() => cloud.PasswordSignIn(User, "x")));
             Assert.Equal(User, cloud.Account.Current.Email);
             Assert.Equal(SignInResult.SignInFailed, Run(() => cloud.PasswordSignIn("eve@example.com", "x")));
-            Run(async () => { await server.StopAsync(); return 0; });
-        }
-
-        [Fact]
-        public void DeviceCodeSignInReachesTheSignedInUser()
-        {
-            var (server, cloud, _) = Start(deviceCode: true);
-            Assert.True(cloud.UseDeviceCodeFlow);
-            Assert.Equal(SignInResult.Success, Run(() => cloud.AuthorizationCodeLogin(null, false, default)));
-            Assert.Equal(User, cloud.Account.Current.Email);
-            Run(async () => { await server.StopAsync(); return 0; });
-        }
-
-        [Fact]
-        public void BrowserCodeFlowThroughTheWebViewReachesTheSignedInUser()
-        {
-            var (server, cloud, _) = Start();
-            var code = new TaskCompletionSource<string>();
-            var view = new StandaloneWebView();
-            view.UrlChanged += (_, e) => { if (e.Url.StartsWith("bzapp://")) code.TrySetResult(new Uri(e.Url).Query.Split("code=")[1].Split('&')[0]); };
-            Assert.Equal(SignInResult.Success, Run(() => cloud.AuthorizationCodeLogin(uri => { view.LoadUrl(uri.ToString()); return code.Task; }, false, default)));
-            Assert.Equal(User, cloud.Account.Current.Email);
-            Run(async () => { await server.StopAsync(); return 0; });
-        }
-
-        [Fact]
-        public void AnAddedServerIsPickedAndAnEmptyUrlRefused()
-        {
-            var (server, cloud, target) = Start();
-            m_servers.StoreServer(new UserDefinedServer { Alias = "test", Url = server.Url });
-            Assert.True(m_servers.GetUserServers(out var saved) && saved[0].Url == server.Url);
-            Assert.True(cloud.IsUserAddedServer(out var added) && added.Url == server.Url);
-            Assert.Equal(ConnectResult.InvalidServerUrl, Run(() => cloud.ConnectToLanraTix(new LanraTixServer { Url = "" })));
-            Assert.False(cloud.Connected);
             Run(async () => { await server.StopAsync(); return 0; });
         }
 
@@ -103,27 +64,6 @@ namespace Tests.SignIn
             Assert.Equal(SignInResult.InvalidPincodeLastTry, Run(() => signIn.RestoreSignInWithPincode(target, id, "000000")));
             Assert.Equal(SignInResult.InvalidPincodeReset, Run(() => signIn.RestoreSignInWithPincode(target, id, "000000")));
             Assert.Equal(SignInResult.UserNotFound, Run(() => signIn.RestoreSignInWithPincode(target, id, "123456")));
-            Run(async () => { await server.StopAsync(); return 0; });
-        }
-
-        // The licence endpoint refuses, so rights stay at the Explorer fallback; signing out keeps them there.
-        [Fact]
-        public void LicenceRefusedKeepsTheFallbackAndSignOut()
-        {
-            var (server, cloud, target) = Start();
-            var signIn = new SignInService(null, Fake<IPlayerService>(), cloud, null);
-            var settings = ScriptableObject.CreateInstance<LicenseSettings>();
-            typeof(LicenseSettings).GetField("LicenseConfigurations", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings,
-                new System.Collections.Generic.List<LicenseSettings.LicenseConfiguration> { new() { LicenseType = LicenseType.Explorer }, new() { LicenseType = LicenseType.Pro, CanCreatePresentations = true } });
-            var rights = new LicenseRightsService(signIn, settings, cloud, ApplicationType.PCVR);
-            Run(() => cloud.PasswordSignIn(User, "x"));
-            signIn.StoreSignInWithPincode("123456");
-            Run(async () => { await rights.SetLicenseConfiguration(); return 0; });
-            Assert.Equal(LicenseType.Explorer, rights.LicenseConfiguration.LicenseType);
-            Assert.False(rights.HasUserPresentationCreationRights());
-            signIn.SignOut();
-            Assert.False(signIn.IsSignedIn);
-            Assert.Equal(LicenseType.Explorer, rights.LicenseConfiguration.LicenseType);
             Run(async () => { await server.StopAsync(); return 0; });
         }
 

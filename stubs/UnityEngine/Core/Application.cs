@@ -67,6 +67,15 @@ namespace UnityEngine
         /// <summary>For the start program: tells the app that a deep link was opened.</summary>
         public static void OpenDeepLink(string url) { absoluteURL = url; deepLinkActivated?.Invoke(url); }
 
+        /// <summary>For the start program: the player window loses or regains focus; active scripts get OnApplicationFocus.</summary>
+        public static void SetFocus(bool focus)
+        {
+            isFocused = focus;
+            foreach (var go in GameObject.s_All.ToArray())
+                if (go.activeInHierarchy)
+                    foreach (var c in go.m_Components.ToArray()) if (c is MonoBehaviour && c.m_Awoken) Lifecycle.Call(c, "OnApplicationFocus", focus);
+        }
+
         public static void OpenURL(string url) => Debug.Log($"Application.OpenURL: {url}");
 
         public static void Quit() => Quit(0);

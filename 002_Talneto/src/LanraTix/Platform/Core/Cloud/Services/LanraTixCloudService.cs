@@ -44,8 +44,9 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Services
             m_versionSettings = versionSettings;
             m_genericPopupService = genericPopupService;
             // Prefixing with the app name keeps the recent sign-in list apart from that of other
-            // apps that share player prefs.
-            LastLoginsKey = ApplicationConstants.AppName + "BzLastLogins";
+            // apps that share player prefs. The product name is read from Application, since this service is
+            // made before AppManager copies it into ApplicationConstants.AppName.
+            LastLoginsKey = Application.productName + "BzLastLogins";
             Best.HTTP.Shared.HTTPManager.UserAgent = Application.productName + " " + settings.GetClientLabel() + "/" +
                                                      Application.version;
             m_client = new LanraTixClientService();

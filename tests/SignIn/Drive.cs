@@ -1,0 +1,95 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CloudServer;
+using Player;
+using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Unity.FirstTimeUser;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using Talneto.LanraTixPlatform.Systems.Login.Pincode;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Tests.SignIn
+{
+    // The app as the player starts it, against the cloud stand-in in process: frames pumped on this thread (server calls
+    // made off it, since RunFrame installs the engine's SynchronizationContext here), and the user's clicks.
+    internal sealed class Drive : IDisposable
+    {
+        public const string User = "ada@example.com", Pin = "123456";
+        public readonly CloudHost Cloud;
+        private readonly string m_data = Path.Combine(Path.GetTempPath(), "talneto-signin-" + Guid.NewGuid().ToString("N"));
+
+        public Drive(string loginFlow = "Code")
+        {
+            Cloud = new CloudHost(User) { LoginFlow = loginFlow };
+            Cloud.Identity.AutoApprove = true;
+            Run(() => Cloud.StartAsync(Tests.WindowInput.StreamTests.FreeUrl()));
+        }
+
+        public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
+
+        // Starts (or restarts) the app on the same data folder; a returning user's earlier run left the preferences' version
+        // and the terms and welcome panels seen.
+        public void Start(bool returning = true)
+        {
+            Startup.Start(Options.Parse(new[] { "--server", Cloud.Url, "--data", m_data }));
+            if (returning)
+            {
+                PlayerPrefs.SetInt("BzPreferences", 1);
+                PlayerPrefs.SetInt(FirstTimeUserService.TermsAccepted_PlayerPrefKey, 1);
+                PlayerPrefs.SetInt(FirstTimeUserService.WelcomeShown_PlayerPrefKey, 1);
+            }
+        }
+
+        public static void Until(Func<bool> done, double seconds = 8)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done())
+            {
+                if (clock.Elapsed.TotalSeconds > seconds) throw new TimeoutException();
+                EngineLoop.RunFrame();
+                Thread.Sleep(1);
+            }
+        }
+
+        public static bool Shown(string screen) => Object.FindObjectsOfType<ScreenLog>(true).FirstOrDefault(s => s.name == screen)?.gameObject.activeInHierarchy == true;
+        public static void Click(string button) => Object.FindObjectsOfType<Button>(true).First(b => b.name == button).onClick.Invoke();
+        public static T Find<T>() where T : Object => Object.FindObjectOfType<T>(true);
+        public static SceneContext SignInContext => Object.FindObjectsOfType<SceneContext>().FirstOrDefault(c => c.ContractNames.Contains("SignIn"));
+        public static T Resolve<T>() => SignInContext.Container.Resolve<T>();
+        public static bool InRoom => SceneManager.GetActiveScene().name == Startup.RoomScene;
+
+        public static void TypePin(string pin)
+        {
+            foreach (var digit in pin) Find<PincodeController>().AddNumberToPincode(digit.ToString());
+        }
+
+        // An earlier session at the welcome screen: signed in on the server and a PIN chosen; returns the account id.
+        public string SignedInBefore(string url = null)
+        {
+            Until(() => Shown("WelcomeScreen"));
+            var cloud = Resolve<ILanraTixCloudService>();
+            Run(async () =>
+            {
+                await cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = url ?? Cloud.Url });
+                await cloud.PasswordSignIn(User, "x");
+            });
+            Resolve<ISignInService>().StoreSignInWithPincode(Pin);
+            return cloud.Account.Current.Id;
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            Run(() => Cloud.StopAsync());
+        }
+    }
+}

@@ -1,0 +1,209 @@
+using System.Linq;
+using System.Threading;
+using Assets.Talneto.LanraTix.Platform.Unity.Services.Models;
+using Assets.Talneto.LanraTixHead.Systems.SignIn.Scripts;
+using Newtonsoft.Json;
+using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTixHead.Scripts.Support;
+using Talneto.LanraTixPlatform.Platform.Unity.SignIn;
+using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
+using Talneto.LanraTixPlatform.Systems.Login.Pincode;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.ProfilePanel;
+using Talneto.LanraTixPlatform.Systems.ServerSelection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Vuplex.WebView;
+using Xunit;
+using static Tests.SignIn.Drive;
+using Object = UnityEngine.Object;
+
+namespace Tests.SignIn
+{
+    // The sign-in jobs from the start, as the user goes through the screens of the sign-in scene.
+    public class SignInJobTests
+    {
+        static T Named<T>(string name) where T : Component => Object.FindObjectsOfType<T>(true).First(c => c.name == name);
+        static bool Active(string name) => Named<Transform>(name).gameObject.activeInHierarchy;
+
+        static void AtWelcome(Drive app)
+        {
+            app.Start();
+            Until(() => Shown("WelcomeScreen"));
+        }
+
+        [Fact]
+        public void ExploreWithoutAnAccountLoadsTheRoomAsDemoUser()
+        {
+            using var app = new Drive();
+            AtWelcome(app);
+            Click("Explore");
+            Until(() => InRoom);
+            Assert.True(Resolve<ISignInService>().IsDemoUser);
+            Assert.False(Resolve<ISignInService>().IsSignedIn);
+            Until(() => !Shown("StartMenu"));
+        }
+
+        [Fact]
+        public void AddAServerAndPickIt()
+        {
+            using var app = new Drive();
+            AtWelcome(app);
+            Click("Login");
+            Until(() => Shown("AvatarSelection"));
+            Click("AddServer");
+            Until(() => Shown("AddServer"));
+            Click("Confirm");
+            Until(() => Named<TMP_Text>("ConnectionText").text == nameof(ConnectResult.InvalidServerUrl));
+            Assert.False(Resolve<IUserDefinedLoginServerCollection>().GetUserServers(out _));
+            Named<TMP_InputField>("Alias").text = "Mine";
+            Named<TMP_InputField>("Url").text = app.Cloud.Url;
+            Click("Confirm");
+            Until(() => Shown("AvatarSelection") && !Shown("AddServer"));
+            Assert.Equal(app.Cloud.Url, Resolve<IUserDefinedLoginServerCollection>().GetServer("Mine").Url);
+            var dropdown = Find<ServerSelectionDropdown>().GetComponent<TMP_Dropdown>();
+            Until(() => dropdown.options.Any(o => o.text == "Mine"));
+            dropdown.value = dropdown.options.FindIndex(o => o.text == "Mine");
+            Assert.Equal(app.Cloud.Url, Find<ServerSelectionDropdown>().SelectedURL);
+            Assert.True(Find<ServerSelectionDropdown>().IsUserDefinedServer("Mine"));
+        }
+
+        [Fact]
+        public void SignInWithTheBrowserThenChooseAPin()
+        {
+            using var app = new Drive();
+            AtWelcome(app);
+            Click("Login");
+            Until(() => Shown("AvatarSelection"));
+            Click("AddAccount");
+            Until(() => Shown("Pincode"));
+            Assert.StartsWith("bzapp://", Find<CanvasWebViewPrefab>().WebView.Url);
+            var cloud = Resolve<ILanraTixCloudService>();
+            Assert.Equal(User, cloud.Account.Current.Email);
+            TypePin(Pin);
+            Until(() => InRoom);
+            Assert.True(Resolve<ISignInService>().IsSignedIn);
+            Assert.Equal(cloud.Account.Current.Id, Resolve<ISignInService>().GetDistinctDeviceSignInHistory(app.Cloud.Url).Single().AccountIdentifier);
+        }
+
+        [Fact]
+        public void SignInWithADeviceCode()
+        {
+            using var app = new Drive("DeviceCode");
+            AtWelcome(app);
+            Click("Login");
+            Until(() => Shown("AvatarSelection"));
+            Click("AddAccount");
+            Until(() => Shown("Pincode"));
+            Assert.Equal(User, Resolve<ILanraTixCloudService>().Account.Current.Email);
+            Until(() => Named<TMP_Text>("Code").text.Length > 0);
+        }
+
+        // A remembered account on a fresh start: its tile, a wrong PIN refused, then the right one.
+        [Fact]
+        public void QuickSignInWithARememberedAccountAndItsPin()
+        {
+            using var app = new Drive();
+            AtWelcome(app);
+            var id = app.SignedInBefore();
+            AtWelcome(app);
+            Click("Login");
+            Until(() => Object.FindObjectsOfType<AccountButton>().Any());
+            Object.FindObjectsOfType<AccountButton>().First().GetComponent<Button>().onClick.Invoke();
+            Until(() => Shown("Pincode"));
+            TypePin("000000");
+            Until(() => Named<TMP_Text>("Information").text == nameof(SignInResult.InvalidPincode));
+            Assert.False(Resolve<ISignInService>().IsSignedIn);
+            TypePin(Pin);
+            Until(() => InRoom);
+            Assert.Equal(id, Resolve<ILanraTixCloudService>().Account.Current.Id);
+        }
+
+        [Fact]
+        public void ResumeTheLastSession()
+        {
+            using var app = new Drive();
+            AtWelcome(app);
+            var id = app.SignedInBefore();
+            Resolve<IUserDefinedLoginServerCollection>().StoreServer(new UserDefinedServer { Alias = "Mine", Url = app.Cloud.Url });
+            PlayerPrefs.SetString("BzUserSession", JsonConvert.SerializeObject(new UserSessionDetails { Server = app.Cloud.Url, User = id, Project = "p1" }));
+            AtWelcome(app);
+            Until(() => Active("Resume"));
+            Click("Resume");
+            Until(() => Shown("Pincode"));
+            Assert.Equal("p1", Resolve<IStartUpService>().LastStartUpDetails.ProjectId);
+            TypePin(Pin);
+            Until(() => InRoom);
+            Assert.Equal(id, Resolve<ILanraTixCloudService>().Account.Current.Id);
+        }
+
+        // The user opens a bz:// link in the browser: the app loses focus, the link arrives, the app asks for the PIN.
+        [Fact]
+        public void ADeepLinkAsksThePinOfItsServersAccount()
+        {
+            using var app = new Drive();
+            AtWelcome(app);
+            app.SignedInBefore();
+            Resolve<IUserDefinedLoginServerCollection>().StoreServer(new UserDefinedServer { Alias = "Mine", Url = app.Cloud.Url });
+            var menu = Find<MenuStackControllerWithFade>();
+            var pinPage = Find<PincodeController>().GetComponent<RectTransform>();
+            Application.SetFocus(false);
+            Application.OpenDeepLink("bz://127.0.0.1/projects/p2");
+            for (var i = 0; i < 400 && !menu.IsPageActive(pinPage); i++) Thread.Sleep(20);
+            Application.SetFocus(true);
+            Until(() => Shown("Pincode"));
+            var details = Resolve<IStartUpService>().LastStartUpDetails;
+            Assert.True(details.IsDeeplink);
+            Assert.Equal("p2", details.ProjectId);
+            TypePin(Pin);
+            Until(() => InRoom);
+        }
+
+        // A short pause keeps the session (and it reconnects); a pause longer than the limit signs out to a fresh sign-in scene.
+        [Fact]
+        public void StaySignedInThenSignOutAfterALongPause()
+        {
+            using var app = new Drive();
+            AtWelcome(app);
+            app.SignedInBefore();
+            var signIn = Resolve<ISignInService>();
+            var context = SignInContext;
+            Application.SetFocus(false);
+            Application.SetFocus(true);
+            var reconnect = signIn.Reconnect(Resolve<ILanraTixCloudService>().ConnectedServer);
+            Until(() => reconnect.IsCompleted);
+            Assert.Equal(SignInResult.Success, reconnect.Result);
+            Assert.True(signIn.IsSignedIn);
+            Find<SignOutAfterApplicationPause>().SignOutAfterMinutes = 0;
+            Application.SetFocus(false);
+            Thread.Sleep(10);
+            Application.SetFocus(true);
+            Until(() => SignInContext != null && SignInContext != context && Shown("WelcomeScreen"));
+            Assert.False(signIn.IsSignedIn);
+        }
+
+        // The licence endpoint refuses: rights stay at the Explorer fallback; the profile shows the account, then signs out.
+        [Fact]
+        public void ViewTheProfileWithTheRefusedLicenceAndSignOut()
+        {
+            using var app = new Drive();
+            AtWelcome(app);
+            app.SignedInBefore();
+            var rights = Resolve<ILicenseRightsService>();
+            var context = SignInContext;
+            Find<ProfilePanel>().gameObject.SetActive(true);
+            Assert.Equal(User, Named<TMP_Text>("emailText").text);
+            for (var i = 0; i < 30; i++) EngineLoop.RunFrame();
+            Assert.Null(Resolve<ILanraTixCloudService>().Account.GetSavedLicense());
+            Assert.Equal(LicenseType.Explorer, rights.LicenseConfiguration.LicenseType);
+            Assert.False(rights.HasUserPresentationCreationRights());
+            Click("SignOut");
+            Until(() => SignInContext != context && Shown("WelcomeScreen"));
+            Assert.False(context.Container.Resolve<ISignInService>().IsSignedIn);
+            Assert.Equal(LicenseType.Explorer, rights.LicenseConfiguration.LicenseType);
+        }
+    }
+}
