@@ -27,10 +27,10 @@ namespace Tests.SignIn
         public readonly CloudHost Cloud;
         private readonly string m_data = Path.Combine(Path.GetTempPath(), "talneto-signin-" + Guid.NewGuid().ToString("N"));
 
-        public Drive(string loginFlow = "Code")
+        public Drive(string loginFlow = "Code", bool autoApprove = true)
         {
             Cloud = new CloudHost(User) { LoginFlow = loginFlow };
-            Cloud.Identity.AutoApprove = true;
+            Cloud.Identity.AutoApprove = autoApprove;
             Run(() => Cloud.StartAsync(Tests.WindowInput.StreamTests.FreeUrl()));
         }
 

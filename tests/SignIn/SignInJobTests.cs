@@ -102,6 +102,23 @@ namespace Tests.SignIn
             Until(() => Named<TMP_Text>("Code").text.Length > 0);
         }
 
+        // The user refuses the device sign-in on the cloud's page: the screen says so and no one is signed in.
+        [Fact]
+        public void ARefusedDeviceSignInIsShownAndSignsNoOneIn()
+        {
+            using var app = new Drive("DeviceCode", autoApprove: false);
+            AtWelcome(app);
+            Click("Login");
+            Until(() => Shown("AvatarSelection"));
+            Click("AddAccount");
+            var code = Named<TMP_Text>("Code");
+            Until(() => code.text.Contains(app.Cloud.Url));
+            Assert.True(app.Cloud.Identity.Approve(code.text.Split(' ').Last(), false));
+            Until(() => code.text == nameof(SignInResult.Cancelled));
+            Assert.False(Resolve<ISignInService>().IsSignedIn);
+            Assert.False(Shown("Pincode"));
+        }
+
         // A remembered account on a fresh start: its tile, a wrong PIN refused, then the right one.
         [Fact]
         public void QuickSignInWithARememberedAccountAndItsPin()
