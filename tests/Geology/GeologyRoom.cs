@@ -91,6 +91,14 @@ namespace Tests.Geology
             return task.GetAwaiter().GetResult();
         }
 
+        // Frames until the condition holds (commands run their handlers on the thread pool, then finish on the main thread).
+        public static bool Until(Func<bool> condition)
+        {
+            var end = DateTime.UtcNow.AddSeconds(5);
+            while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); Thread.Sleep(1); }
+            return condition();
+        }
+
         public static IRepositoryObject Folder(string name, params IRepositoryObject[] children) => RepositoryTree.Create(name, children, new JsonSerializer());
 
         public static IRepositoryObject Blob<T>(string name, T value)
