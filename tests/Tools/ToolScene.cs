@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using CloudServer;
+using Player;
+using Talneto.LanraTix.Geology.Core.Objects;
+using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
+using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
+using Talneto.LanraTix.Platform.Core.Objects;
+using Talneto.LanraTix.Platform.Unity.Controllers;
+using Talneto.LanraTix.Platform.Unity.Project;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using Zenject;
+
+namespace Tests.Tools
+{
+    // The app started to its sign-in scene against the cloud stand-in, then the room scene loaded on top, as the app
+    // loads it when a project opens; the tools are resolved from the room's container.
+    public sealed class ToolScene : IDisposable
+    {
+        readonly CloudHost m_cloud = new CloudHost("demo@example.com");
+        public DiContainer Container;
+
+        static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
+
+        public ToolScene()
+        {
+            var url = Tests.WindowInput.StreamTests.FreeUrl();
+            Run(() => m_cloud.StartAsync(url));
+            Startup.Start(Options.Parse(new[] { "--server", url, "--data", Path.Combine(Path.GetTempPath(), "talneto-tools-" + Guid.NewGuid().ToString("N")) }));
+            EngineLoop.RunFrame();
+            SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
+            EngineLoop.RunFrame();
+            Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().Last().Container;
+        }
+
+        public T Resolve<T>() => Container.Resolve<T>();
+
+        // A scene object as the scene holds it: its components added and wired by `build`, then injected and woken.
+        public GameObject Make(string name, Action<GameObject> build)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            build(go);
+            Container.InjectGameObject(go);
+            go.SetActive(true);
+            return go;
+        }
+
+        // A hand-menu toggle button of type T, with its button helper and hand-menu button as the menu's prefab holds them.
+        public Button HandMenuToggle<T>() where T : ShowOnProjectModelButton => Make(typeof(T).Name, go =>
+        {
+            go.AddComponent<Button>();
+            var button = go.AddComponent<T>();
+            global::Player.Scenes.Set(button, "m_toggleButtonHelper", go.AddComponent<ToggleButtonHelper>());
+            global::Player.Scenes.Set(button, "m_mainMenuButton", go.AddComponent<HandMenuButton>());
+        }).GetComponent<Button>();
+
+        // The project's collection of items, placed under the project service as a loaded project has it; kept inactive, as its
+        // own spawn flow (opening a project in a room) is not part of the tools' jobs.
+        public ProjectCollection Collection(Vector3 scale)
+        {
+            var go = new GameObject("ProjectCollection");
+            go.SetActive(false);
+            var collection = Container.InstantiateComponent<ProjectCollection>(go);
+            collection.transform.localScale = scale;
+            Resolve<IProjectService>().ProjectCollection = collection;
+            return collection;
+        }
+
+        // A geo-target item with its view model and GameObject, made as the project's factories make them.
+        public GameObject Target(string id, Transform parent)
+        {
+            var viewModel = (GeoTargetViewModel)Resolve<IItemViewModelFactoryService>().Create(new GeoTarget(new ItemId(id)) { Name = id, Shape = new GeoTargetPoint() });
+            var go = new GameObject(id);
+            go.transform.SetParent(parent, false);
+            Container.InstantiateComponent<GeoTargetViewModelConnection>(go).ViewModel = viewModel;
+            return go;
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            Run(() => m_cloud.StopAsync());
+        }
+    }
+}
