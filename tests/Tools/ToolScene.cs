@@ -62,15 +62,15 @@ namespace Tests.Tools
             global::Player.Scenes.Set(button, "m_mainMenuButton", go.AddComponent<HandMenuButton>());
         }).GetComponent<Button>();
 
-        // The project's collection of items, placed under the project service as a loaded project has it; kept inactive, as its
-        // own spawn flow (opening a project in a room) is not part of the tools' jobs.
+        // The project's collection of items in an offline room, placed under the project service as a loaded project has it.
         public ProjectCollection Collection(Vector3 scale)
         {
-            var go = new GameObject("ProjectCollection");
-            go.SetActive(false);
-            var collection = Container.InstantiateComponent<ProjectCollection>(go);
+            var projects = Resolve<IProjectService>();
+            var joined = projects.JoinOrCreateRoomAsync(false, "");
+            for (var i = 0; i < 100 && !joined.IsCompleted; i++) EngineLoop.RunFrame();
+            var collection = Container.InstantiateComponent<ProjectCollection>(new GameObject("ProjectCollection"));
             collection.transform.localScale = scale;
-            Resolve<IProjectService>().ProjectCollection = collection;
+            projects.ProjectCollection = collection;
             return collection;
         }
 
