@@ -1,5 +1,8 @@
 using System.Linq;
+using Talneto.LanraTix.Geology.Core.Objects;
+using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.HEAD.Systems.ControllerInput;
+using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.PropertyTemplates;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
@@ -36,12 +39,7 @@ namespace Tests.Tools
         {
             using var scene = new ToolScene();
             var collection = scene.Collection(Vector3.one);
-            var target = scene.Target("T1", collection.transform);
-            var hover = target.AddComponent<ProbeHoverTarget>();
-            hover.TitleGetter = TitleGetter.TextField;
-            Set(hover, "TextField", target.AddComponent<TextMeshProUGUI>());
-            hover.GetComponent<TextMeshProUGUI>().text = "Target T1";
-            target.AddComponent<ProbeCoordinateProvider>();
+            var target = scene.Item<HorizonViewModelConnection>(new Horizon(new ItemId("H1")) { Name = "Top Reservoir" }, collection.transform).gameObject;
             TooltipWithInfoFields tooltip = null;
             var probe = scene.Make("Probe", go =>
             {
@@ -62,7 +60,7 @@ namespace Tests.Tools
             var offset = scene.Resolve<IScalingService>().GetWorldOffset();
             var texts = probe.GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToList();
             Assert.True(tooltip.IsShowing);
-            Assert.Equal("Target T1", tooltip.Text);
+            Assert.Equal("Top Reservoir", tooltip.Text);
             Assert.Contains(units.ToDisplayString(domain.x + offset.x, JewelPropertyTemplate.Distance.Name), texts);
             Assert.Contains(units.ToDisplayString(domain.z + offset.z, JewelPropertyTemplate.Distance.Name), texts);
 

@@ -9,6 +9,8 @@ using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Controllers;
+using Talneto.LanraTix.Platform.Unity.Factories;
+using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
@@ -75,13 +77,18 @@ namespace Tests.Tools
         }
 
         // A geo-target item with its view model and GameObject, made as the project's factories make them.
-        public GameObject Target(string id, Transform parent)
+        public GameObject Target(string id, Transform parent) => Item<GeoTargetViewModelConnection>(new GeoTarget(new ItemId(id)) { Name = id, Shape = new GeoTargetPoint() }, parent).gameObject;
+
+        // An item's view model (from the view-model factory) on a new GameObject with its connection and selectable.
+        public TConnection Item<TConnection>(IItem item, Transform parent) where TConnection : Component, IViewModelConnection
         {
-            var viewModel = (GeoTargetViewModel)Resolve<IItemViewModelFactoryService>().Create(new GeoTarget(new ItemId(id)) { Name = id, Shape = new GeoTargetPoint() });
-            var go = new GameObject(id);
+            var viewModel = Resolve<IItemViewModelFactoryService>().Create(item);
+            var go = new GameObject(item.Name);
             go.transform.SetParent(parent, false);
-            Container.InstantiateComponent<GeoTargetViewModelConnection>(go).ViewModel = viewModel;
-            return go;
+            var connection = Container.InstantiateComponent<TConnection>(go);
+            connection.GetType().GetProperty("ViewModel").SetValue(connection, viewModel);
+            Resolve<IGameObjectFactoryService>().AddSelectable(go, viewModel);
+            return connection;
         }
 
         public void Dispose()
