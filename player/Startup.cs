@@ -34,8 +34,6 @@ namespace Player
             var buildConfig = ScriptableObject.CreateInstance<BuildConfig>();
             buildConfig.LanraTixServersToForce = servers;
             Resources.Register("BuildConfig", buildConfig);
-            // The avatar generator prefab the configuration instantiates; its art is missing, so it stays blank.
-            Resources.Register(@"Prefabs\AvatarGenerator", new GameObject("AvatarGenerator"));
             var layouts = new GameObject("LanraTixLayoutConfiguration");
             layouts.AddComponent<LanraTixLayoutConfiguration>().ConfigurationOptions = new List<GameObject>();
             Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
