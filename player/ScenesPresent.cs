@@ -54,7 +54,9 @@ namespace Player
 
             var console = Child(canvas, "ConsoleCanvas");
             var toUi = Child(console, "Console").AddComponent<ConsoleToUI>();
-            Set(toUi, "filtersDropdown", Child(toUi.gameObject, "Filters").AddComponent<TMP_Dropdown>());
+            var filters = Child(toUi.gameObject, "Filters").AddComponent<TMP_Dropdown>();
+            filters.MultiSelect = true;
+            Set(toUi, "filtersDropdown", filters);
             Set(toUi, "text", Child(toUi.gameObject, "Text").AddComponent<TextMeshProUGUI>());
             var open = Child(canvas, "OpenConsole").AddComponent<OpenConsoleButton>();
             Set(open, "m_button", open.gameObject.AddComponent<Button>());

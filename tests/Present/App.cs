@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Core.Objects;
 using System.Threading.Tasks;
 using CloudServer;
 using Player;
@@ -38,6 +41,20 @@ namespace Tests.Present
         }
 
         public T Get<T>() => Container.Resolve<T>();
+
+        // A cloud project made on the server, then opened as the project loading does once its room is joined: selected,
+        // made the cloud's active project, and marked loaded (which runs the project load handlers).
+        public ProjectModel OpenProject(string name)
+        {
+            var cloud = Get<ILanraTixCloudService>();
+            var made = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
+            Run(() => cloud.Projects.LoadAsync());
+            var projects = Get<IProjectService>();
+            projects.SelectedProject = cloud.Projects.Projects.First(p => p.Id == made.Id);
+            cloud.SetActiveProject(new Project(new ItemId(made.Id)) { Name = name });
+            projects.Loaded = true;
+            return projects.SelectedProject;
+        }
 
         public void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
 

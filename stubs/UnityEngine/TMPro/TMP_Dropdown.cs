@@ -35,12 +35,14 @@ namespace TMPro
         public List<OptionData> options { get => m_Options; set { m_Options = value ?? new List<OptionData>(); RefreshShownValue(); } }
         public bool IsExpanded { get; private set; }
 
+        // A multi-select dropdown's value is the bit mask of its chosen options.
+        public bool MultiSelect { get; set; }
         public int value { get => m_Value; set => Set(value); }
         public void SetValueWithoutNotify(int input) => Set(input, false);
 
         private void Set(int input, bool sendCallback = true)
         {
-            var v = options.Count == 0 ? 0 : Mathf.Clamp(input, 0, options.Count - 1);
+            var v = MultiSelect ? input : options.Count == 0 ? 0 : Mathf.Clamp(input, 0, options.Count - 1);
             if (m_Value == v) return;
             m_Value = v;
             RefreshShownValue();

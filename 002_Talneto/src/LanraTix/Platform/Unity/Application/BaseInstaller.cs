@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Talneto.LanraTix.Platform.Unity.DefectsReporter;
 using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools;
 using Assets.Talneto.LanraTixPlatform.Geology.Unity.Services;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.Services;
@@ -132,6 +133,8 @@ namespace Talneto.LanraTix.Platform.Unity.Application
             Container.BindInterfacesAndSelfTo<UnitSystemService>().AsSingle().NonLazy();
 
             Container.BindInterfacesAndSelfTo<DebugLogService>().AsSingle().NonLazy();
+
+            Container.BindInterfacesAndSelfTo<DefectReporterMetaDataService>().AsSingle().NonLazy();
 
             Container.BindInterfacesAndSelfTo<HoloWindowService>().AsSingle().NonLazy();
 
