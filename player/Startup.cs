@@ -40,9 +40,9 @@ namespace Player
             layouts.AddComponent<LanraTixLayoutConfiguration>().ConfigurationOptions = new List<GameObject>();
             Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
 
-            Scenes.Register(servers);
+            Scenes.Register(servers, options.Front);
             if (options.Front == "ar") { Scenes.StartAR(servers); return; }
-            SceneManager.LoadScene(SignInScene);
+            SceneManager.LoadScene(0);
         }
     }
 }

@@ -96,6 +96,7 @@ namespace UnityEngine
             s_FixedAccumulator = 0;
             Application.s_QuitRequested = false;
             SceneManagement.SceneManager.ResetScenes();
+            InputSystem.InputAction.s_Bound.Clear();
         }
 
         private static void Phase(string message)

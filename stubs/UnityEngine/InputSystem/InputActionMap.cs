@@ -14,9 +14,9 @@ namespace UnityEngine.InputSystem
         public IReadOnlyList<InputAction> actions => m_Actions;
         public bool enabled { get; private set; }
 
-        public InputAction AddAction(string name, InputActionType type = default)
+        public InputAction AddAction(string name, InputActionType type = default, string binding = null)
         {
-            var a = new InputAction(name, type) { actionMap = this };
+            var a = new InputAction(name, type, binding) { actionMap = this };
             m_Actions.Add(a);
             if (enabled) a.Enable();
             return a;

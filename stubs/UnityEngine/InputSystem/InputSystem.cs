@@ -64,13 +64,14 @@ namespace UnityEngine.InputSystem
                 (InputDevice device, object state, char? text) e;
                 lock (s_Lock)
                 {
-                    if (s_Events.Count == 0) return;
+                    if (s_Events.Count == 0) break;
                     e = s_Events.Dequeue();
                 }
                 if (!e.device.added) continue;
                 if (e.text.HasValue) (e.device as Keyboard)?.ApplyText(e.text.Value);
                 else e.device.ApplyState(e.state);
             }
+            InputAction.UpdateBound();
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.XR.Interaction.Toolkit.XRRayInteractor (XR Interaction Toolkit): a ray from the
-// interactor's origin; with no physics scene and no UI raycaster it reports no hits.
+// interactor's origin, cast against the scene's colliders; with no UI raycaster it reports no UI hits.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -21,7 +21,7 @@ namespace UnityEngine.XR.Interaction.Toolkit
             direction = rayOriginTransform.forward;
         }
 
-        public bool TryGetCurrent3DRaycastHit(out RaycastHit raycastHit) { raycastHit = default; return false; }
+        public bool TryGetCurrent3DRaycastHit(out RaycastHit raycastHit) => Physics.Raycast(rayOriginTransform.position, rayOriginTransform.forward, out raycastHit, maxRaycastDistance, raycastMask);
         public bool TryGetCurrentUIRaycastResult(out RaycastResult raycastResult) { raycastResult = default; return false; }
 
         public bool IsOverUIGameObject() => false;
