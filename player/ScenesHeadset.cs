@@ -58,6 +58,7 @@ namespace Player
 
             if (UnityEngine.Object.FindObjectOfType<GenericNetworkManager>() == null) new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
             var rig = new GameObject("XR Origin");
+            rig.AddComponent<OVRManager>();
             var cameraGo = Child(rig, "Main Camera");
             cameraGo.tag = "MainCamera";
             cameraGo.AddComponent<Camera>();
@@ -103,6 +104,11 @@ namespace Player
             var iglooMenus = igloo.AddComponent<IglooMenuManager>();
             Set(iglooMenus, "m_projectRoomScene", Startup.RoomScene);
             Set(iglooMenus, "m_menusToActivate", new[] { Child(igloo, "IglooMenus") });
+            var stereo = Child(igloo, "StereoMode").AddComponent<StereoModeToggle>();
+            Set(stereo, "m_toggleButtonHelper", stereo.gameObject.AddComponent<ToggleButtonHelper>());
+            var eyeDistance = Child(igloo, "EyeDistance").AddComponent<EyeDistanceSlider>();
+            Set(eyeDistance, "m_slider", eyeDistance.gameObject.AddComponent<Slider>());
+            Set(stereo, "EyeSlider", eyeDistance.gameObject);
 
             // Black fade, worlds and their menu panel with the environment dropdown.
             var fader = Child(cameraGo, "BlackFade").AddComponent<BlackFader>();
@@ -229,6 +235,7 @@ namespace Player
             Set(menuController, "m_canvasGroup", stack.AddComponent<CanvasGroup>());
             Set(menuController, "m_menuContainer", stack.GetComponent<RectTransform>());
             Set(menuController, "m_backButton", Child(stack, "Back").AddComponent<Button>());
+            Set(menuController, "m_menuIconGroups", new List<MenuIconGroup>());
             RectTransform Page(string name) { var page = Panel(stack, name).GetComponent<RectTransform>(); return page; }
             var start = Page("ColocationStartPage");
             var found = Page("ColocationSessionFoundPage");

@@ -2,15 +2,30 @@ using System;
 using System.IO;
 using System.Linq;
 using Player;
+using Talneto.LanraTix.HEAD.WorldTransition;
+using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.LowLevel;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Igloo;
+using Talneto.LanraTix.Platform.Unity.Compass;
+using Talneto.LanraTix.Platform.Unity.Compass.Services;
+using Talneto.LanraTix.Platform.Unity.Settings;
+using Talneto.LanraTixHead.ControllerInput;
+using Talneto.LanraTixHead.Systems.UIAura;
+using Talneto.LanraTixHead.Systems.UIAura.Scripts.Services;
+using Talneto.LanraTixHead.Systems.XR.Scripts;
+using Talneto.LanraTixPlatform.PC;
+using Talneto.LanraTixPlatform.Systems.Colocation;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.Teleportation;
 using Xunit;
 using Zenject;
 
@@ -50,8 +65,32 @@ namespace Tests.Headset
             projects.CreateProject();
             Frames(2);
         }
-        internal static GameObject Find(string name) => UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.name == name).gameObject;
-        internal static void Click(string name) => Find(name).GetComponentInChildren<Button>(true).onClick.Invoke();
+        // An object by name, or "parent/child".
+        internal static GameObject Find(string path)
+        {
+            var names = path.Split('/');
+            var t = UnityEngine.Object.FindObjectsOfType<Transform>(true).First(x => x.name == names[0]);
+            return (names.Length > 1 ? t.Find(names[1]) : t).gameObject;
+        }
+
+        internal static void Click(string path) => Find(path).GetComponentInChildren<Button>(true).onClick.Invoke();
+
+        internal static void Keys(params Key[] keys)
+        {
+            var state = new KeyboardState();
+            foreach (var key in keys) state.Set(key, true);
+            InputSystem.QueueStateEvent(InputSystem.devices.OfType<Keyboard>().First(d => d.GetType() == typeof(Keyboard)), state);
+            EngineLoop.RunFrame();
+        }
+
+        // The room scene loaded beside the sign-in scene and made active, as entering a room does.
+        internal static void EnterRoom()
+        {
+            SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
+            Frames(2);
+            SceneManager.SetActiveScene(SceneManager.GetSceneByName(Startup.RoomScene));
+            Frames(2);
+        }
 
         internal static void Mouse(Vector2 position, int buttons = 0)
         {
@@ -81,6 +120,177 @@ namespace Tests.Headset
                 Click("ScreenProjectExplorerButton");
                 Until(() => !Find("ProjectExplorerPanel").activeSelf);
                 Assert.Equal(MenuPanelState.Closed, panels.GetPanelState(MenuPanelType.ProjectExplorer));
+            }
+            finally { EngineLoop.Reset(); }
+        }
+    
+        [Fact]
+        public void TheEnvironmentDropdownFadesToAnotherWorldATeleportMovesTheRigAndTheGridButtonTogglesTheGrid()
+        {
+            try
+            {
+                Start();
+                OpenModel();
+                Resolve<IProjectService>().Loaded = true;
+                var worlds = Resolve<IWorldTransitionService>();
+                Click("ProjectExplorerButton");
+                var dropdown = Find("EnvironmentDropdown").GetComponent<TMP_Dropdown>();
+                Assert.Equal(new[] { "Geo House", "Open Space" }, dropdown.options.Select(o => o.text));
+
+                dropdown.value = 1;
+                Until(() => worlds.CurrentWorld.WorldName == "World2" && !worlds.IsTransitioning);
+                Assert.True(Find("World2").activeSelf && !Find("World1").activeSelf && !Find("Black").activeSelf);
+                Assert.Equal("World2", Resolve<IDisplayService>().RoomName);
+
+                worlds.UserTeleportInCurrentWorld(new Vector3(3, 0, 4), new Vector3(3, 0, 10));
+                Until(() => Find("XR Origin").transform.position == new Vector3(3, 0, 4) && !worlds.IsTransitioning);
+                Assert.Equal("World2", worlds.CurrentWorld.WorldName);
+
+                Assert.True(worlds.IsGridActive);
+                Click("GridButton");
+                Assert.False(worlds.IsGridActive);
+                Assert.False(Find("GridButton").GetComponentInChildren<ToggleButtonHelper>().IsToggledOn);
+                Assert.Equal(0, PlayerPrefs.GetInt("GridEnabled"));
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void ThePassthroughButtonClearsTheCameraBackgroundAndHidesTheWorld()
+        {
+            try
+            {
+                Start();
+                var worlds = Resolve<IWorldTransitionService>();
+                Click("PassthroughButton");
+                Assert.True(worlds.IsInPassthroughMode);
+                Assert.Equal(CameraClearFlags.SolidColor, Camera.main.clearFlags);
+                Assert.True(UnityEngine.Object.FindObjectOfType<OVRPassthroughLayer>(true).enabled);
+                Assert.False(Find("World1").activeSelf);
+
+                Click("PassthroughButton");
+                Assert.Equal(CameraClearFlags.Skybox, Camera.main.clearFlags);
+                Assert.False(UnityEngine.Object.FindObjectOfType<OVRPassthroughLayer>(true).enabled);
+                Assert.True(Find("World1").activeSelf);
+                Assert.Equal(0, PlayerPrefs.GetInt("PassthroughEnabled"));
+            }
+            finally { EngineLoop.Reset(); }
+        }
+    
+        [Fact]
+        public void TheColocationToggleForcesPassthroughBlocksTeleportAndTheHostPageEndsOnTheFailedPageWithoutAHeadset()
+        {
+            try
+            {
+                Start();
+                var colocation = Resolve<IColocationService>();
+                var teleport = Resolve<ITeleportationService>();
+                Click("ColocationSetting/Toggle");
+                Assert.True(colocation.IsColocationActive);
+                Assert.False(teleport.CanTeleport);
+                Assert.Equal(CameraClearFlags.SolidColor, Camera.main.clearFlags);
+                Assert.False(Find("World1").activeSelf);
+                Assert.True(Find("ColocationSetting/Join").activeSelf);
+                Until(() => Find("ColocationStartPage").activeSelf);
+
+                Click("ColocationStartPage/SkipAndHost");
+                Until(() => Find("ColocationSessionFailedPage").activeSelf);
+                Assert.Equal(Guid.Empty, colocation.ColocationSessionID);
+
+                Click("ColocationSetting/Toggle");
+                Assert.False(colocation.IsColocationActive);
+                Assert.True(teleport.CanTeleport);
+                Assert.True(Find("World1").activeSelf);
+                Until(() => !Find("Stack").activeSelf);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void TheCompassPointsAtTheProjectAndAtAddedPointsOfInterestUntilTheirTargetIsGone()
+        {
+            try
+            {
+                Start();
+                OpenModel();
+                var target = new GameObject("Well");
+                target.transform.position = new Vector3(3, 0, 4);
+                Resolve<ICompassService>().AddPoI(new PointOfInterest("well", target.transform, "Well A", Color.red));
+                Frames(2);
+                var pointers = Find("UICompass").GetComponentsInChildren<PointOfInterestPointer>();
+                Assert.Equal(new[] { "Demo", "Well A" }, pointers.Select(p => p.GetComponentsInChildren<TMP_Text>()[0].text));
+                Assert.Equal("(5.0 m)", pointers[1].GetComponentsInChildren<TMP_Text>()[1].text);
+                Until(() => pointers[1].GetComponent<CanvasGroup>().alpha == 0.5f);
+
+                UnityEngine.Object.Destroy(target);
+                Until(() => pointers[1] == null);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void EnteringTheRoomPlacesTheSharedSpaceAndRaisesTheUIAuraToIt()
+        {
+            try
+            {
+                Start();
+                Resolve<PlacementSettings>().placementConfiguration.Space3DPosition_Oculus = new Vector3(0, 1.2f, 1.5f);
+                EnterRoom();
+                Assert.Equal(new Vector3(0, 1.2f, 1.5f), Find("Space3D").transform.position);
+                Assert.Equal(1.2f, Resolve<IUIAuraService>().Offset);
+                Assert.True(Find("HandControl").activeSelf && Find("HandPanel").activeSelf);
+                Assert.False(Find("RepositionRoom").activeSelf);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void TheDesktopStartsWithoutXRAltHFindsNoHeadsetAndTheRoomEnablesTheMousePlayer()
+        {
+            try
+            {
+                Start();
+                var xr = Resolve<IPCXRService>();
+                Assert.Equal(XRMode.Disabled, xr.ActiveXRMode);
+                Assert.True(Find("headRay").activeSelf);
+                Assert.False(Find("leftController").activeSelf || Find("leftHand").activeSelf || Find("Brareno").activeSelf);
+
+                // Alt+H starts XR: no OpenXR loader starts here, so the mode stays desktop while the controllers show.
+                Keys(Key.LeftAlt, Key.H);
+                Frames(1);
+                Assert.Equal(XRMode.Disabled, xr.ActiveXRMode);
+                Assert.True(Find("leftController").activeSelf && !Find("headRay").activeSelf);
+
+                Assert.True(UnityEngine.Object.FindObjectOfType<PCStartManager>().IsInLoginScreen);
+                Assert.False(Find("OpenXRPlayer").GetComponent<OpenXRPlayer>().enabled);
+                EnterRoom();
+                Assert.False(UnityEngine.Object.FindObjectOfType<PCStartManager>().IsInLoginScreen);
+                Assert.True(Find("OpenXRPlayer").GetComponent<OpenXRPlayer>().enabled);
+                Assert.False(Find("ControllerPlayer").GetComponent<OpenXRPCControllerPlayer>().enabled);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void TheIglooPlayerStaysFrozenUntilTheRoomLoadsAndStereoFollowsTheSettings()
+        {
+            try
+            {
+                Start();
+                var player = UnityEngine.Object.FindObjectOfType<PlayerManager>();
+                var cameras = UnityEngine.Object.FindObjectOfType<IglooCameraManager>();
+                Assert.True(player.PlayerFrozen && player.crosshair.IsHidden);
+                Assert.False(Find("StereoMode").activeSelf || Find("EyeDistance").activeSelf);
+
+                var settings = Resolve<IDeviceSettingsService>().Settings;
+                settings.EyeDistance.Value = 0.07f;
+                settings.StereoMode.Value = true;
+                Assert.True(cameras.Stereo);
+                Assert.Equal(0.07f, cameras.IPD);
+
+                EnterRoom();
+                Assert.False(player.PlayerFrozen || player.crosshair.IsHidden);
+                Assert.True(Find("IglooMenus").activeSelf);
             }
             finally { EngineLoop.Reset(); }
         }
