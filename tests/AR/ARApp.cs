@@ -21,6 +21,7 @@ namespace Tests.AR
         {
             Cloud.Identity.AutoApprove = true;
             Run(() => Cloud.StartAsync(Url));
+            Application.logMessageReceived += (m, st, t) => { if (t != LogType.Log) Console.WriteLine($"{t}: {m}"); };
             Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-ar-" + Guid.NewGuid().ToString("N")), "--front", "ar" }));
             if (!firstRun)
             {

@@ -1,9 +1,11 @@
 using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
+using Talneto.LanraTix.Apps.GeologyApp.AR.UI;
 using Talneto.LanraTix.HEAD.Systems.FirstTimeUser;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.MRTK.UIControl.SignIn;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using Talneto.LanraTix.Platform.Unity.Settings;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -15,7 +17,7 @@ namespace Tests.AR
     public class MenuFlowTests
     {
         [Fact]
-        public void IntroThenTermsWelcomeAndBrowserSignInReachTheProjectTypeChoice()
+        public void IntroTermsWelcomeBrowserSignInThenProfileSignsOut()
         {
             using var app = new ARApp(firstRun: true);
             Until(() => SceneManager.GetSceneByName(Scenes.ARStartup).isLoaded && Screen("TermsOfService").activeSelf, "terms shown after the intro");
@@ -34,6 +36,20 @@ namespace Tests.AR
             Find<WebViewSignInAR>().TryStartLogin(new LanraTixServer { Name = "Local", Url = app.Url });
             Until(() => signedIn, "signed in through the web view");
             Assert.Equal(User, ServiceContainer.Instance.GetService<ILanraTixCloudService>().Account.Current.Email);
+
+            var shown = navigation.SetNavigationState(MenuNavigationStateEnum.ProjectTypeSelection);
+            Until(() => shown.IsCompleted && Screen("ProjectTypeSelection").activeSelf, "the project type choice");
+
+            // The profile: the account's own sign-out button; the licence is refused by the cloud, so the details stay unfilled.
+            navigation.OnClickShowProfile();
+            var profile = Find<UIProfilePanel>();
+            Until(() => profile.gameObject.activeSelf, "the profile is shown");
+            EngineLoop.RunFrame();
+            Assert.Equal(ServiceContainer.Instance.GetService<IDisplayStringSettings>().DisplayNames.SignOut, profile.BtnSignOut.GetActive().GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            profile.BtnSignOut.GetActive().onClick.Invoke();
+            Until(() => Screen("SignIn").activeSelf, "signed out back to sign-in");
+            Until(() => !profile.gameObject.activeSelf, "profile closed");
+            Assert.Null(ServiceContainer.Instance.GetService<ILanraTixCloudService>().Account.Current);
         }
     }
 }
