@@ -88,13 +88,17 @@ namespace Player
             Set(baseInstaller, "m_images", configurations.AddComponent<LanraTixImagesConfiguration>());
             Set(baseInstaller, "m_networkLobbyCallbacks", lobby);
             Set(baseInstaller, "m_sceneReferences", references.GetComponent<SceneReferences>());
+            // The AR lists: cloud projects under Projects; local and cloud demos under Demos.
+            var projectLists = Asset<ProjectListSettings>();
+            Set(projectLists, "cloudProjectLocation", ProjectListCategory.Projects);
             baseInstaller.Scriptables = Scriptables(Asset<ColorSettings>(), Asset<DebugSettings>(), Asset<DefaultDeviceSettings>(),
                 Asset<UIAuraSettings>(), Asset<DefaultVisibilitySettings>(), Asset<GenericPopupBuilder>(), Asset<MicrophoneSettings>(),
                 Asset<PhotonNetworkSettings>(), Asset<PointerGraphicTemplate>(), Asset<VersionSettings>(), Asset<OutlineSettings>(),
                 Asset<LoginSettings>(), Asset<AssetReferencesScriptable>(), Asset<ShaderConfig>(), Asset<AnimationSettings>(),
                 Asset<RuntimeVariableSettings>(), Asset<SoundSettings>(), Asset<LanraTixInputSettings>(), Asset<CameraRenderSettings>(), Asset<DisplayStringSettings>(), Asset<AvatarSettings>(),
-                Asset<GeologyPrefabsConfiguration>(), Asset<LicenseSettings>(), Asset<SaveAndCloseSettings>(), Asset<ProjectListSettings>(),
+                Asset<GeologyPrefabsConfiguration>(), Asset<LicenseSettings>(), Asset<SaveAndCloseSettings>(), projectLists,
                 Asset<PlacementSettings>(), Asset<MiscellaneousStringSettings>(), Asset<PlatformSpecificRuntimeVariableSettings>(), Asset<DeepLinkSettings>());
+            GeologyParts(baseInstaller);
             baseInstaller.appConfigEditor = baseInstaller.appConfigDev = baseInstaller.appConfigProd = config;
             var geologyInstaller = contextGo.AddComponent<GeologyInstaller>();
             Set(geologyInstaller, "geologyLoadConfiguration", configurations.AddComponent<GeologyLoadConfiguration>());
@@ -144,6 +148,9 @@ namespace Player
             Layouts<UIProjectTypeSelection>(Screen(MenuNavigationStateEnum.ProjectTypeSelection));
             var list = Layouts<UIProjectListView>(Screen(MenuNavigationStateEnum.ProjectList));
             list.ListItemPrefab = ListItem(list.gameObject);
+            // The list content sits three levels below its layout container (container, scroll view, viewport).
+            var viewport = Child(Child(Child(list.gameObject, "Layout"), "Scroll"), "Viewport");
+            list.ListContentParent.GetActive().SetParent(viewport.transform, false);
             list.noProjectsMessage = Child(list.gameObject, "NoProjects");
             list.noProjectsMessage.AddComponent<CanvasGroup>();
             list.noInternetMessage = Child(list.gameObject, "NoInternet");
@@ -171,11 +178,12 @@ namespace Player
             canvas.AddComponent<ARUIMenuController>().ProfilePanel = profile;
         }
 
-        // The list's item prefab: an inactive template holding the element with its texts and open button.
+        // The list's item prefab, kept under an inactive holder as assets are: the element with its texts and open button.
         private static GameObject ListItem(GameObject parent)
         {
-            var item = Child(parent, "ProjectListItem");
-            item.SetActive(false);
+            var holder = Child(parent, "Prefabs");
+            holder.SetActive(false);
+            var item = Child(holder, "ProjectListItem");
             item.AddComponent<CanvasGroup>();
             var element = item.AddComponent<UIProjectListElement>();
             element.txtProjectTitle = Child(item, "Title").AddComponent<TMPro.TextMeshProUGUI>();

@@ -6,6 +6,12 @@ using System.Threading.Tasks;
 using CloudServer;
 using Player;
 using UnityEngine;
+using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
+using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Core.Services;
+using Talneto.LanraTix.Platform.MRTK.UIControl.SignIn;
+using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Xunit;
 
 namespace Tests.AR
@@ -25,6 +31,7 @@ namespace Tests.AR
             Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-ar-" + Guid.NewGuid().ToString("N")), "--front", "ar" }));
             if (!firstRun)
             {
+                PlayerPrefs.SetInt("BzPreferences", 1);
                 PlayerPrefs.SetInt("TermsAccepted", 1);
                 PlayerPrefs.SetInt("WelcomeShown", 1);
             }
@@ -32,7 +39,7 @@ namespace Tests.AR
 
         public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
 
-        public static GameObject Screen(string name) => UnityEngine.Object.FindObjectsOfType<ScreenLog>(true).First(s => s.name == name).gameObject;
+        public static bool Shown(string screen) => UnityEngine.Object.FindObjectsOfType<ScreenLog>(true).Any(s => s.name == screen && s.gameObject.activeInHierarchy);
 
         public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>(true).FirstOrDefault();
 
@@ -45,6 +52,24 @@ namespace Tests.AR
                 Thread.Sleep(2);
             }
             Assert.True(condition(), what);
+        }
+
+        // Signs in through WebViewSignInAR, then shows the project type choice, as the sign-in screen does on success.
+        public void SignedInAtProjectTypeSelection()
+        {
+            Until(() => Shown("SignIn"), "the sign-in screen");
+            var signedIn = false;
+            Find<WebViewSignInAR>().OnSuccesfullWebSignIn += (_, _) => signedIn = true;
+            Find<WebViewSignInAR>().TryStartLogin(new LanraTixServer { Name = "Local", Url = Url });
+            Until(() => signedIn, "signed in");
+            var shown = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>().SetNavigationState(MenuNavigationStateEnum.ProjectTypeSelection);
+            Until(() => shown.IsCompleted && Shown("ProjectTypeSelection"), "the project type choice");
+        }
+
+        public ProjectModel CreateProject(string name)
+        {
+            var cloud = ServiceContainer.Instance.GetService<ILanraTixCloudService>();
+            return Task.Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name })).GetAwaiter().GetResult();
         }
 
         public void Dispose()

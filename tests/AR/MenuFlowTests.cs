@@ -20,15 +20,15 @@ namespace Tests.AR
         public void IntroTermsWelcomeBrowserSignInThenProfileSignsOut()
         {
             using var app = new ARApp(firstRun: true);
-            Until(() => SceneManager.GetSceneByName(Scenes.ARStartup).isLoaded && Screen("TermsOfService").activeSelf, "terms shown after the intro");
+            Until(() => SceneManager.GetSceneByName(Scenes.ARStartup).isLoaded && Shown("TermsOfService"), "terms shown after the intro");
             Assert.False(SceneManager.GetSceneByName(Scenes.ARIntro).isLoaded);
             Assert.True(SceneManager.GetSceneByName(Scenes.ARBase).isLoaded);
 
             Find<TermsPanelController>().ContinueButton.onClick.Invoke();
-            Until(() => Screen("Welcome").activeSelf, "welcome after the terms");
+            Until(() => Shown("Welcome"), "welcome after the terms");
             Assert.True(PlayerPrefs.HasKey("TermsAccepted"));
             Find<WelcomePanelController>().SkipButton.onClick.Invoke();
-            Until(() => Screen("SignIn").activeSelf, "sign-in after the welcome");
+            Until(() => Shown("SignIn"), "sign-in after the welcome");
 
             var navigation = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>();
             var signedIn = false;
@@ -38,7 +38,7 @@ namespace Tests.AR
             Assert.Equal(User, ServiceContainer.Instance.GetService<ILanraTixCloudService>().Account.Current.Email);
 
             var shown = navigation.SetNavigationState(MenuNavigationStateEnum.ProjectTypeSelection);
-            Until(() => shown.IsCompleted && Screen("ProjectTypeSelection").activeSelf, "the project type choice");
+            Until(() => shown.IsCompleted && Shown("ProjectTypeSelection"), "the project type choice");
 
             // The profile: the account's own sign-out button; the licence is refused by the cloud, so the details stay unfilled.
             navigation.OnClickShowProfile();
@@ -47,7 +47,7 @@ namespace Tests.AR
             EngineLoop.RunFrame();
             Assert.Equal(ServiceContainer.Instance.GetService<IDisplayStringSettings>().DisplayNames.SignOut, profile.BtnSignOut.GetActive().GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
             profile.BtnSignOut.GetActive().onClick.Invoke();
-            Until(() => Screen("SignIn").activeSelf, "signed out back to sign-in");
+            Until(() => Shown("SignIn"), "signed out back to sign-in");
             Until(() => !profile.gameObject.activeSelf, "profile closed");
             Assert.Null(ServiceContainer.Instance.GetService<ILanraTixCloudService>().Account.Current);
         }
