@@ -38,7 +38,7 @@ namespace Tests.Geology
         }
 
         [Fact]
-        public void TheItemMenuOpensOnAHorizonAndNamesItsGroupAndItem()
+        public void TheItemMenuTogglesAHorizonsTransparencyAndMeshForTheRoom()
         {
             using var room = new GeologyRoom();
             var items = room.Import(GeologyRoom.Folder("Horizons", GeologyRoom.Horizon("h-top", "Top Reservoir", -1000)));
@@ -46,8 +46,9 @@ namespace Tests.Geology
             var target = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(horizon).GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 
-            var prefab = new GameObject("ContextMenuHead_GeoModelItem");
-            prefab.SetActive(false);
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
+            var prefab = Child(holder, "ContextMenuHead_GeoModelItem");
             var menuPrefab = prefab.AddComponent<ContextMenuHead_GeoModelItem>();
             Scenes.Set(menuPrefab, "m_selectionNameText", Child(prefab, "Name").AddComponent<TextMeshProUGUI>());
             Scenes.Set(menuPrefab, "m_auraMenuConnection", prefab.AddComponent<UIAuraMenuConnection>());
@@ -58,6 +59,18 @@ namespace Tests.Geology
             menu.Initialize(target);
             Assert.Same(horizon, menu.ViewModel);
             Assert.Equal("Horizon - Top Reservoir", menu.transform.Find("Name").GetComponent<TextMeshProUGUI>().text);
+
+            var transparency = menu.GetComponentInChildren<GeoModelItemTransparencyToggle>();
+            Assert.False(transparency.ToggledIcon.activeSelf);
+            transparency.GetComponent<Button>().onClick.Invoke();
+            Assert.True(GeologyRoom.Until(() => horizon.Transparent));
+            Assert.True(transparency.ToggledIcon.activeSelf);
+
+            var mesh = menu.GetComponentInChildren<GeoModelItemMeshToggle>();
+            Assert.False(horizon.MeshWireframe);
+            mesh.GetComponent<Button>().onClick.Invoke();
+            Assert.True(GeologyRoom.Until(() => horizon.MeshWireframe));
+            Assert.True(mesh.ToggledIcon.activeSelf);
 
         }
     }
