@@ -28,12 +28,13 @@ namespace Tests.Tools
     {
         readonly CloudHost m_cloud = new CloudHost("demo@example.com");
         public DiContainer Container;
+        public string Url;
 
         static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
 
         public ToolScene()
         {
-            var url = Tests.WindowInput.StreamTests.FreeUrl();
+            var url = Url = Tests.WindowInput.StreamTests.FreeUrl();
             Run(() => m_cloud.StartAsync(url));
             Startup.Start(Options.Parse(new[] { "--server", url, "--data", Path.Combine(Path.GetTempPath(), "talneto-tools-" + Guid.NewGuid().ToString("N")) }));
             EngineLoop.RunFrame();
