@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Networking.UnityWebRequest (Unity engine): sends through HttpClient (file:// and plain paths read from disk).
+// Stand-in for UnityEngine.Networking.UnityWebRequest (Unity engine): sends through HttpClient (file:// and plain paths read from disk;
+// hosts named in the TALNETO_HOST_MAP setting go to the stand-in it names).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -98,7 +99,7 @@ namespace UnityEngine.Networking
                     return;
                 }
 
-                using var message = new HttpRequestMessage(new HttpMethod(method), url);
+                using var message = new HttpRequestMessage(new HttpMethod(method), Routed(url));
                 if (uploadHandler?.data != null)
                 {
                     message.Content = new ByteArrayContent(uploadHandler.data);
@@ -159,6 +160,19 @@ namespace UnityEngine.Networking
             result = r;
             error = message;
             if (downloadProgress < 1f) downloadProgress = 1f;
+        }
+
+        // The setting TALNETO_HOST_MAP ("host=http://127.0.0.1:port,...") sends a host's requests to a stand-in on this machine.
+        private static string Routed(string url)
+        {
+            var map = Environment.GetEnvironmentVariable("TALNETO_HOST_MAP");
+            if (string.IsNullOrEmpty(map) || !Uri.TryCreate(url, UriKind.Absolute, out var u)) return url;
+            foreach (var entry in map.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+            {
+                var i = entry.IndexOf('=');
+                if (i > 0 && string.Equals(entry.Substring(0, i), u.Host, StringComparison.OrdinalIgnoreCase)) return entry.Substring(i + 1).TrimEnd('/') + u.PathAndQuery;
+            }
+            return url;
         }
 
         private static string LocalPath(string url)
