@@ -1,7 +1,10 @@
-// The tools' parts of the scenes (area D): the settings assets they read, filled as Unity deserializes the authored ones.
+// The tools' parts of the scenes (area D): the settings assets they read, filled as Unity deserializes the authored ones,
+// and the room's head camera.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using UnityEngine;
@@ -14,6 +17,10 @@ namespace Player
         {
             var assets = baseInstaller.Scriptables.scriptableObjects.ToList();
             if (!assets.OfType<DisplaySettings>().Any()) assets.Add(Asset<DisplaySettings>());
+            // The free Explorer licence every user holds until a licence is fetched: no modelling, timeline or presentations.
+            foreach (var licence in assets.OfType<LicenseSettings>())
+                if (licence.LicenseConfigurationsReadOnly.Count == 0)
+                    Set(licence, "LicenseConfigurations", new List<LicenseSettings.LicenseConfiguration> { new() { LicenseType = LicenseType.Explorer } });
             foreach (var asset in assets.OfType<PlacementSettings>().Concat<ScriptableObject>(assets.OfType<DefaultVisibilitySettings>())) Serialized(asset);
             baseInstaller.Scriptables.scriptableObjects = assets.ToArray();
         }
