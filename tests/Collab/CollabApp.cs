@@ -6,7 +6,11 @@ using System.Threading.Tasks;
 using CloudServer;
 using Player;
 using Photon.Pun;
+using System.Linq;
 using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Cloud.Api;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using UnityEngine;
 using Xunit;
@@ -24,8 +28,13 @@ namespace Tests.Collab
 
         public static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
 
+        public readonly System.Collections.Generic.List<string> Logs = new System.Collections.Generic.List<string>();
+        readonly Application.LogCallback m_log;
+
         public CollabApp(bool signIn = true)
         {
+            m_log = (message, stack, type) => { lock (Logs) Logs.Add(type == LogType.Exception ? message + stack : message); };
+            Application.logMessageReceived += m_log;
             Run(async () => { await m_cloud.StartAsync(Url); return 0; });
             Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-collab-" + Guid.NewGuid().ToString("N")) }));
             EngineLoop.RunFrame();
@@ -39,6 +48,28 @@ namespace Tests.Collab
 
         public T Resolve<T>() => Container.Resolve<T>();
 
+        // Opens the shared room of a project as ProjectOpenAndCloseService does, then creates the own player as PhotonRoom does on joining.
+        public void JoinRoom(ProjectModel project)
+        {
+            var projects = Resolve<IProjectService>();
+            projects.SelectedProject = project;
+            Assert.True(Await(projects.JoinOrCreateRoomAsync(projects.IsCollaboration(), projects.GetWorkSpace())));
+            var players = Resolve<IPlayerService>();
+            players.CreateOwnedPlayer();
+            Assert.True(Pump(() => players.ActivePlayers.Count == 1));
+        }
+
+        // A project the user owns in the cloud, as the app lists it.
+        public ProjectModel CloudProject(string name)
+        {
+            Run(async () => { var c = new LanraTixConnection(Url); await c.TryConnect(); await c.PasswordLogin(User, "x"); return await c.Api.Projects.PutProjects(new CreateProjectModel { Name = name }); });
+            var projects = Resolve<ILanraTixCloudService>().Projects;
+            Assert.True(Run(() => projects.LoadAsync()));
+            return projects.Projects.Single(p => p.Name == name);
+        }
+
+        public static T Find<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.name == name);
+
         // Frames until the condition holds (async continuations and Photon's callbacks run inside them), at most 8 s.
         public static bool Pump(Func<bool> done, int ms = 8000)
         {
@@ -46,6 +77,7 @@ namespace Tests.Collab
             while (!done())
             {
                 if (clock.ElapsedMilliseconds > ms) return false;
+                UnityEngine.Debug.unityLogger.logEnabled = true; // the app's logging settings turn it off; the tests read the log
                 EngineLoop.RunFrame();
                 Thread.Sleep(1);
             }
@@ -61,6 +93,7 @@ namespace Tests.Collab
 
         public void Dispose()
         {
+            Application.logMessageReceived -= m_log;
             EngineLoop.Reset();
             Run(async () => { await m_cloud.StopAsync(); return 0; });
         }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine): JSON of an object's serialized fields (public fields and
-// [SerializeField] ones, no properties), through System.Text.Json.
+// [SerializeField] ones, no properties), through System.Text.Json; as Unity's, it writes no null arrays, lists or serializable classes.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -31,10 +31,20 @@ namespace UnityEngine
                     if (info.Properties.Any(p => p.Name == f.Name)) continue;
                     var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
                     var field = f;
-                    p.Get = o => field.GetValue(o);
+                    p.Get = o => field.GetValue(o) ?? NotNull(field.FieldType, info.Type);
                     p.Set = (o, v) => field.SetValue(o, v);
                     info.Properties.Add(p);
                 }
+        }
+
+        // Unity's serializer has no null for arrays, lists and [Serializable] classes: it writes them empty or with defaults.
+        private static object NotNull(Type type, Type owner)
+        {
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) return Activator.CreateInstance(type);
+            var plain = type.IsClass && type.IsSerializable && type != owner && type != typeof(string) && !typeof(Object).IsAssignableFrom(type)
+                        && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
+            return plain ? Activator.CreateInstance(type) : null;
         }
 
         public static string ToJson(object obj) => ToJson(obj, false);

@@ -70,9 +70,19 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Accounts
             return new ProfileData(fileName);
         }
 
+        /// <summary>
+        /// Null when no avatar is stored yet (the server answers 404), as its caller expects.
+        /// </summary>
         public async Task<AvatarModel> GetAvatar()
         {
-            return Api == null ? null : await Api.Accounts.GetAvatar();
+            try
+            {
+                return Api == null ? null : await Api.Accounts.GetAvatar();
+            }
+            catch (Infrastructure.Rest.RestException e) when (e.StatusCode == HttpStatusCode.NotFound)
+            {
+                return null;
+            }
         }
 
         public async Task<AvatarModel> GetAvatarById(string accountId)
