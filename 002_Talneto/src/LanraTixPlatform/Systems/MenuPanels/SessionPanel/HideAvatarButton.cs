@@ -14,6 +14,8 @@ namespace Talneto.LanraTixPlatform.Systems.MenuPanels.SessionPanel
 			// Applies the default at startup so the avatar state and toggle agree from the first
 			// frame.
 			m_collaborationService.OnAvatar(m_defaultValue);
+			// An unchanged value raises no event, so the toggle is set from the state itself.
+			OnAvatarEnabled(this, m_collaborationService.AvatarEnabled);
 		}
 		protected override void SafeOnDestroy()
 		{

@@ -14,6 +14,8 @@ namespace Talneto.LanraTixPlatform.Systems.MenuPanels.SessionPanel
 			// Applies the default at startup so name visibility and the toggle agree from the
 			// first frame.
 			m_collaborationService.OnNames(m_defaultValue);
+			// An unchanged value raises no event, so the toggle is set from the state itself.
+			OnNamesEnabled(this, m_collaborationService.NamesEnabled);
 		}
 		protected override void SafeOnDestroy()
 		{
