@@ -1,7 +1,15 @@
 // The presentation and settings parts of the sign-in scene: the default device settings asset's values, the settings
 // panel (unit, sensitivity and movement widgets, the clear-cache buttons), the developer options and the log console.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
+using Talneto.LanraTix.Geology.Demo;
+using Talneto.LanraTix.Platform.HEAD.Systems.Presentation.Scripts;
+using Talneto.LanraTix.Platform.Unity.Presentation.Scripts;
+using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
+using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.ScreenMainMenu;
 using Talneto.LanraTix.Platform.Systems.DevOptions;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
@@ -63,13 +71,96 @@ namespace Player
             Set(open, "m_consoleCanvas", console);
         }
 
+        // The demo project's presentation data as a build holds it: its metadata asset in Resources, its archive in the
+        // streaming assets beside the start.
+        public static void RegisterPresentData()
+        {
+            Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+            foreach (var file in Directory.EnumerateFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "DemoProjectData"), "*.json"))
+            {
+                var demo = ScriptableObject.CreateInstance<DemoProjectData>();
+                JsonConvert.PopulateObject(File.ReadAllText(file), demo);
+                Resources.Register("DemoProjectData/" + demo.Id, demo);
+            }
+        }
+
+        // The room's presentation parts: the story creator toggle of the screen menu, the presentation controller with its
+        // audio source, the spectator panel with its step panels and overview, and the audio sync.
+        private static void BuildPresentRoom()
+        {
+            var canvas = new GameObject("PresentationCanvas");
+            canvas.AddComponent<Canvas>();
+            var menu = Child(canvas, "ScreenMainMenu");
+            var creatorButton = Child(menu, "StoryCreator");
+            var buttons = menu.AddComponent<ScreenMainMenuButtonCollection>();
+            Set(buttons, "m_buttonCollection", menu.transform);
+            Set(creatorButton.AddComponent<ScreenMainMenuButton>(), "m_buttonCollection", buttons);
+            var toggle = creatorButton.AddComponent<StoryCreatorToggle>();
+            creatorButton.AddComponent<Button>();
+            Set(toggle, "m_mainMenuButton", creatorButton.GetComponent<ScreenMainMenuButton>());
+            Set(toggle, "m_toggleButtonHelper", creatorButton.AddComponent<ToggleButtonHelper>());
+
+            var controller = canvas.AddComponent<PresentationController>();
+            Set(controller, "audioSource", canvas.AddComponent<AudioSource>());
+            var collection = controller.PresentationCollection = Panel(canvas, "PresentationCollection").gameObject;
+            controller.PresentationCreatorPanel = Child(collection, "PresentationCreatorPanel");
+            controller.PresenterRoleToggle = Child(collection, "PresenterRoleToggle");
+            controller.SpectatorRoleToggle = Child(collection, "SpectatorRoleToggle");
+            var spectator = controller.SpectatorPanel = Panel(collection, "SpectatorPanel").gameObject;
+            var panel = spectator.AddComponent<SpectatorPanelController>();
+            Set(panel, "PanelCanvas", spectator.GetComponent<CanvasGroup>());
+            Set(panel, "NormalPanel", StepPanel<NormalStepPanel>(spectator, "NormalStepPanel").gameObject);
+            var chapter = StepPanel<ChapterStepPanel>(spectator, "ChapterStepPanel");
+            chapter.ImageArea = Child(chapter.gameObject, "ImageArea").GetComponent<RectTransform>();
+            chapter.ChapterImage = Child(chapter.ImageArea.gameObject, "ChapterImage").AddComponent<Image>();
+            Set(panel, "ChapterPanel", chapter.gameObject);
+            canvas.AddComponent<PresentationAudioCollaborationController>();
+        }
+
+        private static T StepPanel<T>(GameObject parent, string name) where T : StepPanelBase
+        {
+            var panel = Child(parent, name).AddComponent<T>();
+            var go = panel.gameObject;
+            panel.TitleText = Child(go, "Title").AddComponent<TextMeshProUGUI>();
+            panel.StoryText = Child(go, "Story").AddComponent<TextMeshProUGUI>();
+            panel.PreviousButton = Child(go, "Previous").AddComponent<Button>();
+            panel.NextButton = Child(go, "Next").AddComponent<Button>();
+            panel.FinishButton = Child(go, "Finish").AddComponent<Button>();
+            panel.LoadingIcon = Child(go, "Loading").AddComponent<Image>();
+            panel.ExpandOverviewButton = Child(go, "ExpandOverview").AddComponent<Button>();
+            panel.OverviewExpandedIcon = Child(go, "OverviewExpanded").AddComponent<Image>();
+            var overview = panel.OverviewPanel = Child(go, "Overview").AddComponent<OverviewPanel>();
+            overview.Panel = Child(overview.gameObject, "Panel");
+            overview.StepsScrollRect = overview.Panel.AddComponent<ScrollRect>();
+            overview.StepsParent = Child(overview.Panel, "Steps").transform;
+            var widget = new GameObject("OverviewStepWidget", typeof(RectTransform));
+            overview.OverviewStepWidget = widget.AddComponent<OverviewStepWidget>();
+            overview.OverviewStepWidget.StepButton = StepButton<OverviewStepButton>(widget, "StepButton");
+            var chapterButton = overview.OverviewStepWidget.ChapterButton = StepButton<OverviewChapterButton>(widget, "ChapterButton");
+            chapterButton.collapseButton = Child(chapterButton.gameObject, "Collapse").AddComponent<Button>();
+            chapterButton.collapseIcon = Child(chapterButton.gameObject, "CollapseIcon").AddComponent<Image>();
+            Resources.MakeAsset(widget);
+            return panel;
+        }
+
+        private static T StepButton<T>(GameObject parent, string name) where T : OverviewStepButton
+        {
+            var button = Child(parent, name).AddComponent<T>();
+            button.SelectButton = button.gameObject.AddComponent<Button>();
+            button.SelectionOutline = Child(button.gameObject, "Outline").AddComponent<Image>();
+            button.Background = Child(button.gameObject, "Background").AddComponent<Image>();
+            button.TitleText = Child(button.gameObject, "Title").AddComponent<TextMeshProUGUI>();
+            button.CheckmarkIcon = Child(button.gameObject, "Checkmark").AddComponent<Image>();
+            return button;
+        }
+
         // A widget of the settings panel on its own child, with its control as a component beside it.
         private static T Widget<T>(GameObject panel, string field, params object[] control) where T : Component
         {
             var go = Child(panel, control.OfType<string>().FirstOrDefault() ?? typeof(T).Name);
-            foreach (var type in control.OfType<System.Type>()) go.AddComponent(type);
+            foreach (var type in control.OfType<Type>()) go.AddComponent(type);
             var widget = go.AddComponent<T>();
-            Set(widget, field, go.GetComponent(control.OfType<System.Type>().Last()));
+            Set(widget, field, go.GetComponent(control.OfType<Type>().Last()));
             return widget;
         }
     }

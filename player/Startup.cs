@@ -40,6 +40,7 @@ namespace Player
             layouts.AddComponent<LanraTixLayoutConfiguration>().ConfigurationOptions = new List<GameObject>();
             Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
 
+            Scenes.RegisterPresentData();
             Scenes.Register(servers);
             SceneManager.LoadScene(SignInScene);
         }

@@ -10,6 +10,8 @@ using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Build;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using Photon.Pun;
 using Zenject;
 
 namespace Tests.Present
@@ -38,28 +40,51 @@ namespace Tests.Present
             Run(() => cloud.ConnectToLanraTix(server));
             Run(() => cloud.PasswordSignIn(User, "x"));
             Get<ISignInService>().StoreSignInWithPincode("123456");
+            SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
+            Frames(2);
+            SceneManager.SetActiveScene(SceneManager.GetSceneByName(Startup.RoomScene));
         }
 
         public T Get<T>() => Container.Resolve<T>();
 
-        // A cloud project made on the server, then opened as the project loading does once its room is joined: selected,
-        // made the cloud's active project, and marked loaded (which runs the project load handlers).
         public ProjectModel OpenProject(string name)
         {
             var cloud = Get<ILanraTixCloudService>();
             var made = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
             Run(() => cloud.Projects.LoadAsync());
-            var projects = Get<IProjectService>();
-            projects.SelectedProject = cloud.Projects.Projects.First(p => p.Id == made.Id);
-            cloud.SetActiveProject(new Project(new ItemId(made.Id)) { Name = name });
-            projects.Loaded = true;
-            return projects.SelectedProject;
+            return Open(cloud.Projects.Projects.First(p => p.Id == made.Id), true);
+        }
+
+        public ProjectModel OpenDemo(string name) =>
+            Open(new ProjectModel { Id = name, Name = name, IsDemo = true, ProjectType = ProjectType.LocalDemo, Participants = Array.Empty<ProjectMemberModel>() }, false);
+
+        // Stands in for the opening that the projects job joins (the room join and the room's project loading): the
+        // project's room on the local Photon stand-in, the project selected, made the cloud's active one and marked loaded.
+        private ProjectModel Open(ProjectModel model, bool cloudProject)
+        {
+            PhotonNetwork.CreateRoom(model.Name);
+            Get<IProjectService>().SelectedProject = model;
+            if (cloudProject) Get<ILanraTixCloudService>().SetActiveProject(new Project(new ItemId(model.Id)) { Name = model.Name });
+            Get<IProjectService>().Loaded = true;
+            Frames(5);
+            return model;
         }
 
         public void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
 
+        // Frames until the condition holds, a few milliseconds apart (the code awaits real delays), at most ten seconds.
+        public bool Until(Func<bool> condition)
+        {
+            var end = DateTime.UtcNow.AddSeconds(10);
+            while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
+            return condition();
+        }
+
+        // The Photon stand-in outlives the engine's reset: the next start must find it disconnected.
         public void Dispose()
         {
+            PhotonNetwork.Disconnect();
+            Until(() => PhotonNetwork.NetworkClientState == Photon.Realtime.ClientState.Disconnected);
             EngineLoop.Reset();
             Run(() => Cloud.StopAsync());
         }
