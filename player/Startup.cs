@@ -42,7 +42,7 @@ namespace Player
 
             Scenes.Register(servers, options.Front);
             if (options.Front == "ar") { Scenes.StartAR(servers); return; }
-            SceneManager.LoadScene(0);
+            SceneManager.LoadScene(options.Front == "vr" ? Scenes.VRSignInScene : SignInScene);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Brareno.WindowInput;
 using Player;
 using Talneto.LanraTix.HEAD.WorldTransition;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
@@ -20,6 +21,9 @@ using Talneto.LanraTix.Platform.Unity.Compass;
 using Talneto.LanraTix.Platform.Unity.Compass.Services;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTixHead.ControllerInput;
+using Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable;
+using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
+using Talneto.LanraTix.HEAD.Systems.ControllerInput;
 using Talneto.LanraTixHead.Systems.UIAura;
 using Talneto.LanraTixHead.Systems.UIAura.Scripts.Services;
 using Talneto.LanraTixHead.Systems.XR.Scripts;
@@ -291,6 +295,110 @@ namespace Tests.Headset
                 EnterRoom();
                 Assert.False(player.PlayerFrozen || player.crosshair.IsHidden);
                 Assert.True(Find("IglooMenus").activeSelf);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+    
+        // A model in front of the camera, grabbable on the desktop as the code's model objects are.
+        internal static PCGrabInteractableCustom Model()
+        {
+            var model = new GameObject("Model");
+            model.transform.position = new Vector3(0, 0, 2);
+            model.AddComponent<BoxCollider>();
+            var grab = model.AddComponent<PCGrabInteractableCustom>();
+            grab.AllowedManipulations = TransformFlags.Move | TransformFlags.Rotate | TransformFlags.Scale;
+            grab.Transformers = new System.Collections.Generic.List<CustomTransformer>();
+            return grab;
+        }
+
+        sealed class HoldOnModel : IClickAndHoldUser
+        {
+            public bool IsGameObjectSuitable(GameObject gameObject) => gameObject.name == "Model";
+        }
+
+        [Fact]
+        public void TheMouseGrabsAndDragsTheModelAndAStillHoldOnItIsAchieved()
+        {
+            try
+            {
+                Start();
+                EnterRoom();
+                var grab = Model();
+                var holds = new System.Collections.Generic.List<ClickAndHoldType>();
+                var input = Resolve<IControllerInputService>();
+                input.ClickAndHoldTypeChanged += (_, e) => { if (e.ClickAndHoldType != ClickAndHoldType.progressed) holds.Add(e.ClickAndHoldType); };
+                input.AddPointerRequirement(new HoldOnModel());
+                var ended = false;
+                grab.ObjectManipulationEnded += () => ended = true;
+                var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+
+                Mouse(center);
+                Mouse(center, 1);
+                Frames(40);
+                Assert.Equal(new[] { ClickAndHoldType.started, ClickAndHoldType.achieved }, holds);
+
+                Mouse(center + new Vector2(300, 0), 1);
+                Frames(1);
+                Assert.True(grab.transform.position.x > 0.1f);
+                Mouse(center + new Vector2(300, 0));
+                Assert.True(ended);
+                Assert.Equal(ClickAndHoldType.releaseAfterAchieved, holds.Last());
+            }
+            finally { EngineLoop.Reset(); }
+        }
+    
+        static string Frame(int seq, double u, int buttons) => "{\"payloadType\":\"WindowInputFrame\",\"payload\":{\"seq\":" + seq + ",\"timestampNs\":" + seq +
+            ",\"pointer\":{\"u\":" + u.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"v\":0.5,\"buttons\":" + buttons + "}}}";
+
+        [Fact]
+        public void InBrarenoModeTheStreamedWindowInputAimsClicksAndDragsTheModel()
+        {
+            var url = Tests.WindowInput.StreamTests.FreeUrl();
+            var server = new WindowInputServer.StreamServer();
+            System.Threading.Tasks.Task.Run(() => server.StartAsync(url)).GetAwaiter().GetResult();
+            try
+            {
+                Start();
+                var receiver = Find("Brareno").GetComponent<WindowInputReceiver>();
+                Scenes.Set(receiver, "serverUrl", url);
+                Resolve<IPCXRService>().ActiveXRMode = XRMode.Brareno;
+                Assert.True(Find("Brareno").activeSelf);
+                Until(() => receiver.IsConnected);
+                var grab = Model();
+                var (started, ended) = (false, false);
+                grab.ObjectManipulationStarted += () => started = true;
+                grab.ObjectManipulationEnded += () => ended = true;
+                void Publish(int seq, double u, int buttons) =>
+                    System.Threading.Tasks.Task.Run(() => server.PublishAsync(WindowInputContract.StreamNameForIndex(0), Frame(seq, u, buttons))).GetAwaiter().GetResult();
+
+                Publish(1, 0.5, 0);
+                Until(() => receiver.RoutedMouse.position.ReadValue() != Vector2.zero);
+                Frames(1);
+                Publish(2, 0.5, 1);
+                Until(() => started);
+                Publish(3, 0.7, 1);
+                Until(() => grab.transform.position.x > 0.1f);
+                Publish(4, 0.7, 0);
+                Until(() => ended);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                System.Threading.Tasks.Task.Run(() => server.StopAsync()).GetAwaiter().GetResult();
+            }
+        }
+    
+        [Fact]
+        public void TheVRFrontStartsTheOculusAppManagerInItsSignInScene()
+        {
+            try
+            {
+                Start("--front", "vr");
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<Talneto.LanraTix.Apps.GeologyApp.Oculus.Scripts.AppManager>());
+                Assert.Null(UnityEngine.Object.FindObjectOfType<Talneto.LanraTix.Apps.GeologyApp.MRTK.Scripts.AppManager>());
+                Assert.Equal(Scenes.VRSignInScene, SceneManager.GetActiveScene().name);
+                Assert.Equal(Scenes.VRSignInScene, Talneto.LanraTix.Platform.Unity.Application.ApplicationConstants.SignInScene);
+                Until(() => Find("TermsPanel").activeSelf || Find("WelcomePanel").activeSelf);
             }
             finally { EngineLoop.Reset(); }
         }

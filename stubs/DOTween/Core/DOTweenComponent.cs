@@ -1,5 +1,6 @@
 // Stand-in for DG.Tweening.Core.DOTweenComponent (DOTween): the hidden object, created with the first tween and
-// kept across scenes, that steps the running tweens each frame with the engine's time.
+// kept across scenes, that steps the running tweens each frame with the engine's time. As DOTween's safe mode does, a
+// tween that throws (its target destroyed, say) is killed with a warning and the others still step.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,7 +29,9 @@ namespace DG.Tweening.Core
         private static void StepAll(UpdateType type, float dt, float unscaledDt)
         {
             foreach (var t in s_Tweens.ToArray())
-                if (t.updateType == type && t.active) t.Step(t.isIndependentUpdate ? unscaledDt : dt);
+                if (t.updateType == type && t.active)
+                    try { t.Step(t.isIndependentUpdate ? unscaledDt : dt); }
+                    catch (System.Exception e) { Debug.LogWarning("DOTween safe mode: " + e.Message); t.Kill(); }
         }
 
         private void Update() => StepAll(UpdateType.Normal, Time.deltaTime, Time.unscaledDeltaTime);
