@@ -41,7 +41,7 @@ namespace Player
             Scenes.RegisterPresentData();
             Scenes.Register(servers, options.Front);
             if (options.Front == "ar") { Scenes.StartAR(servers); return; }
-            SceneManager.LoadScene(0);
+            SceneManager.LoadScene(options.Front == "vr" ? Scenes.VRSignInScene : SignInScene);
         }
     }
 }
