@@ -33,6 +33,9 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Zenject;
+using Talneto.LanraTix.Platform.AR.PlacementIndicator;
+using Unity.XR.CoreUtils;
+using UnityEngine.XR.ARFoundation;
 using Assets.Talneto.LanraTixHead.Systems.SignIn.Scripts;
 using Talneto.LanraTix.Platform.MRTK.UIControl.SignIn;
 using Talneto.LanraTixAR.Systems.WebView;
@@ -52,6 +55,7 @@ namespace Player
             SceneManager.RegisterSceneBuilder(ARIntro, BuildARIntro);
             SceneManager.RegisterSceneBuilder(ARBase, () => BuildARBase(servers));
             SceneManager.RegisterSceneBuilder(ARStartup, BuildARStartup);
+            SceneManager.RegisterSceneBuilder(ARViewer, BuildARViewer);
             SceneManager.LoadScene(ARIntro);
         }
 
@@ -176,6 +180,57 @@ namespace Player
             canvas.AddComponent<ZenjectBinding>().Components = new Component[] { navigation };
             canvas.GetComponent<ZenjectBinding>().BindType = ZenjectBinding.BindTypes.AllInterfacesAndSelf;
             canvas.AddComponent<ARUIMenuController>().ProfilePanel = profile;
+        }
+
+        // The project viewer: the project's container, the AR session (camera, plane detection, ray casts, the placement
+        // handler with its canvas, indicators, wall and lock-Y button) and Space3D, hidden until placed.
+        private static void BuildARViewer()
+        {
+            var contextGo = new GameObject("SceneContext");
+            var context = contextGo.AddComponent<SceneContext>();
+            context.ParentContractNames = new[] { ARBaseContract };
+            context.Installers = new MonoInstaller[] { contextGo.AddComponent<ProjectInstaller>() };
+
+            var session = new GameObject("ARSession");
+            var origin = session.AddComponent<XROrigin>();
+            origin.Camera = new GameObject("ARCamera").AddComponent<Camera>();
+            origin.Camera.transform.SetParent(session.transform, false);
+            session.AddComponent<ARRaycastManager>();
+            session.AddComponent<ARPlaneManager>();
+            var placement = session.AddComponent<ARPlacementHandler>();
+            placement.sessionOrigin = origin;
+            placement.space3D = new GameObject("Space3D");
+            placement.space3D.SetActive(false);
+
+            var canvas = new GameObject("PlacementCanvas", typeof(RectTransform));
+            canvas.AddComponent<Canvas>();
+            placement.placementCanvas = Child(canvas, "Placement").AddComponent<ARPlacementCanvas>();
+            placement.placementCanvas.backgroundText = Child(placement.placementCanvas.gameObject, "Background").AddComponent<Image>();
+            placement.placementCanvas.userGuidanceText = Child(placement.placementCanvas.gameObject, "Guidance").AddComponent<TMPro.TextMeshProUGUI>();
+            placement.placementCanvas.placementButton = Child(placement.placementCanvas.gameObject, "Place").AddComponent<Button>();
+            Child(placement.placementCanvas.gameObject, "TapArea").AddComponent<ARPlacementTrigger>();
+            placement.lockYButton = Child(canvas, "LockY").AddComponent<LockYButton>();
+            placement.lockYButton.lockButton = Child(placement.lockYButton.gameObject, "Lock").AddComponent<Button>();
+            placement.lockYButton.unlockButton = Child(placement.lockYButton.gameObject, "Unlock").AddComponent<Button>();
+            placement.lockYButton.circleOutline = Child(placement.lockYButton.gameObject, "Outline").AddComponent<Image>();
+            placement.wallVisualization = Child(canvas, "Wall").AddComponent<WallVisualization>();
+            placement.wallVisualization.canvas = placement.wallVisualization.gameObject.AddComponent<CanvasGroup>();
+            placement.wallVisualization.maskRect = Child(placement.wallVisualization.gameObject, "Mask").GetComponent<RectTransform>();
+            var indicators = placement.indicatorHandler = new GameObject("PlacementIndicators").AddComponent<ARPlacementIndicatorHandler>();
+            ARPlacementIndicator Indicator(string name)
+            {
+                var indicator = Child(indicators.gameObject, name).AddComponent<ARPlacementIndicator>();
+                indicator.canvas = Child(indicator.gameObject, "Canvas").AddComponent<CanvasGroup>();
+                indicator.icon = Child(indicator.canvas.gameObject, "Icon").transform;
+                return indicator;
+            }
+            indicators.horizontalIndicator = Indicator("Horizontal");
+            indicators.verticalIndicator = Indicator("Vertical");
+            indicators.horizontalFloorSelectIndicator = Indicator("HorizontalFloorSelect");
+            indicators.verticalFloorSelectIndicator = Indicator("VerticalFloorSelect");
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            placement.infinitePlanePrefab = Child(prefabs, "InfinitePlane");
         }
 
         // The list's item prefab, kept under an inactive holder as assets are: the element with its texts and open button.

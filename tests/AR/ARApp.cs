@@ -12,6 +12,8 @@ using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.MRTK.UIControl.SignIn;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests.AR
@@ -70,6 +72,17 @@ namespace Tests.AR
         {
             var cloud = ServiceContainer.Instance.GetService<ILanraTixCloudService>();
             return Task.Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name })).GetAwaiter().GetResult();
+        }
+
+        // Opens the project in the viewer scene as the project type choice does for a resumed or linked project.
+        public ProjectModel OpenInViewer(string name)
+        {
+            SignedInAtProjectTypeSelection();
+            var project = CreateProject(name);
+            ServiceContainer.Instance.GetService<INavigationService>().InitializeProject(project);
+            var shown = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>().SetNavigationState(MenuNavigationStateEnum.ProjectView);
+            Until(() => shown.IsCompleted && SceneManager.GetSceneByName(global::Player.Scenes.ARViewer).isLoaded, "the project viewer");
+            return project;
         }
 
         public void Dispose()
