@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Core.Cloud;
-using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 using Talneto.LanraTix.Platform.Core.Data;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Controllers;
@@ -11,7 +10,7 @@ using Talneto.LanraTix.Platform.Unity.Serialization;
 namespace Talneto.LanraTix.Platform.Core.Imports
 {
     /// <summary>
-    /// Opens a cloud project: pulls its items from the project repository into the project, then
+    /// Opens a cloud project: makes it the cloud's active project, loads its items from the project repository, then
     /// fetches the room's saved state files.
     /// </summary>
     public sealed class ImportFromCloud
@@ -25,15 +24,14 @@ namespace Talneto.LanraTix.Platform.Core.Imports
 
         public async Task<bool> ImportAsync(ProjectViewModel projectViewModel, Action<ProgressModel> progress, CancellationToken token)
         {
-            var repositoryService = ServiceContainer.Instance.GetService<IRepositoryService>();
-            var projectId = ServiceContainer.Instance.GetService<ILanraTixCloudService>()?.Projects?.ActiveProject?.Id;
-            if (repositoryService == null || string.IsNullOrEmpty(projectId) || projectViewModel == null)
+            var cloud = ServiceContainer.Instance.GetService<ILanraTixCloudService>();
+            if (cloud == null || projectViewModel == null || !cloud.SetActiveProject(projectViewModel.Item))
             {
                 return false;
             }
 
             progress?.Invoke(new ProgressModel { Progress = 0 });
-            var pulled = await repositoryService.PullAsync(projectViewModel.Item, projectId, token);
+            var pulled = await cloud.Projects.ActiveProject.LoadAsync(token);
             token.ThrowIfCancellationRequested();
             progress?.Invoke(new ProgressModel { Progress = 90 });
 
