@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.Platform.Unity.Application;
+using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using UnityEngine;
 
@@ -31,6 +32,9 @@ namespace Player
                 f.SetValue(prefabs, f.FieldType == typeof(GameObject) ? prefab : prefab.AddComponent(f.FieldType));
             }
         }
+
+        // The room's network manager the geomodel's transforms ask for ownership.
+        private static void GeologyRoomParts() => new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
 
         private static object Deserialized(object value)
         {

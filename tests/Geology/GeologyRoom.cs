@@ -45,7 +45,8 @@ namespace Tests.Geology
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             EngineLoop.Run(3);
             Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.ParentContractNames != null && c.ParentContractNames.Any()).Container;
-            // The room's space and the project root as PhotonRoom spawns it (Resources "Photon/Prefabs/ProjectCollection").
+            // The user's head camera, the room's space and the project root as PhotonRoom spawns it (Resources "Photon/Prefabs/ProjectCollection").
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().transform.position = new Vector3(0, 1.6f, 0);
             new GameObject("SharedProject");
             new GameObject("Space3D");
             new GameObject("Spaces").AddComponent<SpaceController>();
@@ -53,7 +54,10 @@ namespace Tests.Geology
             prefab.SetActive(false);
             prefab.AddComponent<ProjectCollection>();
             Projects.SelectedProject = new ProjectModel { Id = Guid.NewGuid().ToString(), Name = "Geology", ProjectType = ProjectType.CloudProject };
+            // The room is joined (offline, one player) before the project root is spawned, as PhotonRoom.OnJoinedRoom does:
+            // the items' saved state is read from the room.
             _ = Projects.JoinOrCreateRoomAsync(false, "");
+            Until(() => Photon.Pun.PhotonNetwork.InRoom);
             var root = Resolve<BZProjectFactory>().Create(prefab);
             root.SetActive(true);
             for (var i = 0; i < 50 && !Projects.Loaded; i++) EngineLoop.RunFrame();
@@ -72,7 +76,7 @@ namespace Tests.Geology
             foreach (var processor in new ProcessorService().Get()) Tasks(processor, context, tasks);
             var items = Pump(async () => (await Task.WhenAll(tasks.Select(t => t.ImportAsync(new Progress<long>(), default)))).SelectMany(x => x).ToArray());
             Project.AddRange(items);
-            EngineLoop.Run(10);
+            Until(() => items.All(i => ViewModel.GetViewModel(i) is { } vm && Projects.GameObjectLookUp.GetGameObjectWithViewModel(vm) != null));
             return items;
         }
 

@@ -44,7 +44,6 @@ namespace Tests.Geology
             var items = room.Import(GeologyRoom.Folder("Horizons", GeologyRoom.Horizon("h-top", "Top Reservoir", -1000)));
             var horizon = (HorizonViewModel)room.ViewModel.GetViewModel(items[0]);
             var target = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(horizon).GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);
