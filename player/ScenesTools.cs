@@ -1,6 +1,7 @@
 // The tools' parts of the scenes (area D): the settings assets they read, filled as Unity deserializes the authored ones,
-// and the room's head camera.
+// the room's head camera and the time-step animation tool.
 using System;
+using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -29,14 +30,23 @@ namespace Player
         {
             // The user's head camera, which the tools take their ray origin from.
             if (Camera.main == null) new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            // The time-step animation tool the installer binds, its panel hidden until the tool is opened.
+            var animation = new GameObject("TimeStepAnimationTool").AddComponent<TimeStepAnimationTool>();
+            animation.Tool = new GameObject("TimeStepAnimationPanel");
+            animation.Tool.transform.SetParent(animation.transform);
+            animation.Tool.SetActive(false);
+            Set(installer, "m_timeAnimTool", animation);
         }
 
-        // A serialized plain class field is never null in Unity: it holds its default values.
+        // A serialized plain class field is never null in Unity: it holds its default values, and so do its own such fields.
         private static void Serialized(object asset)
         {
             foreach (var f in asset.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (f.GetValue(asset) == null && f.FieldType.IsClass && f.FieldType.GetConstructor(Type.EmptyTypes) != null && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
+                if (f.GetValue(asset) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType.GetConstructor(Type.EmptyTypes) != null && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
+                {
                     f.SetValue(asset, Activator.CreateInstance(f.FieldType));
+                    Serialized(f.GetValue(asset));
+                }
         }
     }
 }

@@ -50,7 +50,8 @@ namespace Tests.Tools
             EngineLoop.Run(5);
             var clipping = scene.Resolve<IClippingToolService>();
             Assert.Equal(ClippingShapeType.Sphere, clipping.ClippingShape);
-            Assert.True(sphere.gameObject.activeSelf && Shader.IsKeywordEnabled("_LANRATIX_CLIPPING_SPHERE"));
+            Assert.True(sphere.gameObject.activeSelf);
+            Assert.True(Shader.IsKeywordEnabled("_LANRATIX_CLIPPING_SPHERE"));
             var block = new MaterialPropertyBlock();
             model.GetPropertyBlock(block);
             Assert.Equal(-1f, block.GetFloat("_ClipSphereSide"));

@@ -92,8 +92,11 @@ namespace Tests.Tools
             return connection;
         }
 
+        // The room is left as the app leaves it, so the next test joins afresh.
         public void Dispose()
         {
+            Photon.Pun.PhotonNetwork.Disconnect();
+            EngineLoop.RunFrame();
             EngineLoop.Reset();
             Run(() => m_cloud.StopAsync());
         }
