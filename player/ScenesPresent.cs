@@ -1,0 +1,167 @@
+// The presentation and settings parts of the sign-in scene: the default device settings asset's values, the settings
+// panel (unit, sensitivity and movement widgets, the clear-cache buttons), the developer options and the log console.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using Talneto.LanraTix.Geology.Demo;
+using Talneto.LanraTix.Platform.HEAD.Systems.Presentation.Scripts;
+using Talneto.LanraTix.Platform.Unity.Presentation.Scripts;
+using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
+using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.ScreenMainMenu;
+using Talneto.LanraTix.Platform.Systems.DevOptions;
+using Talneto.LanraTix.Platform.Unity.Services;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using Talneto.LanraTix.Platform.Unity.Application;
+using Talneto.LanraTixHead.Systems.ConsoleViewer;
+using Talneto.LanraTixPlatform.Platform.Unity.Settings;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        // Default value and global flag of each device setting, as the asset holds them.
+        private static readonly Dictionary<string, (object value, bool global)> s_DeviceDefaults = new Dictionary<string, (object, bool)>
+        {
+            ["PointerSmoothingSetting"] = (0.5f, false), ["AllowPlayerMovement"] = (true, false),
+            ["ObjectMovementSensitivitySetting"] = (1f, false), ["ObjectRotationSensitivitySetting"] = (1f, false),
+            ["ObjectScalingSensitivitySetting"] = (1f, false), ["PlayerMovementSensitivitySetting"] = (1f, false),
+            ["PlayerRotationSensitivitySetting"] = (1f, false), ["EyeDistance"] = (0.064f, true), ["StereoMode"] = (false, true),
+            ["PersonalUnitSystem"] = ("Metric", false), ["UIAuraCubeWidth"] = (1f, false), ["UIAuraCubeLength"] = (1f, false),
+            ["UIAuraCylinderRadius"] = (0.6f, false), ["UISize"] = (1f, false), ["ForcePhotonOfflineMode"] = (false, true),
+            ["MenuPositions"] = (new List<MenuPosition>(), false), ["OutlinesEnabled"] = (true, false),
+        };
+
+        private static void BuildPresent(GameObject canvas, BaseInstaller baseInstaller)
+        {
+            var defaults = new Settings();
+            foreach (var field in typeof(Settings).GetFields().Where(f => typeof(IDeviceSetting).IsAssignableFrom(f.FieldType)))
+            {
+                var setting = field.GetValue(defaults);
+                if (s_DeviceDefaults.TryGetValue(field.Name, out var d)) { Set(setting, "m_defaultValue", d.value); Set(setting, "m_global", d.global); }
+            }
+            Set(baseInstaller.Scriptables.scriptableObjects.OfType<DefaultDeviceSettings>().First(), "m_defaultSettings", defaults);
+
+            var settings = Panel(canvas, "SettingsPanel").gameObject;
+            Widget<PersonalUnitSystemDropdown>(settings, "m_dropdown", typeof(TMP_Dropdown));
+            Widget<UnitySystemDropdown>(settings, "m_dropdown", typeof(TMP_Dropdown));
+            Widget<MovementSensitivitySlider>(settings, "m_slider", typeof(Slider));
+            Widget<PlayerMovementToggle>(settings, "m_toggleButtonHelper", typeof(Button), typeof(ToggleButtonHelper));
+            Widget<PlayerResetButton>(settings, "m_button", typeof(Button));
+            Set(Widget<ClearCacheButton>(settings, "m_button", typeof(Button), "ClearProjectCache"), "m_onlyForCurrentProject", true);
+            Widget<ClearCacheButton>(settings, "m_button", typeof(Button), "ClearAllCaches");
+
+            var dev = Panel(canvas, "DevOptionsPanel").gameObject.AddComponent<DevOptionsPanel>();
+            Set(dev, "m_maxVerticesPerFrameInput", Child(dev.gameObject, "MaxVerticesPerFrame").AddComponent<TMP_InputField>());
+            Set(dev, "m_maxVerticesForInstantCalcInput", Child(dev.gameObject, "MaxVerticesForInstantCalc").AddComponent<TMP_InputField>());
+
+            var console = Child(canvas, "ConsoleCanvas");
+            var toUi = Child(console, "Console").AddComponent<ConsoleToUI>();
+            var filters = Child(toUi.gameObject, "Filters").AddComponent<TMP_Dropdown>();
+            filters.MultiSelect = true;
+            Set(toUi, "filtersDropdown", filters);
+            Set(toUi, "text", Child(toUi.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+            var open = Child(canvas, "OpenConsole").AddComponent<OpenConsoleButton>();
+            Set(open, "m_button", open.gameObject.AddComponent<Button>());
+            Set(open, "m_consoleCanvas", console);
+        }
+
+        // The demo project's presentation data as a build holds it: its metadata asset in Resources, its archive in the
+        // streaming assets beside the start.
+        public static void RegisterPresentData()
+        {
+            Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+            foreach (var file in Directory.EnumerateFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "DemoProjectData"), "*.json"))
+            {
+                var demo = ScriptableObject.CreateInstance<DemoProjectData>();
+                JsonConvert.PopulateObject(File.ReadAllText(file), demo);
+                Resources.Register("DemoProjectData/" + demo.Id, demo);
+            }
+        }
+
+        // The room's presentation parts: the story creator toggle of the screen menu, the presentation controller with its
+        // audio source, the spectator panel with its step panels and overview, and the audio sync.
+        private static void BuildPresentRoom()
+        {
+            var canvas = new GameObject("PresentationCanvas");
+            canvas.AddComponent<Canvas>();
+            var menu = Child(canvas, "ScreenMainMenu");
+            var creatorButton = Child(menu, "StoryCreator");
+            var buttons = menu.AddComponent<ScreenMainMenuButtonCollection>();
+            Set(buttons, "m_buttonCollection", menu.transform);
+            Set(creatorButton.AddComponent<ScreenMainMenuButton>(), "m_buttonCollection", buttons);
+            var toggle = creatorButton.AddComponent<StoryCreatorToggle>();
+            creatorButton.AddComponent<Button>();
+            Set(toggle, "m_mainMenuButton", creatorButton.GetComponent<ScreenMainMenuButton>());
+            Set(toggle, "m_toggleButtonHelper", creatorButton.AddComponent<ToggleButtonHelper>());
+
+            var controller = canvas.AddComponent<PresentationController>();
+            Set(controller, "audioSource", canvas.AddComponent<AudioSource>());
+            var collection = controller.PresentationCollection = Panel(canvas, "PresentationCollection").gameObject;
+            controller.PresentationCreatorPanel = Child(collection, "PresentationCreatorPanel");
+            controller.PresenterRoleToggle = Child(collection, "PresenterRoleToggle");
+            controller.SpectatorRoleToggle = Child(collection, "SpectatorRoleToggle");
+            var spectator = controller.SpectatorPanel = Panel(collection, "SpectatorPanel").gameObject;
+            var panel = spectator.AddComponent<SpectatorPanelController>();
+            Set(panel, "PanelCanvas", spectator.GetComponent<CanvasGroup>());
+            Set(panel, "NormalPanel", StepPanel<NormalStepPanel>(spectator, "NormalStepPanel").gameObject);
+            var chapter = StepPanel<ChapterStepPanel>(spectator, "ChapterStepPanel");
+            chapter.ImageArea = Child(chapter.gameObject, "ImageArea").GetComponent<RectTransform>();
+            chapter.ChapterImage = Child(chapter.ImageArea.gameObject, "ChapterImage").AddComponent<Image>();
+            Set(panel, "ChapterPanel", chapter.gameObject);
+            canvas.AddComponent<PresentationAudioCollaborationController>();
+        }
+
+        private static T StepPanel<T>(GameObject parent, string name) where T : StepPanelBase
+        {
+            var panel = Child(parent, name).AddComponent<T>();
+            var go = panel.gameObject;
+            panel.TitleText = Child(go, "Title").AddComponent<TextMeshProUGUI>();
+            panel.StoryText = Child(go, "Story").AddComponent<TextMeshProUGUI>();
+            panel.PreviousButton = Child(go, "Previous").AddComponent<Button>();
+            panel.NextButton = Child(go, "Next").AddComponent<Button>();
+            panel.FinishButton = Child(go, "Finish").AddComponent<Button>();
+            panel.LoadingIcon = Child(go, "Loading").AddComponent<Image>();
+            panel.ExpandOverviewButton = Child(go, "ExpandOverview").AddComponent<Button>();
+            panel.OverviewExpandedIcon = Child(go, "OverviewExpanded").AddComponent<Image>();
+            var overview = panel.OverviewPanel = Child(go, "Overview").AddComponent<OverviewPanel>();
+            overview.Panel = Child(overview.gameObject, "Panel");
+            overview.StepsScrollRect = overview.Panel.AddComponent<ScrollRect>();
+            overview.StepsParent = Child(overview.Panel, "Steps").transform;
+            var widget = new GameObject("OverviewStepWidget", typeof(RectTransform));
+            overview.OverviewStepWidget = widget.AddComponent<OverviewStepWidget>();
+            overview.OverviewStepWidget.StepButton = StepButton<OverviewStepButton>(widget, "StepButton");
+            var chapterButton = overview.OverviewStepWidget.ChapterButton = StepButton<OverviewChapterButton>(widget, "ChapterButton");
+            chapterButton.collapseButton = Child(chapterButton.gameObject, "Collapse").AddComponent<Button>();
+            chapterButton.collapseIcon = Child(chapterButton.gameObject, "CollapseIcon").AddComponent<Image>();
+            Resources.MakeAsset(widget);
+            return panel;
+        }
+
+        private static T StepButton<T>(GameObject parent, string name) where T : OverviewStepButton
+        {
+            var button = Child(parent, name).AddComponent<T>();
+            button.SelectButton = button.gameObject.AddComponent<Button>();
+            button.SelectionOutline = Child(button.gameObject, "Outline").AddComponent<Image>();
+            button.Background = Child(button.gameObject, "Background").AddComponent<Image>();
+            button.TitleText = Child(button.gameObject, "Title").AddComponent<TextMeshProUGUI>();
+            button.CheckmarkIcon = Child(button.gameObject, "Checkmark").AddComponent<Image>();
+            return button;
+        }
+
+        // A widget of the settings panel on its own child, with its control as a component beside it.
+        private static T Widget<T>(GameObject panel, string field, params object[] control) where T : Component
+        {
+            var go = Child(panel, control.OfType<string>().FirstOrDefault() ?? typeof(T).Name);
+            foreach (var type in control.OfType<Type>()) go.AddComponent(type);
+            var widget = go.AddComponent<T>();
+            Set(widget, field, go.GetComponent(control.OfType<Type>().Last()));
+            return widget;
+        }
+    }
+}
