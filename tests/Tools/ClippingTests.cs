@@ -3,6 +3,8 @@ using Photon.Pun;
 using Talneto.LanraTix.Geology.MRTK;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Unity.Commands.CommandDtos;
+using Talneto.LanraTix.Platform.Unity.Commands.CommandHandlers;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
@@ -18,13 +20,8 @@ namespace Tests.Tools
 {
     public class ClippingTests
     {
-        [Fact]
-        public void ChoosingASphereAndASideClipsTheRegisteredModel()
+        static ClippingSphere ClippingTool(ToolScene scene)
         {
-            using var scene = new ToolScene();
-            scene.Collection(Vector3.one);
-            var model = new GameObject("Horizon").AddComponent<MeshRenderer>();
-            scene.Resolve<IDisplayService>().RegisterAsClippable(model);
             ClippingSphere sphere = null;
             scene.Make("ClippingTool", go =>
             {
@@ -39,6 +36,17 @@ namespace Tests.Tools
                 Set(helper, "m_ownershipHandler", go.AddComponent<OwnershipHandler>());
                 Set(helper, "m_clippingShapes", new List<ClippingShapeBase> { sphere });
             });
+            return sphere;
+        }
+
+        [Fact]
+        public void ChoosingASphereAndASideClipsTheRegisteredModel()
+        {
+            using var scene = new ToolScene();
+            scene.Collection(Vector3.one);
+            var model = new GameObject("Horizon").AddComponent<MeshRenderer>();
+            scene.Resolve<IDisplayService>().RegisterAsClippable(model);
+            var sphere = ClippingTool(scene);
             var dropdown = scene.Make("Shapes", go => Set(go.AddComponent<ClippingShapesDropdown>(), "m_dropdown", go.AddComponent<TMP_Dropdown>())).GetComponent<TMP_Dropdown>();
             var side = scene.Make("Side", go =>
             {
@@ -62,6 +70,26 @@ namespace Tests.Tools
             model.GetPropertyBlock(block);
             Assert.True(clipping.ClippingSide);
             Assert.Equal(1f, block.GetFloat("_ClipSphereSide"));
+        }
+
+        [Fact]
+        public void AShapeSyncedFromAnotherPlayerIsShownAndNoneTakesTheClippingAway()
+        {
+            using var scene = new ToolScene();
+            scene.Collection(Vector3.one);
+            var sphere = ClippingTool(scene);
+            var clipping = scene.Resolve<IClippingToolService>();
+
+            new ClippingToolCommandHandler().Execute(new ClippingToolsCommandDto { Shape = (int)ClippingShapeType.Sphere, Side = true });
+            EngineLoop.Run(5);
+            Assert.Equal(ClippingShapeType.Sphere, clipping.ClippingShape);
+            Assert.True(clipping.ClippingSide && sphere.gameObject.activeSelf);
+            Assert.Equal(ClippingShapeBase.Side.Inside, sphere.ClippingSide);
+
+            clipping.SetAndSyncClippingShape(ClippingShapeType.None);
+            EngineLoop.Run(2);
+            Assert.False(sphere.gameObject.activeSelf);
+            Assert.False(Shader.IsKeywordEnabled("_LANRATIX_CLIPPING_SPHERE"));
         }
     }
 }

@@ -51,5 +51,28 @@ namespace Tests.Tools
             Assert.Equal(5f, tool.DistanceInMeters, 3);
             Assert.Equal("5.00", tool.DistanceLabel.text);
         }
+
+        [Fact]
+        public void OnePointOnlyMeasuresNothingAndOtherObjectsQuickClicksAndSwitchingAwayAreIgnoredOrReset()
+        {
+            using var scene = new ToolScene();
+            var collection = scene.Collection(Vector3.one);
+            var target = scene.Target("T1", collection.transform);
+            var tool = Tool(scene);
+            scene.Resolve<IRayTipToolsService>().Tool = DisplayTool.Measure;
+
+            Click(scene, new GameObject("Wall"), Vector3.one);
+            Assert.False(tool.StartPointSet);
+            Click(scene, target, new Vector3(1, 0, 0));
+            scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, target, new Vector3(4, 0, 0), null));
+            EngineLoop.RunFrame();
+            Assert.True(tool.StartPointSet && !tool.EndPointSet);
+            Assert.Equal(0f, tool.DistanceInMeters);
+            Assert.False(tool.DistanceCanvas.activeSelf);
+
+            scene.Resolve<IRayTipToolsService>().Tool = DisplayTool.None;
+            EngineLoop.RunFrame();
+            Assert.False(tool.StartPointSet);
+        }
     }
 }
