@@ -62,6 +62,7 @@ namespace Player
             var fallbackControl = fallback.AddComponent<NetworkFallbackDropdown>();
             Set(fallbackControl, "m_dropdown", dropdown);
             Set(fallbackControl, "m_infoText", Child(fallback, "Info").AddComponent<TextMeshProUGUI>());
+            Set(fallbackControl, "m_connectionInfos", new ConnectionProtocolInfo[0]);
 
             var state = Child(canvas, "PhotonConnectionState");
             var stateText = Child(Child(state, "Layout"), "Text");
@@ -71,6 +72,10 @@ namespace Player
             Set(statePanel, "m_text", stateText.AddComponent<TextMeshProUGUI>());
             Set(statePanel, "m_cancelButton", Child(state, "Cancel").AddComponent<Button>());
             Set(statePanel, "m_canvasGroup", state.AddComponent<CanvasGroup>());
+
+            var connection = Child(state, "Connection").AddComponent<ConnectionPanelHandler>();
+            Set(connection, "Connect", Child(connection.gameObject, "Connect").AddComponent<Button>());
+            Set(connection, "Disconnect", Child(connection.gameObject, "Disconnect").AddComponent<Button>());
 
             var voice = new GameObject("Voice");
             var microphone = voice.AddComponent<MicrophoneComponents>();

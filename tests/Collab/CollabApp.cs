@@ -39,7 +39,7 @@ namespace Tests.Collab
             Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-collab-" + Guid.NewGuid().ToString("N")) }));
             EngineLoop.RunFrame();
             Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
-            Assert.True(Pump(() => PhotonNetwork.InLobby));
+            Assert.True(Settled(() => PhotonNetwork.InLobby));
             if (!signIn) return;
             var cloud = Container.Resolve<ILanraTixCloudService>();
             Assert.Equal(ConnectResult.Success, Run(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = Url })));
@@ -47,6 +47,13 @@ namespace Tests.Collab
         }
 
         public T Resolve<T>() => Container.Resolve<T>();
+
+        // Frames until the condition holds and the connection service's attempt has ended.
+        public bool Settled(Func<bool> done, int ms = 8000)
+        {
+            var connection = Resolve<Talneto.LanraTix.Platform.Unity.Services.IPhotonConnectionService>();
+            return Pump(() => done() && connection.ConnectionAttempt?.IsFinished != false, ms);
+        }
 
         // Opens the shared room of a project as ProjectOpenAndCloseService does, then creates the own player as PhotonRoom does on joining.
         public void JoinRoom(ProjectModel project)

@@ -132,6 +132,9 @@ namespace UnityEngine.SceneManagement
                 foreach (var h in s_Loaded.ToArray()) Unload(new Scene(h));
             var (name, builder) = s_Builders[index];
             var scene = NewScene(name, index);
+            // A scene loaded alone is the only one, so it is already the active scene while its scripts wake.
+            var previous = new Scene(s_Active);
+            if (mode == LoadSceneMode.Single || !previous.isLoaded) s_Active = scene.m_Handle;
             var first = GameObject.s_All.Count;
             s_Building = scene;
             try { builder(); }
@@ -141,7 +144,7 @@ namespace UnityEngine.SceneManagement
             var roots = GameObject.s_All.Skip(first).Where(g => g.transform.parent is null).ToArray();
             foreach (var c in roots.SelectMany(g => g.GetComponentsInChildren<Component>(true)).OrderBy(c => Lifecycle.Order(c.GetType())).ToArray())
                 if (c.gameObject.activeInHierarchy) Lifecycle.Enable(c);
-            if (mode == LoadSceneMode.Single || !new Scene(s_Active).isLoaded) SetActiveScene(scene);
+            if (s_Active == scene.m_Handle && previous != scene) Raise(() => activeSceneChanged?.Invoke(previous, scene));
             Raise(() => sceneLoaded?.Invoke(scene, mode));
         }
 

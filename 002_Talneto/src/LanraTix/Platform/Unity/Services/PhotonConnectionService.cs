@@ -100,7 +100,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 
         private bool FinishAttempt(PhotonConnectionAttempt attempt, bool success)
         {
-            attempt.Finish(true);
+            attempt.Finish(success);
             OnConnectionChange?.Invoke(attempt);
             return true;
         }

@@ -1,0 +1,58 @@
+using System.Linq;
+using Photon.Pun;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Unity.Settings;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using TMPro;
+using UnityEngine.UI;
+using Xunit;
+using static Tests.Collab.CollabApp;
+
+namespace Tests.Collab
+{
+    public class NetworkTests
+    {
+        static void Click(string button) => Find<Button>(button).onClick.Invoke();
+
+        [Fact]
+        public void TheConnectionIsShownDroppedAndRejoined()
+        {
+            using var app = new CollabApp();
+            var status = Find<TextMeshProUGUI>("Text");
+            Assert.True(Pump(() => status.text.Contains("Success")));
+            app.JoinRoom(new ProjectModel { Id = "p1", Name = "Outcrop", CanCollaborate = true });
+            var room = PhotonNetwork.CurrentRoom.Name;
+
+            Click("Disconnect");
+            Assert.True(app.Settled(() => !PhotonNetwork.IsConnected));
+            Click("Connect");
+            Assert.True(app.Settled(() => PhotonNetwork.InRoom, 15000), status.text);
+            Assert.Equal(room, PhotonNetwork.CurrentRoom.Name);
+        }
+
+        [Fact]
+        public void OfflineModeAndTheFallbackProtocolAreSwitchedAndLockedWhileAProjectIsLoaded()
+        {
+            using var app = new CollabApp();
+            var dropdown = Find<TMP_Dropdown>("NetworkFallback");
+            var fallback = app.Resolve<PhotonNetworkSettings>().FallbackProtocol;
+            Assert.Equal(new[] { PhotonNetwork.PhotonServerSettings.AppSettings.Protocol.ToString(), fallback.ToString() }, dropdown.options.Select(o => o.text));
+            dropdown.value = 1;
+            Assert.True(app.Settled(() => PhotonNetwork.InLobby && Find<PhotonLobby>("SceneReferences").IsUsingFallback));
+            Assert.Equal(fallback, PhotonNetwork.PhotonServerSettings.AppSettings.Protocol);
+
+            Click("OfflineMode");
+            Assert.True(Find<ToggleButtonHelper>("OfflineMode").IsToggledOn);
+            // Offline there is no lobby: the check the panel shows fails.
+            Assert.True(app.Settled(() => PhotonNetwork.OfflineMode));
+            var status = Find<TextMeshProUGUI>("Text");
+            Assert.True(Pump(() => status.text.TrimEnd().EndsWith("Checking Failed")), status.text);
+            Assert.True(app.Resolve<IDeviceSettingsService>().Settings.ForcePhotonOfflineMode.Value);
+
+            app.Resolve<IProjectService>().Loaded = true;
+            Assert.False(dropdown.interactable || Find<ToggleButtonHelper>("OfflineMode").Interactable);
+        }
+    }
+}
