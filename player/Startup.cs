@@ -38,8 +38,10 @@ namespace Player
             layouts.AddComponent<LanraTixLayoutConfiguration>().ConfigurationOptions = new List<GameObject>();
             Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
 
-            Scenes.Register(servers);
-            SceneManager.LoadScene(SignInScene);
+            Scenes.RegisterPresentData();
+            Scenes.Register(servers, options.Front);
+            if (options.Front == "ar") { Scenes.StartAR(servers); return; }
+            SceneManager.LoadScene(options.Front == "vr" ? Scenes.VRSignInScene : SignInScene);
         }
     }
 }
