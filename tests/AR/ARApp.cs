@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CloudServer;
+using Player;
+using UnityEngine;
+using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
+using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Core.Services;
+using Talneto.LanraTix.Platform.MRTK.UIControl.SignIn;
+using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests.AR
+{
+    // The AR front end as `--front ar` starts it, against the cloud stand-in on a free loopback port.
+    public sealed class ARApp : IDisposable
+    {
+        public const string User = "ada@example.com";
+        public readonly CloudHost Cloud = new CloudHost(User);
+        public readonly string Url = Tests.WindowInput.StreamTests.FreeUrl();
+
+        public ARApp(bool firstRun = false)
+        {
+            Cloud.Identity.AutoApprove = true;
+            Run(() => Cloud.StartAsync(Url));
+            Application.logMessageReceived += (m, st, t) => { if (t != LogType.Log) Console.WriteLine($"{t}: {m}"); };
+            Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-ar-" + Guid.NewGuid().ToString("N")), "--front", "ar" }));
+            if (!firstRun)
+            {
+                PlayerPrefs.SetInt("BzPreferences", 1);
+                PlayerPrefs.SetInt("TermsAccepted", 1);
+                PlayerPrefs.SetInt("WelcomeShown", 1);
+            }
+        }
+
+        public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
+
+        public static bool Shown(string screen) => UnityEngine.Object.FindObjectsOfType<ScreenLog>(true).Any(s => s.name == screen && s.gameObject.activeInHierarchy);
+
+        public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>(true).FirstOrDefault();
+
+        // Runs frames (with a little real time for the app's Task.Delay waits) until the condition holds.
+        public static void Until(Func<bool> condition, string what, int frames = 900)
+        {
+            for (var i = 0; i < frames && !condition(); i++)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(2);
+            }
+            Assert.True(condition(), what);
+        }
+
+        // Signs in through WebViewSignInAR, then shows the project type choice, as the sign-in screen does on success.
+        public void SignedInAtProjectTypeSelection()
+        {
+            Until(() => Shown("SignIn"), "the sign-in screen");
+            var signedIn = false;
+            Find<WebViewSignInAR>().OnSuccesfullWebSignIn += (_, _) => signedIn = true;
+            Find<WebViewSignInAR>().TryStartLogin(new LanraTixServer { Name = "Local", Url = Url });
+            Until(() => signedIn, "signed in");
+            var shown = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>().SetNavigationState(MenuNavigationStateEnum.ProjectTypeSelection);
+            Until(() => shown.IsCompleted && Shown("ProjectTypeSelection"), "the project type choice");
+        }
+
+        public ProjectModel CreateProject(string name)
+        {
+            var cloud = ServiceContainer.Instance.GetService<ILanraTixCloudService>();
+            return Task.Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name })).GetAwaiter().GetResult();
+        }
+
+        // Opens the project in the viewer scene as the project type choice does for a resumed or linked project.
+        public ProjectModel OpenInViewer(string name)
+        {
+            SignedInAtProjectTypeSelection();
+            var project = CreateProject(name);
+            ServiceContainer.Instance.GetService<INavigationService>().InitializeProject(project);
+            var shown = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>().SetNavigationState(MenuNavigationStateEnum.ProjectView);
+            Until(() => shown.IsCompleted && SceneManager.GetSceneByName(global::Player.Scenes.ARViewer).isLoaded, "the project viewer");
+            return project;
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            Run(() => Cloud.StopAsync());
+        }
+    }
+}
