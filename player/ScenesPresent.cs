@@ -6,8 +6,6 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using Talneto.LanraTix.Geology.Demo;
-using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
-using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.HEAD.Systems.Presentation.Scripts;
 using Talneto.LanraTix.Platform.Unity.Presentation.Scripts;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
@@ -48,9 +46,6 @@ namespace Player
                 if (s_DeviceDefaults.TryGetValue(field.Name, out var d)) { Set(setting, "m_defaultValue", d.value); Set(setting, "m_global", d.global); }
             }
             Set(baseInstaller.Scriptables.scriptableObjects.OfType<DefaultDeviceSettings>().First(), "m_defaultSettings", defaults);
-            // The rights of each licence: the paid ones model, animate and create presentations.
-            Set(baseInstaller.Scriptables.scriptableObjects.OfType<LicenseSettings>().First(), "LicenseConfigurations", Enum.GetValues<LicenseType>()
-                .Select(t => new LicenseSettings.LicenseConfiguration { LicenseType = t, ModelingPanel = t >= LicenseType.Pro, TimelinePanel = t >= LicenseType.Pro, CanCreatePresentations = t >= LicenseType.Pro }).ToList());
 
             var settings = Panel(canvas, "SettingsPanel").gameObject;
             Widget<PersonalUnitSystemDropdown>(settings, "m_dropdown", typeof(TMP_Dropdown));
