@@ -62,9 +62,11 @@ namespace Player
             if (UnityEngine.Object.FindObjectOfType<GenericNetworkManager>() == null) new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
             var rig = new GameObject("XR Origin");
             rig.AddComponent<OVRManager>();
-            var cameraGo = Child(rig, "Main Camera");
+            // The head camera sits in the rig (a main camera another part made is moved there).
+            var cameraGo = Camera.main != null ? Camera.main.gameObject : Child(rig, "Main Camera");
+            cameraGo.transform.SetParent(rig.transform, false);
             cameraGo.tag = "MainCamera";
-            cameraGo.AddComponent<Camera>();
+            if (cameraGo.GetComponent<Camera>() == null) cameraGo.AddComponent<Camera>();
             var ray = Child(Child(cameraGo, "PCRayParent"), "PCRay").AddComponent<XRRayInteractorCustom>();
             Set(ray, "m_lanraTixHandedness", LanraTixHandedness.Middle);
             Set(ray.gameObject.AddComponent<PointerHandler>(), "m_inputActionReference", Act("Select", "<Mouse>/leftButton"));
@@ -123,7 +125,7 @@ namespace Player
             var worlds = new GameObject("Worlds");
             foreach (var (id, uiName, atStart) in new[] { ("World1", "Geo House", true), ("World2", "Open Space", false), ("LoadingSpace", "Loading", false) })
             {
-                var world = Child(worlds, id);
+                var world = Child(worlds, uiName);
                 var container = world.AddComponent<WorldContainer>();
                 Set(world.GetComponent<SceneContext>(), "_autoRun", false);
                 Set(container, "m_worldName", id);

@@ -143,7 +143,7 @@ namespace Tests.Headset
 
                 dropdown.value = 1;
                 Until(() => worlds.CurrentWorld.WorldName == "World2" && !worlds.IsTransitioning);
-                Assert.True(Find("World2").activeSelf && !Find("World1").activeSelf && !Find("Black").activeSelf);
+                Assert.True(Find("Worlds/Open Space").activeSelf && !Find("Worlds/Geo House").activeSelf && !Find("Black").activeSelf);
                 Assert.Equal("World2", Resolve<IDisplayService>().RoomName);
 
                 worlds.UserTeleportInCurrentWorld(new Vector3(3, 0, 4), new Vector3(3, 0, 10));
@@ -170,12 +170,12 @@ namespace Tests.Headset
                 Assert.True(worlds.IsInPassthroughMode);
                 Assert.Equal(CameraClearFlags.SolidColor, Camera.main.clearFlags);
                 Assert.True(UnityEngine.Object.FindObjectOfType<OVRPassthroughLayer>(true).enabled);
-                Assert.False(Find("World1").activeSelf);
+                Assert.False(Find("Worlds/Geo House").activeSelf);
 
                 Click("PassthroughButton");
                 Assert.Equal(CameraClearFlags.Skybox, Camera.main.clearFlags);
                 Assert.False(UnityEngine.Object.FindObjectOfType<OVRPassthroughLayer>(true).enabled);
-                Assert.True(Find("World1").activeSelf);
+                Assert.True(Find("Worlds/Geo House").activeSelf);
                 Assert.Equal(0, PlayerPrefs.GetInt("PassthroughEnabled"));
             }
             finally { EngineLoop.Reset(); }
@@ -193,7 +193,7 @@ namespace Tests.Headset
                 Assert.True(colocation.IsColocationActive);
                 Assert.False(teleport.CanTeleport);
                 Assert.Equal(CameraClearFlags.SolidColor, Camera.main.clearFlags);
-                Assert.False(Find("World1").activeSelf);
+                Assert.False(Find("Worlds/Geo House").activeSelf);
                 Assert.True(Find("ColocationSetting/Join").activeSelf);
                 Until(() => Find("ColocationStartPage").activeSelf);
 
@@ -204,7 +204,7 @@ namespace Tests.Headset
                 Click("ColocationSetting/Toggle");
                 Assert.False(colocation.IsColocationActive);
                 Assert.True(teleport.CanTeleport);
-                Assert.True(Find("World1").activeSelf);
+                Assert.True(Find("Worlds/Geo House").activeSelf);
                 Until(() => !Find("Stack").activeSelf);
             }
             finally { EngineLoop.Reset(); }

@@ -241,7 +241,7 @@ namespace Talneto.LanraTix.HEAD.WorldTransition
 
             // The loading space is never recorded as the selected world, so it does not become the
             // room name or the world that ToggleLoadingSpace returns to.
-            if (nextWorld?.name != LoadingSpace)
+            if (nextWorld?.WorldName != LoadingSpace)
             {
                 SelectedWorld = nextWorld;
                 m_displayService.RoomName = SelectedWorld.WorldName;
