@@ -33,6 +33,10 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Zenject;
+using Talneto.LanraTix.Geology.AR.Controls;
+using Talneto.LanraTix.Geology.AR.Controls.UI;
+using Talneto.LanraTix.Geology.Unity.Viewer.Controls;
+using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels;
 using Talneto.LanraTix.Platform.AR.PlacementIndicator;
 using Unity.XR.CoreUtils;
 using UnityEngine.XR.ARFoundation;
@@ -149,7 +153,8 @@ namespace Player
             Set(deviceCode, "m_page", page);
             Set(deviceCode, "m_codeText", Child(page.gameObject, "Code").AddComponent<TMPro.TextMeshProUGUI>());
             Set(deviceCode, "m_loadingIndicator", Child(page.gameObject, "Loading"));
-            Layouts<UIProjectTypeSelection>(Screen(MenuNavigationStateEnum.ProjectTypeSelection));
+            var typeSelection = Layouts<UIProjectTypeSelection>(Screen(MenuNavigationStateEnum.ProjectTypeSelection));
+            typeSelection.animHandler = Child(typeSelection.gameObject, "Animation").AddComponent<UIMenuScreenAnimationHandler>();
             var list = Layouts<UIProjectListView>(Screen(MenuNavigationStateEnum.ProjectList));
             list.ListItemPrefab = ListItem(list.gameObject);
             // The list content sits three levels below its layout container (container, scroll view, viewport).
@@ -208,6 +213,7 @@ namespace Player
             placement.placementCanvas.backgroundText = Child(placement.placementCanvas.gameObject, "Background").AddComponent<Image>();
             placement.placementCanvas.userGuidanceText = Child(placement.placementCanvas.gameObject, "Guidance").AddComponent<TMPro.TextMeshProUGUI>();
             placement.placementCanvas.placementButton = Child(placement.placementCanvas.gameObject, "Place").AddComponent<Button>();
+            Label(placement.placementCanvas.placementButton);
             Child(placement.placementCanvas.gameObject, "TapArea").AddComponent<ARPlacementTrigger>();
             placement.lockYButton = Child(canvas, "LockY").AddComponent<LockYButton>();
             placement.lockYButton.lockButton = Child(placement.lockYButton.gameObject, "Lock").AddComponent<Button>();
@@ -231,6 +237,54 @@ namespace Player
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
             placement.infinitePlanePrefab = Child(prefabs, "InfinitePlane");
+
+            // The control bar: one button a panel (same index), the panels hidden under it.
+            var bar = Parts(Child(canvas, "ControlBar").AddComponent<ARControlPanel>());
+            Set(bar, "m_viewControls", Child(bar.gameObject, "ViewControls").AddComponent<ViewControls>());
+            bar.ProjectName.AddComponent<TMPro.TextMeshProUGUI>();
+            bar.OnlineStatusDotLandscape = Parts(Child(bar.gameObject, "OnlineLandscape").AddComponent<UIOnlineStatusDot>());
+            bar.OnlineStatusDotPortrait = Parts(Child(bar.gameObject, "OnlinePortrait").AddComponent<UIOnlineStatusDot>());
+            bar.Panels = new List<ARPanelBase> { Parts(Child(bar.gameObject, "Tools").AddComponent<ARToolsPanel>()), Parts(Child(bar.gameObject, "ViewControlsPanel").AddComponent<ARViewControlsPanel>()),
+                Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>()), Parts(Child(bar.gameObject, "CloudItems").AddComponent<ARCloudItemsPanel>()),
+                Parts(Child(bar.gameObject, "Collaboration").AddComponent<ARCollaborationPanel>()), Parts(Child(bar.gameObject, "Profile").AddComponent<ARProfilePanel>()) };
+            bar.PanelButtons = bar.Panels.Select(panel => Child(bar.gameObject, panel.name + "Button").AddComponent<Button>()).ToList();
+        }
+
+        // A component's serialized references as the scene holds them: each empty one gets a child of its name with that
+        // engine component (a GameObject named *Toggle or *Text carries a Toggle or a Text; controls carry an image and a label); lists
+        // and arrays are empty.
+        private static T Parts<T>(T component) where T : Component
+        {
+            for (var t = component.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(component) != null) continue;
+                    var type = f.FieldType;
+                    if (type.IsArray) f.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(component, Activator.CreateInstance(type));
+                    else if (type == typeof(GameObject))
+                    {
+                        var child = Child(component.gameObject, f.Name);
+                        if (f.Name.EndsWith("Toggle")) Label(child.AddComponent<Toggle>());
+                        else if (f.Name.EndsWith("Text")) child.AddComponent<Text>();
+                        f.SetValue(component, child);
+                    }
+                    else if (typeof(Component).IsAssignableFrom(type) && ((type.Namespace ?? "").StartsWith("UnityEngine") || type.Namespace == "TMPro"))
+                    {
+                        var child = Child(component.gameObject, f.Name);
+                        var part = typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : type);
+                        if (part is UnityEngine.UI.Selectable selectable) Label(selectable);
+                        f.SetValue(component, part);
+                    }
+                }
+            return component;
+        }
+
+        private static void Label(Component control)
+        {
+            control.gameObject.AddComponent<Image>();
+            Child(control.gameObject, "Text").AddComponent<Text>();
+            Child(control.gameObject, "Label").AddComponent<TMPro.TextMeshProUGUI>();
         }
 
         // The list's item prefab, kept under an inactive holder as assets are: the element with its texts and open button.

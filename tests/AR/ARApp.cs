@@ -14,6 +14,9 @@ using Talneto.LanraTix.Platform.MRTK.UIControl.SignIn;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using UnityEngine.SceneManagement;
+using Talneto.LanraTix.Platform.AR.PlacementIndicator;
+using UnityEngine.XR.ARFoundation;
+using UnityEngine.XR.ARSubsystems;
 using Xunit;
 
 namespace Tests.AR
@@ -29,7 +32,6 @@ namespace Tests.AR
         {
             Cloud.Identity.AutoApprove = true;
             Run(() => Cloud.StartAsync(Url));
-            Application.logMessageReceived += (m, st, t) => { if (t != LogType.Log) Console.WriteLine($"{t}: {m}"); };
             Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-ar-" + Guid.NewGuid().ToString("N")), "--front", "ar" }));
             if (!firstRun)
             {
@@ -83,6 +85,18 @@ namespace Tests.AR
             var shown = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>().SetNavigationState(MenuNavigationStateEnum.ProjectView);
             Until(() => shown.IsCompleted && SceneManager.GetSceneByName(global::Player.Scenes.ARViewer).isLoaded, "the project viewer");
             return project;
+        }
+
+        // Reports a floor below the tilted camera and taps place once the indicator stands on it.
+        public static ARPlacementHandler PlaceOnFloor(Vector3 floor)
+        {
+            var handler = Find<ARPlacementHandler>();
+            handler.sessionOrigin.Camera.transform.rotation = Quaternion.Euler(45, 0, 0);
+            handler.GetComponent<ARPlaneManager>().AddPlane(floor, Quaternion.identity, PlaneAlignment.HorizontalUp, new Vector2(4, 4));
+            Until(() => (handler.indicatorHandler.transform.position - floor).magnitude < 1e-3f, "the indicator moves onto the floor");
+            Assert.True(handler.placementCanvas.placementButton.gameObject.activeSelf && handler.indicatorHandler.horizontalIndicator.canvas.gameObject.activeSelf);
+            handler.placementCanvas.placementButton.onClick.Invoke();
+            return handler;
         }
 
         public void Dispose()

@@ -1,12 +1,13 @@
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.HEAD.Services;
 using Zenject;
 
 namespace Talneto.LanraTix.Apps.GeologyApp.AR.Scripts
 {
     /// <summary>
     /// The AR front end's own bindings in ARGeology-1-Base, beside BaseInstaller and GeologyInstaller: the settings
-    /// service keeps its ARFOUNDATION default.
+    /// service keeps its ARFOUNDATION default; the menus follow the room's placement.
     /// </summary>
     public class ARInstaller : MonoInstaller
     {
@@ -15,6 +16,7 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.Scripts
             var settingsService = new SettingsService();
             Container.Bind<ISettingsService>().FromInstance(settingsService).AsSingle().NonLazy();
             Container.Bind<ApplicationType>().FromInstance(settingsService.GetApplicationType()).AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<MenusActiveOnHEADService>().AsSingle().NonLazy();
         }
     }
 }
