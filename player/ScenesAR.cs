@@ -33,6 +33,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Zenject;
+using Talneto.LanraTix.Geology.AR.Sketch;
 using Talneto.LanraTix.Geology.AR.Controls;
 using Talneto.LanraTix.Geology.AR.Controls.UI;
 using Talneto.LanraTix.Geology.Unity.Viewer.Controls;
@@ -60,6 +61,7 @@ namespace Player
             SceneManager.RegisterSceneBuilder(ARBase, () => BuildARBase(servers));
             SceneManager.RegisterSceneBuilder(ARStartup, BuildARStartup);
             SceneManager.RegisterSceneBuilder(ARViewer, BuildARViewer);
+            SceneManager.RegisterSceneBuilder(ARSketch, BuildARSketch);
             SceneManager.LoadScene(ARIntro);
         }
 
@@ -248,6 +250,39 @@ namespace Player
                 Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>()), Parts(Child(bar.gameObject, "CloudItems").AddComponent<ARCloudItemsPanel>()),
                 Parts(Child(bar.gameObject, "Collaboration").AddComponent<ARCollaborationPanel>()), Parts(Child(bar.gameObject, "Profile").AddComponent<ARProfilePanel>()) };
             bar.PanelButtons = bar.Panels.Select(panel => Child(bar.gameObject, panel.name + "Button").AddComponent<Button>()).ToList();
+        }
+
+        // The sketch scene: the orthographic sketch camera, the SketchManager with its line prefabs and background, the
+        // sketch panel's buttons and the "view in AR" button.
+        private static void BuildARSketch()
+        {
+            var contextGo = new GameObject("SceneContext");
+            var context = contextGo.AddComponent<SceneContext>();
+            context.ParentContractNames = new[] { ARBaseContract };
+            context.Installers = new MonoInstaller[] { contextGo.AddComponent<SketchInstaller>() };
+            var camera = new GameObject("SketchCamera") { tag = "MainCamera" }.AddComponent<Camera>();
+            camera.orthographic = true;
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+
+            var manager = new GameObject("SketchManager").AddComponent<SketchManager>();
+            var prefabs = Child(manager.gameObject, "Prefabs");
+            prefabs.SetActive(false);
+            manager.LineItemPrefab = Child(prefabs, "LineItem");
+            Child(manager.LineItemPrefab, "Lines");
+            Child(manager.LineItemPrefab, "Text").AddComponent<LineItemSetName>().Name = Child(manager.LineItemPrefab.transform.Find("Text").gameObject, "Name").AddComponent<TMPro.TextMeshPro>();
+            manager.LinePrefab = Child(prefabs, "Line");
+            manager.LinePrefab.AddComponent<LineRenderer>();
+            manager.LinePrefab.AddComponent<EdgeCollider2D>();
+            manager.BackgroundImage = Child(manager.gameObject, "Background");
+            manager.BackgroundImage.AddComponent<SpriteRenderer>();
+            manager.BackgroundImage.AddComponent<BackgroundRenderHelper>();
+
+            var canvas = new GameObject("SketchCanvas", typeof(RectTransform));
+            canvas.AddComponent<Canvas>();
+            var panel = Parts(Child(canvas, "SketchPanel").AddComponent<ARSketchPanel>());
+            foreach (var button in new[] { panel.NoneButton, panel.HorizonButton, panel.FaultButton, panel.WellButton, panel.TextButton, panel.SnapButton, panel.ResetCameraButton })
+                button.AddComponent<Image>();
+            Parts(Child(canvas, "ViewInAR").AddComponent<UIARSketch>());
         }
 
         // A component's serialized references as the scene holds them: each empty one gets a child of its name with that

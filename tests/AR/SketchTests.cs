@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Linq;
+using Talneto.LanraTix.Apps.GeologyApp.AR.UI;
+using Talneto.LanraTix.Geology.AR.Sketch;
+using Talneto.LanraTix.Geology.Core.Sketch;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.LowLevel;
+using UnityEngine.UI;
+using Xunit;
+using static Tests.AR.ARApp;
+
+namespace Tests.AR
+{
+    public class SketchTests
+    {
+        [Fact]
+        public void AHorizonStrokeEntersTheSketchModelButSavingSketchBinStopsOnNet10()
+        {
+            using var app = new ARApp();
+            app.SignedInAtProjectTypeSelection();
+            Find<UIProjectTypeSelection>().btnSketch.GetActive().onClick.Invoke();
+            Until(() => Find<SketchManager>() != null && Find<ARSketchPanel>() != null, "the sketch scene");
+            EngineLoop.RunFrame();
+
+            var panel = Find<ARSketchPanel>();
+            panel.SetSketchMode("Horizon");
+            Assert.Equal(SKETCHMODE.HORIZON, Find<SketchManager>().SketchMode);
+            Assert.NotEqual(Color.white, panel.HorizonButton.GetComponent<Image>().color);
+
+            // One stroke across the screen: press, drag, release.
+            var mouse = InputSystem.AddDevice<Mouse>();
+            foreach (var (x, buttons) in new[] { (600f, 1), (900f, 1), (1200f, 1), (1200f, 0) })
+            {
+                InputSystem.QueueStateEvent(mouse, new MouseState { position = new Vector2(x, 540), buttons = (ushort)buttons });
+                EngineLoop.RunFrame();
+            }
+            var horizon = Assert.Single(SketchModel.Instance.Horizons);
+            Assert.Equal("Horizon1", horizon.Name);
+
+            // The model is saved with BinaryFormatter, which .NET 10 no longer runs: sketch.bin is not written.
+            Assert.Throws<PlatformNotSupportedException>(() => SketchModel.Instance.OnSave());
+            Assert.Equal(0, new FileInfo(Path.Combine(Application.persistentDataPath, "sketch.bin")).Length);
+        }
+    }
+}
