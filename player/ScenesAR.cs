@@ -33,6 +33,9 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Zenject;
+using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTix.Geology.AR.Sketch;
 using Talneto.LanraTix.Geology.AR.Controls;
 using Talneto.LanraTix.Geology.AR.Controls.UI;
@@ -109,6 +112,11 @@ namespace Player
                 Asset<GeologyPrefabsConfiguration>(), Asset<LicenseSettings>(), Asset<SaveAndCloseSettings>(), projectLists,
                 Asset<PlacementSettings>(), Asset<MiscellaneousStringSettings>(), Asset<PlatformSpecificRuntimeVariableSettings>(), Asset<DeepLinkSettings>());
             GeologyParts(baseInstaller);
+            // The login messages (one per result) and the licence configurations, as the headset's sign-in scene sets them.
+            var assets = baseInstaller.Scriptables.scriptableObjects;
+            Set(assets.OfType<LoginSettings>().First(), "m_connectionCases", Enum.GetValues<ConnectResult>().Select(r => new ServerConnectionCase<ConnectResult> { Result = r, Message = r.ToString() }).ToList());
+            Set(assets.OfType<LoginSettings>().First(), "m_signInResultCases", Enum.GetValues<SignInResult>().Select(r => new ServerConnectionCase<SignInResult> { Result = r, Message = r.ToString() }).ToList());
+            Set(assets.OfType<LicenseSettings>().First(), "LicenseConfigurations", Enum.GetValues<LicenseType>().Select(t => new LicenseSettings.LicenseConfiguration { LicenseType = t }).ToList());
             baseInstaller.appConfigEditor = baseInstaller.appConfigDev = baseInstaller.appConfigProd = config;
             var geologyInstaller = contextGo.AddComponent<GeologyInstaller>();
             Set(geologyInstaller, "geologyLoadConfiguration", configurations.AddComponent<GeologyLoadConfiguration>());
@@ -168,7 +176,8 @@ namespace Player
             list.noInternetMessage.AddComponent<CanvasGroup>();
             list.ActiveProjectItems = new List<UIProjectListElement>();
             Screen(MenuNavigationStateEnum.ProjectDetails);
-            Layouts<UIRegisterServer>(Screen(MenuNavigationStateEnum.AddServer));
+            var register = Layouts<UIRegisterServer>(Screen(MenuNavigationStateEnum.AddServer));
+            Set(register, "m_allowAllCertsButton", Child(register.gameObject, "AllowAllCerts").AddComponent<ToggleButtonHelper>());
 
             var profile = Layouts<UIProfilePanel>(Panel(canvas, "ProfilePanel").gameObject);
             profile.director = profile.gameObject.AddComponent<UnityEngine.Playables.PlayableDirector>();

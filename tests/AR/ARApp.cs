@@ -66,8 +66,18 @@ namespace Tests.AR
             Find<WebViewSignInAR>().OnSuccesfullWebSignIn += (_, _) => signedIn = true;
             Find<WebViewSignInAR>().TryStartLogin(new LanraTixServer { Name = "Local", Url = Url });
             Until(() => signedIn, "signed in");
-            var shown = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>().SetNavigationState(MenuNavigationStateEnum.ProjectTypeSelection);
-            Until(() => shown.IsCompleted && Shown("ProjectTypeSelection"), "the project type choice");
+            Navigate(MenuNavigationStateEnum.ProjectTypeSelection);
+            Until(() => Shown("ProjectTypeSelection"), "the project type choice");
+        }
+
+        // Sets the menu state as a screen's button does, once the running change is done.
+        public static void Navigate(MenuNavigationStateEnum state)
+        {
+            var navigation = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>();
+            Until(() => !navigation.IsMenuSceneChanging, "the menu is idle");
+            var shown = navigation.SetNavigationState(state);
+            Until(() => shown.IsCompleted, "the menu state " + state);
+            Assert.True(shown.Result);
         }
 
         public ProjectModel CreateProject(string name)
@@ -82,8 +92,8 @@ namespace Tests.AR
             SignedInAtProjectTypeSelection();
             var project = CreateProject(name);
             ServiceContainer.Instance.GetService<INavigationService>().InitializeProject(project);
-            var shown = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>().SetNavigationState(MenuNavigationStateEnum.ProjectView);
-            Until(() => shown.IsCompleted && SceneManager.GetSceneByName(global::Player.Scenes.ARViewer).isLoaded, "the project viewer");
+            Navigate(MenuNavigationStateEnum.ProjectView);
+            Until(() => SceneManager.GetSceneByName(global::Player.Scenes.ARViewer).isLoaded, "the project viewer");
             return project;
         }
 

@@ -37,8 +37,8 @@ namespace Tests.AR
             Until(() => signedIn, "signed in through the web view");
             Assert.Equal(User, ServiceContainer.Instance.GetService<ILanraTixCloudService>().Account.Current.Email);
 
-            var shown = navigation.SetNavigationState(MenuNavigationStateEnum.ProjectTypeSelection);
-            Until(() => shown.IsCompleted && Shown("ProjectTypeSelection"), "the project type choice");
+            Navigate(MenuNavigationStateEnum.ProjectTypeSelection);
+            Assert.True(Shown("ProjectTypeSelection"));
 
             // The profile: the account's own sign-out button; the licence is refused by the cloud, so the details stay unfilled.
             navigation.OnClickShowProfile();
