@@ -16,7 +16,6 @@ namespace Player
         private static void GeologyParts(BaseInstaller baseInstaller)
         {
             var scriptables = baseInstaller.Scriptables;
-            scriptables.scriptableObjects = scriptables.scriptableObjects.Append(Asset<DisplaySettings>()).ToArray();
             foreach (var asset in scriptables.scriptableObjects.Where(s => s is PlacementSettings || s is DefaultVisibilitySettings))
                 Deserialized(asset);
             // The geology prefabs, blank but for the mesh parts the item views fill; kept under an inactive holder as assets are.
