@@ -28,15 +28,15 @@ namespace Tests.Projects
     public class OpenProjectTests
     {
         const string User = "geo@example.com";
-        static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
+        internal static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
 
-        static void Pump(Func<bool> until, int ms = 8000)
+        internal static void Pump(Func<bool> until, int ms = 8000)
         {
             var watch = Stopwatch.StartNew();
             while (watch.ElapsedMilliseconds < ms && !until()) { EngineLoop.RunFrame(); Thread.Sleep(2); }
         }
 
-        static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, string projectName = "Outcrop")
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, string projectName = "Outcrop")
         {
             var url = Tests.WindowInput.StreamTests.FreeUrl();
             var server = new CloudHost(User);
@@ -74,9 +74,10 @@ namespace Tests.Projects
             }
         }
 
-        // Jobs 3 and 4: the project opens into a room with its cloud import, then a modelled item saves to its repository.
+        // Jobs 3 and 4: the project opens into a room with its cloud import; a modelled item saves to its repository and
+        // comes back, made by its factory, when the project is closed and opened again.
         [Fact]
-        public void OpensACloudProjectIntoTheRoomAndSavesAModelledItem()
+        public void OpensACloudProjectSavesAModelledItemAndOpensItAgain()
         {
             InRoom((container, cloud, _) =>
             {
@@ -86,7 +87,6 @@ namespace Tests.Projects
                 openAndClose.OpenProject(project);
                 Pump(() => projects.Loaded);
 
-                Assert.True(projects.Loaded);
                 Assert.True(PhotonNetwork.InRoom);
                 Assert.Equal("Outcrop", projects.ProjectCollection.name);
                 Assert.Equal(IMPORTTYPE.CLOUD, projects.ImportType);
@@ -98,6 +98,17 @@ namespace Tests.Projects
                 openAndClose.SaveProject();
                 Pump(() => saved);
                 Assert.True(saved);
+
+                var closed = false;
+                openAndClose.CloseProject(() => closed = true, false);
+                Pump(() => closed);
+                Assert.Null(projects.SelectedProject);
+                openAndClose.OpenProject(project);
+                Pump(() => projects.Loaded);
+                var target = Assert.Single(projects.Project.FindItems<GeoTarget>());
+                Assert.Equal(("Target A", new Vector3(1, 2, 3)), (target.Name, target.Location));
+                Pump(() => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target)) != null, 2000);
+                Assert.NotNull(projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target)));
             });
         }
     }

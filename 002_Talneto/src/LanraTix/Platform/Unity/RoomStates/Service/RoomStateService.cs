@@ -21,7 +21,7 @@ namespace Talneto.LanraTix.Platform.Unity.RoomStates.Service
     /// Tracks cloud room states for the active project, keeping each one unzipped in a local folder
     /// and syncing it back to the cloud on close.
     /// </summary>
-    public class RoomStateService : IRoomStateService
+    public class RoomStateService : IRoomStateService, IProjectLoadHandler, IProjectCloseHandler
     {
         public event Action RoomStateServiceLoaded;
         public event Action OnValidateState;
