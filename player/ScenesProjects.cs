@@ -3,10 +3,16 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using Photon.Pun;
+using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
+using TMPro;
+using UnityEngine.UI;
 using Talneto.LanraTix.HEAD.WorldTransition;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
+using Talneto.LanraTix.Platform.Unity.Configurations;
+using Talneto.LanraTix.Platform.Unity.Layouts;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Settings;
@@ -70,6 +76,22 @@ namespace Player
             sync.AddComponent<PhotonView>();
             Resources.Register("Photon/Prefabs/ProjectSyncCollection", sync);
 
+            var layout = new GameObject("Layout");
+            var helper = layout.AddComponent<LayoutHelper>();
+            for (var i = 0; i < 2; i++)
+            {
+                var slot = Child(layout, "Slot" + i).AddComponent<LayoutSlot>();
+                Set(slot, "m_outline", Child(slot.gameObject, "Outline"));
+                Set(slot, "m_hoverHighlight", Child(slot.gameObject, "Hover"));
+                helper.Outlines.Add(slot);
+            }
+            Resources.MakeAsset(layout);
+            var layouts = new GameObject("LanraTixLayoutConfiguration");
+            layouts.AddComponent<LanraTixLayoutConfiguration>().ConfigurationOptions = new List<GameObject> { layout };
+            Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+
             var room = new GameObject("PhotonRoom");
             room.AddComponent<PhotonView>();
             room.AddComponent<PhotonRoom>();
@@ -79,6 +101,29 @@ namespace Player
             var world = new GameObject("World").AddComponent<WorldContainer>();
             Set(world, "m_isVisibleAtStart", true);
             world.GetComponent<SceneContext>().ParentContractNames = new[] { SignInContract };
+
+            var canvas = new GameObject("RoomCanvas");
+            canvas.AddComponent<Canvas>();
+            Set(Child(canvas, "CloseProject").AddComponent<CloseProjectButton>(), "m_closeProjectButton", Child(canvas, "CloseProjectButton").AddComponent<Button>());
+            var button = new GameObject("PopupButton");
+            var popupButton = button.AddComponent<GenericPopupButton>();
+            Set(popupButton, "m_title", Child(button, "Title").AddComponent<TextMeshProUGUI>());
+            Set(popupButton, "m_button", button.AddComponent<Button>());
+            Set(popupButton, "m_buttonImage", button.AddComponent<Image>());
+            Set(popupButton, "m_fill", Child(button, "Fill"));
+            Set(popupButton, "m_loader", Child(button, "Loader"));
+            Resources.MakeAsset(button);
+            var popup = Child(canvas, "GenericPopup");
+            var composition = popup.AddComponent<GenericPopupComposition>();
+            Set(composition, "m_title", Child(popup, "Title").AddComponent<TextMeshProUGUI>());
+            Set(composition, "m_content", Child(popup, "Content").AddComponent<TextMeshProUGUI>());
+            var buttons = Child(popup, "Buttons").AddComponent<GenericPopupButtonCollection>();
+            Set(buttons, "m_genericPopupButtonPrefab", popupButton);
+            Set(composition, "m_genericPopupButtonCollection", buttons);
+            var controller = popup.AddComponent<GenericPopupController>();
+            Set(controller, "m_genericPopupComposition", composition);
+            Set(controller, "popups", new GenericPopupBuilder[0]);
+            Set(controller, "canvasGroup", popup.AddComponent<CanvasGroup>());
         }
     }
 }

@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using CloudServer;
+using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using Photon.Pun;
 using Player;
 using Talneto.LanraTix.Geology.Core.Objects;
@@ -74,10 +76,12 @@ namespace Tests.Projects
             }
         }
 
-        // Jobs 3 and 4: the project opens into a room with its cloud import; a modelled item saves to its repository and
-        // comes back, made by its factory, when the project is closed and opened again.
+        // Jobs 3, 4 and 5: the project opens into a room with its cloud import (an empty project: no items); a modelled
+        // item is added; closing asks to save, saving writes it to the project repository, the close prompt closes the
+        // project; opened again, the item is back from the repository, made by its factory.
+        // (One app-level test: a second start of the app in the same process sees the engine's leftovers.)
         [Fact]
-        public void OpensACloudProjectSavesAModelledItemAndOpensItAgain()
+        public void OpensSavesOnCloseAndReopensACloudProject()
         {
             InRoom((container, cloud, _) =>
             {
@@ -85,24 +89,33 @@ namespace Tests.Projects
                 var projects = container.Resolve<IProjectService>();
                 var openAndClose = container.Resolve<IProjectOpenAndCloseService>();
                 openAndClose.OpenProject(project);
-                Pump(() => projects.Loaded);
+                Pump(() => projects.Loaded && openAndClose.CanSaveProject);
 
                 Assert.True(PhotonNetwork.InRoom);
                 Assert.Equal("Outcrop", projects.ProjectCollection.name);
                 Assert.Equal(IMPORTTYPE.CLOUD, projects.ImportType);
                 Assert.Equal(project.Id, cloud.Projects.ActiveProject.Id);
+                Assert.Empty(projects.Project.Items);
 
                 projects.Project.Add(new GeoTarget(ItemId.NewItemId()) { Name = "Target A", IsModelled = true, Location = new Vector3(1, 2, 3), Shape = new GeoTargetPoint() });
                 var saved = false;
                 openAndClose.ProjectSavedByThisOrOtherUser += () => saved = true;
-                openAndClose.SaveProject();
-                Pump(() => saved);
+                var popup = UnityEngine.Object.FindObjectOfType<GenericPopupController>(true);
+                var texts = container.Resolve<SaveAndCloseSettings>();
+                UnityEngine.UI.Button Accept() => popup.gameObject.activeSelf ? popup.GetComponentsInChildren<GenericPopupButton>().FirstOrDefault()?.GetComponent<UnityEngine.UI.Button>() : null;
+                var close = typeof(CloseProjectButton).GetField("m_closeProjectButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                ((UnityEngine.UI.Button)close.GetValue(UnityEngine.Object.FindObjectOfType<CloseProjectButton>(true))).onClick.Invoke();
+                Pump(() => Accept() != null, 2000);
+                Assert.Equal(texts.SaveTitle, popup.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+                Accept().onClick.Invoke();
+                Pump(() => saved && Accept()?.interactable == true, 6000);
                 Assert.True(saved);
-
-                var closed = false;
-                openAndClose.CloseProject(() => closed = true, false);
-                Pump(() => closed);
+                Assert.Equal(texts.CloseProjectTitle, popup.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+                Accept().onClick.Invoke();
+                Pump(() => projects.SelectedProject == null);
                 Assert.Null(projects.SelectedProject);
+                Assert.False(PhotonNetwork.InRoom);
+
                 openAndClose.OpenProject(project);
                 Pump(() => projects.Loaded);
                 var target = Assert.Single(projects.Project.FindItems<GeoTarget>());
