@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.Platform.Unity.Application;
-using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using UnityEngine;
 
@@ -33,8 +33,8 @@ namespace Player
             }
         }
 
-        // The room's network manager the geomodel's transforms ask for ownership.
-        private static void GeologyRoomParts() => new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
+        // The room's space controller, which hands the project root the shared space.
+        private static void GeologyRoomParts() => new GameObject("SpaceController").AddComponent<SpaceController>();
 
         private static object Deserialized(object value)
         {

@@ -61,7 +61,7 @@ namespace Tests.Geology
             Find("Dropdown").GetComponent<TMP_Dropdown>().value = 1;
             Assert.True(GeologyRoom.Until(() => model.localScale.y == 2));
             Assert.Equal(2f, control.GetGeomodelVerticalScale());
-            Assert.Equal(start.y - (1.6f - start.y), model.position.y, 4);
+            Assert.Equal(start.y - (Camera.main.transform.position.y - start.y), model.position.y, 4);
             Find("0.5").GetComponent<Button>().onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => model.localScale.y == 2.5f));
             Assert.Equal("2.5", Find("Value").GetComponent<TextMeshProUGUI>().text);

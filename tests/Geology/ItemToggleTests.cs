@@ -70,7 +70,6 @@ namespace Tests.Geology
             mesh.GetComponent<Button>().onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => horizon.MeshWireframe));
             Assert.True(mesh.ToggledIcon.activeSelf);
-
         }
     }
 }
