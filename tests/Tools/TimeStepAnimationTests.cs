@@ -17,10 +17,9 @@ namespace Tests.Tools
 {
     public class TimeStepAnimationTests
     {
-        [Fact]
-        public void APressureSeriesOfTheGridPlaysStepByStep()
+        // A grid with a pressure series of three years in an open project, chosen as the tool's player by clicking it.
+        static (TimeStepAnimationTool, Grid3DViewModelConnection) PlayerOnGrid(ToolScene scene)
         {
-            using var scene = new ToolScene();
             var collection = scene.Collection(Vector3.one);
             var projects = scene.Resolve<IProjectService>();
             projects.SelectedProject = new ProjectModel { Id = "P1", Name = "Field" };
@@ -39,15 +38,40 @@ namespace Tests.Tools
             tool.ToggleTool(true);
             tool.ChangeTargetOnSelection = true;
             scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, connection.gameObject, Vector3.zero, null));
-            tool.LoadAnimation(1);
-            tool.SetPlaybackSpeed(1f, true);
-            tool.SetPlaying(true, true);
-            EngineLoop.Run(30);
+            return (tool, connection);
+        }
 
+        [Fact]
+        public void APressureSeriesOfTheGridPlaysStepByStep()
+        {
+            using var scene = new ToolScene();
+            var (tool, connection) = PlayerOnGrid(scene);
+            tool.LoadAnimation(1);
             Assert.Equal("Pressure 2020", tool.ActiveAnimation.Id);
             Assert.Equal(new[] { "Pressure 2020", "Pressure 2021", "Pressure 2022" }, tool.ActiveAnimation.GetSteps().Select(s => s.Id));
-            Assert.True(tool.IsPlaying && tool.PlayBackTime > 0);
+            tool.SetPlaybackSpeed(1f, true);
+            tool.SetPlaying(true, true);
+
+            Assert.True(ToolScene.Until(() => tool.IsPlaying && tool.PlayBackTime > 0.1f));
+            Assert.True(tool.PlayBackTime < 1f);
             Assert.Equal(tool.PlayBackTime, connection.ViewModel.PropertyTimeStep, 3);
+        }
+
+        [Fact]
+        public void ClickingNothingKeepsThePlayerAndSteppingBeforeTheFirstStepWrapsToTheLast()
+        {
+            using var scene = new ToolScene();
+            var (tool, _) = PlayerOnGrid(scene);
+            var player = tool.ActivePlayer;
+            scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, null, Vector3.zero, null));
+            Assert.Same(player, tool.ActivePlayer);
+
+            tool.LoadAnimation(1);
+            tool.SetStep(1);
+            Assert.True(ToolScene.Until(() => tool.PlayBackTime == 0.5f));
+            Assert.Equal("Pressure 2021", tool.GetActiveStep().Id);
+            tool.SetStep(-1);
+            Assert.True(ToolScene.Until(() => tool.GetActiveStep().Id == "Pressure 2022"));
         }
     }
 }

@@ -34,6 +34,7 @@ namespace Tests.Tools
 
         public ToolScene()
         {
+            Photon.Pun.PhotonNetwork.Disconnect();
             var url = Url = Tests.WindowInput.StreamTests.FreeUrl();
             Run(() => m_cloud.StartAsync(url));
             Startup.Start(Options.Parse(new[] { "--server", url, "--data", Path.Combine(Path.GetTempPath(), "talneto-tools-" + Guid.NewGuid().ToString("N")) }));
@@ -44,6 +45,13 @@ namespace Tests.Tools
         }
 
         public T Resolve<T>() => Container.Resolve<T>();
+
+        // Frames until the condition holds (synced commands land a few frames later), at most a few seconds.
+        public static bool Until(Func<bool> condition)
+        {
+            for (var end = DateTime.UtcNow.AddSeconds(5); !condition() && DateTime.UtcNow < end;) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(1); }
+            return condition();
+        }
 
         // A scene object as the scene holds it: its components added and wired by `build`, then injected and woken.
         public GameObject Make(string name, Action<GameObject> build)
