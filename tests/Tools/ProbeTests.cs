@@ -34,12 +34,8 @@ namespace Tests.Tools
             return tooltip;
         }
 
-        [Fact]
-        public void TheProbeShowsTheCoordinatesUnderThePointerAndPinsThem()
+        static (GameObject, TooltipWithInfoFields) Probe(ToolScene scene)
         {
-            using var scene = new ToolScene();
-            var collection = scene.Collection(Vector3.one);
-            var target = scene.Item<HorizonViewModelConnection>(new Horizon(new ItemId("H1")) { Name = "Top Reservoir" }, collection.transform).gameObject;
             TooltipWithInfoFields tooltip = null;
             var probe = scene.Make("Probe", go =>
             {
@@ -48,6 +44,16 @@ namespace Tests.Tools
                 Set(go.GetComponent<ProbeOnPointerPinnable>(), "unpinButton", new GameObject("Unpin").AddComponent<Button>());
                 Set(go.GetComponent<ProbeOnPointerPinnable>(), "m_fixedScale", go.AddComponent<FixedScale>());
             });
+            return (probe, tooltip);
+        }
+
+        [Fact]
+        public void TheProbeShowsTheCoordinatesUnderThePointerAndPinsThem()
+        {
+            using var scene = new ToolScene();
+            var collection = scene.Collection(Vector3.one);
+            var target = scene.Item<HorizonViewModelConnection>(new Horizon(new ItemId("H1")) { Name = "Top Reservoir" }, collection.transform).gameObject;
+            var (probe, tooltip) = Probe(scene);
             scene.HandMenuToggle<ProbeButton>().onClick.Invoke();
             Assert.True(scene.Resolve<IProbeService>().ProbeEnabled);
 
@@ -67,6 +73,27 @@ namespace Tests.Tools
             scene.Resolve<IControllerInputService>().ChangeClickAndHoldType(pointer, ClickAndHoldType.achieved);
             Assert.Same(collection.transform, probe.transform.parent);
             Assert.True(GameObject.Find("Unpin").activeSelf);
+        }
+
+        [Fact]
+        public void WithTheProbeOffHoveringShowsNothingAndTurningItOffHidesTheTooltip()
+        {
+            using var scene = new ToolScene();
+            var target = scene.Item<HorizonViewModelConnection>(new Horizon(new ItemId("H1")) { Name = "Top Reservoir" }, scene.Collection(Vector3.one).transform).gameObject;
+            var (_, tooltip) = Probe(scene);
+            var hover = scene.Resolve<ISelectHoverService>();
+            var pointer = new Pointer { Target = target };
+
+            hover.SetHoverObject(new HitEventData(null, target, Vector3.zero, pointer));
+            Assert.False(tooltip.IsShowing);
+
+            var button = scene.HandMenuToggle<ProbeButton>();
+            button.onClick.Invoke();
+            hover.SetHoverObject(new HitEventData(null, new GameObject("Elsewhere"), Vector3.zero, pointer));
+            hover.SetHoverObject(new HitEventData(null, target, Vector3.zero, pointer));
+            Assert.True(tooltip.IsShowing);
+            button.onClick.Invoke();
+            Assert.False(scene.Resolve<IProbeService>().ProbeEnabled || tooltip.IsShowing);
         }
     }
 }
