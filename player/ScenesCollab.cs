@@ -1,5 +1,4 @@
-// The sign-in scene's parts for the collaboration jobs: the session and settings controls, the voice components, the main
-// camera the own avatar follows, and the prefabs the room loads (networked user, avatar generator, avatar bodies). Their
+// The sign-in scene's parts for the collaboration jobs: the session and settings controls, the voice components, and the prefabs the room loads (networked user, avatar generator, avatar bodies). Their
 // art is missing, so meshes and materials stay blank.
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Generating;
@@ -29,9 +28,6 @@ namespace Player
     {
         private static void BuildCollab(GameObject canvas, FactoryInstaller factoryInstaller)
         {
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-
             Set(factoryInstaller, "m_participantPrefab", ParticipantPrefab().GetComponent<Participant>());
             Resources.Register(@"Prefabs\AvatarGenerator", AvatarGeneratorPrefab());
             Resources.Register(AvatarGeneratorService.MaleAvatarLocation, AvatarPrefab("MaleAvatar"));
@@ -65,7 +61,7 @@ namespace Player
             Set(fallbackControl, "m_connectionInfos", new ConnectionProtocolInfo[0]);
 
             var state = Child(canvas, "PhotonConnectionState");
-            var stateText = Child(Child(state, "Layout"), "Text");
+            var stateText = Child(Child(state, "Layout"), "StateText");
             stateText.transform.parent.gameObject.AddComponent<VerticalLayoutGroup>();
             var statePanel = state.AddComponent<PhotonConnectionStatePanel>();
             Set(statePanel, "m_panelTransform", state.transform);

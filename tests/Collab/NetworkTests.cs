@@ -20,7 +20,7 @@ namespace Tests.Collab
         public void TheConnectionIsShownDroppedAndRejoined()
         {
             using var app = new CollabApp();
-            var status = Find<TextMeshProUGUI>("Text");
+            var status = Find<TextMeshProUGUI>("StateText");
             Assert.True(Pump(() => status.text.Contains("Success")));
             app.JoinRoom(new ProjectModel { Id = "p1", Name = "Outcrop", CanCollaborate = true });
             var room = PhotonNetwork.CurrentRoom.Name;
@@ -47,7 +47,7 @@ namespace Tests.Collab
             Assert.True(Find<ToggleButtonHelper>("OfflineMode").IsToggledOn);
             // Offline there is no lobby: the check the panel shows fails.
             Assert.True(app.Settled(() => PhotonNetwork.OfflineMode));
-            var status = Find<TextMeshProUGUI>("Text");
+            var status = Find<TextMeshProUGUI>("StateText");
             Assert.True(Pump(() => status.text.TrimEnd().EndsWith("Checking Failed")), status.text);
             Assert.True(app.Resolve<IDeviceSettingsService>().Settings.ForcePhotonOfflineMode.Value);
 
