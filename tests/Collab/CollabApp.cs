@@ -12,7 +12,9 @@ using Talneto.LanraTix.Platform.Core.Cloud.Api;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using Talneto.LanraTixPlatform.Platform.Unity.Services.Interfaces;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
 
@@ -73,6 +75,18 @@ namespace Tests.Collab
             var projects = Resolve<ILanraTixCloudService>().Projects;
             Assert.True(Run(() => projects.LoadAsync()));
             return projects.Projects.Single(p => p.Name == name);
+        }
+
+        // Opens a cloud project into the room scene as the user does, through ProjectOpenAndCloseService.
+        public IProjectService OpenProject(string name)
+        {
+            var project = CloudProject(name);
+            SceneManager.LoadSceneAsync(Startup.RoomScene, LoadSceneMode.Additive);
+            Assert.True(Pump(() => SceneManager.GetSceneByName(Startup.RoomScene).isLoaded));
+            var projects = Resolve<IProjectService>();
+            Resolve<IProjectOpenAndCloseService>().OpenProject(project);
+            Assert.True(Settled(() => projects.Loaded && Resolve<IPlayerService>().ActivePlayers.Count == 1, 15000));
+            return projects;
         }
 
         public static T Find<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.name == name);

@@ -4,6 +4,7 @@ using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 
 using System;
+using Zenject;
 
 namespace Talneto.LanraTix.Geology.Core.Commands.Handlers
 {
@@ -19,6 +20,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Handlers
         /// Gets the project service by injection. Execute fails if Construct has not been called
         /// first.
         /// </summary>
+        [Inject]
         private void Construct(IProjectService projectService)
         {
             m_projectService = projectService;
