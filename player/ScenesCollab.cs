@@ -7,6 +7,7 @@ using Assets.Talneto.LanraTixPlatform.Installers;
 using Photon.Pun;
 using Photon.Voice.PUN;
 using Photon.Voice.Unity;
+using Talneto.LanraTix.HEAD.SpectatorMode;
 using Talneto.LanraTix.Platform.MRTK.UIControls;
 using Talneto.LanraTix.Platform.Unity.Microphone;
 using Talneto.LanraTix.Platform.Unity.Networking;
@@ -77,6 +78,22 @@ namespace Player
             var microphone = voice.AddComponent<MicrophoneComponents>();
             Set(microphone, "recorder", voice.AddComponent<Recorder>());
             Set(microphone, "photonVoiceNetwork", voice.AddComponent<PhotonVoiceNetwork>());
+        }
+
+        // The room's spectator spots, their portals fading in while a user holds them.
+        private static void BuildCollabRoom()
+        {
+            var spots = new GameObject("SpectatorSpots");
+            for (var i = 0; i < 8; i++)
+            {
+                var point = Child(spots, "SpectatorSpot" + i).AddComponent<SpectatorModePoint>();
+                point.transform.localPosition = new Vector3(2 * Mathf.Cos(i * Mathf.PI / 4), 0, 2 * Mathf.Sin(i * Mathf.PI / 4));
+                Set(point, "locationIndex", i);
+                Set(point, "material", new Material(Shader.Find("Standard")));
+                Set(point, "maxOpacity", 1f);
+                Set(point, "showSpeed", 2f);
+                Set(point, "hideSpeed", 2f);
+            }
         }
 
         // A button with its toggle helper and the control that drives it.
