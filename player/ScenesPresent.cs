@@ -25,15 +25,16 @@ namespace Player
 {
     public static partial class Scenes
     {
-        // Default value and global flag of each device setting, as the asset holds them.
+        // Default value and global flag of each device setting, as the asset holds them (the device's own: input,
+        // sensitivities, display and connection; the rest per user).
         private static readonly Dictionary<string, (object value, bool global)> s_DeviceDefaults = new Dictionary<string, (object, bool)>
         {
-            ["PointerSmoothingSetting"] = (0.5f, false), ["AllowPlayerMovement"] = (true, false),
-            ["ObjectMovementSensitivitySetting"] = (1f, false), ["ObjectRotationSensitivitySetting"] = (1f, false),
-            ["ObjectScalingSensitivitySetting"] = (1f, false), ["PlayerMovementSensitivitySetting"] = (1f, false),
+            ["ControllerTypeSetting"] = (0, true), ["PointerSmoothingSetting"] = (0.5f, false), ["AllowPlayerMovement"] = (true, false),
+            ["ObjectMovementSensitivitySetting"] = (1f, true), ["ObjectRotationSensitivitySetting"] = (1f, true),
+            ["ObjectScalingSensitivitySetting"] = (1f, true), ["PlayerMovementSensitivitySetting"] = (1f, false),
             ["PlayerRotationSensitivitySetting"] = (1f, false), ["EyeDistance"] = (0.064f, true), ["StereoMode"] = (false, true),
             ["PersonalUnitSystem"] = ("Metric", false), ["UIAuraCubeWidth"] = (1f, false), ["UIAuraCubeLength"] = (1f, false),
-            ["UIAuraCylinderRadius"] = (0.6f, false), ["UISize"] = (1f, false), ["ForcePhotonOfflineMode"] = (false, true),
+            ["UIAuraCylinderRadius"] = (0.6f, true), ["UISize"] = (1f, false), ["ForcePhotonOfflineMode"] = (false, true),
             ["MenuPositions"] = (new List<MenuPosition>(), false), ["OutlinesEnabled"] = (true, false),
         };
 
@@ -133,6 +134,8 @@ namespace Player
             overview.Panel = Child(overview.gameObject, "Panel");
             overview.StepsScrollRect = overview.Panel.AddComponent<ScrollRect>();
             overview.StepsParent = Child(overview.Panel, "Steps").transform;
+            overview.StepsScrollRect.content = (RectTransform)overview.StepsParent;
+            overview.StepsScrollRect.horizontal = false;
             var widget = new GameObject("OverviewStepWidget", typeof(RectTransform));
             overview.OverviewStepWidget = widget.AddComponent<OverviewStepWidget>();
             overview.OverviewStepWidget.StepButton = StepButton<OverviewStepButton>(widget, "StepButton");

@@ -27,10 +27,12 @@ namespace Tests.Present
         public static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
         public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
 
-        public App(bool signIn = true)
+        public App(bool signIn = true, string data = null, Action beforeStart = null)
         {
+            Data = data ?? Data;
             Run(() => Cloud.StartAsync(Tests.WindowInput.StreamTests.FreeUrl()));
             PlayerPrefs.DeleteAll();
+            beforeStart?.Invoke();
             Startup.Start(Options.Parse(new[] { "--server", Cloud.Url, "--data", Data }));
             EngineLoop.RunFrame();
             Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
@@ -73,9 +75,9 @@ namespace Tests.Present
         public void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
 
         // Frames until the condition holds, a few milliseconds apart (the code awaits real delays), at most ten seconds.
-        public bool Until(Func<bool> condition)
+        public bool Until(Func<bool> condition, double seconds = 10)
         {
-            var end = DateTime.UtcNow.AddSeconds(10);
+            var end = DateTime.UtcNow.AddSeconds(seconds);
             while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
             return condition();
         }
