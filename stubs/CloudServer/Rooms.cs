@@ -15,6 +15,7 @@ namespace CloudServer
     {
         private const string States = "states", StepStates = "stepstates", Presentations = "presentations";
         private readonly CloudHost m_server;
+        private readonly object m_appending = new();
 
         public Rooms(CloudHost server) => m_server = server;
 
@@ -54,13 +55,19 @@ namespace CloudServer
                 await m_server.Events.PresentationUpdated(projectId, id, null);
                 return Results.NoContent();
             });
+            // Steps appended side by side each land: the presentation is read and stored under one lock.
             g.MapPost("/{id}/steps", async (string projectId, string id, HttpRequest r) =>
             {
-                if (Of(Presentations, projectId, id) is not { } p) return Results.NotFound();
                 var step = Step(await Http.Object(r), null);
-                step["Index"] = p["Steps"]!.AsArray().Count;
-                p["Steps"]!.AsArray().Add(step);
-                return await Save(p, (string)step["Id"], step);
+                lock (m_appending)
+                {
+                    if (Of(Presentations, projectId, id) is not { } p) return Results.NotFound();
+                    step["Index"] = p["Steps"]!.AsArray().Count;
+                    p["Steps"]!.AsArray().Add(step.DeepClone());
+                    store.Put(Presentations, id, p);
+                }
+                await m_server.Events.PresentationUpdated(projectId, id, (string)step["Id"]);
+                return Http.Json(step);
             });
             g.MapPut("/{id}/steps", async (string projectId, string id, HttpRequest r) =>
             {

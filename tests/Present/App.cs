@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using CloudServer;
 using Player;
 using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Cloud.Projects;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Build;
 using UnityEngine;
@@ -49,12 +50,12 @@ namespace Tests.Present
 
         public T Get<T>() => Container.Resolve<T>();
 
-        public ProjectModel OpenProject(string name)
+        public ProjectModel OpenProject(string name, Func<CloudProject, Task> made = null)
         {
             var cloud = Get<ILanraTixCloudService>();
-            var made = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
+            var model = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
             Run(() => cloud.Projects.LoadAsync());
-            return Open(cloud.Projects.Projects.First(p => p.Id == made.Id), true);
+            return Open(cloud.Projects.Projects.First(p => p.Id == model.Id), true, made);
         }
 
         public ProjectModel OpenDemo(string name) =>
@@ -62,11 +63,18 @@ namespace Tests.Present
 
         // Stands in for the opening that the projects job joins (the room join and the room's project loading): the
         // project's room on the local Photon stand-in, the project selected, made the cloud's active one and marked loaded.
-        private ProjectModel Open(ProjectModel model, bool cloudProject)
+        private ProjectModel Open(ProjectModel model, bool cloudProject, Func<CloudProject, Task> made = null)
         {
             PhotonNetwork.CreateRoom(model.Name);
             Get<IProjectService>().SelectedProject = model;
             if (cloudProject) Get<ILanraTixCloudService>().SetActiveProject(new Project(new ItemId(model.Id)) { Name = model.Name });
+            if (made != null)
+            {
+                var project = Get<ILanraTixCloudService>().Projects.ActiveProject;
+                var making = Task.Run(() => made(project));
+                Until(() => making.IsCompleted);
+                making.GetAwaiter().GetResult();
+            }
             Get<IProjectService>().Loaded = true;
             Frames(5);
             return model;
