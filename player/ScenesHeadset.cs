@@ -26,6 +26,7 @@ using Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable;
 using Talneto.LanraTixHead.Systems.ControllerInput.Teleportation;
 using Talneto.LanraTixHead.Systems.Passthrough;
 using Talneto.LanraTixHead.Systems.UIAura;
+using Talneto.LanraTixHead.Systems.UIAura.Scripts;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.ScreenMainMenu;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.Scripts;
@@ -190,6 +191,15 @@ namespace Player
             Set(pointer, "m_pointerText", Child(pointer.gameObject, "Name").AddComponent<TextMeshProUGUI>());
             Set(pointer, "m_distanceText", Child(pointer.gameObject, "Distance").AddComponent<TextMeshProUGUI>());
             compass.CompassPointerPrefab = pointer;
+
+            // The UI aura, which keeps the menus connected to it near the user.
+            var aura = new GameObject("UIAura");
+            var auraMenus = aura.AddComponent<UIAura>();
+            Set(auraMenus, "m_cameraPrefab", Child(pointer.transform.parent.gameObject, "UICamera").AddComponent<Camera>());
+            Set(auraMenus, "m_screenshotCameraPrefab", Child(pointer.transform.parent.gameObject, "ScreenshotCamera").AddComponent<Camera>());
+            Set(auraMenus, "m_uiConnectionParent", Child(aura, "Connections").transform);
+            Set(auraMenus, "m_boxCollider", Child(aura, "Cube").AddComponent<BoxCollider>());
+            aura.AddComponent<UIAuraCameraFollower>();
         }
 
         private static T Player<T>(GameObject parent, XRRayInteractorCustom ray, Func<string, string, InputActionReference> act) where T : MonoBehaviour

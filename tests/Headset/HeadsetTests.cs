@@ -233,7 +233,7 @@ namespace Tests.Headset
         }
 
         [Fact]
-        public void EnteringTheRoomPlacesTheSharedSpaceAndRaisesTheUIAuraToIt()
+        public void EnteringTheRoomPlacesTheSharedSpaceAndTheUIAuraFollowsTheUserAtItsHeight()
         {
             try
             {
@@ -242,6 +242,10 @@ namespace Tests.Headset
                 EnterRoom();
                 Assert.Equal(new Vector3(0, 1.2f, 1.5f), Find("Space3D").transform.position);
                 Assert.Equal(1.2f, Resolve<IUIAuraService>().Offset);
+                Assert.Equal(new Vector3(0, 1.2f, 0), Find("UIAura").transform.position);
+                Find("XR Origin").transform.position = new Vector3(5, 0, 0);
+                Keys(Key.B);
+                Assert.Equal(new Vector3(5, 1.2f, 0), Find("UIAura").transform.position);
                 Assert.True(Find("HandControl").activeSelf && Find("HandPanel").activeSelf);
                 Assert.False(Find("RepositionRoom").activeSelf);
             }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics (Unity engine): no physics engine; ray casts test the active colliders' own shapes
-// (Collider.Raycast), nearest first.
+// (Collider.Raycast), nearest first; as in Unity, a collider the ray starts inside is not hit.
 namespace UnityEngine
 {
     public static class Physics
@@ -31,7 +31,7 @@ namespace UnityEngine
         {
             var hits = new System.Collections.Generic.List<RaycastHit>();
             foreach (var c in Object.FindObjectsOfType<Collider>())
-                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, out var hit, maxDistance)) hits.Add(hit);
+                if ((layerMask & (1 << c.gameObject.layer)) != 0 && !c.bounds.Contains(ray.origin) && c.Raycast(ray, out var hit, maxDistance)) hits.Add(hit);
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
