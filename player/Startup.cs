@@ -38,6 +38,7 @@ namespace Player
             layouts.AddComponent<LanraTixLayoutConfiguration>().ConfigurationOptions = new List<GameObject>();
             Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
 
+            Scenes.RegisterPresentData();
             Scenes.Register(servers, options.Front);
             if (options.Front == "ar") { Scenes.StartAR(servers); return; }
             SceneManager.LoadScene(options.Front == "vr" ? Scenes.VRSignInScene : SignInScene);
