@@ -128,7 +128,7 @@ namespace Player
             {
                 var world = Child(worlds, uiName);
                 var container = world.AddComponent<WorldContainer>();
-                Set(world.GetComponent<SceneContext>(), "_autoRun", false);
+                UnityEngine.Object.DestroyImmediate(world.GetComponent<SceneContext>()); // the world is no context of its own: the scene's injects it
                 Set(container, "m_worldName", id);
                 Set(container, "m_uiWorldName", uiName);
                 Set(container, "m_isUserSelectable", id != "LoadingSpace");
