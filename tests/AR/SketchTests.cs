@@ -8,7 +8,13 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.LowLevel;
 using UnityEngine.UI;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Core.Services;
+using Talneto.LanraTix.Platform.Unity.Services;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using UnityEngine.SceneManagement;
 using Xunit;
+using Scenes = Player.Scenes;
 using static Tests.AR.ARApp;
 
 namespace Tests.AR
@@ -16,7 +22,7 @@ namespace Tests.AR
     public class SketchTests
     {
         [Fact]
-        public void AHorizonStrokeEntersTheSketchModelButSavingSketchBinStopsOnNet10()
+        public void AHorizonStrokeEntersTheSketchSavingSketchBinStopsOnNet10AndViewInAROpensTheSketchProject()
         {
             using var app = new ARApp();
             app.SignedInAtProjectTypeSelection();
@@ -42,6 +48,13 @@ namespace Tests.AR
             // The model is saved with BinaryFormatter, which .NET 10 no longer runs: sketch.bin is not written.
             Assert.Throws<PlatformNotSupportedException>(() => SketchModel.Instance.OnSave());
             Assert.Equal(0, new FileInfo(Path.Combine(Application.persistentDataPath, "sketch.bin")).Length);
+
+            // "View in AR" opens the sketch as a project in the viewer.
+            Find<UIARSketch>().viewInAR.onClick.Invoke();
+            Until(() => SceneManager.GetSceneByName(Scenes.ARViewer).isLoaded && !SceneManager.GetSceneByName(Scenes.ARSketch).isLoaded, "the sketch in the viewer");
+            var projects = ServiceContainer.Instance.GetService<IProjectService>();
+            Assert.Equal(ProjectType.Sketch, projects.SelectedProject.ProjectType);
+            Assert.Equal(IMPORTTYPE.SKETCH, projects.ImportType);
         }
     }
 }
