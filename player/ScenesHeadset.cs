@@ -8,11 +8,13 @@ using System.Linq;
 using Assets.Talneto.LanraTixHead.Scenes.PC.Igloo;
 using Brareno.WindowInput;
 using Igloo;
+using Talneto.LanraTix.HEAD.Systems.ControllerInput;
 using Talneto.LanraTix.HEAD.Systems.HoloPlacement.Scripts;
 using Talneto.LanraTix.HEAD.UIControls;
 using Talneto.LanraTix.HEAD.WorldTransition;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
 using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTixHead.ControllerInput;
@@ -32,6 +34,7 @@ using Talneto.LanraTixPlatform.PC;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
+using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
 using TMPro;
 using UnityEngine;
@@ -59,10 +62,15 @@ namespace Player
             if (UnityEngine.Object.FindObjectOfType<GenericNetworkManager>() == null) new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
             var rig = new GameObject("XR Origin");
             rig.AddComponent<OVRManager>();
-            var cameraGo = Child(rig, "Main Camera");
+            // The head camera sits in the rig (a main camera another part made is moved there).
+            var cameraGo = Camera.main != null ? Camera.main.gameObject : Child(rig, "Main Camera");
+            cameraGo.transform.SetParent(rig.transform, false);
             cameraGo.tag = "MainCamera";
-            cameraGo.AddComponent<Camera>();
+            if (cameraGo.GetComponent<Camera>() == null) cameraGo.AddComponent<Camera>();
             var ray = Child(Child(cameraGo, "PCRayParent"), "PCRay").AddComponent<XRRayInteractorCustom>();
+            Set(ray, "m_lanraTixHandedness", LanraTixHandedness.Middle);
+            Set(ray.gameObject.AddComponent<PointerHandler>(), "m_inputActionReference", Act("Select", "<Mouse>/leftButton"));
+            Set(ray.gameObject.AddComponent<ClickAndHoldDetector>(), "m_handedness", LanraTixHandedness.Middle);
             rig.AddComponent<WorldTransitionTeleportBackController>();
             Set(rig.AddComponent<TeleportManager>(), "m_teleportationProvider", rig.AddComponent<TeleportationProvider>());
 
@@ -117,7 +125,7 @@ namespace Player
             var worlds = new GameObject("Worlds");
             foreach (var (id, uiName, atStart) in new[] { ("World1", "Geo House", true), ("World2", "Open Space", false), ("LoadingSpace", "Loading", false) })
             {
-                var world = Child(worlds, id);
+                var world = Child(worlds, uiName);
                 var container = world.AddComponent<WorldContainer>();
                 Set(world.GetComponent<SceneContext>(), "_autoRun", false);
                 Set(container, "m_worldName", id);
