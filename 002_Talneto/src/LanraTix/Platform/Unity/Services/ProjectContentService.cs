@@ -19,7 +19,7 @@ using UnityEngine.Video;
 
 namespace Talneto.LanraTix.Platform.Unity.Services
 {
-    public class ProjectContentService : IProjectContentService
+    public class ProjectContentService : IProjectContentService, IProjectLoadHandler, IProjectCloseHandler
     {
         public static string GetFileBufferPath => UnityEngine.Application.persistentDataPath + "/" + TempFileBuffer + "/";
 

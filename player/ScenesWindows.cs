@@ -1,0 +1,57 @@
+// The window parts of the scenes: the room's content filler on Space3D, the window and content container prefabs the
+// asset references name, and the networked window Photon instantiates (Resources "Photon/Prefabs/RemoteWindow").
+using System.Linq;
+using Paroxe.PdfRenderer;
+using Photon.Pun;
+using Talneto.LanraTix.Platform.Systems.ContextMenus;
+using Talneto.LanraTix.Platform.Unity.Application;
+using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
+using Talneto.LanraTix.Platform.Unity.ARRooms.Room;
+using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
+using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Platform.Unity.Settings;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        private static void BuildWindows(BaseInstaller baseInstaller)
+        {
+            var holder = new GameObject("WindowPrefabs");
+            holder.SetActive(false);
+            var assets = baseInstaller.Scriptables.scriptableObjects.OfType<AssetReferencesScriptable>().Single();
+            var window = Child(holder, "HoloWindow").AddComponent<HoloWindow>();
+            window.gameObject.AddComponent<PhotonLocalTransform>();
+            window.gameObject.AddComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
+            window.gameObject.AddComponent<LockSelectableHandler>();
+            window.gameObject.AddComponent<AttachSelectableHandler>();
+            window.gameObject.AddComponent<WindowReconnectHandler>();
+            Set(window.gameObject.AddComponent<WindowVisibilityHandler>(), "m_window", window);
+            Set(window, "m_contentParent", Child(window.gameObject, "Content"));
+            window.Title = Child(window.gameObject, "Title").AddComponent<TextMeshProUGUI>();
+            assets.HoloWindowPrefab = window;
+            var image = Child(holder, "Image2D").AddComponent<Image2DContainer>();
+            image.MainImage = Child(image.gameObject, "MainImage").AddComponent<Image>();
+            Set(image, "m_background", Child(image.gameObject, "Background").GetComponent<RectTransform>());
+            assets.Image2DContainerPrefab = image;
+            var pdf = Child(holder, "PDF").AddComponent<PDFContainer>();
+            pdf.PDFViewer = pdf.gameObject.AddComponent<PDFViewer>();
+            assets.PDFContainerPrefab = pdf;
+            assets.Model3DContainerPrefab = Child(holder, "Model3D").AddComponent<Model3DContainer>();
+            var remote = Child(holder, "RemoteWindow");
+            remote.AddComponent<PhotonView>();
+            remote.AddComponent<HoloWindowInitializer>();
+            remote.AddComponent<PhotonIdMapper>();
+            Resources.Register("Photon/Prefabs/RemoteWindow", remote);
+        }
+
+        private static void BuildWindowsRoom()
+        {
+            var space = GameObject.Find(ProjectSettings.Space3DName) ?? new GameObject(ProjectSettings.Space3DName);
+            space.AddComponent<RoomFiller>().Content3DParent = Child(space, ProjectSettings.Content3DName);
+        }
+    }
+}
