@@ -9,6 +9,7 @@ using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Room;
 using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
 using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Platform.Unity.PDFReader.Scripts;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using TMPro;
 using UnityEngine;
@@ -39,6 +40,9 @@ namespace Player
             assets.Image2DContainerPrefab = image;
             var pdf = Child(holder, "PDF").AddComponent<PDFContainer>();
             pdf.PDFViewer = pdf.gameObject.AddComponent<PDFViewer>();
+            var pdfControls = pdf.gameObject.AddComponent<PDFControlHandler>();
+            pdfControls.PDFViewer = pdf.PDFViewer;
+            pdfControls.PageContainer = Child(pdf.gameObject, "Pages").GetComponent<RectTransform>();
             assets.PDFContainerPrefab = pdf;
             assets.Model3DContainerPrefab = Child(holder, "Model3D").AddComponent<Model3DContainer>();
             var remote = Child(holder, "RemoteWindow");

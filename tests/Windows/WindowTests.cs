@@ -1,8 +1,11 @@
 using System.Linq;
+using Paroxe.PdfRenderer;
 using Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem;
+using Talneto.LanraTix.Platform.Unity.PDFReader.Scripts;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Windows;
 using Tests.Collab;
+using UglyToad.PdfPig.Writer;
 using Xunit;
 
 namespace Tests.Windows
@@ -11,20 +14,41 @@ namespace Tests.Windows
     {
         static readonly byte[] Png = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAYAAAD0In+KAAAAEUlEQVR4nGP4z8DwHwSBJAMAPfQF+zr9uSgAAAAASUVORK5CYII=");
 
+        // The window of the attachment, brought in as a click on its explorer cell does and pumped until its content loaded.
+        static HoloWindow Open(WindowsRoom room, string fileName)
+        {
+            var attachment = room.Resolve<IProjectContentService>().GetCloudItemList().Values.Single(a => a.FileName == fileName);
+            CollabApp.Await(room.Resolve<IHoloWindowItemService>().GetAttachment(attachment.Id).ContinueWith(_ => true));
+            var windows = room.Resolve<IHoloWindowService>();
+            HoloWindow window = null;
+            Assert.True(CollabApp.Pump(() => windows.AllWindows().TryGetValue(attachment.Id, out window) && window.IsLoadingContentFinished));
+            return window;
+        }
+
         [Fact]
         public void AnAttachmentIsBroughtIntoTheRoomAsAWindow()
         {
             using var room = new WindowsRoom(("scan.png", "image/png", Png));
-            var attachment = room.Resolve<IProjectContentService>().GetCloudItemList().Values.Single();
-            var service = room.Resolve<IHoloWindowItemService>();
-            CollabApp.Await(Task(service.GetAttachment(attachment.Id)));
-            var windows = room.Resolve<IHoloWindowService>();
-            Assert.True(CollabApp.Pump(() => windows.AllWindows().TryGetValue(attachment.Id, out var w) && w.IsLoadingContentFinished));
-            var image = (Image2DContainer)windows.AllWindows()[attachment.Id].ContentContainer;
-            Assert.Equal("scan.png", windows.AllWindows()[attachment.Id].Title.text);
-            Assert.Equal(2, image.MainImage.sprite.texture.width);
+            var window = Open(room, "scan.png");
+            Assert.Equal("scan.png", window.Title.text);
+            Assert.Equal(2, ((Image2DContainer)window.ContentContainer).MainImage.sprite.texture.width);
         }
 
-        static System.Threading.Tasks.Task<bool> Task(System.Threading.Tasks.Task t) => t.ContinueWith(_ => true);
+        [Fact]
+        public void APdfOpensInAWindowAndItsPagesAreFittedToWidthOnResize()
+        {
+            var builder = new PdfDocumentBuilder();
+            builder.AddPage(595, 842);
+            builder.AddPage(842, 595);
+            using var room = new WindowsRoom(("report.pdf", "application/pdf", builder.Build()));
+            var controls = Open(room, "report.pdf").ContentContainer.GetComponent<PDFControlHandler>();
+            Assert.True(CollabApp.Pump(() => controls.LoadedDocument != null));
+            Assert.True(controls.NeedsResizeButton);
+            Assert.Equal(PDFViewer.PageFittingType.FitWidth, controls.PageFittingType);
+            controls.OnResizeButtonClicked();
+            Assert.True(CollabApp.Pump(() => controls.PageFittingType == PDFViewer.PageFittingType.FitPageFully));
+            controls.OnPageChangeClicked(1);
+            Assert.Equal(1, controls.CurrentPageIndex);
+        }
     }
 }
