@@ -6,6 +6,8 @@ using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Windows;
 using Tests.Collab;
 using UglyToad.PdfPig.Writer;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Windows
@@ -49,6 +51,19 @@ namespace Tests.Windows
             Assert.True(CollabApp.Pump(() => controls.PageFittingType == PDFViewer.PageFittingType.FitPageFully));
             controls.OnPageChangeClicked(1);
             Assert.Equal(1, controls.CurrentPageIndex);
+        }
+    
+        [Fact]
+        public void FillingTheLayoutsSlotsMovesTheWindowsIntoThem()
+        {
+            using var room = new WindowsRoom(("a.png", "image/png", Png), ("b.png", "image/png", Png));
+            var windows = new[] { Open(room, "a.png"), Open(room, "b.png") };
+            var layouts = room.Resolve<IRoomLayoutService>();
+            Assert.Equal("Two side by side", layouts.LayoutHelper.Name);
+            CollabApp.Find<Button>("LayoutFillSlots").onClick.Invoke();
+            var slots = layouts.LayoutHelper.Outlines.Select(s => s.transform.localPosition).ToArray();
+            Assert.True(CollabApp.Pump(() => windows.All(w => slots.Contains(w.transform.localPosition))));
+            Assert.NotEqual(windows[0].transform.localPosition, windows[1].transform.localPosition);
         }
     }
 }

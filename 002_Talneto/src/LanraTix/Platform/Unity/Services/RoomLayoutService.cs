@@ -25,7 +25,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 	/// Keeps one instance per configured layout prefab, tracks the active one and shares layout
 	/// changes with the room through the synced command bus.
 	/// </summary>
-	public class RoomLayoutService : IRoomLayoutService, ISerializationHandler
+	public class RoomLayoutService : IRoomLayoutService, ISerializationHandler, IProjectLoadHandler, IProjectCloseHandler
 	{
 		private IProjectService m_projectService;
 		private ICommandBusWithSync m_commandBusWithSync;
