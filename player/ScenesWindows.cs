@@ -36,7 +36,9 @@ namespace Player
             var mediator = windowGo.AddComponent<ManipulationMediator>();
             window.gameObject.AddComponent<PhotonLocalTransform>();
             window.gameObject.AddComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
-            Set(window.gameObject.AddComponent<LockSelectableHandler>(), "m_manipulationMediator", mediator);
+            var locking = window.gameObject.AddComponent<LockSelectableHandler>();
+            Set(locking, "m_manipulationMediator", mediator);
+            locking.ToggleButton = Child(window.gameObject, "Lock").AddComponent<Button>();
             window.gameObject.AddComponent<AttachSelectableHandler>();
             window.gameObject.AddComponent<WindowReconnectHandler>();
             Set(window.gameObject.AddComponent<WindowVisibilityHandler>(), "m_window", window);
@@ -78,6 +80,7 @@ namespace Player
         {
             var space = GameObject.Find(ProjectSettings.Space3DName) ?? new GameObject(ProjectSettings.Space3DName);
             space.AddComponent<RoomFiller>().Content3DParent = Child(space, ProjectSettings.Content3DName);
+            new GameObject("PhotonObjectUpdater").AddComponent<PhotonObjectUpdater>();
             var fill = new GameObject("LayoutFillSlots");
             Set(fill.AddComponent<LayoutFillSlotsButton>(), "m_fillSlotsButton", fill.AddComponent<Button>());
         }
