@@ -1,5 +1,6 @@
-// The presentation and settings parts of the sign-in scene: the default device settings asset's values, the settings
-// panel (unit, sensitivity and movement widgets, the clear-cache buttons), the developer options and the log console.
+// The presentation and settings parts: in the sign-in scene the default device settings asset's values, the settings
+// panel (unit, sensitivity and movement widgets, the clear-cache buttons), the developer options and the log console; the
+// demo presentation's data; in the room scene the story creator toggle and the spectator's presentation panels.
 using System;
 using System.Collections.Generic;
 using System.IO;
