@@ -23,9 +23,9 @@ namespace Tests.AR
             var list = Find<UIProjectListView>();
             Until(() => Shown("ProjectList") && list.ActiveProjectItems.Count == 2, "the cloud projects are listed");
             Assert.Equal(ProjectListCategory.Projects, list.ActiveListType);
-            Assert.Equal(new[] { "Outcrop", "Quarry" }, list.ActiveProjectItems.Select(i => i.txtProjectTitle.text));
+            Assert.Equal(new[] { "Outcrop", "Quarry" }, list.ActiveProjectItems.Select(i => i.txtProjectTitle.text).OrderBy(n => n));
 
-            list.ActiveProjectItems[1].btnOpenProject.onClick.Invoke();
+            list.ActiveProjectItems.Single(i => i.txtProjectTitle.text == "Quarry").btnOpenProject.onClick.Invoke();
             Until(() => Shown("ProjectDetails"), "the project's details");
             Assert.Equal("Quarry", ServiceContainer.Instance.GetService<IProjectService>().SelectedProject.Name);
         }

@@ -42,6 +42,7 @@ namespace Tests.AR
                 InputSystem.QueueStateEvent(mouse, new MouseState { position = new Vector2(x, 540), buttons = (ushort)buttons });
                 EngineLoop.RunFrame();
             }
+            InputSystem.RemoveDevice(mouse);
             var horizon = Assert.Single(SketchModel.Instance.Horizons);
             Assert.Equal("Horizon1", horizon.Name);
 
