@@ -1,5 +1,4 @@
-// The sign-in scene's parts for the collaboration jobs: the session and settings controls, the voice components, the main
-// camera the own avatar follows, and the prefabs the room loads (networked user, avatar generator, avatar bodies). Their
+// The sign-in scene's parts for the collaboration jobs: the session and settings controls, the voice components, and the prefabs the room loads (networked user, avatar generator, avatar bodies). Their
 // art is missing, so meshes and materials stay blank.
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar;
 using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Generating;
@@ -8,6 +7,7 @@ using Assets.Talneto.LanraTixPlatform.Installers;
 using Photon.Pun;
 using Photon.Voice.PUN;
 using Photon.Voice.Unity;
+using Talneto.LanraTix.HEAD.SpectatorMode;
 using Talneto.LanraTix.Platform.MRTK.UIControls;
 using Talneto.LanraTix.Platform.Unity.Microphone;
 using Talneto.LanraTix.Platform.Unity.Networking;
@@ -29,9 +29,6 @@ namespace Player
     {
         private static void BuildCollab(GameObject canvas, FactoryInstaller factoryInstaller)
         {
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-
             Set(factoryInstaller, "m_participantPrefab", ParticipantPrefab().GetComponent<Participant>());
             Resources.Register(@"Prefabs\AvatarGenerator", AvatarGeneratorPrefab());
             Resources.Register(AvatarGeneratorService.MaleAvatarLocation, AvatarPrefab("MaleAvatar"));
@@ -65,7 +62,7 @@ namespace Player
             Set(fallbackControl, "m_connectionInfos", new ConnectionProtocolInfo[0]);
 
             var state = Child(canvas, "PhotonConnectionState");
-            var stateText = Child(Child(state, "Layout"), "Text");
+            var stateText = Child(Child(state, "Layout"), "StateText");
             stateText.transform.parent.gameObject.AddComponent<VerticalLayoutGroup>();
             var statePanel = state.AddComponent<PhotonConnectionStatePanel>();
             Set(statePanel, "m_panelTransform", state.transform);
@@ -81,6 +78,22 @@ namespace Player
             var microphone = voice.AddComponent<MicrophoneComponents>();
             Set(microphone, "recorder", voice.AddComponent<Recorder>());
             Set(microphone, "photonVoiceNetwork", voice.AddComponent<PhotonVoiceNetwork>());
+        }
+
+        // The room's spectator spots, their portals fading in while a user holds them.
+        private static void BuildCollabRoom()
+        {
+            var spots = new GameObject("SpectatorSpots");
+            for (var i = 0; i < 8; i++)
+            {
+                var point = Child(spots, "SpectatorSpot" + i).AddComponent<SpectatorModePoint>();
+                point.transform.localPosition = new Vector3(2 * Mathf.Cos(i * Mathf.PI / 4), 0, 2 * Mathf.Sin(i * Mathf.PI / 4));
+                Set(point, "locationIndex", i);
+                Set(point, "material", new Material(Shader.Find("Standard")));
+                Set(point, "maxOpacity", 1f);
+                Set(point, "showSpeed", 2f);
+                Set(point, "hideSpeed", 2f);
+            }
         }
 
         // A button with its toggle helper and the control that drives it.

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using CloudServer;
 using Player;
 using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Cloud.Projects;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Build;
 using UnityEngine;
@@ -27,10 +28,12 @@ namespace Tests.Present
         public static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
         public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
 
-        public App(bool signIn = true)
+        public App(bool signIn = true, string data = null, Action beforeStart = null)
         {
+            Data = data ?? Data;
             Run(() => Cloud.StartAsync(Tests.WindowInput.StreamTests.FreeUrl()));
             PlayerPrefs.DeleteAll();
+            beforeStart?.Invoke();
             Startup.Start(Options.Parse(new[] { "--server", Cloud.Url, "--data", Data }));
             EngineLoop.RunFrame();
             Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
@@ -47,12 +50,12 @@ namespace Tests.Present
 
         public T Get<T>() => Container.Resolve<T>();
 
-        public ProjectModel OpenProject(string name)
+        public ProjectModel OpenProject(string name, Func<CloudProject, Task> made = null)
         {
             var cloud = Get<ILanraTixCloudService>();
-            var made = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
+            var model = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
             Run(() => cloud.Projects.LoadAsync());
-            return Open(cloud.Projects.Projects.First(p => p.Id == made.Id), true);
+            return Open(cloud.Projects.Projects.First(p => p.Id == model.Id), true, made);
         }
 
         public ProjectModel OpenDemo(string name) =>
@@ -60,11 +63,18 @@ namespace Tests.Present
 
         // Stands in for the opening that the projects job joins (the room join and the room's project loading): the
         // project's room on the local Photon stand-in, the project selected, made the cloud's active one and marked loaded.
-        private ProjectModel Open(ProjectModel model, bool cloudProject)
+        private ProjectModel Open(ProjectModel model, bool cloudProject, Func<CloudProject, Task> made = null)
         {
             PhotonNetwork.CreateRoom(model.Name);
             Get<IProjectService>().SelectedProject = model;
             if (cloudProject) Get<ILanraTixCloudService>().SetActiveProject(new Project(new ItemId(model.Id)) { Name = model.Name });
+            if (made != null)
+            {
+                var project = Get<ILanraTixCloudService>().Projects.ActiveProject;
+                var making = Task.Run(() => made(project));
+                Until(() => making.IsCompleted);
+                making.GetAwaiter().GetResult();
+            }
             Get<IProjectService>().Loaded = true;
             Frames(5);
             return model;
@@ -73,9 +83,9 @@ namespace Tests.Present
         public void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
 
         // Frames until the condition holds, a few milliseconds apart (the code awaits real delays), at most ten seconds.
-        public bool Until(Func<bool> condition)
+        public bool Until(Func<bool> condition, double seconds = 10)
         {
-            var end = DateTime.UtcNow.AddSeconds(10);
+            var end = DateTime.UtcNow.AddSeconds(seconds);
             while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
             return condition();
         }
