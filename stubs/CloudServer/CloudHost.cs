@@ -84,7 +84,8 @@ namespace CloudServer
             await m_app.StartAsync();
         }
 
-        public Task StopAsync() => m_app.StopAsync();
+        // Disposed too, so the host's file watchers (one inotify instance each) are not left behind.
+        public async Task StopAsync() { await m_app.StopAsync(); await m_app.DisposeAsync(); }
 
         /// <summary>Until Ctrl+C or SIGTERM stops the server.</summary>
         public Task WaitForShutdownAsync() => m_app.WaitForShutdownAsync();
