@@ -31,7 +31,7 @@ namespace Zenject
             set { _scriptableObjectInstallers.Clear(); _scriptableObjectInstallers.AddRange(value); }
         }
 
-        // Runs the installers, injects the queued objects, makes the NonLazy bindings and collects the kernel's lists.
+        // Binds the scene's ZenjectBindings, runs the installers, injects the queued objects, makes the NonLazy bindings and collects the kernel's lists.
         protected void InstallAndResolve(IEnumerable<GameObject> injectRoots)
         {
             foreach (var root in injectRoots)
