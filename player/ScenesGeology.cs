@@ -9,7 +9,6 @@ using System.Reflection;
 using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.Geology.Unity.Importers;
 using Talneto.LanraTix.Platform.Unity.Application;
-using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using UnityEngine;
 
@@ -41,9 +40,6 @@ namespace Player
                 f.SetValue(prefabs, f.FieldType == typeof(GameObject) ? prefab : prefab.AddComponent(f.FieldType));
             }
         }
-
-        // The room's space controller, which hands the project root the shared space.
-        private static void GeologyRoomParts() => new GameObject("SpaceController").AddComponent<SpaceController>();
 
         private static object Deserialized(object value)
         {

@@ -14,10 +14,9 @@ using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Cloud.Processors;
 using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 using Talneto.LanraTix.Platform.Core.Objects;
+using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Factories;
-using Talneto.LanraTix.Platform.Unity.Project;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -43,20 +42,13 @@ namespace Tests.Geology
             EngineLoop.Run(3);
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             EngineLoop.Run(3);
-            Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.ParentContractNames != null && c.ParentContractNames.Any()).Container;
-            // The project root as PhotonRoom spawns it (Resources "Photon/Prefabs/ProjectCollection"), the user's head 1.6 m up.
+            Container = UnityEngine.Object.FindObjectOfType<ProjectInstaller>().GetComponent<SceneContext>().Container;
+            // The user's head 1.6 m up; the project joins its room (offline, one player), whose PhotonRoom spawns the project
+            // root, which loads the project (a cloud project without files: nothing imported, the items come below).
             Camera.main.transform.position = new Vector3(0, 1.6f, 0);
-            var prefab = new GameObject("ProjectCollection");
-            prefab.SetActive(false);
-            prefab.AddComponent<ProjectCollection>();
             Projects.SelectedProject = new ProjectModel { Id = Guid.NewGuid().ToString(), Name = "Geology", ProjectType = ProjectType.CloudProject };
-            // The room is joined (offline, one player) before the project root is spawned, as PhotonRoom.OnJoinedRoom does:
-            // the items' saved state is read from the room.
             _ = Projects.JoinOrCreateRoomAsync(false, "");
-            Until(() => Photon.Pun.PhotonNetwork.InRoom);
-            var root = Resolve<BZProjectFactory>().Create(prefab);
-            root.SetActive(true);
-            for (var i = 0; i < 50 && !Projects.Loaded; i++) EngineLoop.RunFrame();
+            Until(() => Projects.Loaded);
         }
 
         public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
