@@ -110,6 +110,17 @@ namespace Tests.Geology
                 Tris = new List<int> { 0, 1, 2, 2, 1, 3 }
             }));
 
+        // A vertical well: its head at the origin, a station every 100 m of measured depth down to the given depth.
+        public static IRepositoryObject Well(string id, string name, float depth) => Folder(name, Entity(id, name, "wellbore"),
+            Blob("wellbore", new WellboreT
+            {
+                Wellhead = new float3T(),
+                Borehole = BoreholeUnion.FromMDBorehole(new MDBoreholeT
+                {
+                    Stations = Enumerable.Range(0, (int)(depth / 100) + 1).Select(i => new StationT { Md = i * 100, Location = new float3T { Z = -i * 100 } }).ToList()
+                })
+            }));
+
         public void Dispose()
         {
             EngineLoop.Reset();
