@@ -14,10 +14,9 @@ using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Cloud.Processors;
 using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 using Talneto.LanraTix.Platform.Core.Objects;
+using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.Factories;
-using Talneto.LanraTix.Platform.Unity.Project;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -43,20 +42,13 @@ namespace Tests.Geology
             EngineLoop.Run(3);
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             EngineLoop.Run(3);
-            Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.ParentContractNames != null && c.ParentContractNames.Any()).Container;
-            // The project root as PhotonRoom spawns it (Resources "Photon/Prefabs/ProjectCollection"), the user's head 1.6 m up.
+            Container = UnityEngine.Object.FindObjectOfType<ProjectInstaller>().GetComponent<SceneContext>().Container;
+            // The user's head 1.6 m up; the project joins its room (offline, one player), whose PhotonRoom spawns the project
+            // root, which loads the project (a cloud project without files: nothing imported, the items come below).
             Camera.main.transform.position = new Vector3(0, 1.6f, 0);
-            var prefab = new GameObject("ProjectCollection");
-            prefab.SetActive(false);
-            prefab.AddComponent<ProjectCollection>();
             Projects.SelectedProject = new ProjectModel { Id = Guid.NewGuid().ToString(), Name = "Geology", ProjectType = ProjectType.CloudProject };
-            // The room is joined (offline, one player) before the project root is spawned, as PhotonRoom.OnJoinedRoom does:
-            // the items' saved state is read from the room.
             _ = Projects.JoinOrCreateRoomAsync(false, "");
-            Until(() => Photon.Pun.PhotonNetwork.InRoom);
-            var root = Resolve<BZProjectFactory>().Create(prefab);
-            root.SetActive(true);
-            for (var i = 0; i < 50 && !Projects.Loaded; i++) EngineLoop.RunFrame();
+            Until(() => Projects.Loaded);
         }
 
         public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
@@ -116,6 +108,17 @@ namespace Tests.Geology
             {
                 Vertices = new List<float3T> { new() { X = 0, Y = 0, Z = depth }, new() { X = 100, Y = 0, Z = depth }, new() { X = 0, Y = 100, Z = depth - 10 }, new() { X = 100, Y = 100, Z = depth - 10 } },
                 Tris = new List<int> { 0, 1, 2, 2, 1, 3 }
+            }));
+
+        // A vertical well: its head at the origin, a station every 100 m of measured depth down to the given depth.
+        public static IRepositoryObject Well(string id, string name, float depth) => Folder(name, Entity(id, name, "wellbore"),
+            Blob("wellbore", new WellboreT
+            {
+                Wellhead = new float3T(),
+                Borehole = BoreholeUnion.FromMDBorehole(new MDBoreholeT
+                {
+                    Stations = Enumerable.Range(0, (int)(depth / 100) + 1).Select(i => new StationT { Md = i * 100, Location = new float3T { Z = -i * 100 } }).ToList()
+                })
             }));
 
         public void Dispose()
