@@ -12,6 +12,7 @@ using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.Geology.Unity.Importers;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Platform.Unity.Application;
+using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
@@ -49,6 +50,16 @@ namespace Player
                 prefab.AddComponent<MeshFilter>();
                 prefab.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
                 f.SetValue(prefabs, f.FieldType == typeof(GameObject) ? prefab : prefab.AddComponent(f.FieldType));
+            }
+            // The 3D grid: its full volume, slices, fences and faults, each a mesh of its own.
+            var grid = prefabs.Grid3DPrefab.AddComponent<Grid3DGameComponent>();
+            foreach (var f in typeof(Grid3DGameComponent).GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                var part = new GameObject(f.Name);
+                part.transform.SetParent(grid.transform, false);
+                part.AddComponent<MeshFilter>();
+                part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+                f.SetValue(grid, part);
             }
             // The well bore, injected on waking as its factory instantiates it plainly: its line and mesh, the folders of its
             // logs, cores and targets, and its drilling animation with a drill bit (a spinning child) and a clipping sphere.

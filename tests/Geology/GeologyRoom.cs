@@ -121,6 +121,25 @@ namespace Tests.Geology
                 })
             }));
 
+        // A 2x2x2 corner-point grid (version 2: a pillar at every corner of a 100 m lattice, layers 10 m thick from a depth of 1000)
+        // with a discrete property whose classes alternate cell by cell.
+        public static IRepositoryObject Grid(string id, string name, params PropertyClassT[] classes)
+        {
+            var pillars = Enumerable.Range(0, 9).Select(p => (i: p % 3, j: p / 3)).ToList();
+            return Folder(name, Entity(id, name, "grid3d"), Blob("extent", new Talneto.LanraTix.Data.Geometry.Unity.ExtentT { Center = new float3T { X = 100, Y = 100, Z = 1010 }, Size = new float3T { X = 200, Y = 200, Z = 20 } }),
+                Blob("pillar-grid", new PillarGridT
+                {
+                    Version = 2,
+                    Dimensions = new int3T { I = 2, J = 2, K = 2 },
+                    Coord = pillars.SelectMany(p => new[] { new float3T { X = p.i * 100, Y = p.j * 100, Z = 1000 }, new float3T { X = p.i * 100, Y = p.j * 100, Z = 1020 } }).ToList(),
+                    ZCorn = pillars.SelectMany(_ => new[] { 1000f, 1010f, 1020f }).ToList(),
+                    ActNum = Enumerable.Repeat(true, 8).ToList()
+                }),
+                Folder("Facies", Entity(id + "-facies", "Facies", "property"), Blob("values", Enumerable.Range(0, 8).Select(c => classes[c % classes.Length].Value).ToArray()),
+                    Blob("classes", new PropertyClassesT { Classes = classes.ToList() }),
+                    Blob("statistics", new PropertyStatisticsT { Min = classes.Min(c => c.Value), Max = classes.Max(c => c.Value) })));
+        }
+
         public void Dispose()
         {
             EngineLoop.Reset();

@@ -18,6 +18,13 @@ public partial struct int3 : IFlatbufferObject
   public int J { get { return __p.bb.GetInt(__p.bb_pos + 4); } }
   public int K { get { return __p.bb.GetInt(__p.bb_pos + 8); } }
 
+  public static Offset<Talneto.LanraTix.Data.Geometry.int3> Createint3(FlatBufferBuilder builder, int I, int J, int K) {
+    builder.Prep(4, 12);
+    builder.PutInt(K);
+    builder.PutInt(J);
+    builder.PutInt(I);
+    return new Offset<Talneto.LanraTix.Data.Geometry.int3>(builder.Offset);
+  }
   public int3T UnPack() {
     var _o = new int3T();
     this.UnPackTo(_o);
@@ -27,6 +34,14 @@ public partial struct int3 : IFlatbufferObject
     _o.I = this.I;
     _o.J = this.J;
     _o.K = this.K;
+  }
+  public static Offset<Talneto.LanraTix.Data.Geometry.int3> Pack(FlatBufferBuilder builder, int3T _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Geometry.int3>);
+    return Createint3(
+      builder,
+      _o.I,
+      _o.J,
+      _o.K);
   }
 }
 

@@ -51,7 +51,7 @@ namespace Talneto.LanraTix.Client.Data.Repository
             .Table<LogSetT>("log-set")
             .Table<MarkerSetT>("marker-set", b => MarkerSet.GetRootAsMarkerSet(b).UnPack())
             .Table<OutcropT>("outcrop")
-            .Table<PillarGridT>("pillar-grid")
+            .Table<PillarGridT>("pillar-grid", null, (f, o) => PillarGrid.Pack(f, o).Value)
             .Table<PointSetT>("point-set")
             .Table<PolylineSetT>("polyline-set")
             .Table<SeismicLine2DT>("seismic-line-2d")

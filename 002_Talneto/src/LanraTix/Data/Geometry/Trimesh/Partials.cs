@@ -4,5 +4,5 @@ using Talneto.LanraTix.Data.Geometry.Unity;
 
 namespace Talneto.LanraTix.Data.Geometry.Trimesh
 {
-    public partial struct TexturedTrimesh { public Span<T> GetUvsAs<T>() where T : struct => VectorSpan.As<T>(__p.__vector_as_arraysegment(8)); }
+    public partial struct TexturedTrimesh { public Span<T> GetUvsAs<T>() where T : struct => VectorSpan.As<T>(__p, 8); }
 }

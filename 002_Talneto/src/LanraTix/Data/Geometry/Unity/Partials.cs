@@ -11,7 +11,12 @@ namespace Talneto.LanraTix.Data.Geometry.Unity
 {
     internal static class VectorSpan
     {
-        public static Span<T> As<T>(ArraySegment<byte>? bytes) where T : struct => MemoryMarshal.Cast<byte, T>(bytes.GetValueOrDefault().AsSpan());
+        // The runtime's __vector_as_arraysegment counts elements, not bytes: the segment is taken over the vector's bytes.
+        public static Span<T> As<T>(Table table, int field) where T : struct
+        {
+            var o = table.__offset(field);
+            return o == 0 ? Span<T>.Empty : MemoryMarshal.Cast<byte, T>(table.bb.ToArraySegment(table.__vector(o), table.__vector_len(o) * Marshal.SizeOf<T>()).AsSpan());
+        }
 
         public static byte[] Finish(FlatBufferBuilder builder, int root)
         {
@@ -20,12 +25,12 @@ namespace Talneto.LanraTix.Data.Geometry.Unity
         }
     }
 
-    public partial struct Trimesh { public Span<T> GetVerticesAs<T>() where T : struct => VectorSpan.As<T>(__p.__vector_as_arraysegment(4)); }
-    public partial struct PointSet { public Span<T> GetPointsAs<T>() where T : struct => VectorSpan.As<T>(__p.__vector_as_arraysegment(4)); }
-    public partial struct Polyline { public Span<T> GetPointsAs<T>() where T : struct => VectorSpan.As<T>(__p.__vector_as_arraysegment(4)); }
-    public partial struct PillarGrid { public Span<T> GetCoordAs<T>() where T : struct => VectorSpan.As<T>(__p.__vector_as_arraysegment(8)); }
-    public partial struct GridMeshSurface { public Span<T> GetVerticesAs<T>() where T : struct => VectorSpan.As<T>(__p.__vector_as_arraysegment(4)); }
-    public partial struct XyzBorehole { public Span<T> GetStationsAs<T>() where T : struct => VectorSpan.As<T>(__p.__vector_as_arraysegment(4)); }
+    public partial struct Trimesh { public Span<T> GetVerticesAs<T>() where T : struct => VectorSpan.As<T>(__p, 4); }
+    public partial struct PointSet { public Span<T> GetPointsAs<T>() where T : struct => VectorSpan.As<T>(__p, 4); }
+    public partial struct Polyline { public Span<T> GetPointsAs<T>() where T : struct => VectorSpan.As<T>(__p, 4); }
+    public partial struct PillarGrid { public Span<T> GetCoordAs<T>() where T : struct => VectorSpan.As<T>(__p, 8); }
+    public partial struct GridMeshSurface { public Span<T> GetVerticesAs<T>() where T : struct => VectorSpan.As<T>(__p, 4); }
+    public partial struct XyzBorehole { public Span<T> GetStationsAs<T>() where T : struct => VectorSpan.As<T>(__p, 4); }
 
     public partial class GridMeshSurfaceT
     {

@@ -20,10 +20,42 @@ public partial struct PillarGrid : IFlatbufferObject
   public Talneto.LanraTix.Data.Geometry.int3? Dimensions { get { int o = __p.__offset(6); return o != 0 ? (Talneto.LanraTix.Data.Geometry.int3?)(new Talneto.LanraTix.Data.Geometry.int3()).__assign(o + __p.bb_pos, __p.bb) : null; } }
   public Talneto.LanraTix.Data.Geometry.float3? Coord(int j) { int o = __p.__offset(8); return o != 0 ? (Talneto.LanraTix.Data.Geometry.float3?)(new Talneto.LanraTix.Data.Geometry.float3()).__assign(__p.__vector(o) + j * 12, __p.bb) : null; }
   public int CoordLength { get { int o = __p.__offset(8); return o != 0 ? __p.__vector_len(o) : 0; } }
-  public Span<float> GetZCornBytes() { return System.Runtime.InteropServices.MemoryMarshal.Cast<byte, float>(__p.__vector_as_arraysegment(10).GetValueOrDefault().AsSpan()); }
+  public Span<float> GetZCornBytes() { return VectorSpan.As<float>(__p, 10); }
   public Talneto.LanraTix.Data.Geometry.Unity.Pillar? Pillars(int j) { int o = __p.__offset(12); return o != 0 ? (Talneto.LanraTix.Data.Geometry.Unity.Pillar?)(new Talneto.LanraTix.Data.Geometry.Unity.Pillar()).__assign(__p.__indirect(__p.__vector(o) + j * 4), __p.bb) : null; }
   public int PillarsLength { get { int o = __p.__offset(12); return o != 0 ? __p.__vector_len(o) : 0; } }
   public bool[] GetActNumArray() { return __p.__vector_as_array<bool>(14); }
+
+  public static void StartPillarGrid(FlatBufferBuilder builder) { builder.StartTable(6); }
+  public static void AddVersion(FlatBufferBuilder builder, int version) { builder.AddInt(0, version, 0); }
+  public static void AddDimensions(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.int3> dimensionsOffset) { builder.AddStruct(1, dimensionsOffset.Value, 0); }
+  public static void AddCoord(FlatBufferBuilder builder, VectorOffset coordOffset) { builder.AddOffset(2, coordOffset.Value, 0); }
+  public static void StartCoordVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(12, numElems, 4); }
+  public static void AddZCorn(FlatBufferBuilder builder, VectorOffset zCornOffset) { builder.AddOffset(3, zCornOffset.Value, 0); }
+  public static VectorOffset CreateZCornVector(FlatBufferBuilder builder, float[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddFloat(data[i]); return builder.EndVector(); }
+  public static void AddActNum(FlatBufferBuilder builder, VectorOffset actNumOffset) { builder.AddOffset(5, actNumOffset.Value, 0); }
+  public static VectorOffset CreateActNumVector(FlatBufferBuilder builder, bool[] data) { builder.StartVector(1, data.Length, 1); for (int i = data.Length - 1; i >= 0; i--) builder.AddBool(data[i]); return builder.EndVector(); }
+  public static Offset<Talneto.LanraTix.Data.Geometry.Unity.PillarGrid> EndPillarGrid(FlatBufferBuilder builder) {
+    int o = builder.EndTable();
+    return new Offset<Talneto.LanraTix.Data.Geometry.Unity.PillarGrid>(o);
+  }
+  public static Offset<Talneto.LanraTix.Data.Geometry.Unity.PillarGrid> Pack(FlatBufferBuilder builder, PillarGridT _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Geometry.Unity.PillarGrid>);
+    var _coord = default(VectorOffset);
+    if (_o.Coord != null) {
+      StartCoordVector(builder, _o.Coord.Count);
+      for (var _j = _o.Coord.Count - 1; _j >= 0; --_j) { Talneto.LanraTix.Data.Geometry.float3.Pack(builder, _o.Coord[_j]); }
+      _coord = builder.EndVector();
+    }
+    var _z_corn = _o.ZCorn == null ? default(VectorOffset) : CreateZCornVector(builder, _o.ZCorn.ToArray());
+    var _act_num = _o.ActNum == null ? default(VectorOffset) : CreateActNumVector(builder, _o.ActNum.ToArray());
+    StartPillarGrid(builder);
+    AddVersion(builder, _o.Version);
+    AddDimensions(builder, Talneto.LanraTix.Data.Geometry.int3.Pack(builder, _o.Dimensions));
+    AddCoord(builder, _coord);
+    AddZCorn(builder, _z_corn);
+    AddActNum(builder, _act_num);
+    return EndPillarGrid(builder);
+  }
 }
 
 public partial class PillarGridT

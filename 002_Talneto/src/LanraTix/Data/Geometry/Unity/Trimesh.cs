@@ -18,7 +18,7 @@ public partial struct Trimesh : IFlatbufferObject
 
   public Talneto.LanraTix.Data.Geometry.float3? Vertices(int j) { int o = __p.__offset(4); return o != 0 ? (Talneto.LanraTix.Data.Geometry.float3?)(new Talneto.LanraTix.Data.Geometry.float3()).__assign(__p.__vector(o) + j * 12, __p.bb) : null; }
   public int Tris(int j) { int o = __p.__offset(6); return o != 0 ? __p.bb.GetInt(__p.__vector(o) + j * 4) : (int)0; }
-  public Span<int> GetTrisBytes() { return System.Runtime.InteropServices.MemoryMarshal.Cast<byte, int>(__p.__vector_as_arraysegment(6).GetValueOrDefault().AsSpan()); }
+  public Span<int> GetTrisBytes() { return VectorSpan.As<int>(__p, 6); }
   public int[] GetTrisArray() { return __p.__vector_as_array<int>(6); }
 
   public static Offset<Talneto.LanraTix.Data.Geometry.Unity.Trimesh> CreateTrimesh(FlatBufferBuilder builder,
