@@ -139,5 +139,39 @@ namespace Tests.Geology
             Assert.True(GeologyRoom.Until(() => !grid.ShowFull));
             Assert.True(visibility.ToggledIcon.activeSelf);
         }
+
+        // Applying the filter the grid already has reloads nothing; the switch turns the filter off, keeping its classes,
+        // and every cell comes back.
+        [Fact]
+        public void TheSameFilterIsNotReappliedAndTheSwitchTurnsItOff()
+        {
+            using var room = new GeologyRoom();
+            var items = room.Import(GeologyRoom.Folder("Grids", GeologyRoom.Grid("g-1", "Reservoir",
+                new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } },
+                new PropertyClassT { Name = "Shale", Value = 2, Color = new ColorT { G = 1, A = 1 } })));
+            var grid = (Grid3DViewModel)room.ViewModel.GetViewModel(items.Single());
+            var parts = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(grid).GetComponent<Grid3DGameComponent>();
+            Assert.True(GeologyRoom.Until(() => parts.FullVolume.GetComponent<MeshFilter>().sharedMesh?.vertexCount > 0));
+            var menu = room.Resolve<BZProjectFactory>().Create(MenuPrefab()).GetComponent<ContextMenuHead_Grid3D>();
+            menu.Initialize(parts.FullVolume.GetComponent<Selectable>());
+            Click(menu.GetComponentInChildren<Grid3DFilteringButton>());
+            var panel = menu.transform.Find("FilterPanel");
+            var row = panel.GetComponentInChildren<GridFilterPropertyItem>();
+            Click(row.transform.Find("Classes"));
+            Click(row.transform.Find("Filter"));
+            Click(panel.Find("Classes").GetComponentsInChildren<GridFilterPropertyClassItem>()[1].transform.Find("Toggle"));
+            Click(panel.Find("Apply"));
+            Assert.True(GeologyRoom.Until(() => !panel.Find("Loading").gameObject.activeSelf));
+            Assert.Equal(4, grid.Item.Mesh.FullMeshResult.Indexes.Distinct().Count());
+
+            Click(panel.Find("Apply"));
+            Assert.False(panel.Find("Loading").gameObject.activeSelf);
+
+            Click(panel.Find("Enable"));
+            Assert.True(GeologyRoom.Until(() => !panel.Find("Loading").gameObject.activeSelf && grid.Item.Mesh.FullMeshResult.Indexes.Distinct().Count() == 8));
+            Assert.False(grid.GridFilter.IsGridFilterActive);
+            Assert.Equal(new[] { 2 }, grid.GridFilter.GridFilters["Facies"]);
+            Assert.False(menu.GetComponentInChildren<Grid3DFilteringButton>().ToggledIcon.activeSelf);
+        }
     }
 }
