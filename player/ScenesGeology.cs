@@ -11,7 +11,9 @@ using Talneto.LanraTix.Geology.Unity.Application;
 using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.Geology.Unity.Importers;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
+using Talneto.LanraTix.Geology.Unity.Viewer.Label;
 using Talneto.LanraTix.Platform.Unity.Application;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.Utils;
@@ -61,6 +63,21 @@ namespace Player
                 part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
                 f.SetValue(grid, part);
             }
+            // A core's label, injected on waking as the core's updater instantiates it plainly: its header and depth texts,
+            // and the info part whose toggle opens the core's pop-up.
+            var coreLabel = prefabs.WellCorePrefab;
+            coreLabel.gameObject.AddComponent<ZenAutoInjecter>();
+            coreLabel.HeaderText = Part<TMPro.TextMeshPro>(coreLabel, "Header");
+            coreLabel.SubHeaderText = Part<TMPro.TextMeshPro>(coreLabel, "SubHeader");
+            var info = coreLabel.LabelInfo = Part<WellCoreLabelInfoHelper>(coreLabel, "Info");
+            info.Line = info.gameObject.AddComponent<LineRenderer>();
+            info.DefaultPos = Part<Transform>(info, "DefaultPos").gameObject;
+            info.LabelPos = Part<Transform>(info, "LabelPos").gameObject;
+            info.m_wellCoreLabelHelper = coreLabel;
+            Set(info, "m_originalParent", coreLabel.transform);
+            Set(info, "m_popUpSpawnLocation", Part<Transform>(info, "PopUpSpawn"));
+            var toggle = Part<UnityEngine.UI.Button>(info, "Toggle").gameObject.AddComponent<ToggleButtonHelper>();
+            Set(info, "m_toggle", toggle);
             // The well bore, injected on waking as its factory instantiates it plainly: its line and mesh, the folders of its
             // logs, cores and targets, and its drilling animation with a drill bit (a spinning child) and a clipping sphere.
             var well = prefabs.WellBorePrefab;
@@ -85,6 +102,13 @@ namespace Player
             var simulation = well.AddComponent<RealTimeSimulationControl>();
             Set(simulation, "m_drillBit", bit);
             Set(simulation, "m_clippingSphere", sphere.AddComponent<ClippingSphere>());
+        }
+
+        private static T Part<T>(Component parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
         private static object Deserialized(object value)

@@ -33,6 +33,21 @@ public partial struct Core : IFlatbufferObject
     _o.Images = new List<Talneto.LanraTix.Data.Domain.CoreImageT>();
     for (var _j = 0; _j < this.ImagesLength; ++_j) {_o.Images.Add(this.Images(_j).HasValue ? this.Images(_j).Value.UnPack() : null);}
   }
+  public static Offset<Talneto.LanraTix.Data.Domain.Core> Pack(FlatBufferBuilder builder, CoreT _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Domain.Core>);
+    var _name = _o.Name == null ? default(StringOffset) : builder.CreateString(_o.Name);
+    var _wellbore = _o.Wellbore == null ? default(StringOffset) : builder.CreateString(_o.Wellbore);
+    var _images = default(VectorOffset);
+    if (_o.Images != null) {
+      var __images = _o.Images.ConvertAll(x => Talneto.LanraTix.Data.Domain.CoreImage.Pack(builder, x)).ToArray();
+      builder.StartVector(4, __images.Length, 4); for (int i = __images.Length - 1; i >= 0; i--) builder.AddOffset(__images[i].Value); _images = builder.EndVector();
+    }
+    builder.StartTable(3);
+    builder.AddOffset(2, _images.Value, 0);
+    builder.AddOffset(1, _wellbore.Value, 0);
+    builder.AddOffset(0, _name.Value, 0);
+    return new Offset<Talneto.LanraTix.Data.Domain.Core>(builder.EndTable());
+  }
 }
 
 public partial class CoreT

@@ -46,6 +46,22 @@ public partial struct CoreImage : IFlatbufferObject
         break;
     }
   }
+  public static Offset<Talneto.LanraTix.Data.Domain.CoreImage> Pack(FlatBufferBuilder builder, CoreImageT _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Domain.CoreImage>);
+    var _id = _o.Id == null ? default(StringOffset) : builder.CreateString(_o.Id);
+    var _type = _o.Type == null ? default(StringOffset) : builder.CreateString(_o.Type);
+    var _image_type = _o.Image == null ? Talneto.LanraTix.Data.Repository.Hash.NONE : _o.Image.Type;
+    var _image = _o.Image == null ? 0 : Talneto.LanraTix.Data.Repository.HashUnion.Pack(builder, _o.Image);
+    builder.StartTable(7);
+    builder.AddDouble(4, _o.Diameter, 0.0);
+    builder.AddDouble(3, _o.EndMd, 0.0);
+    builder.AddDouble(2, _o.StartMd, 0.0);
+    builder.AddOffset(6, _image, 0);
+    builder.AddOffset(1, _type.Value, 0);
+    builder.AddOffset(0, _id.Value, 0);
+    builder.AddByte(5, (byte)_image_type, 0);
+    return new Offset<Talneto.LanraTix.Data.Domain.CoreImage>(builder.EndTable());
+  }
 }
 
 public partial class CoreImageT

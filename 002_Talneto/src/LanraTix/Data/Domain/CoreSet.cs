@@ -29,6 +29,17 @@ public partial struct CoreSet : IFlatbufferObject
     _o.Cores = new List<Talneto.LanraTix.Data.Domain.CoreT>();
     for (var _j = 0; _j < this.CoresLength; ++_j) {_o.Cores.Add(this.Cores(_j).HasValue ? this.Cores(_j).Value.UnPack() : null);}
   }
+  public static Offset<Talneto.LanraTix.Data.Domain.CoreSet> Pack(FlatBufferBuilder builder, CoreSetT _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Domain.CoreSet>);
+    var _cores = default(VectorOffset);
+    if (_o.Cores != null) {
+      var __cores = _o.Cores.ConvertAll(x => Talneto.LanraTix.Data.Domain.Core.Pack(builder, x)).ToArray();
+      builder.StartVector(4, __cores.Length, 4); for (int i = __cores.Length - 1; i >= 0; i--) builder.AddOffset(__cores[i].Value); _cores = builder.EndVector();
+    }
+    builder.StartTable(1);
+    builder.AddOffset(0, _cores.Value, 0);
+    return new Offset<Talneto.LanraTix.Data.Domain.CoreSet>(builder.EndTable());
+  }
 }
 
 public partial class CoreSetT

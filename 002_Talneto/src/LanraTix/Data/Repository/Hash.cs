@@ -21,5 +21,12 @@ public partial class HashUnion {
   public T As<T>() where T : class { return this.Value as T; }
   public Talneto.LanraTix.Data.Repository.Sha256HashT AsSha256Hash() { return this.As<Talneto.LanraTix.Data.Repository.Sha256HashT>(); }
   public static HashUnion FromSha256Hash(Talneto.LanraTix.Data.Repository.Sha256HashT _sha256hash) { return new HashUnion{ Type = Hash.Sha256Hash, Value = _sha256hash }; }
+
+  public static int Pack(Google.FlatBuffers.FlatBufferBuilder builder, HashUnion _o) {
+    switch (_o.Type) {
+      default: return 0;
+      case Hash.Sha256Hash: return Talneto.LanraTix.Data.Repository.Sha256Hash.Pack(builder, _o.AsSha256Hash()).Value;
+    }
+  }
 }
 }

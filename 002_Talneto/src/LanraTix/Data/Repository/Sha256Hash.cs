@@ -29,6 +29,17 @@ public partial struct Sha256Hash : IFlatbufferObject
     _o.Data = new List<byte>();
     for (var _j = 0; _j < this.DataLength; ++_j) {_o.Data.Add(this.Data(_j));}
   }
+  public static Offset<Talneto.LanraTix.Data.Repository.Sha256Hash> Pack(FlatBufferBuilder builder, Sha256HashT _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Repository.Sha256Hash>);
+    var _data = default(VectorOffset);
+    if (_o.Data != null) {
+      var __data = _o.Data.ToArray();
+      builder.StartVector(1, __data.Length, 1); for (int i = __data.Length - 1; i >= 0; i--) builder.AddByte(__data[i]); _data = builder.EndVector();
+    }
+    builder.StartTable(1);
+    builder.AddOffset(0, _data.Value, 0);
+    return new Offset<Talneto.LanraTix.Data.Repository.Sha256Hash>(builder.EndTable());
+  }
 }
 
 public partial class Sha256HashT

@@ -41,7 +41,7 @@ namespace Talneto.LanraTix.Client.Data.Repository
         public static DataMapping Default { get; } = new DataMapping()
             .Table<EntityT>("entity", b => Entity.GetRootAsEntity(b).UnPack(), (f, o) => Entity.Pack(f, o).Value)
             .Table<CrsT>("crs", b => Crs.GetRootAsCrs(b).UnPack())
-            .Table<CoreSetT>("core-set", b => CoreSet.GetRootAsCoreSet(b).UnPack())
+            .Table<CoreSetT>("core-set", b => CoreSet.GetRootAsCoreSet(b).UnPack(), (f, o) => CoreSet.Pack(f, o).Value)
             .Table<GeoTargetT>("geo-target", b => GeoTarget.GetRootAsGeoTarget(b).UnPack(), (f, o) => GeoTarget.Pack(f, o).Value)
             .Table<GeoReferencedImageT>("georeferenced-image", b => GeoReferencedImage.GetRootAsGeoReferencedImage(b).UnPack())
             .Table<UnityExtentT>("extent", b => UnityExtent.GetRootAsExtent(b).UnPack(), (f, o) => UnityExtent.Pack(f, o).Value)
