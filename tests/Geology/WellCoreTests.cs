@@ -38,5 +38,22 @@ namespace Tests.Geology
             Assert.Equal("MD = 500.00 m - 510.00 m [10.00 m]", label.SubHeaderText.text);
             Assert.Same(core.Item, label.LabelInfo.Core);
         }
+
+        // A core of a well the project lacks, or whose photo the repository doesn't hold, is left out.
+        [Fact]
+        public void CoresOfAnUnknownWellOrWithoutTheirPhotoAreLeftOut()
+        {
+            using var room = new GeologyRoom();
+            var well = room.Import(GeologyRoom.Folder("Wells", GeologyRoom.Well("w-1", "W-1", 1000)));
+            var image = new RepositoryBlob("core.png", "image/png", Photo);
+            CoreImageT Image(string id, byte[] hash) => new() { Id = id, Type = "360", StartMd = 500, EndMd = 510, Diameter = 0.1, Image = HashUnion.FromSha256Hash(new Sha256HashT { Data = hash.ToList() }) };
+            room.Import(GeologyRoom.Folder("Cores", GeologyRoom.Entity("cs-1", "Cores", "core-set"),
+                GeologyRoom.Blob("cores", new CoreSetT { Cores = new List<CoreT> {
+                    new() { Name = "Core 1", Wellbore = "W-2", Images = new List<CoreImageT> { Image("ci-1", image.Hash.Bytes.ToArray()) } },
+                    new() { Name = "Core 2", Wellbore = "W-1", Images = new List<CoreImageT> { Image("ci-2", new byte[32]) } } } }),
+                GeologyRoom.Folder("images", image)));
+            Assert.Empty(Assert.Single(room.Project.FindItems<Talneto.LanraTix.Geology.Core.Objects.CoreSet>()).Cores);
+            Assert.Empty(((WellBoreViewModel)room.ViewModel.GetViewModel(well[0])).Cores);
+        }
     }
 }
