@@ -16,6 +16,8 @@ using Talneto.LanraTix.Platform.Unity.Configurations;
 using Talneto.LanraTix.Platform.Unity.Layouts;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
+using Talneto.LanraTix.Platform.MRTK.UIControl.ScreenshotTools;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using TMPro;
 using Zenject;
 using UnityEngine;
@@ -80,6 +82,18 @@ namespace Player
         {
             var space = GameObject.Find(ProjectSettings.Space3DName) ?? new GameObject(ProjectSettings.Space3DName);
             space.AddComponent<RoomFiller>().Content3DParent = Child(space, ProjectSettings.Content3DName);
+            var camera = new GameObject("CameraPanel", typeof(RectTransform));
+            var panel = camera.AddComponent<CameraPanel>();
+            Set(panel, "m_camera", Child(camera, "PictureCamera").AddComponent<Camera>());
+            Set(panel, "m_cameraFeed", Child(camera, "CameraFeed").GetComponent<RectTransform>());
+            Set(panel, "m_pictureImage", Child(camera, "Picture").AddComponent<RawImage>());
+            foreach (var name in new[] { "TakePicture", "DeletePicture", "SendToProject", "SwitchCameras" })
+                Set(panel, "m_" + char.ToLower(name[0]) + name.Substring(1) + "Button", Child(camera, name).AddComponent<Button>());
+            Set(panel, "m_fovSlider", Child(camera, "Fov").AddComponent<Slider>());
+            Set(panel, "m_timerToggle", Child(camera, "Timer").AddComponent<Button>().gameObject.AddComponent<ToggleButtonHelper>());
+            Set(panel, "m_timerText", Child(camera, "TimerText").AddComponent<TextMeshProUGUI>());
+            Set(panel, "m_flashImage", Child(camera, "Flash").AddComponent<RawImage>());
+            Set(panel, "m_flashAudio", camera.AddComponent<AudioSource>());
             new GameObject("PhotonObjectUpdater").AddComponent<PhotonObjectUpdater>();
             var fill = new GameObject("LayoutFillSlots");
             Set(fill.AddComponent<LayoutFillSlotsButton>(), "m_fillSlotsButton", fill.AddComponent<Button>());

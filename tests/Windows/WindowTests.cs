@@ -65,5 +65,21 @@ namespace Tests.Windows
             Assert.True(CollabApp.Pump(() => windows.All(w => slots.Contains(w.transform.localPosition))));
             Assert.NotEqual(windows[0].transform.localPosition, windows[1].transform.localPosition);
         }
+    
+        [Fact]
+        public void APictureTakenIsPostedToTheProjectTimeline()
+        {
+            using var room = new WindowsRoom();
+            CollabApp.Find<Button>("TakePicture").onClick.Invoke();
+            var send = CollabApp.Find<Button>("SendToProject");
+            Assert.True(CollabApp.Pump(() => send.gameObject.activeSelf));
+            Assert.Equal(1920, ((UnityEngine.Texture2D)CollabApp.Find<UnityEngine.UI.RawImage>("Picture").texture).width);
+            send.onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => room.Files().Count == 1));
+            var file = room.Files().Single();
+            Assert.StartsWith("Screenshot_", file.FileName);
+            Assert.EndsWith(".png", file.FileName);
+            Assert.True(CollabApp.Pump(() => !send.gameObject.activeSelf));
+        }
     }
 }

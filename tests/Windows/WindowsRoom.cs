@@ -30,11 +30,9 @@ namespace Tests.Windows
         public WindowsRoom(params (string name, string type, byte[] data)[] files)
         {
             Project = App.CloudProject("Outcrop");
-            CollabApp.Run(async () =>
+            if (files.Length > 0) CollabApp.Run(async () =>
             {
-                var c = new LanraTixConnection(App.Url);
-                await c.TryConnect();
-                await c.PasswordLogin(CollabApp.User, "x");
+                var c = await Connect();
                 var post = await c.Api.Posts.PostByProjectId(Project.Id, new CreatePostModel { Content = "Files" });
                 var form = new MultipartFormDataContent();
                 foreach (var (name, type, data) in files)
@@ -59,6 +57,17 @@ namespace Tests.Windows
         }
 
         public T Resolve<T>() => App.Resolve<T>();
+
+        async System.Threading.Tasks.Task<LanraTixConnection> Connect()
+        {
+            var c = new LanraTixConnection(App.Url);
+            await c.TryConnect();
+            await c.PasswordLogin(CollabApp.User, "x");
+            return c;
+        }
+
+        // The project's timeline files as the cloud holds them.
+        public System.Collections.Generic.List<AttachmentModel> Files() => CollabApp.Run(async () => (await (await Connect()).Api.Posts.GetFiles(Project.Id)).ToList());
 
         public void Dispose() { lock (App.Logs) System.IO.File.WriteAllLines("/tmp/windows.log", App.Logs); App.Dispose(); }
     }
