@@ -81,5 +81,25 @@ namespace Tests.Windows
             Assert.EndsWith(".png", file.FileName);
             Assert.True(CollabApp.Pump(() => !send.gameObject.activeSelf));
         }
+    
+        // A glTF file holding one triangle, its buffer embedded.
+        static byte[] Triangle()
+        {
+            var buffer = new byte[36];
+            System.Buffer.BlockCopy(new[] { 0f, 0, 0, 2, 0, 0, 0, 2, 0 }, 0, buffer, 0, 36);
+            return System.Text.Encoding.UTF8.GetBytes("{\"asset\":{\"version\":\"2.0\"},\"scene\":0,\"scenes\":[{\"nodes\":[0]}],\"nodes\":[{\"mesh\":0,\"name\":\"Rock\"}]," +
+                "\"meshes\":[{\"primitives\":[{\"attributes\":{\"POSITION\":0}}]}],\"buffers\":[{\"byteLength\":36,\"uri\":\"data:application/octet-stream;base64," + System.Convert.ToBase64String(buffer) + "\"}]," +
+                "\"bufferViews\":[{\"buffer\":0,\"byteLength\":36}],\"accessors\":[{\"bufferView\":0,\"componentType\":5126,\"count\":3,\"type\":\"VEC3\",\"min\":[0,0,0],\"max\":[2,2,0]}]}");
+        }
+
+        [Fact]
+        public void A3DModelFileLoadsIntoA3DWindow()
+        {
+            using var room = new WindowsRoom(("rock.gltf", "application/gltf", Triangle()));
+            var window = Open(room, "rock.gltf");
+            Assert.True(window.Is3D);
+            var mesh = Assert.Single(window.ContentContainer.GetComponentsInChildren<UnityEngine.MeshFilter>(true)).sharedMesh;
+            Assert.Equal(3, mesh.vertexCount);
+        }
     }
 }
