@@ -101,5 +101,28 @@ namespace Tests.Windows
             var mesh = Assert.Single(window.ContentContainer.GetComponentsInChildren<UnityEngine.MeshFilter>(true)).sharedMesh;
             Assert.Equal(3, mesh.vertexCount);
         }
+    
+        [Fact]
+        public void AFileNotYetListedIsFetchedAgainAMissingOneOpensNoWindowAndAnOpenOneToggles()
+        {
+            using var room = new WindowsRoom(("a.png", "image/png", Png));
+            var service = room.Resolve<IHoloWindowItemService>();
+            var windows = room.Resolve<IHoloWindowService>();
+            CollabApp.Await(service.GetAttachment("missing").ContinueWith(_ => true));
+            Assert.Empty(windows.AllWindows());
+
+            room.Post(("late.png", "image/png", Png));
+            var late = room.Files().Single(f => f.FileName == "late.png");
+            Assert.DoesNotContain(late.Id, room.Resolve<IProjectContentService>().GetCloudItemList().Keys);
+            CollabApp.Await(service.GetAttachment(late.Id).ContinueWith(_ => true));
+            HoloWindow window = null;
+            Assert.True(CollabApp.Pump(() => windows.AllWindows().TryGetValue(late.Id, out window) && window.IsLoadingContentFinished));
+            Assert.Equal("late.png", window.Title.text);
+
+            Assert.True(window.IsVisible);
+            CollabApp.Await(service.GetAttachment(window.Id).ContinueWith(_ => true));
+            Assert.False(window.IsVisible);
+            Assert.Single(windows.AllWindows());
+        }
     }
 }

@@ -30,15 +30,7 @@ namespace Tests.Windows
         public WindowsRoom(params (string name, string type, byte[] data)[] files)
         {
             Project = App.CloudProject("Outcrop");
-            if (files.Length > 0) CollabApp.Run(async () =>
-            {
-                var c = await Connect();
-                var post = await c.Api.Posts.PostByProjectId(Project.Id, new CreatePostModel { Content = "Files" });
-                var form = new MultipartFormDataContent();
-                foreach (var (name, type, data) in files)
-                    form.Add(new ByteArrayContent(data) { Headers = { ContentType = new MediaTypeHeaderValue(type) } }, "files", name);
-                return (await c.Api.Posts.PostById(Project.Id, post.Id, form)).EnsureSuccessStatusCode();
-            });
+            if (files.Length > 0) Post(files);
             App.JoinRoom(Project);
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             EngineLoop.Run(3);
@@ -65,6 +57,17 @@ namespace Tests.Windows
             await c.PasswordLogin(CollabApp.User, "x");
             return c;
         }
+
+        // A post with the files on the project's timeline, as another user's upload.
+        public void Post(params (string name, string type, byte[] data)[] files) => CollabApp.Run(async () =>
+        {
+            var c = await Connect();
+            var post = await c.Api.Posts.PostByProjectId(Project.Id, new CreatePostModel { Content = "Files" });
+            var form = new MultipartFormDataContent();
+            foreach (var (name, type, data) in files)
+                form.Add(new ByteArrayContent(data) { Headers = { ContentType = new MediaTypeHeaderValue(type) } }, "files", name);
+            return (await c.Api.Posts.PostById(Project.Id, post.Id, form)).EnsureSuccessStatusCode();
+        });
 
         // The project's timeline files as the cloud holds them.
         public System.Collections.Generic.List<AttachmentModel> Files() => CollabApp.Run(async () => (await (await Connect()).Api.Posts.GetFiles(Project.Id)).ToList());
