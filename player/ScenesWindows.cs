@@ -18,6 +18,7 @@ using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
 using Talneto.LanraTix.Platform.MRTK.UIControl.ScreenshotTools;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using Talneto.LanraTix.Platform.Unity.InformationPoints;
 using TMPro;
 using Zenject;
 using UnityEngine;
@@ -66,6 +67,11 @@ namespace Player
             remote.AddComponent<HoloWindowInitializer>();
             remote.AddComponent<PhotonIdMapper>();
             Resources.Register("Photon/Prefabs/RemoteWindow", remote);
+            var point = Child(holder, "InformationPoint");
+            var behaviour = point.AddComponent<InformationPointBehaviour>();
+            Set(behaviour, "m_visuals", Child(point, "Visuals"));
+            Set(behaviour, "m_labelText", Child(point, "Label").AddComponent<TextMeshProUGUI>());
+            assets.InformationPointPrefab = point;
             // A layout of two slots side by side, the room's layout configuration as shipped.
             var layout = Child(holder, "TwoSideBySide").AddComponent<LayoutHelper>();
             layout.Name = "Two side by side";

@@ -72,6 +72,6 @@ namespace Tests.Windows
         // The project's timeline files as the cloud holds them.
         public System.Collections.Generic.List<AttachmentModel> Files() => CollabApp.Run(async () => (await (await Connect()).Api.Posts.GetFiles(Project.Id)).ToList());
 
-        public void Dispose() { lock (App.Logs) System.IO.File.WriteAllLines("/tmp/windows.log", App.Logs); App.Dispose(); }
+        public void Dispose() => App.Dispose();
     }
 }
