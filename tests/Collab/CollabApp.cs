@@ -12,7 +12,9 @@ using Talneto.LanraTix.Platform.Core.Cloud.Api;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using Talneto.LanraTixPlatform.Platform.Unity.Services.Interfaces;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
 
@@ -39,7 +41,7 @@ namespace Tests.Collab
             Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-collab-" + Guid.NewGuid().ToString("N")) }));
             EngineLoop.RunFrame();
             Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
-            Assert.True(Pump(() => PhotonNetwork.InLobby));
+            Assert.True(Settled(() => PhotonNetwork.InLobby));
             if (!signIn) return;
             var cloud = Container.Resolve<ILanraTixCloudService>();
             Assert.Equal(ConnectResult.Success, Run(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = Url })));
@@ -47,6 +49,13 @@ namespace Tests.Collab
         }
 
         public T Resolve<T>() => Container.Resolve<T>();
+
+        // Frames until the condition holds and the connection service's attempt has ended.
+        public bool Settled(Func<bool> done, int ms = 8000)
+        {
+            var connection = Resolve<Talneto.LanraTix.Platform.Unity.Services.IPhotonConnectionService>();
+            return Pump(() => done() && connection.ConnectionAttempt?.IsFinished != false, ms);
+        }
 
         // Opens the shared room of a project as ProjectOpenAndCloseService does, then creates the own player as PhotonRoom does on joining.
         public void JoinRoom(ProjectModel project)
@@ -66,6 +75,18 @@ namespace Tests.Collab
             var projects = Resolve<ILanraTixCloudService>().Projects;
             Assert.True(Run(() => projects.LoadAsync()));
             return projects.Projects.Single(p => p.Name == name);
+        }
+
+        // Opens a cloud project into the room scene as the user does, through ProjectOpenAndCloseService.
+        public IProjectService OpenProject(string name)
+        {
+            var project = CloudProject(name);
+            SceneManager.LoadSceneAsync(Startup.RoomScene, LoadSceneMode.Additive);
+            Assert.True(Pump(() => SceneManager.GetSceneByName(Startup.RoomScene).isLoaded));
+            var projects = Resolve<IProjectService>();
+            Resolve<IProjectOpenAndCloseService>().OpenProject(project);
+            Assert.True(Settled(() => projects.Loaded && Resolve<IPlayerService>().ActivePlayers.Count == 1, 15000));
+            return projects;
         }
 
         public static T Find<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.name == name);

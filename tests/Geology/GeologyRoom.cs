@@ -16,7 +16,6 @@ using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.Project;
 using UnityEngine;
@@ -45,15 +44,16 @@ namespace Tests.Geology
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             EngineLoop.Run(3);
             Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.ParentContractNames != null && c.ParentContractNames.Any()).Container;
-            // The room's space and the project root as PhotonRoom spawns it (Resources "Photon/Prefabs/ProjectCollection").
-            new GameObject("SharedProject");
-            new GameObject("Space3D");
-            new GameObject("Spaces").AddComponent<SpaceController>();
+            // The project root as PhotonRoom spawns it (Resources "Photon/Prefabs/ProjectCollection"), the user's head 1.6 m up.
+            Camera.main.transform.position = new Vector3(0, 1.6f, 0);
             var prefab = new GameObject("ProjectCollection");
             prefab.SetActive(false);
             prefab.AddComponent<ProjectCollection>();
             Projects.SelectedProject = new ProjectModel { Id = Guid.NewGuid().ToString(), Name = "Geology", ProjectType = ProjectType.CloudProject };
+            // The room is joined (offline, one player) before the project root is spawned, as PhotonRoom.OnJoinedRoom does:
+            // the items' saved state is read from the room.
             _ = Projects.JoinOrCreateRoomAsync(false, "");
+            Until(() => Photon.Pun.PhotonNetwork.InRoom);
             var root = Resolve<BZProjectFactory>().Create(prefab);
             root.SetActive(true);
             for (var i = 0; i < 50 && !Projects.Loaded; i++) EngineLoop.RunFrame();
@@ -72,7 +72,7 @@ namespace Tests.Geology
             foreach (var processor in new ProcessorService().Get()) Tasks(processor, context, tasks);
             var items = Pump(async () => (await Task.WhenAll(tasks.Select(t => t.ImportAsync(new Progress<long>(), default)))).SelectMany(x => x).ToArray());
             Project.AddRange(items);
-            EngineLoop.Run(10);
+            Until(() => items.All(i => ViewModel.GetViewModel(i) is { } vm && Projects.GameObjectLookUp.GetGameObjectWithViewModel(vm) != null));
             return items;
         }
 
@@ -94,7 +94,7 @@ namespace Tests.Geology
         // Frames until the condition holds (commands run their handlers on the thread pool, then finish on the main thread).
         public static bool Until(Func<bool> condition)
         {
-            var end = DateTime.UtcNow.AddSeconds(5);
+            var end = DateTime.UtcNow.AddSeconds(10);
             while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); Thread.Sleep(1); }
             return condition();
         }
