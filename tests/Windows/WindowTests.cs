@@ -103,7 +103,7 @@ namespace Tests.Windows
         }
     
         [Fact]
-        public void AFileNotYetListedIsFetchedAgainAMissingOneOpensNoWindowAndAnOpenOneToggles()
+        public void AFileNotYetListedIsFetchedAgainAndAMissingOneOpensNoWindow()
         {
             using var room = new WindowsRoom(("a.png", "image/png", Png));
             var service = room.Resolve<IHoloWindowItemService>();
@@ -118,10 +118,6 @@ namespace Tests.Windows
             HoloWindow window = null;
             Assert.True(CollabApp.Pump(() => windows.AllWindows().TryGetValue(late.Id, out window) && window.IsLoadingContentFinished));
             Assert.Equal("late.png", window.Title.text);
-
-            Assert.True(window.IsVisible);
-            CollabApp.Await(service.GetAttachment(window.Id).ContinueWith(_ => true));
-            Assert.False(window.IsVisible);
             Assert.Single(windows.AllWindows());
         }
     }

@@ -7,21 +7,18 @@ using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Api;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Unity.Factories;
-using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Tests.Collab;
-using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
 using UnityEngine;
-using Object = UnityEngine.Object;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests.Windows
 {
     // A signed-in user in the shared room of a cloud project whose timeline holds the given files, the room scene loaded
-    // and the project's root spawned as PhotonRoom does on joining.
+    // and the project's root spawned as PhotonRoom does on joining, which opens the cloud project and loads its files.
     sealed class WindowsRoom : IDisposable
     {
         public readonly CollabApp App = new CollabApp();
@@ -34,16 +31,10 @@ namespace Tests.Windows
             App.JoinRoom(Project);
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             EngineLoop.Run(3);
-            if (PhotonRoom.room == null) new GameObject("PhotonRoom", typeof(Photon.Pun.PhotonView)).AddComponent<PhotonRoom>();
-            if (Object.FindObjectOfType<SpaceController>(true) == null) new GameObject("Spaces").AddComponent<SpaceController>();
             var prefab = new GameObject("ProjectCollection");
             prefab.SetActive(false);
             prefab.AddComponent<ProjectCollection>();
             App.Resolve<BZProjectFactory>().Create(prefab).SetActive(true);
-            Assert.True(CollabApp.Pump(() => Resolve<IProjectService>().Project != null));
-            // The cloud's active project and the project's load event, as the cloud import does when the project opens.
-            Assert.True(Resolve<ILanraTixCloudService>().SetActiveProject(Resolve<IProjectService>().Project));
-            Resolve<IProjectLoadAndCloseEventsService>().InvokeProjectLoaded();
             var content = Resolve<IProjectContentService>();
             Assert.True(CollabApp.Pump(() => content.CloudFilesLoaded && content.GetCloudItemList().Count == files.Length));
         }
