@@ -8,6 +8,7 @@ using Tests.Collab;
 using UglyToad.PdfPig.Writer;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using UnityEngine.UI;
+using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video;
 using Xunit;
 
 namespace Tests.Windows
@@ -119,6 +120,16 @@ namespace Tests.Windows
             Assert.True(CollabApp.Pump(() => windows.AllWindows().TryGetValue(late.Id, out window) && window.IsLoadingContentFinished));
             Assert.Equal("late.png", window.Title.text);
             Assert.Single(windows.AllWindows());
+        }
+    
+        [Fact]
+        public void AVideoPlaysInAWindow()
+        {
+            using var room = new WindowsRoom(("drill.mp4", "video/mp4", new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 }));
+            var container = (Video2DContainer)Open(room, "drill.mp4").ContentContainer;
+            var player = container.ActiveController.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
+            Assert.True(CollabApp.Pump(() => player.Control.IsPlaying()));
+            Assert.True(container.GetComponentInChildren<VideoPlayerHandler>().IsPlaying);
         }
     }
 }
