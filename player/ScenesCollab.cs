@@ -7,7 +7,11 @@ using Assets.Talneto.LanraTixPlatform.Installers;
 using Photon.Pun;
 using Photon.Voice.PUN;
 using Photon.Voice.Unity;
+using Talneto.LanraTix.Geology.AR.Controls;
 using Talneto.LanraTix.HEAD.SpectatorMode;
+using Talneto.LanraTix.Platform.AR.Controls;
+using Talneto.LanraTix.Platform.AR.Dialogs;
+using Talneto.LanraTix.Platform.Unity.Configurations;
 using Talneto.LanraTix.Platform.MRTK.UIControls;
 using Talneto.LanraTix.Platform.Unity.Microphone;
 using Talneto.LanraTix.Platform.Unity.Networking;
@@ -74,10 +78,44 @@ namespace Player
             Set(connection, "Connect", Child(connection.gameObject, "Connect").AddComponent<Button>());
             Set(connection, "Disconnect", Child(connection.gameObject, "Disconnect").AddComponent<Button>());
 
+            BuildAnnotations(canvas);
+
             var voice = new GameObject("Voice");
             var microphone = voice.AddComponent<MicrophoneComponents>();
             Set(microphone, "recorder", voice.AddComponent<Recorder>());
             Set(microphone, "photonVoiceNetwork", voice.AddComponent<PhotonVoiceNetwork>());
+        }
+
+        // The sticky-note list with its add button, the list entry prefab, and the modal dialog that asks for a name.
+        private static void BuildAnnotations(GameObject canvas)
+        {
+            var entry = new GameObject("ItemToggleWithEditAndDelete", typeof(RectTransform));
+            entry.AddComponent<Toggle>();
+            var item = entry.AddComponent<ItemToggle>();
+            item.TheButton = Child(entry, "Button");
+            item.TheButton.AddComponent<Button>();
+            Child(item.TheButton, "Label").AddComponent<Text>();
+            item.SelectionIndicator = Child(entry, "Selected");
+            entry.AddComponent<ItemEdit>();
+            Resources.Register("Prefabs/ItemToggleWithEditAndDelete", entry);
+            Object.FindObjectOfType<LanraTixPrefabsConfiguration>().ItemToggleWithEditAndDelete = entry;
+
+            var panel = Child(canvas, "Annotations").AddComponent<ARAnnotationsPanel>();
+            panel.AddButton = Child(panel.gameObject, "AddAnnotation");
+            panel.AddButton.AddComponent<Image>();
+            panel.AddButton.AddComponent<Button>().onClick.AddListener(panel.ToggleMode);
+            panel.ItemsViewContent = Child(panel.gameObject, "AnnotationList");
+            panel.CloseButton = Child(panel.gameObject, "Close").AddComponent<Button>();
+
+            var modal = Child(canvas, "ModalPanel").AddComponent<ModalPanel>();
+            modal.ModalPanelObject = Child(modal.gameObject, "Dialog");
+            modal.Question = Child(modal.ModalPanelObject, "Question").AddComponent<Text>();
+            modal.Answer = Child(modal.ModalPanelObject, "Answer").AddComponent<InputField>();
+            modal.Answer.placeholder = Child(modal.Answer.gameObject, "Placeholder").AddComponent<Text>();
+            modal.IconImage = Child(modal.ModalPanelObject, "Icon").AddComponent<Image>();
+            foreach (var (field, name) in new[] { ("OkButton", "Ok"), ("CancelButton", "Cancel"), ("YesButton", "Yes"), ("NoButton", "No"), ("ApplyButton", "Apply") })
+                Set(modal, field, Child(modal.ModalPanelObject, name).AddComponent<Button>());
+            modal.ModalPanelObject.SetActive(false);
         }
 
         // The room's spectator spots, their portals fading in while a user holds them.

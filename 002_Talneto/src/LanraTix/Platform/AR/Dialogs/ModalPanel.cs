@@ -198,6 +198,8 @@ namespace Talneto.LanraTix.Platform.AR.Dialogs
             Answer.gameObject.SetActive(true);
             Answer.placeholder.GetComponent<Text>().text = title;
             Answer.text = answer;
+            // OK without an edit answers the text shown, not an earlier dialog's.
+            m_answerText = answer;
             Answer.onEndEdit.RemoveAllListeners();
             Answer.onEndEdit.AddListener(OnEndEditListener);
             Answer.Select();

@@ -17,6 +17,8 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		public ItemViewModelFactoryService(DiContainer container)
 		{
 			m_container = container;
+			// The platform's own item, as GameObjectFactoryService registers its game-object factory.
+			Register(typeof(Annotation), typeof(ViewModels.AnnotationViewModel));
 		}
 
 		public void Register(Type itemType, Type viewModelType) => m_viewModelTypes[itemType] = viewModelType;

@@ -37,6 +37,8 @@ namespace Talneto.LanraTix.Platform.Core.Commands.Handlers
             {
                 m_previousName = item.Name;
                 item.Name = name;
+                // As the other item handlers do, so the item's view model shows the new name.
+                m_projectService.Project.Refresh(new[] { item });
             }
         }
     }
