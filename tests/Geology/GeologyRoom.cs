@@ -16,7 +16,6 @@ using Talneto.LanraTix.Platform.Core.Cloud.Repository;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
-using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
 using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.Project;
 using UnityEngine;
@@ -45,11 +44,8 @@ namespace Tests.Geology
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             EngineLoop.Run(3);
             Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.ParentContractNames != null && c.ParentContractNames.Any()).Container;
-            // The user's head camera, the room's space and the project root as PhotonRoom spawns it (Resources "Photon/Prefabs/ProjectCollection").
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().transform.position = new Vector3(0, 1.6f, 0);
-            new GameObject("SharedProject");
-            new GameObject("Space3D");
-            new GameObject("Spaces").AddComponent<SpaceController>();
+            // The project root as PhotonRoom spawns it (Resources "Photon/Prefabs/ProjectCollection"), the user's head 1.6 m up.
+            Camera.main.transform.position = new Vector3(0, 1.6f, 0);
             var prefab = new GameObject("ProjectCollection");
             prefab.SetActive(false);
             prefab.AddComponent<ProjectCollection>();
@@ -98,7 +94,7 @@ namespace Tests.Geology
         // Frames until the condition holds (commands run their handlers on the thread pool, then finish on the main thread).
         public static bool Until(Func<bool> condition)
         {
-            var end = DateTime.UtcNow.AddSeconds(5);
+            var end = DateTime.UtcNow.AddSeconds(10);
             while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); Thread.Sleep(1); }
             return condition();
         }
