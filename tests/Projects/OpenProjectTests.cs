@@ -79,7 +79,6 @@ namespace Tests.Projects
         // Jobs 3, 4 and 5: the project opens into a room with its cloud import (an empty project: no items); a modelled
         // item is added; closing asks to save, saving writes it to the project repository, the close prompt closes the
         // project; opened again, the item is back from the repository, made by its factory.
-        // (One app-level test: a second start of the app in the same process sees the engine's leftovers.)
         [Fact]
         public void OpensSavesOnCloseAndReopensACloudProject()
         {
