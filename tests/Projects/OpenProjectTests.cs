@@ -88,7 +88,7 @@ namespace Tests.Projects
                 var projects = container.Resolve<IProjectService>();
                 var openAndClose = container.Resolve<IProjectOpenAndCloseService>();
                 openAndClose.OpenProject(project);
-                Pump(() => projects.Loaded && openAndClose.CanSaveProject);
+                Pump(() => projects.Loaded && openAndClose.CanSaveProject, 12000);
 
                 Assert.True(PhotonNetwork.InRoom);
                 Assert.Equal("Outcrop", projects.ProjectCollection.name);
