@@ -7,6 +7,7 @@ using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using Photon.Pun;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using TMPro;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.ProjectsPanel.Scripts;
 using UnityEngine.UI;
 using Talneto.LanraTix.HEAD.WorldTransition;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
@@ -67,6 +68,37 @@ namespace Player
             return settings;
         }
 
+        // The projects panel's cloud list with its thumbnail prefab, the search bar, and the open button.
+        private static void ProjectsList(GameObject canvas)
+        {
+            var cell = new GameObject("ProjectThumbnail", typeof(RectTransform));
+            var thumbnail = cell.AddComponent<ProjectThumbnail>();
+            Set(thumbnail, "m_button", cell.AddComponent<Button>());
+            Set(thumbnail, "m_projectTitle", Child(cell, "Title").AddComponent<TextMeshProUGUI>());
+            Set(thumbnail, "m_projectImage", Child(cell, "Image").AddComponent<Image>());
+            foreach (var name in new[] { "m_selectionOutline", "m_disableWhenInvisible", "m_loadingStuff", "m_projectStuff" })
+                Set(thumbnail, name, Child(cell, name));
+            var icons = Child(cell, "Icons").AddComponent<ProjectThumbnailIconManager>();
+            foreach (var name in new[] { "m_adminIcon", "m_collaborationIcon", "m_individualIcon", "m_privateIcon", "m_storyIcon" })
+                Set(icons, name, Child(icons.gameObject, name).AddComponent<Image>());
+            Set(thumbnail, "m_iconManager", icons);
+            Resources.MakeAsset(cell);
+
+            var list = Child(canvas, "CloudProjects").AddComponent<CloudProjectsList>();
+            Set(list, "m_projectThumbnailPrefab", thumbnail);
+            Set(list, "m_loadingProjectsIndicator", Child(list.gameObject, "Loading"));
+            Set(list, "m_gridUnlimitedScroller", Child(list.gameObject, "Grid").AddComponent<UnlimitedScrollUI.GridUnlimitedScroller>());
+            var refresh = Child(canvas, "Refresh").AddComponent<RefreshProjectsButton>();
+            Set(refresh, "m_projectsList", list);
+            Set(refresh, "m_button", refresh.gameObject.AddComponent<Button>());
+            Set(refresh, "m_loadingIcon", Child(refresh.gameObject, "Loading"));
+            Set(refresh, "m_buttonIcon", Child(refresh.gameObject, "Icon"));
+            Set(Child(canvas, "Search").AddComponent<ProjectsSearchBar>(), "m_inputField", Child(canvas, "SearchField").AddComponent<TMP_InputField>());
+            var open = Child(canvas, "StartProject").AddComponent<StartProjectButton>();
+            Set(open, "m_button", Child(open.gameObject, "Button").AddComponent<Button>());
+            Set(open, "m_text", Child(open.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+        }
+
         private static void BuildProjectsRoom()
         {
             var collection = new GameObject("ProjectCollection");
@@ -105,6 +137,7 @@ namespace Player
             var canvas = new GameObject("RoomCanvas");
             canvas.AddComponent<Canvas>();
             Set(Child(canvas, "CloseProject").AddComponent<CloseProjectButton>(), "m_closeProjectButton", Child(canvas, "CloseProjectButton").AddComponent<Button>());
+            ProjectsList(canvas);
             var button = new GameObject("PopupButton");
             var popupButton = button.AddComponent<GenericPopupButton>();
             Set(popupButton, "m_title", Child(button, "Title").AddComponent<TextMeshProUGUI>());

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using CloudServer;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.ProjectsPanel.Scripts;
 using Photon.Pun;
 using Player;
 using Talneto.LanraTix.Geology.Core.Objects;
@@ -38,7 +39,7 @@ namespace Tests.Projects
             while (watch.ElapsedMilliseconds < ms && !until()) { EngineLoop.RunFrame(); Thread.Sleep(2); }
         }
 
-        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, string projectName = "Outcrop")
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, params string[] projectNames)
         {
             var url = Tests.WindowInput.StreamTests.FreeUrl();
             var server = new CloudHost(User);
@@ -50,7 +51,9 @@ namespace Tests.Projects
                     var connection = new LanraTixConnection(url);
                     await connection.TryConnect();
                     await connection.PasswordLogin(User, "x");
-                    return await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = projectName });
+                    foreach (var name in projectNames.DefaultIfEmpty("Outcrop"))
+                        await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = name });
+                    return 0;
                 });
                 Startup.Start(Options.Parse(new[] { "--server", url, "--data", Path.Combine(Path.GetTempPath(), "talneto-projects-" + Guid.NewGuid().ToString("N")) }));
                 Pump(() => false, 300);
@@ -122,6 +125,35 @@ namespace Tests.Projects
                 Pump(() => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target)) != null, 2000);
                 Assert.NotNull(projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target)));
             });
+        }
+
+        // Job 1 (and job 3's entry): refresh lists the user's cloud projects as thumbnails, the search bar filters them,
+        // clicking a thumbnail and the open button opens that project.
+        [Fact]
+        public void ListsSearchesAndOpensACloudProjectFromItsThumbnail()
+        {
+            InRoom((container, cloud, _) =>
+            {
+                var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>();
+                string[] Titles() => list.GetComponentsInChildren<ProjectThumbnail>().Select(t => t.GetComponentInChildren<TMPro.TMP_Text>().text).OrderBy(t => t).ToArray();
+                UnityEngine.Object.FindObjectOfType<RefreshProjectsButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Pump(() => Titles().Length == 2, 4000);
+                Assert.Equal(new[] { "Outcrop", "Quarry" }, Titles());
+
+                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "QUAR";
+                Pump(() => Titles().Length == 1, 2000);
+                Assert.Equal(new[] { "Quarry" }, Titles());
+
+                var thumbnail = list.GetComponentInChildren<ProjectThumbnail>();
+                Pump(() => thumbnail.ProjectThumbnailInfo != null, 2000);
+                thumbnail.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var start = UnityEngine.Object.FindObjectOfType<StartProjectButton>(true);
+                var projects = container.Resolve<IProjectService>();
+                start.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+                Pump(() => projects.Loaded, 12000);
+                Assert.Equal("Quarry", projects.SelectedProject.Name);
+                Assert.Equal("Quarry", projects.ProjectCollection.name);
+            }, "Outcrop", "Quarry");
         }
     }
 }
