@@ -94,6 +94,15 @@ namespace Player
             Set(refresh, "m_loadingIcon", Child(refresh.gameObject, "Loading"));
             Set(refresh, "m_buttonIcon", Child(refresh.gameObject, "Icon"));
             Set(Child(canvas, "Search").AddComponent<ProjectsSearchBar>(), "m_inputField", Child(canvas, "SearchField").AddComponent<TMP_InputField>());
+            var details = Child(canvas, "ProjectDetails");
+            Set(Child(details, "Description").AddComponent<ProjectDescriptionSection>(), "m_contentBodyText", Child(details, "DescriptionText").AddComponent<TextMeshProUGUI>());
+            var item = new GameObject("ProjectInfoItem", typeof(RectTransform)).AddComponent<ProjectInfoItem>();
+            Set(item, "m_itemName", Child(item.gameObject, "Name").AddComponent<TextMeshProUGUI>());
+            Set(item, "m_itemValue", Child(item.gameObject, "Value").AddComponent<TextMeshProUGUI>());
+            Resources.MakeAsset(item.gameObject);
+            var files = Child(details, "Files").AddComponent<ProjectFilesInfoSection>();
+            Set(files, "m_projectInfoItemPrefab", item);
+            Set(files, "m_parent", Child(details, "FilesTable").transform);
             var open = Child(canvas, "StartProject").AddComponent<StartProjectButton>();
             Set(open, "m_button", Child(open.gameObject, "Button").AddComponent<Button>());
             Set(open, "m_text", Child(open.gameObject, "Text").AddComponent<TextMeshProUGUI>());

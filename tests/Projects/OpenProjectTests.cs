@@ -155,5 +155,35 @@ namespace Tests.Projects
                 Assert.Equal("Quarry", projects.ProjectCollection.name);
             }, "Outcrop", "Quarry");
         }
+
+        // Job 2: a clicked thumbnail's details show the project's description and its overview's file counts.
+        [Fact]
+        public void ShowsAProjectsDetailsFromItsOverview()
+        {
+            InRoom((container, cloud, url) =>
+            {
+                Run(async () =>
+                {
+                    var connection = new LanraTixConnection(url);
+                    await connection.TryConnect();
+                    await connection.PasswordLogin(User, "x");
+                    var project = await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = "Cliff", Description = "Sandstone cliff" });
+                    var post = await connection.Api.Posts.PostByProjectId(project.Id, new CreatePostModel { Content = "Photo" });
+                    var form = new System.Net.Http.MultipartFormDataContent();
+                    form.Add(new System.Net.Http.ByteArrayContent(new byte[] { 1 }) { Headers = { ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("image/png") } }, "files", "a.png");
+                    return await connection.Api.Posts.PostById(project.Id, post.Id, form);
+                });
+                UnityEngine.Object.FindObjectOfType<RefreshProjectsButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                ProjectThumbnail Thumbnail() => UnityEngine.Object.FindObjectOfType<CloudProjectsList>().GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "Cliff");
+                Pump(() => Thumbnail() != null, 4000);
+                Thumbnail().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+                var description = UnityEngine.Object.FindObjectOfType<ProjectDescriptionSection>(true);
+                Assert.True(description.gameObject.activeSelf);
+                Assert.Equal("Sandstone cliff", description.transform.parent.Find("DescriptionText").GetComponent<TMPro.TMP_Text>().text);
+                var row = Assert.Single(description.transform.parent.Find("FilesTable").GetComponentsInChildren<ProjectInfoItem>());
+                Assert.Equal(new[] { "Images:", "1" }, row.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+            });
+        }
     }
 }
