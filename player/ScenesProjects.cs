@@ -2,7 +2,10 @@
 // placed in, and the prefabs the room loads from Resources.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using Talneto.LanraTix.Geology.Demo;
+using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using Photon.Pun;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
@@ -85,9 +88,12 @@ namespace Player
             Resources.MakeAsset(cell);
 
             var list = Child(canvas, "CloudProjects").AddComponent<CloudProjectsList>();
-            Set(list, "m_projectThumbnailPrefab", thumbnail);
-            Set(list, "m_loadingProjectsIndicator", Child(list.gameObject, "Loading"));
-            Set(list, "m_gridUnlimitedScroller", Child(list.gameObject, "Grid").AddComponent<UnlimitedScrollUI.GridUnlimitedScroller>());
+            foreach (var projects in new ProjectsList[] { list, Child(canvas, "LocalDemos").AddComponent<LocalDemoProjectsList>() })
+            {
+                Set(projects, "m_projectThumbnailPrefab", thumbnail);
+                Set(projects, "m_loadingProjectsIndicator", Child(projects.gameObject, "Loading"));
+                Set(projects, "m_gridUnlimitedScroller", Child(projects.gameObject, "Grid").AddComponent<UnlimitedScrollUI.GridUnlimitedScroller>());
+            }
             var refresh = Child(canvas, "Refresh").AddComponent<RefreshProjectsButton>();
             Set(refresh, "m_projectsList", list);
             Set(refresh, "m_button", refresh.gameObject.AddComponent<Button>());
@@ -108,8 +114,23 @@ namespace Player
             Set(open, "m_text", Child(open.gameObject, "Text").AddComponent<TextMeshProUGUI>());
         }
 
+        // The licence asset as serialized: the Explorer configuration a refused licence falls back to.
+        private static LicenseSettings Licences()
+        {
+            var settings = Asset<LicenseSettings>();
+            Set(settings, "LicenseConfigurations", new List<LicenseSettings.LicenseConfiguration> { new() { LicenseType = LicenseType.Explorer } });
+            return settings;
+        }
+
         private static void BuildProjectsRoom()
         {
+            // The local demo the app ships (StreamingAssets/SimpleGeology) and its metadata asset.
+            Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+            var demo = ScriptableObject.CreateInstance<DemoProjectData>();
+            demo.Id = "1. Simple Geology";
+            demo.DataFolderName = "SimpleGeology";
+            Resources.Register("DemoProjectData/SimpleGeology", demo);
+
             var collection = new GameObject("ProjectCollection");
             collection.AddComponent<ProjectCollection>();
             Resources.Register("Photon/Prefabs/ProjectCollection", collection);

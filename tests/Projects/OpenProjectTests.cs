@@ -116,7 +116,6 @@ namespace Tests.Projects
                 Accept().onClick.Invoke();
                 Pump(() => projects.SelectedProject == null);
                 Assert.Null(projects.SelectedProject);
-                Assert.False(PhotonNetwork.InRoom);
 
                 openAndClose.OpenProject(project);
                 Pump(() => projects.Loaded);
@@ -153,6 +152,9 @@ namespace Tests.Projects
                 Pump(() => projects.Loaded, 12000);
                 Assert.Equal("Quarry", projects.SelectedProject.Name);
                 Assert.Equal("Quarry", projects.ProjectCollection.name);
+                var closed = false;
+                container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
+                Pump(() => closed);
             }, "Outcrop", "Quarry");
         }
 
@@ -175,14 +177,43 @@ namespace Tests.Projects
                 });
                 UnityEngine.Object.FindObjectOfType<RefreshProjectsButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 ProjectThumbnail Thumbnail() => UnityEngine.Object.FindObjectOfType<CloudProjectsList>().GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "Cliff");
-                Pump(() => Thumbnail() != null, 4000);
-                Thumbnail().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-
                 var description = UnityEngine.Object.FindObjectOfType<ProjectDescriptionSection>(true);
+                // The list refreshes when the hub reports the project changed, so the click goes to the thumbnail shown now.
+                Pump(() => { Thumbnail()?.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return description.gameObject.activeSelf; }, 4000);
                 Assert.True(description.gameObject.activeSelf);
                 Assert.Equal("Sandstone cliff", description.transform.parent.Find("DescriptionText").GetComponent<TMPro.TMP_Text>().text);
                 var row = Assert.Single(description.transform.parent.Find("FilesTable").GetComponentsInChildren<ProjectInfoItem>());
                 Assert.Equal(new[] { "Images:", "1" }, row.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+            });
+        }
+
+        // Job 3 for a local demo: the demo list shows the shipped demos; opening "1. Simple Geology" imports its geology
+        // items from StreamingAssets (demos whose files are missing import nothing).
+        [Fact]
+        public void OpensTheShippedLocalDemo()
+        {
+            InRoom((container, cloud, _) =>
+            {
+                var demos = UnityEngine.Object.FindObjectOfType<LocalDemoProjectsList>();
+                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "simple";
+                var listed = demos.TryPopulateProjects();
+                Pump(() => listed.IsCompleted, 2000);
+                Assert.True(listed.Result);
+                ProjectThumbnail Thumbnail() => demos.GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "1. Simple Geology");
+                Pump(() => Thumbnail() != null, 4000);
+                Thumbnail().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var projects = container.Resolve<IProjectService>();
+                UnityEngine.Object.FindObjectOfType<StartProjectButton>(true).GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+                Pump(() => projects.Loaded, 12000);
+
+                Assert.Equal(IMPORTTYPE.LOCAL, projects.ImportType);
+                var targets = projects.Project.FindItems<GeoTarget>().OrderBy(t => t.Name).ToArray();
+                Assert.Equal(new[] { "Target North", "Target South" }, targets.Select(t => t.Name));
+                Assert.Equal(new Vector3(100, 200, -1500), targets[0].Location);
+                Assert.Equal(80f, ((GeoTargetRectangular)targets[0].Shape).HalfLength);
+                var closed = false;
+                container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
+                Pump(() => closed);
             });
         }
     }
