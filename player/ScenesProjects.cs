@@ -2,11 +2,15 @@
 // placed in, and the prefabs the room loads from Resources.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using Talneto.LanraTix.Geology.Demo;
+using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using Photon.Pun;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using TMPro;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.ProjectsPanel.Scripts;
 using UnityEngine.UI;
 using Talneto.LanraTix.HEAD.WorldTransition;
 using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
@@ -67,8 +71,66 @@ namespace Player
             return settings;
         }
 
+        // The projects panel's cloud list with its thumbnail prefab, the search bar, and the open button.
+        private static void ProjectsList(GameObject canvas)
+        {
+            var cell = new GameObject("ProjectThumbnail", typeof(RectTransform));
+            var thumbnail = cell.AddComponent<ProjectThumbnail>();
+            Set(thumbnail, "m_button", cell.AddComponent<Button>());
+            Set(thumbnail, "m_projectTitle", Child(cell, "Title").AddComponent<TextMeshProUGUI>());
+            Set(thumbnail, "m_projectImage", Child(cell, "Image").AddComponent<Image>());
+            foreach (var name in new[] { "m_selectionOutline", "m_disableWhenInvisible", "m_loadingStuff", "m_projectStuff" })
+                Set(thumbnail, name, Child(cell, name));
+            var icons = Child(cell, "Icons").AddComponent<ProjectThumbnailIconManager>();
+            foreach (var name in new[] { "m_adminIcon", "m_collaborationIcon", "m_individualIcon", "m_privateIcon", "m_storyIcon" })
+                Set(icons, name, Child(icons.gameObject, name).AddComponent<Image>());
+            Set(thumbnail, "m_iconManager", icons);
+            Resources.MakeAsset(cell);
+
+            var list = Child(canvas, "CloudProjects").AddComponent<CloudProjectsList>();
+            foreach (var projects in new ProjectsList[] { list, Child(canvas, "LocalDemos").AddComponent<LocalDemoProjectsList>() })
+            {
+                Set(projects, "m_projectThumbnailPrefab", thumbnail);
+                Set(projects, "m_loadingProjectsIndicator", Child(projects.gameObject, "Loading"));
+                Set(projects, "m_gridUnlimitedScroller", Child(projects.gameObject, "Grid").AddComponent<UnlimitedScrollUI.GridUnlimitedScroller>());
+            }
+            var refresh = Child(canvas, "Refresh").AddComponent<RefreshProjectsButton>();
+            Set(refresh, "m_projectsList", list);
+            Set(refresh, "m_button", refresh.gameObject.AddComponent<Button>());
+            Set(refresh, "m_loadingIcon", Child(refresh.gameObject, "Loading"));
+            Set(refresh, "m_buttonIcon", Child(refresh.gameObject, "Icon"));
+            Set(Child(canvas, "Search").AddComponent<ProjectsSearchBar>(), "m_inputField", Child(canvas, "SearchField").AddComponent<TMP_InputField>());
+            var details = Child(canvas, "ProjectDetails");
+            Set(Child(details, "Description").AddComponent<ProjectDescriptionSection>(), "m_contentBodyText", Child(details, "DescriptionText").AddComponent<TextMeshProUGUI>());
+            var item = new GameObject("ProjectInfoItem", typeof(RectTransform)).AddComponent<ProjectInfoItem>();
+            Set(item, "m_itemName", Child(item.gameObject, "Name").AddComponent<TextMeshProUGUI>());
+            Set(item, "m_itemValue", Child(item.gameObject, "Value").AddComponent<TextMeshProUGUI>());
+            Resources.MakeAsset(item.gameObject);
+            var files = Child(details, "Files").AddComponent<ProjectFilesInfoSection>();
+            Set(files, "m_projectInfoItemPrefab", item);
+            Set(files, "m_parent", Child(details, "FilesTable").transform);
+            var open = Child(canvas, "StartProject").AddComponent<StartProjectButton>();
+            Set(open, "m_button", Child(open.gameObject, "Button").AddComponent<Button>());
+            Set(open, "m_text", Child(open.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+        }
+
+        // The licence asset as serialized: the Explorer configuration a refused licence falls back to.
+        private static LicenseSettings Licences()
+        {
+            var settings = Asset<LicenseSettings>();
+            Set(settings, "LicenseConfigurations", new List<LicenseSettings.LicenseConfiguration> { new() { LicenseType = LicenseType.Explorer } });
+            return settings;
+        }
+
         private static void BuildProjectsRoom()
         {
+            // The local demo the app ships (StreamingAssets/SimpleGeology) and its metadata asset.
+            Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+            var demo = ScriptableObject.CreateInstance<DemoProjectData>();
+            demo.Id = "1. Simple Geology";
+            demo.DataFolderName = "SimpleGeology";
+            Resources.Register("DemoProjectData/SimpleGeology", demo);
+
             var collection = new GameObject("ProjectCollection");
             collection.AddComponent<ProjectCollection>();
             Resources.Register("Photon/Prefabs/ProjectCollection", collection);
@@ -105,6 +167,7 @@ namespace Player
             var canvas = new GameObject("RoomCanvas");
             canvas.AddComponent<Canvas>();
             Set(Child(canvas, "CloseProject").AddComponent<CloseProjectButton>(), "m_closeProjectButton", Child(canvas, "CloseProjectButton").AddComponent<Button>());
+            ProjectsList(canvas);
             var button = new GameObject("PopupButton");
             var popupButton = button.AddComponent<GenericPopupButton>();
             Set(popupButton, "m_title", Child(button, "Title").AddComponent<TextMeshProUGUI>());
