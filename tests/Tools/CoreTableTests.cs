@@ -1,3 +1,4 @@
+using System.Linq;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.MRTK.Tools;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
@@ -38,7 +39,7 @@ namespace Tests.Tools
         }
 
         [Fact]
-        public void TheCoreTableToggleOfAProjectWithCoresOpensTheTable()
+        public void TheCoreTableToggleOfAProjectWithCoresOpensTheTableOfTheProject()
         {
             using var scene = new ToolScene();
             var toggle = ToggleInProject(scene, true);
@@ -48,6 +49,9 @@ namespace Tests.Tools
             toggle.GetComponent<Button>().onClick.Invoke();
             Assert.True(scene.Resolve<IToolService>().GetToolState(typeof(WellCoreTableTool)));
             Assert.True(toggle.GetComponent<ToggleButtonHelper>().IsToggledOn);
+            var table = scene.Resolve<WellCoreTableTool>();
+            Assert.True(table.ToolObject.activeSelf);
+            Assert.Single(scene.Resolve<IProjectService>().ProjectViewModel.ItemViewModels.OfType<WellCoreTableViewModel>());
         }
 
         [Fact]
