@@ -9,8 +9,8 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
-using Microsoft.Extensions.Logging;
 
 namespace AIServer
 {
@@ -25,9 +25,9 @@ namespace AIServer
 
         public async Task StartAsync(string url)
         {
-            var builder = WebApplication.CreateBuilder();
-            builder.Logging.ClearProviders();
-            builder.WebHost.UseUrls(url);
+            var builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
+            builder.WebHost.UseKestrelCore().UseUrls(url);
+            builder.Services.AddRouting();
             m_app = builder.Build();
             m_app.Use(async (context, next) =>
             {
@@ -68,7 +68,11 @@ namespace AIServer
             await m_app.StartAsync();
         }
 
-        public Task StopAsync() => m_app.StopAsync();
+        public async Task StopAsync()
+        {
+            await m_app.StopAsync();
+            await m_app.DisposeAsync();
+        }
 
         public Task WaitForShutdownAsync() => m_app.WaitForShutdownAsync();
 

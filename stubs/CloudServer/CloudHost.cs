@@ -84,7 +84,11 @@ namespace CloudServer
             await m_app.StartAsync();
         }
 
-        public Task StopAsync() => m_app.StopAsync();
+        public async Task StopAsync()
+        {
+            await m_app.StopAsync();
+            await m_app.DisposeAsync();
+        }
 
         /// <summary>Until Ctrl+C or SIGTERM stops the server.</summary>
         public Task WaitForShutdownAsync() => m_app.WaitForShutdownAsync();

@@ -72,7 +72,7 @@ namespace Tests.Geology
             foreach (var processor in new ProcessorService().Get()) Tasks(processor, context, tasks);
             var items = Pump(async () => (await Task.WhenAll(tasks.Select(t => t.ImportAsync(new Progress<long>(), default)))).SelectMany(x => x).ToArray());
             Project.AddRange(items);
-            EngineLoop.Run(10);
+            EngineLoop.Run(40);
             return items;
         }
 

@@ -61,5 +61,21 @@ namespace Tests.Tools
             var toggle = ToggleInProject(scene, false);
             Assert.True(ToolScene.Until(() => !toggle.activeSelf));
         }
+
+        [Fact]
+        public void AnEmptyFilterSelectionKeepsTheDepthFilterAndNoWellsGiveAnEmptyTable()
+        {
+            using var scene = new ToolScene();
+            var table = scene.Resolve<WellCoreTableTool>();
+            System.Collections.Generic.List<WellCoreTableFilter> told = null;
+            table.OnActiveFiltersChanged += filters => told = filters;
+
+            table.SetActiveTableFilters(new WellCoreTableFilter[0]);
+            table.SetActiveWellBoreViewModels(null);
+            EngineLoop.Run(5);
+            Assert.IsType<WellCoreDepthFilter>(Assert.Single(told));
+            Assert.IsType<WellCoreDepthFilter>(Assert.Single(table.Table.activeFilters));
+            Assert.Empty(table.Table.activeCoreObjects);
+        }
     }
 }

@@ -40,7 +40,8 @@ namespace Tests.Tools
             Startup.Start(Options.Parse(new[] { "--server", url, "--data", Path.Combine(Path.GetTempPath(), "talneto-tools-" + Guid.NewGuid().ToString("N")) }));
             EngineLoop.RunFrame();
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
-            EngineLoop.RunFrame();
+            // A few frames, so work a previous scene left queued lands before the test acts.
+            for (var i = 0; i < 10; i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
             Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().Last().Container;
         }
 
