@@ -72,7 +72,9 @@ namespace Tests.Geology
             foreach (var processor in new ProcessorService().Get()) Tasks(processor, context, tasks);
             var items = Pump(async () => (await Task.WhenAll(tasks.Select(t => t.ImportAsync(new Progress<long>(), default)))).SelectMany(x => x).ToArray());
             Project.AddRange(items);
-            EngineLoop.Run(40);
+            // The room's tools add their own items on project load, ahead of these in the spawn queue.
+            Until(() => items.Any(i => ViewModel.GetViewModel(i) is { } vm && Projects.GameObjectLookUp.GetGameObjectWithViewModel(vm) != null));
+            EngineLoop.Run(10);
             return items;
         }
 
