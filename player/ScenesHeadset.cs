@@ -26,6 +26,7 @@ using Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable;
 using Talneto.LanraTixHead.Systems.ControllerInput.Teleportation;
 using Talneto.LanraTixHead.Systems.Passthrough;
 using Talneto.LanraTixHead.Systems.UIAura;
+using Talneto.LanraTixHead.Systems.UIAura.Scripts;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.ScreenMainMenu;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.Scripts;
@@ -62,9 +63,11 @@ namespace Player
             if (UnityEngine.Object.FindObjectOfType<GenericNetworkManager>() == null) new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
             var rig = new GameObject("XR Origin");
             rig.AddComponent<OVRManager>();
-            var cameraGo = Child(rig, "Main Camera");
+            // The head camera sits in the rig (a main camera another part made is moved there).
+            var cameraGo = Camera.main != null ? Camera.main.gameObject : Child(rig, "Main Camera");
+            cameraGo.transform.SetParent(rig.transform, false);
             cameraGo.tag = "MainCamera";
-            cameraGo.AddComponent<Camera>();
+            if (cameraGo.GetComponent<Camera>() == null) cameraGo.AddComponent<Camera>();
             var ray = Child(Child(cameraGo, "PCRayParent"), "PCRay").AddComponent<XRRayInteractorCustom>();
             Set(ray, "m_lanraTixHandedness", LanraTixHandedness.Middle);
             Set(ray.gameObject.AddComponent<PointerHandler>(), "m_inputActionReference", Act("Select", "<Mouse>/leftButton"));
@@ -123,9 +126,9 @@ namespace Player
             var worlds = new GameObject("Worlds");
             foreach (var (id, uiName, atStart) in new[] { ("World1", "Geo House", true), ("World2", "Open Space", false), ("LoadingSpace", "Loading", false) })
             {
-                var world = Child(worlds, id);
+                var world = Child(worlds, uiName);
                 var container = world.AddComponent<WorldContainer>();
-                Set(world.GetComponent<SceneContext>(), "_autoRun", false);
+                UnityEngine.Object.DestroyImmediate(world.GetComponent<SceneContext>()); // the world is no context of its own: the scene's injects it
                 Set(container, "m_worldName", id);
                 Set(container, "m_uiWorldName", uiName);
                 Set(container, "m_isUserSelectable", id != "LoadingSpace");
@@ -188,6 +191,15 @@ namespace Player
             Set(pointer, "m_pointerText", Child(pointer.gameObject, "Name").AddComponent<TextMeshProUGUI>());
             Set(pointer, "m_distanceText", Child(pointer.gameObject, "Distance").AddComponent<TextMeshProUGUI>());
             compass.CompassPointerPrefab = pointer;
+
+            // The UI aura, which keeps the menus connected to it near the user.
+            var aura = new GameObject("UIAura");
+            var auraMenus = aura.AddComponent<UIAura>();
+            Set(auraMenus, "m_cameraPrefab", Child(pointer.transform.parent.gameObject, "UICamera").AddComponent<Camera>());
+            Set(auraMenus, "m_screenshotCameraPrefab", Child(pointer.transform.parent.gameObject, "ScreenshotCamera").AddComponent<Camera>());
+            Set(auraMenus, "m_uiConnectionParent", Child(aura, "Connections").transform);
+            Set(auraMenus, "m_boxCollider", Child(aura, "Cube").AddComponent<BoxCollider>());
+            aura.AddComponent<UIAuraCameraFollower>();
         }
 
         private static T Player<T>(GameObject parent, XRRayInteractorCustom ray, Func<string, string, InputActionReference> act) where T : MonoBehaviour
