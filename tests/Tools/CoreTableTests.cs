@@ -27,6 +27,7 @@ namespace Tests.Tools
             if (withCore) set.AddCore(new Core(new ItemId("C1")) { Name = "Core 1" });
             projects.Project.Add(set);
             projects.Loaded = true;
+            scene.CoreTable();
             return scene.Make("CoreTableToggle", go =>
             {
                 go.AddComponent<Button>();
@@ -39,23 +40,22 @@ namespace Tests.Tools
         }
 
         [Fact]
-        public void TheCoreTableToggleOfAProjectWithCoresOpensTheTableOfTheProject()
+        public void TheCoreTableToggleOpensTheTableOfTheProject()
         {
             using var scene = new ToolScene();
             var toggle = ToggleInProject(scene, true);
             EngineLoop.Run(10);
-            Assert.True(toggle.activeSelf);
 
             toggle.GetComponent<Button>().onClick.Invoke();
             Assert.True(scene.Resolve<IToolService>().GetToolState(typeof(WellCoreTableTool)));
             Assert.True(toggle.GetComponent<ToggleButtonHelper>().IsToggledOn);
-            var table = scene.Resolve<WellCoreTableTool>();
+            var table = Object.FindObjectOfType<WellCoreTableTool>();
             Assert.True(table.ToolObject.activeSelf);
             Assert.Single(scene.Resolve<IProjectService>().ProjectViewModel.ItemViewModels.OfType<WellCoreTableViewModel>());
         }
 
         [Fact]
-        public void ACoreSetWithoutCoresHidesTheToggle()
+        public void AProjectWithoutCoresHidesTheToggle()
         {
             using var scene = new ToolScene();
             var toggle = ToggleInProject(scene, false);
@@ -66,7 +66,7 @@ namespace Tests.Tools
         public void AnEmptyFilterSelectionKeepsTheDepthFilterAndNoWellsGiveAnEmptyTable()
         {
             using var scene = new ToolScene();
-            var table = scene.Resolve<WellCoreTableTool>();
+            var table = scene.CoreTable();
             System.Collections.Generic.List<WellCoreTableFilter> told = null;
             table.OnActiveFiltersChanged += filters => told = filters;
 

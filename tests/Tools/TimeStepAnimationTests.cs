@@ -21,6 +21,7 @@ namespace Tests.Tools
         static (TimeStepAnimationTool, Grid3DViewModelConnection) PlayerOnGrid(ToolScene scene)
         {
             var collection = scene.Collection(Vector3.one);
+            var tool = scene.TimeStepTool();
             var projects = scene.Resolve<IProjectService>();
             projects.SelectedProject = new ProjectModel { Id = "P1", Name = "Field" };
             projects.CreateProject();
@@ -34,7 +35,6 @@ namespace Tests.Tools
             scene.Container.InstantiateComponent<Grid3DPropertyTimeStepAnimationProvider>(connection.gameObject);
             EngineLoop.Run(3);
 
-            var tool = scene.Resolve<TimeStepAnimationTool>();
             tool.ToggleTool(true);
             tool.ChangeTargetOnSelection = true;
             scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, connection.gameObject, Vector3.zero, null));

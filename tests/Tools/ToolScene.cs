@@ -15,13 +15,26 @@ using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
+using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools;
+using Talneto.LanraTix.Geology.MRTK.Tools;
+using Talneto.LanraTix.Platform.Unity.Services;
+using Talneto.LanraTix.Platform.Unity.Utils;
+using Talneto.LanraTixPlatform.Geology.MRTK.Toolbox.Tools.WellCoreTable;
+using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
+using Talneto.LanraTixPlatform.Systems.Utilities.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Zenject;
+using static global::Player.Scenes;
 
 namespace Tests.Tools
 {
+    static class ToolExtensions
+    {
+        public static T Also<T>(this T value, Action<T> action) { action(value); return value; }
+    }
+
     // The app started to its sign-in scene against the cloud stand-in, then the room scene loaded on top, as the app
     // loads it when a project opens; the tools are resolved from the room's container.
     public sealed class ToolScene : IDisposable
@@ -42,7 +55,7 @@ namespace Tests.Tools
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             // A few frames, so work a previous scene left queued lands before the test acts.
             for (var i = 0; i < 10; i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
-            Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().Last().Container;
+            Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.ParentContractNames != null && c.ParentContractNames.Any()).Container;
         }
 
         public T Resolve<T>() => Container.Resolve<T>();
@@ -65,13 +78,46 @@ namespace Tests.Tools
             return go;
         }
 
+        // The room's time-step animation tool and core table, with their serialized parts, registered for the project's load
+        // and close as the room's ProjectInstaller registers the one it holds.
+        public TimeStepAnimationTool TimeStepTool() => Make("TimeStepAnimationTool", go =>
+        {
+            var tool = go.AddComponent<TimeStepAnimationTool>();
+            tool.Tool = new GameObject("TimeStepAnimationPanel");
+            tool.Tool.transform.SetParent(go.transform);
+            tool.Tool.SetActive(false);
+        }).GetComponent<TimeStepAnimationTool>().Also(t => Resolve<IProjectLoadAndCloseEventsService>().Register(t));
+
+        public WellCoreTableTool CoreTable() => Make("WellCoreTableTool", go =>
+        {
+            var tool = go.AddComponent<WellCoreTableTool>();
+            var panel = new GameObject("WellCoreTable");
+            panel.transform.SetParent(go.transform);
+            panel.SetActive(false);
+            var bounds = new GameObject("Bounds");
+            bounds.transform.SetParent(panel.transform);
+            bounds.AddComponent<BoxCollider>();
+            var cores = new GameObject("Cores");
+            cores.transform.SetParent(panel.transform);
+            Set(tool, "m_toolObject", panel);
+            Set(tool, "WellCoreTable", new WellCoreTable
+            {
+                TableInteractable = panel.transform, WellCoreCollection = cores.AddComponent<LanraTixGridObjectCollection>(), BoundsCopy = bounds,
+                ARMoveLimits = panel.AddComponent<RestrictMovement>(), ARMoveLimitWellBores = cores.AddComponent<RestrictMovement>()
+            });
+            Set(tool, "m_tableManipulationMediator", panel.AddComponent<ManipulationMediator>());
+            Set(tool, "m_coreCollectionManipulationMediator", cores.AddComponent<ManipulationMediator>());
+            Set(tool, "m_wellCoreTableRotator", panel.AddComponent<WellCoreTableRotator>());
+            Set(tool, "m_scrollCollection", cores.transform);
+        }).GetComponent<WellCoreTableTool>();
+
         // A hand-menu toggle button of type T, with its button helper and hand-menu button as the menu's prefab holds them.
         public Button HandMenuToggle<T>() where T : ShowOnProjectModelButton => Make(typeof(T).Name, go =>
         {
             go.AddComponent<Button>();
             var button = go.AddComponent<T>();
-            global::Player.Scenes.Set(button, "m_toggleButtonHelper", go.AddComponent<ToggleButtonHelper>());
-            global::Player.Scenes.Set(button, "m_mainMenuButton", go.AddComponent<HandMenuButton>());
+            Set(button, "m_toggleButtonHelper", go.AddComponent<ToggleButtonHelper>());
+            Set(button, "m_mainMenuButton", go.AddComponent<HandMenuButton>());
         }).GetComponent<Button>();
 
         // The project's collection of items in an offline room, placed under the project service as a loaded project has it.
