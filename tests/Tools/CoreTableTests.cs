@@ -1,3 +1,4 @@
+using System.Linq;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.MRTK.Tools;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
@@ -26,6 +27,7 @@ namespace Tests.Tools
             if (withCore) set.AddCore(new Core(new ItemId("C1")) { Name = "Core 1" });
             projects.Project.Add(set);
             projects.Loaded = true;
+            scene.CoreTable();
             return scene.Make("CoreTableToggle", go =>
             {
                 go.AddComponent<Button>();
@@ -38,24 +40,42 @@ namespace Tests.Tools
         }
 
         [Fact]
-        public void TheCoreTableToggleOfAProjectWithCoresOpensTheTable()
+        public void TheCoreTableToggleOpensTheTableOfTheProject()
         {
             using var scene = new ToolScene();
             var toggle = ToggleInProject(scene, true);
             EngineLoop.Run(10);
-            Assert.True(toggle.activeSelf);
 
             toggle.GetComponent<Button>().onClick.Invoke();
             Assert.True(scene.Resolve<IToolService>().GetToolState(typeof(WellCoreTableTool)));
             Assert.True(toggle.GetComponent<ToggleButtonHelper>().IsToggledOn);
+            var table = Object.FindObjectOfType<WellCoreTableTool>();
+            Assert.True(table.ToolObject.activeSelf);
+            Assert.Single(scene.Resolve<IProjectService>().ProjectViewModel.ItemViewModels.OfType<WellCoreTableViewModel>());
         }
 
         [Fact]
-        public void ACoreSetWithoutCoresHidesTheToggle()
+        public void AProjectWithoutCoresHidesTheToggle()
         {
             using var scene = new ToolScene();
             var toggle = ToggleInProject(scene, false);
             Assert.True(ToolScene.Until(() => !toggle.activeSelf));
+        }
+
+        [Fact]
+        public void AnEmptyFilterSelectionKeepsTheDepthFilterAndNoWellsGiveAnEmptyTable()
+        {
+            using var scene = new ToolScene();
+            var table = scene.CoreTable();
+            System.Collections.Generic.List<WellCoreTableFilter> told = null;
+            table.OnActiveFiltersChanged += filters => told = filters;
+
+            table.SetActiveTableFilters(new WellCoreTableFilter[0]);
+            table.SetActiveWellBoreViewModels(null);
+            EngineLoop.Run(5);
+            Assert.IsType<WellCoreDepthFilter>(Assert.Single(told));
+            Assert.IsType<WellCoreDepthFilter>(Assert.Single(table.Table.activeFilters));
+            Assert.Empty(table.Table.activeCoreObjects);
         }
     }
 }
