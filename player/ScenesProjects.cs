@@ -2,21 +2,14 @@
 // placed in, and the prefabs the room loads from Resources.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using Talneto.LanraTix.Geology.Demo;
-using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using Photon.Pun;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using TMPro;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.ProjectsPanel.Scripts;
 using UnityEngine.UI;
-using Talneto.LanraTix.HEAD.WorldTransition;
-using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
-using Talneto.LanraTix.Platform.Unity.Configurations;
-using Talneto.LanraTix.Platform.Unity.Layouts;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Settings;
@@ -114,23 +107,8 @@ namespace Player
             Set(open, "m_text", Child(open.gameObject, "Text").AddComponent<TextMeshProUGUI>());
         }
 
-        // The licence asset as serialized: the Explorer configuration a refused licence falls back to.
-        private static LicenseSettings Licences()
-        {
-            var settings = Asset<LicenseSettings>();
-            Set(settings, "LicenseConfigurations", new List<LicenseSettings.LicenseConfiguration> { new() { LicenseType = LicenseType.Explorer } });
-            return settings;
-        }
-
         private static void BuildProjectsRoom()
         {
-            // The local demo the app ships (StreamingAssets/SimpleGeology) and its metadata asset.
-            Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-            var demo = ScriptableObject.CreateInstance<DemoProjectData>();
-            demo.Id = "1. Simple Geology";
-            demo.DataFolderName = "SimpleGeology";
-            Resources.Register("DemoProjectData/SimpleGeology", demo);
-
             var collection = new GameObject("ProjectCollection");
             collection.AddComponent<ProjectCollection>();
             Resources.Register("Photon/Prefabs/ProjectCollection", collection);
@@ -138,31 +116,10 @@ namespace Player
             sync.AddComponent<PhotonView>();
             Resources.Register("Photon/Prefabs/ProjectSyncCollection", sync);
 
-            var layout = new GameObject("Layout");
-            var helper = layout.AddComponent<LayoutHelper>();
-            for (var i = 0; i < 2; i++)
-            {
-                var slot = Child(layout, "Slot" + i).AddComponent<LayoutSlot>();
-                Set(slot, "m_outline", Child(slot.gameObject, "Outline"));
-                Set(slot, "m_hoverHighlight", Child(slot.gameObject, "Hover"));
-                helper.Outlines.Add(slot);
-            }
-            Resources.MakeAsset(layout);
-            var layouts = new GameObject("LanraTixLayoutConfiguration");
-            layouts.AddComponent<LanraTixLayoutConfiguration>().ConfigurationOptions = new List<GameObject> { layout };
-            Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-
             var room = new GameObject("PhotonRoom");
             room.AddComponent<PhotonView>();
             room.AddComponent<PhotonRoom>();
-            var shared = new GameObject("SharedProject");
-            Child(shared, ProjectSettings.Space3DName);
-            shared.AddComponent<SpaceController>();
-            var world = new GameObject("World").AddComponent<WorldContainer>();
-            Set(world, "m_isVisibleAtStart", true);
-            world.GetComponent<SceneContext>().ParentContractNames = new[] { SignInContract };
+            new GameObject("SpaceController").AddComponent<SpaceController>();
 
             var canvas = new GameObject("RoomCanvas");
             canvas.AddComponent<Canvas>();

@@ -31,12 +31,14 @@ namespace Zenject
             set { _scriptableObjectInstallers.Clear(); _scriptableObjectInstallers.AddRange(value); }
         }
 
-        // Runs the installers, injects the queued objects, makes the NonLazy bindings and collects the kernel's lists.
+        // Binds the scene's ZenjectBindings, runs the installers, injects the queued objects, makes the NonLazy bindings and collects the kernel's lists.
         protected void InstallAndResolve(IEnumerable<GameObject> injectRoots)
         {
             foreach (var root in injectRoots)
                 foreach (var behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
                     if (behaviour is not Context) Container.QueueForInject(behaviour);
+            foreach (var root in injectRoots)
+                foreach (var binding in root.GetComponentsInChildren<ZenjectBinding>(true)) binding.Bind(Container);
             foreach (var installer in _monoInstallers)
             {
                 if (installer == null) continue;

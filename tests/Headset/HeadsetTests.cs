@@ -1,0 +1,410 @@
+using System;
+using System.IO;
+using System.Linq;
+using Brareno.WindowInput;
+using Player;
+using Talneto.LanraTix.HEAD.WorldTransition;
+using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Systems.MenuPanels;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Unity.Project;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.LowLevel;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Igloo;
+using Talneto.LanraTix.Platform.Unity.Compass;
+using Talneto.LanraTix.Platform.Unity.Compass.Services;
+using Talneto.LanraTix.Platform.Unity.Settings;
+using Talneto.LanraTixHead.ControllerInput;
+using Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable;
+using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
+using Talneto.LanraTix.HEAD.Systems.ControllerInput;
+using Talneto.LanraTixHead.Systems.UIAura;
+using Talneto.LanraTixHead.Systems.UIAura.Scripts.Services;
+using Talneto.LanraTixHead.Systems.XR.Scripts;
+using Talneto.LanraTixPlatform.PC;
+using Talneto.LanraTixPlatform.Systems.Colocation;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.Teleportation;
+using Xunit;
+using Zenject;
+
+namespace Tests.Headset
+{
+    // The headset front end started as the player starts it (its cloud server unreachable: these jobs need none), then
+    // driven as a user would: buttons clicked, the system mouse and keyboard moved and pressed.
+    public class HeadsetTests
+    {
+        internal static void Start(params string[] args)
+        {
+            var data = Path.Combine(Path.GetTempPath(), "talneto-headset-" + Guid.NewGuid().ToString("N"));
+            Startup.Start(Options.Parse(new[] { "--server", Tests.WindowInput.StreamTests.FreeUrl(), "--data", data }.Concat(args).ToArray()));
+            Frames(3);
+        }
+
+        internal static void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
+
+        internal static void Until(Func<bool> condition, int frames = 300)
+        {
+            for (var i = 0; i < frames && !condition(); i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
+            Assert.True(condition());
+        }
+
+        internal static DiContainer Container => UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.HasInstalled).Container;
+        internal static T Resolve<T>() => Container.Resolve<T>();
+
+        // A project model in place, as opening a project leaves it: its view model made and its collection (not spawned in
+        // a network room, so kept inactive).
+        internal static void OpenModel()
+        {
+            var projects = Resolve<IProjectService>();
+            var collection = new GameObject("ProjectCollection");
+            collection.SetActive(false);
+            projects.ProjectCollection = collection.AddComponent<ProjectCollection>();
+            projects.SelectedProject = new ProjectModel { Id = "demo", Name = "Demo" };
+            projects.CreateProject();
+            Frames(2);
+        }
+        // An object by name, or "parent/child".
+        internal static GameObject Find(string path)
+        {
+            var names = path.Split('/');
+            var t = UnityEngine.Object.FindObjectsOfType<Transform>(true).First(x => x.name == names[0]);
+            return (names.Length > 1 ? t.Find(names[1]) : t).gameObject;
+        }
+
+        internal static void Click(string path) => Find(path).GetComponentInChildren<Button>(true).onClick.Invoke();
+
+        internal static void Keys(params Key[] keys)
+        {
+            var state = new KeyboardState();
+            foreach (var key in keys) state.Set(key, true);
+            InputSystem.QueueStateEvent(InputSystem.devices.OfType<Keyboard>().First(d => d.GetType() == typeof(Keyboard)), state);
+            EngineLoop.RunFrame();
+        }
+
+        // The room scene loaded beside the sign-in scene and made active, as entering a room does.
+        internal static void EnterRoom()
+        {
+            SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
+            Frames(2);
+            SceneManager.SetActiveScene(SceneManager.GetSceneByName(Startup.RoomScene));
+            Frames(2);
+        }
+
+        internal static void Mouse(Vector2 position, int buttons = 0)
+        {
+            InputSystem.QueueStateEvent(InputSystem.devices.OfType<Mouse>().First(d => d.GetType() == typeof(Mouse)), new MouseState { position = position, buttons = (ushort)buttons });
+            EngineLoop.RunFrame();
+        }
+
+        [Fact]
+        public void TheHandAndScreenMenusOpenAndCloseTheProjectExplorerPanel()
+        {
+            try
+            {
+                Start();
+                OpenModel();
+                var panels = Resolve<IMenuPanelsService>();
+                Assert.False(Find("Left").activeSelf || Find("Right").activeSelf);
+                Assert.True(Find("HandPanel").activeSelf);
+
+                Click("ProjectExplorerButton");
+                Until(() => Find("ProjectExplorerPanel").GetComponent<CanvasGroup>().alpha == 1f);
+                Assert.Equal(MenuPanelState.Open, panels.GetPanelState(MenuPanelType.ProjectExplorer));
+                Assert.True(Find("ProjectExplorerButton").GetComponentInChildren<ToggleButtonHelper>().IsToggledOn);
+                Assert.Equal(new Vector3(0, 0, 0.8f), Find("ProjectExplorer").transform.position);
+
+                Click("OpenMenu");
+                Assert.True(Find("ScreenButtons").activeSelf);
+                Click("ScreenProjectExplorerButton");
+                Until(() => !Find("ProjectExplorerPanel").activeSelf);
+                Assert.Equal(MenuPanelState.Closed, panels.GetPanelState(MenuPanelType.ProjectExplorer));
+            }
+            finally { EngineLoop.Reset(); }
+        }
+    
+        [Fact]
+        public void TheEnvironmentDropdownFadesToAnotherWorldATeleportMovesTheRigAndTheGridButtonTogglesTheGrid()
+        {
+            try
+            {
+                Start();
+                OpenModel();
+                Resolve<IProjectService>().Loaded = true;
+                var worlds = Resolve<IWorldTransitionService>();
+                Click("ProjectExplorerButton");
+                var dropdown = Find("EnvironmentDropdown").GetComponent<TMP_Dropdown>();
+                Assert.Equal(new[] { "Geo House", "Open Space" }, dropdown.options.Select(o => o.text));
+
+                dropdown.value = 1;
+                Until(() => worlds.CurrentWorld.WorldName == "World2" && !worlds.IsTransitioning);
+                Assert.True(Find("Worlds/Open Space").activeSelf && !Find("Worlds/Geo House").activeSelf && !Find("Black").activeSelf);
+                Assert.Equal("World2", Resolve<IDisplayService>().RoomName);
+
+                worlds.UserTeleportInCurrentWorld(new Vector3(3, 0, 4), new Vector3(3, 0, 10));
+                Until(() => Find("XR Origin").transform.position == new Vector3(3, 0, 4) && !worlds.IsTransitioning);
+                Assert.Equal("World2", worlds.CurrentWorld.WorldName);
+
+                Assert.True(worlds.IsGridActive);
+                Click("GridButton");
+                Assert.False(worlds.IsGridActive);
+                Assert.False(Find("GridButton").GetComponentInChildren<ToggleButtonHelper>().IsToggledOn);
+                Assert.Equal(0, PlayerPrefs.GetInt("GridEnabled"));
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void ThePassthroughButtonClearsTheCameraBackgroundAndHidesTheWorld()
+        {
+            try
+            {
+                Start();
+                var worlds = Resolve<IWorldTransitionService>();
+                Click("PassthroughButton");
+                Assert.True(worlds.IsInPassthroughMode);
+                Assert.Equal(CameraClearFlags.SolidColor, Camera.main.clearFlags);
+                Assert.True(UnityEngine.Object.FindObjectOfType<OVRPassthroughLayer>(true).enabled);
+                Assert.False(Find("Worlds/Geo House").activeSelf);
+
+                Click("PassthroughButton");
+                Assert.Equal(CameraClearFlags.Skybox, Camera.main.clearFlags);
+                Assert.False(UnityEngine.Object.FindObjectOfType<OVRPassthroughLayer>(true).enabled);
+                Assert.True(Find("Worlds/Geo House").activeSelf);
+                Assert.Equal(0, PlayerPrefs.GetInt("PassthroughEnabled"));
+            }
+            finally { EngineLoop.Reset(); }
+        }
+    
+        [Fact]
+        public void TheColocationToggleForcesPassthroughBlocksTeleportAndTheHostPageEndsOnTheFailedPageWithoutAHeadset()
+        {
+            try
+            {
+                Start();
+                var colocation = Resolve<IColocationService>();
+                var teleport = Resolve<ITeleportationService>();
+                Click("ColocationSetting/Toggle");
+                Assert.True(colocation.IsColocationActive);
+                Assert.False(teleport.CanTeleport);
+                Assert.Equal(CameraClearFlags.SolidColor, Camera.main.clearFlags);
+                Assert.False(Find("Worlds/Geo House").activeSelf);
+                Assert.True(Find("ColocationSetting/Join").activeSelf);
+                Until(() => Find("ColocationStartPage").activeSelf);
+
+                Click("ColocationStartPage/SkipAndHost");
+                Until(() => Find("ColocationSessionFailedPage").activeSelf);
+                Assert.Equal(Guid.Empty, colocation.ColocationSessionID);
+
+                Click("ColocationSetting/Toggle");
+                Assert.False(colocation.IsColocationActive);
+                Assert.True(teleport.CanTeleport);
+                Assert.True(Find("Worlds/Geo House").activeSelf);
+                Until(() => !Find("Stack").activeSelf);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void TheCompassPointsAtTheProjectAndAtAddedPointsOfInterestUntilTheirTargetIsGone()
+        {
+            try
+            {
+                Start();
+                OpenModel();
+                var target = new GameObject("Well");
+                target.transform.position = new Vector3(3, 0, 4);
+                Resolve<ICompassService>().AddPoI(new PointOfInterest("well", target.transform, "Well A", Color.red));
+                Frames(2);
+                var pointers = Find("UICompass").GetComponentsInChildren<PointOfInterestPointer>();
+                Assert.Equal(new[] { "Demo", "Well A" }, pointers.Select(p => p.GetComponentsInChildren<TMP_Text>()[0].text));
+                Assert.Equal("(5.0 m)", pointers[1].GetComponentsInChildren<TMP_Text>()[1].text);
+                Until(() => pointers[1].GetComponent<CanvasGroup>().alpha == 0.5f);
+
+                UnityEngine.Object.Destroy(target);
+                Until(() => pointers[1] == null);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void EnteringTheRoomPlacesTheSharedSpaceAndTheUIAuraFollowsTheUserAtItsHeight()
+        {
+            try
+            {
+                Start();
+                Resolve<PlacementSettings>().placementConfiguration.Space3DPosition_Oculus = new Vector3(0, 1.2f, 1.5f);
+                EnterRoom();
+                Assert.Equal(new Vector3(0, 1.2f, 1.5f), Find("Space3D").transform.position);
+                Assert.Equal(1.2f, Resolve<IUIAuraService>().Offset);
+                Assert.Equal(new Vector3(0, 1.2f, 0), Find("UIAura").transform.position);
+                Find("XR Origin").transform.position = new Vector3(5, 0, 0);
+                Keys(Key.B);
+                Assert.Equal(new Vector3(5, 1.2f, 0), Find("UIAura").transform.position);
+                Assert.True(Find("HandControl").activeSelf && Find("HandPanel").activeSelf);
+                Assert.False(Find("RepositionRoom").activeSelf);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void TheDesktopStartsWithoutXRAltHFindsNoHeadsetAndTheRoomEnablesTheMousePlayer()
+        {
+            try
+            {
+                Start();
+                var xr = Resolve<IPCXRService>();
+                Assert.Equal(XRMode.Disabled, xr.ActiveXRMode);
+                Assert.True(Find("headRay").activeSelf);
+                Assert.False(Find("leftController").activeSelf || Find("leftHand").activeSelf || Find("Brareno").activeSelf);
+
+                // Alt+H starts XR: no OpenXR loader starts here, so the mode stays desktop while the controllers show.
+                Keys(Key.LeftAlt, Key.H);
+                Frames(1);
+                Assert.Equal(XRMode.Disabled, xr.ActiveXRMode);
+                Assert.True(Find("leftController").activeSelf && !Find("headRay").activeSelf);
+
+                Assert.True(UnityEngine.Object.FindObjectOfType<PCStartManager>().IsInLoginScreen);
+                Assert.False(Find("OpenXRPlayer").GetComponent<OpenXRPlayer>().enabled);
+                EnterRoom();
+                Assert.False(UnityEngine.Object.FindObjectOfType<PCStartManager>().IsInLoginScreen);
+                Assert.True(Find("OpenXRPlayer").GetComponent<OpenXRPlayer>().enabled);
+                Assert.False(Find("ControllerPlayer").GetComponent<OpenXRPCControllerPlayer>().enabled);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
+        [Fact]
+        public void TheIglooPlayerStaysFrozenUntilTheRoomLoadsAndStereoFollowsTheSettings()
+        {
+            try
+            {
+                Start();
+                var player = UnityEngine.Object.FindObjectOfType<PlayerManager>();
+                var cameras = UnityEngine.Object.FindObjectOfType<IglooCameraManager>();
+                Assert.True(player.PlayerFrozen && player.crosshair.IsHidden);
+                Assert.False(Find("StereoMode").activeSelf || Find("EyeDistance").activeSelf);
+
+                var settings = Resolve<IDeviceSettingsService>().Settings;
+                settings.EyeDistance.Value = 0.07f;
+                settings.StereoMode.Value = true;
+                Assert.True(cameras.Stereo);
+                Assert.Equal(0.07f, cameras.IPD);
+
+                EnterRoom();
+                Assert.False(player.PlayerFrozen || player.crosshair.IsHidden);
+                Assert.True(Find("IglooMenus").activeSelf);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+    
+        // A model in front of the camera, grabbable on the desktop as the code's model objects are.
+        internal static PCGrabInteractableCustom Model()
+        {
+            var model = new GameObject("Model");
+            model.transform.position = new Vector3(0, 0, 2);
+            model.AddComponent<BoxCollider>();
+            var grab = model.AddComponent<PCGrabInteractableCustom>();
+            grab.AllowedManipulations = TransformFlags.Move | TransformFlags.Rotate | TransformFlags.Scale;
+            grab.Transformers = new System.Collections.Generic.List<CustomTransformer>();
+            return grab;
+        }
+
+        sealed class HoldOnModel : IClickAndHoldUser
+        {
+            public bool IsGameObjectSuitable(GameObject gameObject) => gameObject.name == "Model";
+        }
+
+        [Fact]
+        public void TheMouseGrabsAndDragsTheModelAndAStillHoldOnItIsAchieved()
+        {
+            try
+            {
+                Start();
+                EnterRoom();
+                var grab = Model();
+                var holds = new System.Collections.Generic.List<ClickAndHoldType>();
+                var input = Resolve<IControllerInputService>();
+                input.ClickAndHoldTypeChanged += (_, e) => { if (e.ClickAndHoldType != ClickAndHoldType.progressed) holds.Add(e.ClickAndHoldType); };
+                input.AddPointerRequirement(new HoldOnModel());
+                var ended = false;
+                grab.ObjectManipulationEnded += () => ended = true;
+                var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+
+                Mouse(center);
+                Mouse(center, 1);
+                Frames(40);
+                Assert.Equal(new[] { ClickAndHoldType.started, ClickAndHoldType.achieved }, holds);
+
+                Mouse(center + new Vector2(300, 0), 1);
+                Frames(1);
+                Assert.True(grab.transform.position.x > 0.1f);
+                Mouse(center + new Vector2(300, 0));
+                Assert.True(ended);
+                Assert.Equal(ClickAndHoldType.releaseAfterAchieved, holds.Last());
+            }
+            finally { EngineLoop.Reset(); }
+        }
+    
+        static string Frame(int seq, double u, int buttons) => "{\"payloadType\":\"WindowInputFrame\",\"payload\":{\"seq\":" + seq + ",\"timestampNs\":" + seq +
+            ",\"pointer\":{\"u\":" + u.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"v\":0.5,\"buttons\":" + buttons + "}}}";
+
+        [Fact]
+        public void InBrarenoModeTheStreamedWindowInputAimsClicksAndDragsTheModel()
+        {
+            var url = Tests.WindowInput.StreamTests.FreeUrl();
+            var server = new WindowInputServer.StreamServer();
+            System.Threading.Tasks.Task.Run(() => server.StartAsync(url)).GetAwaiter().GetResult();
+            try
+            {
+                Start();
+                var receiver = Find("Brareno").GetComponent<WindowInputReceiver>();
+                Scenes.Set(receiver, "serverUrl", url);
+                Resolve<IPCXRService>().ActiveXRMode = XRMode.Brareno;
+                Assert.True(Find("Brareno").activeSelf);
+                Until(() => receiver.IsConnected);
+                var grab = Model();
+                var (started, ended) = (false, false);
+                grab.ObjectManipulationStarted += () => started = true;
+                grab.ObjectManipulationEnded += () => ended = true;
+                void Publish(int seq, double u, int buttons) =>
+                    System.Threading.Tasks.Task.Run(() => server.PublishAsync(WindowInputContract.StreamNameForIndex(0), Frame(seq, u, buttons))).GetAwaiter().GetResult();
+
+                Publish(1, 0.5, 0);
+                Until(() => receiver.RoutedMouse.position.ReadValue() != Vector2.zero);
+                Frames(1);
+                Publish(2, 0.5, 1);
+                Until(() => started);
+                Publish(3, 0.7, 1);
+                Until(() => grab.transform.position.x > 0.1f);
+                Publish(4, 0.7, 0);
+                Until(() => ended);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                System.Threading.Tasks.Task.Run(() => server.StopAsync()).GetAwaiter().GetResult();
+            }
+        }
+    
+        [Fact]
+        public void TheVRFrontStartsTheOculusAppManagerInItsSignInScene()
+        {
+            try
+            {
+                Start("--front", "vr");
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<Talneto.LanraTix.Apps.GeologyApp.Oculus.Scripts.AppManager>());
+                Assert.Null(UnityEngine.Object.FindObjectOfType<Talneto.LanraTix.Apps.GeologyApp.MRTK.Scripts.AppManager>());
+                Assert.Equal(Scenes.VRSignInScene, SceneManager.GetActiveScene().name);
+                Assert.Equal(Scenes.VRSignInScene, Talneto.LanraTix.Platform.Unity.Application.ApplicationConstants.SignInScene);
+                Until(() => Find("TermsPanel").activeSelf || Find("WelcomePanel").activeSelf);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+    }
+}
