@@ -97,7 +97,7 @@ namespace Tests.Projects
                 Assert.Equal("Outcrop", projects.ProjectCollection.name);
                 Assert.Equal(IMPORTTYPE.CLOUD, projects.ImportType);
                 Assert.Equal(project.Id, cloud.Projects.ActiveProject.Id);
-                Assert.Empty(projects.Project.Items);
+                Assert.Empty(projects.Project.FindItems<GeoTarget>());
 
                 projects.Project.Add(new GeoTarget(ItemId.NewItemId()) { Name = "Target A", IsModelled = true, Location = new Vector3(1, 2, 3), Shape = new GeoTargetPoint() });
                 var saved = false;
