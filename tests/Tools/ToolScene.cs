@@ -78,38 +78,10 @@ namespace Tests.Tools
             return go;
         }
 
-        // The room's time-step animation tool and core table, with their serialized parts, registered for the project's load
-        // and close as the room's ProjectInstaller registers the one it holds.
-        public TimeStepAnimationTool TimeStepTool() => Make("TimeStepAnimationTool", go =>
-        {
-            var tool = go.AddComponent<TimeStepAnimationTool>();
-            tool.Tool = new GameObject("TimeStepAnimationPanel");
-            tool.Tool.transform.SetParent(go.transform);
-            tool.Tool.SetActive(false);
-        }).GetComponent<TimeStepAnimationTool>().Also(t => Resolve<IProjectLoadAndCloseEventsService>().Register(t));
+        // The room's time-step animation tool and core table, as the room scene holds them.
+        public TimeStepAnimationTool TimeStepTool() => Resolve<TimeStepAnimationTool>();
 
-        public WellCoreTableTool CoreTable() => Make("WellCoreTableTool", go =>
-        {
-            var tool = go.AddComponent<WellCoreTableTool>();
-            var panel = new GameObject("WellCoreTable");
-            panel.transform.SetParent(go.transform);
-            panel.SetActive(false);
-            var bounds = new GameObject("Bounds");
-            bounds.transform.SetParent(panel.transform);
-            bounds.AddComponent<BoxCollider>();
-            var cores = new GameObject("Cores");
-            cores.transform.SetParent(panel.transform);
-            Set(tool, "m_toolObject", panel);
-            Set(tool, "WellCoreTable", new WellCoreTable
-            {
-                TableInteractable = panel.transform, WellCoreCollection = cores.AddComponent<LanraTixGridObjectCollection>(), BoundsCopy = bounds,
-                ARMoveLimits = panel.AddComponent<RestrictMovement>(), ARMoveLimitWellBores = cores.AddComponent<RestrictMovement>()
-            });
-            Set(tool, "m_tableManipulationMediator", panel.AddComponent<ManipulationMediator>());
-            Set(tool, "m_coreCollectionManipulationMediator", cores.AddComponent<ManipulationMediator>());
-            Set(tool, "m_wellCoreTableRotator", panel.AddComponent<WellCoreTableRotator>());
-            Set(tool, "m_scrollCollection", cores.transform);
-        }).GetComponent<WellCoreTableTool>();
+        public WellCoreTableTool CoreTable() => Resolve<WellCoreTableTool>();
 
         // A hand-menu toggle button of type T, with its button helper and hand-menu button as the menu's prefab holds them.
         public Button HandMenuToggle<T>() where T : ShowOnProjectModelButton => Make(typeof(T).Name, go =>
