@@ -7,12 +7,9 @@ using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using Photon.Pun;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using TMPro;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.ProjectsPanel.Scripts;
 using UnityEngine.UI;
-using Talneto.LanraTix.HEAD.WorldTransition;
-using Talneto.LanraTix.Platform.Unity.ARRooms.Domain;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
-using Talneto.LanraTix.Platform.Unity.Configurations;
-using Talneto.LanraTix.Platform.Unity.Layouts;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Settings;
@@ -67,6 +64,49 @@ namespace Player
             return settings;
         }
 
+        // The projects panel's cloud list with its thumbnail prefab, the search bar, and the open button.
+        private static void ProjectsList(GameObject canvas)
+        {
+            var cell = new GameObject("ProjectThumbnail", typeof(RectTransform));
+            var thumbnail = cell.AddComponent<ProjectThumbnail>();
+            Set(thumbnail, "m_button", cell.AddComponent<Button>());
+            Set(thumbnail, "m_projectTitle", Child(cell, "Title").AddComponent<TextMeshProUGUI>());
+            Set(thumbnail, "m_projectImage", Child(cell, "Image").AddComponent<Image>());
+            foreach (var name in new[] { "m_selectionOutline", "m_disableWhenInvisible", "m_loadingStuff", "m_projectStuff" })
+                Set(thumbnail, name, Child(cell, name));
+            var icons = Child(cell, "Icons").AddComponent<ProjectThumbnailIconManager>();
+            foreach (var name in new[] { "m_adminIcon", "m_collaborationIcon", "m_individualIcon", "m_privateIcon", "m_storyIcon" })
+                Set(icons, name, Child(icons.gameObject, name).AddComponent<Image>());
+            Set(thumbnail, "m_iconManager", icons);
+            Resources.MakeAsset(cell);
+
+            var list = Child(canvas, "CloudProjects").AddComponent<CloudProjectsList>();
+            foreach (var projects in new ProjectsList[] { list, Child(canvas, "LocalDemos").AddComponent<LocalDemoProjectsList>() })
+            {
+                Set(projects, "m_projectThumbnailPrefab", thumbnail);
+                Set(projects, "m_loadingProjectsIndicator", Child(projects.gameObject, "Loading"));
+                Set(projects, "m_gridUnlimitedScroller", Child(projects.gameObject, "Grid").AddComponent<UnlimitedScrollUI.GridUnlimitedScroller>());
+            }
+            var refresh = Child(canvas, "Refresh").AddComponent<RefreshProjectsButton>();
+            Set(refresh, "m_projectsList", list);
+            Set(refresh, "m_button", refresh.gameObject.AddComponent<Button>());
+            Set(refresh, "m_loadingIcon", Child(refresh.gameObject, "Loading"));
+            Set(refresh, "m_buttonIcon", Child(refresh.gameObject, "Icon"));
+            Set(Child(canvas, "Search").AddComponent<ProjectsSearchBar>(), "m_inputField", Child(canvas, "SearchField").AddComponent<TMP_InputField>());
+            var details = Child(canvas, "ProjectDetails");
+            Set(Child(details, "Description").AddComponent<ProjectDescriptionSection>(), "m_contentBodyText", Child(details, "DescriptionText").AddComponent<TextMeshProUGUI>());
+            var item = new GameObject("ProjectInfoItem", typeof(RectTransform)).AddComponent<ProjectInfoItem>();
+            Set(item, "m_itemName", Child(item.gameObject, "Name").AddComponent<TextMeshProUGUI>());
+            Set(item, "m_itemValue", Child(item.gameObject, "Value").AddComponent<TextMeshProUGUI>());
+            Resources.MakeAsset(item.gameObject);
+            var files = Child(details, "Files").AddComponent<ProjectFilesInfoSection>();
+            Set(files, "m_projectInfoItemPrefab", item);
+            Set(files, "m_parent", Child(details, "FilesTable").transform);
+            var open = Child(canvas, "StartProject").AddComponent<StartProjectButton>();
+            Set(open, "m_button", Child(open.gameObject, "Button").AddComponent<Button>());
+            Set(open, "m_text", Child(open.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+        }
+
         private static void BuildProjectsRoom()
         {
             var collection = new GameObject("ProjectCollection");
@@ -76,35 +116,15 @@ namespace Player
             sync.AddComponent<PhotonView>();
             Resources.Register("Photon/Prefabs/ProjectSyncCollection", sync);
 
-            var layout = new GameObject("Layout");
-            var helper = layout.AddComponent<LayoutHelper>();
-            for (var i = 0; i < 2; i++)
-            {
-                var slot = Child(layout, "Slot" + i).AddComponent<LayoutSlot>();
-                Set(slot, "m_outline", Child(slot.gameObject, "Outline"));
-                Set(slot, "m_hoverHighlight", Child(slot.gameObject, "Hover"));
-                helper.Outlines.Add(slot);
-            }
-            Resources.MakeAsset(layout);
-            var layouts = new GameObject("LanraTixLayoutConfiguration");
-            layouts.AddComponent<LanraTixLayoutConfiguration>().ConfigurationOptions = new List<GameObject> { layout };
-            Resources.Register("Prefabs/Config/LanraTixLayoutConfiguration", layouts);
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-
             var room = new GameObject("PhotonRoom");
             room.AddComponent<PhotonView>();
             room.AddComponent<PhotonRoom>();
-            var shared = new GameObject("SharedProject");
-            Child(shared, ProjectSettings.Space3DName);
-            shared.AddComponent<SpaceController>();
-            var world = new GameObject("World").AddComponent<WorldContainer>();
-            Set(world, "m_isVisibleAtStart", true);
-            world.GetComponent<SceneContext>().ParentContractNames = new[] { SignInContract };
+            new GameObject("SpaceController").AddComponent<SpaceController>();
 
             var canvas = new GameObject("RoomCanvas");
             canvas.AddComponent<Canvas>();
             Set(Child(canvas, "CloseProject").AddComponent<CloseProjectButton>(), "m_closeProjectButton", Child(canvas, "CloseProjectButton").AddComponent<Button>());
+            ProjectsList(canvas);
             var button = new GameObject("PopupButton");
             var popupButton = button.AddComponent<GenericPopupButton>();
             Set(popupButton, "m_title", Child(button, "Title").AddComponent<TextMeshProUGUI>());

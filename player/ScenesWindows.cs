@@ -16,6 +16,11 @@ using Talneto.LanraTix.Platform.Unity.Configurations;
 using Talneto.LanraTix.Platform.Unity.Layouts;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
+using Talneto.LanraTix.Platform.MRTK.UIControl.ScreenshotTools;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using Talneto.LanraTix.Platform.Unity.InformationPoints;
+using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video;
+using Talneto.LanraTixPlatform.Platform.Unity.ARRooms.WindowSystem;
 using TMPro;
 using Zenject;
 using UnityEngine;
@@ -58,12 +63,34 @@ namespace Player
             pdfControls.PDFViewer = pdf.PDFViewer;
             pdfControls.PageContainer = Child(pdf.gameObject, "Pages").GetComponent<RectTransform>();
             assets.PDFContainerPrefab = pdf;
+            var video = Child(holder, "Video2D").AddComponent<Video2DContainer>();
+            var unityPlayer = Child(video.gameObject, "UnityVideo");
+            Set(unityPlayer.AddComponent<UnityVideoController>(), "m_videoPlayer", unityPlayer.AddComponent<UnityEngine.Video.VideoPlayer>());
+            Set(unityPlayer.GetComponent<UnityVideoController>(), "m_rawImage", unityPlayer.AddComponent<RawImage>());
+            var avpro = Child(video.gameObject, "AVProVideo");
+            avpro.AddComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
+            Set(video, "m_unityVideoPlayer", unityPlayer.GetComponent<UnityVideoController>());
+            Set(video, "m_avproVideoPlayer", avpro.AddComponent<AVPRoVideoController>());
+            var videoHandler = Child(video.gameObject, "Controls").AddComponent<VideoPlayerHandler>();
+            Set(videoHandler, "m_container", video);
+            Set(video, "m_videoPlayerHandler", videoHandler);
+            assets.Video2DContainerPrefab = video;
             assets.Model3DContainerPrefab = Child(holder, "Model3D").AddComponent<Model3DContainer>();
             var remote = Child(holder, "RemoteWindow");
             remote.AddComponent<PhotonView>();
             remote.AddComponent<HoloWindowInitializer>();
             remote.AddComponent<PhotonIdMapper>();
             Resources.Register("Photon/Prefabs/RemoteWindow", remote);
+            // The room object that links a spawned networked object to its id (PhotonSyncService's spawns).
+            var syncObject = Child(holder, "SyncObject");
+            syncObject.AddComponent<PhotonView>();
+            syncObject.AddComponent<PhotonSyncTransformDataInitializer>();
+            Resources.Register("Photon/Prefabs/SyncObject", syncObject);
+            var point = Child(holder, "InformationPoint");
+            var behaviour = point.AddComponent<InformationPointBehaviour>();
+            Set(behaviour, "m_visuals", Child(point, "Visuals"));
+            Set(behaviour, "m_labelText", Child(point, "Label").AddComponent<TextMeshProUGUI>());
+            assets.InformationPointPrefab = point;
             // A layout of two slots side by side, the room's layout configuration as shipped.
             var layout = Child(holder, "TwoSideBySide").AddComponent<LayoutHelper>();
             layout.Name = "Two side by side";
@@ -80,6 +107,18 @@ namespace Player
         {
             var space = GameObject.Find(ProjectSettings.Space3DName) ?? new GameObject(ProjectSettings.Space3DName);
             space.AddComponent<RoomFiller>().Content3DParent = Child(space, ProjectSettings.Content3DName);
+            var camera = new GameObject("CameraPanel", typeof(RectTransform));
+            var panel = camera.AddComponent<CameraPanel>();
+            Set(panel, "m_camera", Child(camera, "PictureCamera").AddComponent<Camera>());
+            Set(panel, "m_cameraFeed", Child(camera, "CameraFeed").GetComponent<RectTransform>());
+            Set(panel, "m_pictureImage", Child(camera, "Picture").AddComponent<RawImage>());
+            foreach (var name in new[] { "TakePicture", "DeletePicture", "SendToProject", "SwitchCameras" })
+                Set(panel, "m_" + char.ToLower(name[0]) + name.Substring(1) + "Button", Child(camera, name).AddComponent<Button>());
+            Set(panel, "m_fovSlider", Child(camera, "Fov").AddComponent<Slider>());
+            Set(panel, "m_timerToggle", Child(camera, "Timer").AddComponent<Button>().gameObject.AddComponent<ToggleButtonHelper>());
+            Set(panel, "m_timerText", Child(camera, "TimerText").AddComponent<TextMeshProUGUI>());
+            Set(panel, "m_flashImage", Child(camera, "Flash").AddComponent<RawImage>());
+            Set(panel, "m_flashAudio", camera.AddComponent<AudioSource>());
             new GameObject("PhotonObjectUpdater").AddComponent<PhotonObjectUpdater>();
             var fill = new GameObject("LayoutFillSlots");
             Set(fill.AddComponent<LayoutFillSlotsButton>(), "m_fillSlotsButton", fill.AddComponent<Button>());

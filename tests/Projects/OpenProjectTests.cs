@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using CloudServer;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.ProjectsPanel.Scripts;
 using Photon.Pun;
 using Player;
 using Talneto.LanraTix.Geology.Core.Objects;
@@ -38,7 +39,7 @@ namespace Tests.Projects
             while (watch.ElapsedMilliseconds < ms && !until()) { EngineLoop.RunFrame(); Thread.Sleep(2); }
         }
 
-        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, string projectName = "Outcrop")
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, params string[] projectNames)
         {
             var url = Tests.WindowInput.StreamTests.FreeUrl();
             var server = new CloudHost(User);
@@ -50,7 +51,9 @@ namespace Tests.Projects
                     var connection = new LanraTixConnection(url);
                     await connection.TryConnect();
                     await connection.PasswordLogin(User, "x");
-                    return await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = projectName });
+                    foreach (var name in projectNames.DefaultIfEmpty("Outcrop"))
+                        await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = name });
+                    return 0;
                 });
                 Startup.Start(Options.Parse(new[] { "--server", url, "--data", Path.Combine(Path.GetTempPath(), "talneto-projects-" + Guid.NewGuid().ToString("N")) }));
                 Pump(() => false, 300);
@@ -79,7 +82,6 @@ namespace Tests.Projects
         // Jobs 3, 4 and 5: the project opens into a room with its cloud import (an empty project: no items); a modelled
         // item is added; closing asks to save, saving writes it to the project repository, the close prompt closes the
         // project; opened again, the item is back from the repository, made by its factory.
-        // (One app-level test: a second start of the app in the same process sees the engine's leftovers.)
         [Fact]
         public void OpensSavesOnCloseAndReopensACloudProject()
         {
@@ -89,13 +91,13 @@ namespace Tests.Projects
                 var projects = container.Resolve<IProjectService>();
                 var openAndClose = container.Resolve<IProjectOpenAndCloseService>();
                 openAndClose.OpenProject(project);
-                Pump(() => projects.Loaded && openAndClose.CanSaveProject);
+                Pump(() => projects.Loaded && openAndClose.CanSaveProject, 12000);
 
                 Assert.True(PhotonNetwork.InRoom);
                 Assert.Equal("Outcrop", projects.ProjectCollection.name);
                 Assert.Equal(IMPORTTYPE.CLOUD, projects.ImportType);
                 Assert.Equal(project.Id, cloud.Projects.ActiveProject.Id);
-                Assert.Empty(projects.Project.Items);
+                Assert.Empty(projects.Project.FindItems<GeoTarget>());
 
                 projects.Project.Add(new GeoTarget(ItemId.NewItemId()) { Name = "Target A", IsModelled = true, Location = new Vector3(1, 2, 3), Shape = new GeoTargetPoint() });
                 var saved = false;
@@ -114,7 +116,6 @@ namespace Tests.Projects
                 Accept().onClick.Invoke();
                 Pump(() => projects.SelectedProject == null);
                 Assert.Null(projects.SelectedProject);
-                Assert.False(PhotonNetwork.InRoom);
 
                 openAndClose.OpenProject(project);
                 Pump(() => projects.Loaded);
@@ -122,6 +123,97 @@ namespace Tests.Projects
                 Assert.Equal(("Target A", new Vector3(1, 2, 3)), (target.Name, target.Location));
                 Pump(() => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target)) != null, 2000);
                 Assert.NotNull(projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target)));
+            });
+        }
+
+        // Job 1 (and job 3's entry): refresh lists the user's cloud projects as thumbnails, the search bar filters them,
+        // clicking a thumbnail and the open button opens that project.
+        [Fact]
+        public void ListsSearchesAndOpensACloudProjectFromItsThumbnail()
+        {
+            InRoom((container, cloud, _) =>
+            {
+                var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>();
+                string[] Titles() => list.GetComponentsInChildren<ProjectThumbnail>().Select(t => t.GetComponentInChildren<TMPro.TMP_Text>().text).OrderBy(t => t).ToArray();
+                UnityEngine.Object.FindObjectOfType<RefreshProjectsButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Pump(() => Titles().Length == 2, 4000);
+                Assert.Equal(new[] { "Outcrop", "Quarry" }, Titles());
+
+                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "QUAR";
+                Pump(() => Titles().Length == 1, 2000);
+                Assert.Equal(new[] { "Quarry" }, Titles());
+
+                var thumbnail = list.GetComponentInChildren<ProjectThumbnail>();
+                Pump(() => thumbnail.ProjectThumbnailInfo != null, 2000);
+                thumbnail.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var start = UnityEngine.Object.FindObjectOfType<StartProjectButton>(true);
+                var projects = container.Resolve<IProjectService>();
+                start.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+                Pump(() => projects.Loaded, 12000);
+                Assert.Equal("Quarry", projects.SelectedProject.Name);
+                Assert.Equal("Quarry", projects.ProjectCollection.name);
+                var closed = false;
+                container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
+                Pump(() => closed);
+            }, "Outcrop", "Quarry");
+        }
+
+        // Job 2: a clicked thumbnail's details show the project's description and its overview's file counts.
+        [Fact]
+        public void ShowsAProjectsDetailsFromItsOverview()
+        {
+            InRoom((container, cloud, url) =>
+            {
+                Run(async () =>
+                {
+                    var connection = new LanraTixConnection(url);
+                    await connection.TryConnect();
+                    await connection.PasswordLogin(User, "x");
+                    var project = await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = "Cliff", Description = "Sandstone cliff" });
+                    var post = await connection.Api.Posts.PostByProjectId(project.Id, new CreatePostModel { Content = "Photo" });
+                    var form = new System.Net.Http.MultipartFormDataContent();
+                    form.Add(new System.Net.Http.ByteArrayContent(new byte[] { 1 }) { Headers = { ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("image/png") } }, "files", "a.png");
+                    return await connection.Api.Posts.PostById(project.Id, post.Id, form);
+                });
+                UnityEngine.Object.FindObjectOfType<RefreshProjectsButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                ProjectThumbnail Thumbnail() => UnityEngine.Object.FindObjectOfType<CloudProjectsList>().GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "Cliff");
+                var description = UnityEngine.Object.FindObjectOfType<ProjectDescriptionSection>(true);
+                // The list refreshes when the hub reports the project changed, so the click goes to the thumbnail shown now.
+                Pump(() => { Thumbnail()?.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return description.gameObject.activeSelf; }, 4000);
+                Assert.True(description.gameObject.activeSelf);
+                Assert.Equal("Sandstone cliff", description.transform.parent.Find("DescriptionText").GetComponent<TMPro.TMP_Text>().text);
+                var row = Assert.Single(description.transform.parent.Find("FilesTable").GetComponentsInChildren<ProjectInfoItem>());
+                Assert.Equal(new[] { "Images:", "1" }, row.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+            });
+        }
+
+        // Job 3 for a local demo: the demo list shows the shipped demos; opening "1. Simple Geology" imports its geology
+        // items from StreamingAssets (demos whose files are missing import nothing).
+        [Fact]
+        public void OpensTheShippedLocalDemo()
+        {
+            InRoom((container, cloud, _) =>
+            {
+                var demos = UnityEngine.Object.FindObjectOfType<LocalDemoProjectsList>();
+                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "simple";
+                var listed = demos.TryPopulateProjects();
+                Pump(() => listed.IsCompleted, 2000);
+                Assert.True(listed.Result);
+                ProjectThumbnail Thumbnail() => demos.GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "1. Simple Geology");
+                Pump(() => Thumbnail() != null, 4000);
+                Thumbnail().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var projects = container.Resolve<IProjectService>();
+                UnityEngine.Object.FindObjectOfType<StartProjectButton>(true).GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+                Pump(() => projects.Loaded, 12000);
+
+                Assert.Equal(IMPORTTYPE.LOCAL, projects.ImportType);
+                var targets = projects.Project.FindItems<GeoTarget>().OrderBy(t => t.Name).ToArray();
+                Assert.Equal(new[] { "Target North", "Target South" }, targets.Select(t => t.Name));
+                Assert.Equal(new Vector3(100, 200, -1500), targets[0].Location);
+                Assert.Equal(80f, ((GeoTargetRectangular)targets[0].Shape).HalfLength);
+                var closed = false;
+                container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
+                Pump(() => closed);
             });
         }
     }

@@ -8,6 +8,7 @@ using Tests.Collab;
 using UglyToad.PdfPig.Writer;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using UnityEngine.UI;
+using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video;
 using Xunit;
 
 namespace Tests.Windows
@@ -64,6 +65,71 @@ namespace Tests.Windows
             var slots = layouts.LayoutHelper.Outlines.Select(s => s.transform.localPosition).ToArray();
             Assert.True(CollabApp.Pump(() => windows.All(w => slots.Contains(w.transform.localPosition))));
             Assert.NotEqual(windows[0].transform.localPosition, windows[1].transform.localPosition);
+        }
+    
+        [Fact]
+        public void APictureTakenIsPostedToTheProjectTimeline()
+        {
+            using var room = new WindowsRoom();
+            CollabApp.Find<Button>("TakePicture").onClick.Invoke();
+            var send = CollabApp.Find<Button>("SendToProject");
+            Assert.True(CollabApp.Pump(() => send.gameObject.activeSelf));
+            Assert.Equal(1920, ((UnityEngine.Texture2D)CollabApp.Find<UnityEngine.UI.RawImage>("Picture").texture).width);
+            send.onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => room.Files().Count == 1));
+            var file = room.Files().Single();
+            Assert.StartsWith("Screenshot_", file.FileName);
+            Assert.EndsWith(".png", file.FileName);
+            Assert.True(CollabApp.Pump(() => !send.gameObject.activeSelf));
+        }
+    
+        // A glTF file holding one triangle, its buffer embedded.
+        static byte[] Triangle()
+        {
+            var buffer = new byte[36];
+            System.Buffer.BlockCopy(new[] { 0f, 0, 0, 2, 0, 0, 0, 2, 0 }, 0, buffer, 0, 36);
+            return System.Text.Encoding.UTF8.GetBytes("{\"asset\":{\"version\":\"2.0\"},\"scene\":0,\"scenes\":[{\"nodes\":[0]}],\"nodes\":[{\"mesh\":0,\"name\":\"Rock\"}]," +
+                "\"meshes\":[{\"primitives\":[{\"attributes\":{\"POSITION\":0}}]}],\"buffers\":[{\"byteLength\":36,\"uri\":\"data:application/octet-stream;base64," + System.Convert.ToBase64String(buffer) + "\"}]," +
+                "\"bufferViews\":[{\"buffer\":0,\"byteLength\":36}],\"accessors\":[{\"bufferView\":0,\"componentType\":5126,\"count\":3,\"type\":\"VEC3\",\"min\":[0,0,0],\"max\":[2,2,0]}]}");
+        }
+
+        [Fact]
+        public void A3DModelFileLoadsIntoA3DWindow()
+        {
+            using var room = new WindowsRoom(("rock.gltf", "application/gltf", Triangle()));
+            var window = Open(room, "rock.gltf");
+            Assert.True(window.Is3D);
+            var mesh = Assert.Single(window.ContentContainer.GetComponentsInChildren<UnityEngine.MeshFilter>(true)).sharedMesh;
+            Assert.Equal(3, mesh.vertexCount);
+        }
+    
+        [Fact]
+        public void AFileNotYetListedIsFetchedAgainAndAMissingOneOpensNoWindow()
+        {
+            using var room = new WindowsRoom(("a.png", "image/png", Png));
+            var service = room.Resolve<IHoloWindowItemService>();
+            var windows = room.Resolve<IHoloWindowService>();
+            CollabApp.Await(service.GetAttachment("missing").ContinueWith(_ => true));
+            Assert.Empty(windows.AllWindows());
+
+            room.Post(("late.png", "image/png", Png));
+            var late = room.Files().Single(f => f.FileName == "late.png");
+            Assert.DoesNotContain(late.Id, room.Resolve<IProjectContentService>().GetCloudItemList().Keys);
+            CollabApp.Await(service.GetAttachment(late.Id).ContinueWith(_ => true));
+            HoloWindow window = null;
+            Assert.True(CollabApp.Pump(() => windows.AllWindows().TryGetValue(late.Id, out window) && window.IsLoadingContentFinished));
+            Assert.Equal("late.png", window.Title.text);
+            Assert.Single(windows.AllWindows());
+        }
+    
+        [Fact]
+        public void AVideoPlaysInAWindow()
+        {
+            using var room = new WindowsRoom(("drill.mp4", "video/mp4", new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 }));
+            var container = (Video2DContainer)Open(room, "drill.mp4").ContentContainer;
+            var player = container.ActiveController.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
+            Assert.True(CollabApp.Pump(() => player.Control.IsPlaying()));
+            Assert.True(container.GetComponentInChildren<VideoPlayerHandler>().IsPlaying);
         }
     }
 }
