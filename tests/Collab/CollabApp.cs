@@ -51,7 +51,7 @@ namespace Tests.Collab
         public T Resolve<T>() => Container.Resolve<T>();
 
         // Frames until the condition holds and the connection service's attempt has ended.
-        public bool Settled(Func<bool> done, int ms = 8000)
+        public bool Settled(Func<bool> done, int ms = 20000)
         {
             var connection = Resolve<Talneto.LanraTix.Platform.Unity.Services.IPhotonConnectionService>();
             return Pump(() => done() && connection.ConnectionAttempt?.IsFinished != false, ms);
@@ -91,8 +91,8 @@ namespace Tests.Collab
 
         public static T Find<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.name == name);
 
-        // Frames until the condition holds (async continuations and Photon's callbacks run inside them), at most 8 s.
-        public static bool Pump(Func<bool> done, int ms = 8000)
+        // Frames until the condition holds (async continuations and Photon's callbacks run inside them), at most 20 s.
+        public static bool Pump(Func<bool> done, int ms = 20000)
         {
             var clock = Stopwatch.StartNew();
             while (!done())

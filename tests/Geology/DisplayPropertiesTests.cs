@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Linq;
 using Player;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
@@ -51,7 +52,10 @@ namespace Tests.Geology
             Assert.True(GeologyRoom.Until(() => horizon.SelectedPropertyName == "Depth"));
             var depth = horizon.GetSelectedProperty();
 
-            Find<InspectorColorSet>("ColorSet").SetValue("(P) Rainbow");
+            // The widgets take the selected property when its change comes back to the main thread.
+            var colorSet = Find<InspectorColorSet>("ColorSet");
+            Assert.True(GeologyRoom.Until(() => typeof(InspectorColorSet).GetProperty("CurrentPropertyViewModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(colorSet) != null));
+            colorSet.SetValue("(P) Rainbow");
             Assert.True(GeologyRoom.Until(() => depth.ColorSet == "(P) Rainbow"));
             var rainbow = room.Resolve<IColorSetService>().GetTextureFromColorSet("(P) Rainbow");
             Assert.True(GeologyRoom.Until(() => Find<Image>("ColorSetImage").sprite.texture == rainbow));

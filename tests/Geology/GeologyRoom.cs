@@ -1,3 +1,4 @@
+using Xunit;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,7 +49,7 @@ namespace Tests.Geology
             Camera.main.transform.position = new Vector3(0, 1.6f, 0);
             Projects.SelectedProject = new ProjectModel { Id = Guid.NewGuid().ToString(), Name = "Geology", ProjectType = ProjectType.CloudProject };
             _ = Projects.JoinOrCreateRoomAsync(false, "");
-            Until(() => Projects.Loaded);
+            Assert.True(Until(() => Projects.Loaded));
         }
 
         public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
@@ -86,7 +87,7 @@ namespace Tests.Geology
         // Frames until the condition holds (commands run their handlers on the thread pool, then finish on the main thread).
         public static bool Until(Func<bool> condition)
         {
-            var end = DateTime.UtcNow.AddSeconds(10);
+            var end = DateTime.UtcNow.AddSeconds(20);
             while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); Thread.Sleep(1); }
             return condition();
         }

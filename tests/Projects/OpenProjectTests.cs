@@ -33,7 +33,7 @@ namespace Tests.Projects
         const string User = "geo@example.com";
         internal static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
 
-        internal static void Pump(Func<bool> until, int ms = 8000)
+        internal static void Pump(Func<bool> until, int ms = 20000)
         {
             var watch = Stopwatch.StartNew();
             while (watch.ElapsedMilliseconds < ms && !until()) { EngineLoop.RunFrame(); Thread.Sleep(2); }

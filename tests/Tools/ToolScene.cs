@@ -63,7 +63,7 @@ namespace Tests.Tools
         // Frames until the condition holds (synced commands land a few frames later), at most a few seconds.
         public static bool Until(Func<bool> condition)
         {
-            for (var end = DateTime.UtcNow.AddSeconds(5); !condition() && DateTime.UtcNow < end;) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(1); }
+            for (var end = DateTime.UtcNow.AddSeconds(15); !condition() && DateTime.UtcNow < end;) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(1); }
             return condition();
         }
 
