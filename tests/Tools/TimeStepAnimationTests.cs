@@ -38,6 +38,7 @@ namespace Tests.Tools
             tool.ToggleTool(true);
             tool.ChangeTargetOnSelection = true;
             scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, connection.gameObject, Vector3.zero, null));
+            Assert.True(ToolScene.Until(() => tool.ActivePlayer != null));
             return (tool, connection);
         }
 
