@@ -184,7 +184,7 @@ namespace Player
             refs.PlaceholderHead = Part("PlaceholderHead");
             Transform Bone(Transform parent, string bone) { var b = new GameObject(bone).transform; b.SetParent(parent, false); return b; }
             var pelvis = Bone(go.transform, "Pelvis");
-            Bone(Bone(Bone(pelvis, "Neck1"), "Neck2"), "Head");
+            Bone(Bone(Bone(Bone(pelvis, "Ribcage"), "Neck1"), "Neck2"), "Head");
             foreach (var (upper, fore, wrist) in new[] { ("LArmUpperarm", "LArmForearm", "LArmWrist"), ("RUpperarm", "RForearm", "RWrist") })
             {
                 var hand = Bone(Bone(Bone(pelvis, upper), fore), wrist);

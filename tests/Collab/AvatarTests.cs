@@ -70,14 +70,28 @@ namespace Tests.Collab
         }
 
         [Fact]
-        public void AnAvatarCodeTheAvatarCloudCannotServeLeavesThePlayerJoinedWithoutABody()
+        public void AUserWithAnAvatarCodeJoinsWithTheGeneratedHeadOnTheChosenBody()
         {
             using var app = new CollabApp();
-            Run(async () => { await app.Resolve<ILanraTixCloudService>().Account.SetAvatarCode("abc123"); return 0; });
+            var account = app.Resolve<ILanraTixCloudService>().Account;
+            Run(async () => { await account.SetAvatarCode("abc123"); await account.SetAvatarBodyType("Female"); return 0; });
             app.JoinRoom(new ProjectModel { Id = "p1", Name = "Outcrop", CanCollaborate = true });
             Assert.Equal("abc123", app.Resolve<IPlayerService>().AvatarData.AvatarCode);
-            Assert.True(Pump(() => app.Logs.Contains("Could not load avatar head")));
-            Assert.Equal(0, Object.FindObjectOfType<PhotonUser>().AvatarContainer.childCount);
+            var user = Object.FindObjectOfType<PhotonUser>();
+            Assert.True(Pump(() => user.AvatarContainer.childCount == 1));
+            var refs = user.AvatarContainer.GetChild(0).GetComponent<AvatarReferences>();
+            Assert.True(refs.IsUniqueAvatar);
+            // The user's own body stays hidden; its pose is networked.
+            Assert.False(refs.gameObject.activeSelf);
+            Assert.Contains(user.GetComponent<AvatarObservable>(), user.photonView.ObservedComponents);
+            Assert.Equal("Head", refs.PlaceholderHead.name);
+            Assert.True(refs.PlaceholderHead.activeSelf);
+            Assert.Equal(user.name, refs.name);
+            Assert.EndsWith("Head", refs.PlaceholderHead.transform.parent.name);
+            Assert.Equal(-0.0953f, refs.PlaceholderHead.transform.localPosition.x, 4); // the female body's head offset
+            Assert.StartsWith("abc123", refs.FaceMesh.name);
+            Assert.Same(refs.PlaceholderHead.GetComponent<Renderer>().sharedMaterial, refs.Neck.GetComponent<Renderer>().sharedMaterial);
+            Assert.Equal("Hair", refs.PlaceholderHead.transform.GetChild(0).name);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace ItSeez3D.AvatarSdk.Core
         public static void Init(object stringMgr, object persistentStorage, object sessionManager, SdkType sdkType)
             => IsInitialized = true;
 
-        public static IAvatarProvider GetAvatarProvider() => new UnavailableAvatarProvider();
+        public static IAvatarProvider GetAvatarProvider() => new BlankAvatarProvider();
 
         public static Coroutine SpawnCoroutine(IEnumerator routine)
         {
