@@ -9,11 +9,15 @@ using System.Reflection;
 using Talneto.LanraTix.Geology.MRTK;
 using Talneto.LanraTix.Geology.Unity.Application;
 using Talneto.LanraTix.Geology.Unity.Configurations;
+using Talneto.LanraTix.Geology.Unity.Enums;
 using Talneto.LanraTix.Geology.Unity.Importers;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Viewer.Label;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using Talneto.LanraTix.Platform.Unity.UIControl.PopUpPanels;
+using Talneto.LanraTix.Platform.MRTK.UIControl.PopUpPanels.Textures;
+using Talneto.LanraTixPlatform.Systems.Utilities.Collections;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.Utils;
@@ -78,6 +82,41 @@ namespace Player
             Set(info, "m_popUpSpawnLocation", Part<Transform>(info, "PopUpSpawn"));
             var toggle = Part<UnityEngine.UI.Button>(info, "Toggle").gameObject.AddComponent<ToggleButtonHelper>();
             Set(info, "m_toggle", toggle);
+            // The shared object that opens a core's pop-up on every client, the pop-up (title, depths, header buttons and the
+            // grid of photos) and one photo part per image format (its mesh shows the photo).
+            var popUpHolder = new GameObject("PopUpPrefabs");
+            popUpHolder.SetActive(false);
+            var synced = new GameObject("SyncedPopUp");
+            synced.transform.SetParent(popUpHolder.transform, false);
+            synced.AddComponent<Photon.Pun.PhotonView>();
+            synced.AddComponent<PopUpNetDataInitializer>();
+            Resources.Register("Photon/Prefabs/SyncedPopUp", synced);
+            var popUp = new GameObject("WellCorePopUp");
+            popUp.transform.SetParent(popUpHolder.transform, false);
+            var popUpHelper = popUp.AddComponent<WellCorePopUpHelper>();
+            popUpHelper.Background = Part<Transform>(popUpHelper, "Background").gameObject;
+            popUpHelper.TitleText = Part<RectTransform>(popUpHelper, "Title").gameObject.AddComponent<TMPro.TextMeshPro>();
+            popUpHelper.SubTitleText = Part<RectTransform>(popUpHelper, "SubTitle").gameObject.AddComponent<TMPro.TextMeshPro>();
+            popUpHelper.HeaderButtons = Part<Transform>(popUpHelper, "HeaderButtons");
+            popUpHelper.GridCollection = Part<LanraTixGridObjectCollection>(popUpHelper, "Grid");
+            Set(popUpHelper, "m_faceTheCamera", popUp.AddComponent<FaceTheCamera>());
+            Resources.Register(@"Prefabs\PopUps\WellCorePopUp", popUp);
+            var assets = scriptables.scriptableObjects.OfType<AssetReferencesScriptable>().Single();
+            assets.PopUpWellCoreAssets = Enum.GetValues<WellCoreImageFormat>().Select(format =>
+            {
+                var photo = new GameObject("PopUpCore" + format);
+                photo.transform.SetParent(popUpHolder.transform, false);
+                var photoHelper = photo.AddComponent<WellCoreTextureHelper>();
+                photoHelper.MeshRenderer = Part<MeshRenderer>(Part<Transform>(photoHelper, "Mesh"), "Photo");
+                photoHelper.MeshRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
+                photoHelper.MeshRenderer.gameObject.AddComponent<MeshFilter>();
+                photoHelper.label = Part<TMPro.TextMeshPro>(photoHelper, "Label");
+                var mediator = Part<ManipulationMediator>(photoHelper, "Manipulation");
+                Set(mediator, "m_transformers", new List<CustomTransformer>());
+                Set(photoHelper, "m_manipulationMediator", mediator);
+                Set(photoHelper, "m_returnCoreButton", Part<UnityEngine.UI.Button>(photoHelper, "Return"));
+                return new WellCoreAsset { WellCoreImageFormat = format, PopUpWellCoreAsset = photo };
+            }).ToList();
             // The well bore, injected on waking as its factory instantiates it plainly: its line and mesh, the folders of its
             // logs, cores and targets, and its drilling animation with a drill bit (a spinning child) and a clipping sphere.
             var well = prefabs.WellBorePrefab;

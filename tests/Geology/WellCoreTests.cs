@@ -6,6 +6,8 @@ using Talneto.LanraTix.Data.Domain;
 using Talneto.LanraTix.Data.Repository;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Geology.Unity.Viewer.Label;
+using Talneto.LanraTix.Platform.MRTK.UIControl.PopUpPanels.Textures;
+using Talneto.LanraTix.Platform.Unity.UIControl.PopUpPanels;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +39,15 @@ namespace Tests.Geology
             Assert.Equal("Core 1", label.HeaderText.text);
             Assert.Equal("MD = 500.00 m - 510.00 m [10.00 m]", label.SubHeaderText.text);
             Assert.Same(core.Item, label.LabelInfo.Core);
+            // Clicking the label's toggle opens the core's pop-up: its photo part shows the core's photo.
+            label.LabelInfo.OnButtonClick();
+            WellCorePopUpHelper popUp = null;
+            Assert.True(GeologyRoom.Until(() => (popUp = UnityEngine.Object.FindObjectOfType<WellCorePopUpHelper>()) != null
+                && popUp.CreatedGOs.Count > 0 && popUp.CreatedGOs[^1].GetComponent<WellCoreTextureHelper>()?.MeshRenderer.sharedMaterial.mainTexture != null));
+            var photo = popUp.CreatedGOs[^1].GetComponent<WellCoreTextureHelper>();
+            Assert.Equal(core.Item.Images[0].ItemId, photo.WellCoreImage.ItemId);
+            Assert.Equal(1, photo.MeshRenderer.sharedMaterial.mainTexture.width);
+            Assert.Equal("Core 1", popUp.WellCorePopUp.CoreName);
         }
 
         // A core of a well the project lacks, or whose photo the repository doesn't hold, is left out.
