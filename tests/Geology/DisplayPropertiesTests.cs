@@ -58,17 +58,18 @@ namespace Tests.Geology
             colorSet.SetValue("(P) Rainbow");
             Assert.True(GeologyRoom.Until(() => depth.ColorSet == "(P) Rainbow"));
             var rainbow = room.Resolve<IColorSetService>().GetTextureFromColorSet("(P) Rainbow");
-            Assert.True(GeologyRoom.Until(() => Find<Image>("ColorSetImage").sprite.texture == rainbow));
+            Assert.True(GeologyRoom.Until(() => Find<Image>("ColorSetImage").sprite?.texture == rainbow));
             Assert.Equal(Color.blue, rainbow.GetPixel(0, 0));
             Assert.Equal(Color.red, rainbow.GetPixel(rainbow.width - 1, 0));
 
             Find<Button>("ContoursToggle").onClick.Invoke();
-            Assert.True(GeologyRoom.Until(() => depth.Contours));
+            var block = new MaterialPropertyBlock();
+            float Lines() { surface.GetComponent<Renderer>().GetPropertyBlock(block); return block.GetFloat("_ContourLines"); }
+            Assert.True(GeologyRoom.Until(() => depth.Contours && Lines() > 0));
             Find<TMP_InputField>("StepsInput").onSubmit.Invoke("25");
             Assert.True(GeologyRoom.Until(() => depth.NrOfContourLines == 25));
             Assert.True(GeologyRoom.Until(() => Find<TMP_InputField>("StepsInput").text == "25"));
-            var block = new MaterialPropertyBlock();
-            Assert.True(GeologyRoom.Until(() => { surface.GetComponent<Renderer>().GetPropertyBlock(block); return block.GetFloat("_ContourLines") == 25; }));
+            Assert.True(GeologyRoom.Until(() => Lines() == 25));
         }
     }
 }

@@ -63,13 +63,13 @@ namespace Tests.Geology
             Assert.False(transparency.ToggledIcon.activeSelf);
             transparency.GetComponent<Button>().onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => horizon.Transparent));
-            Assert.True(transparency.ToggledIcon.activeSelf);
+            Assert.True(GeologyRoom.Until(() => transparency.ToggledIcon.activeSelf));
 
             var mesh = menu.GetComponentInChildren<GeoModelItemMeshToggle>();
             Assert.False(horizon.MeshWireframe);
             mesh.GetComponent<Button>().onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => horizon.MeshWireframe));
-            Assert.True(mesh.ToggledIcon.activeSelf);
+            Assert.True(GeologyRoom.Until(() => mesh.ToggledIcon.activeSelf));
         }
     }
 }

@@ -51,6 +51,7 @@ namespace Tests.Tools
             Assert.Equal("Pressure 2020", tool.ActiveAnimation.Id);
             Assert.Equal(new[] { "Pressure 2020", "Pressure 2021", "Pressure 2022" }, tool.ActiveAnimation.GetSteps().Select(s => s.Id));
             tool.SetPlaybackSpeed(1f, true);
+            Assert.True(ToolScene.Until(() => tool.PlayBackSpeedNormalized == 1f));
             tool.SetPlaying(true, true);
 
             Assert.True(ToolScene.Until(() => tool.IsPlaying && tool.PlayBackTime > 0.1f));

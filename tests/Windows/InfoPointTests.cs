@@ -26,7 +26,8 @@ namespace Tests.Windows
             point.SetTextContent("Fault contact", true);
             Assert.True(CollabApp.Pump(() => connection.ViewModel.TextContent == "Fault contact"));
             connection.AddContent(new TimelineContentReference { ContentID = attachment.Id });
-            Assert.Equal("Timeline:" + attachment.Id, Assert.Single(connection.ViewModel.FileContent));
+            Assert.True(CollabApp.Pump(() => connection.ViewModel.FileContent.Count == 1));
+            Assert.Equal("Timeline:" + attachment.Id, connection.ViewModel.FileContent[0]);
 
             var references = room.Resolve<IInformationPointContentService>();
             var reference = Assert.IsType<TimelineContentReference>(references.GetReferenceFromString("Timeline:" + attachment.Id));
