@@ -54,7 +54,8 @@ namespace Tests.Present
         {
             var cloud = Get<ILanraTixCloudService>();
             var model = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
-            Run(() => cloud.Projects.LoadAsync());
+            // A list load already under way (the app's own) may not hold the new project yet: load until it does.
+            Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Projects.Any(p => p.Id == model.Id); });
             return Open(cloud.Projects.Projects.First(p => p.Id == model.Id), true, made);
         }
 
