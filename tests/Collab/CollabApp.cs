@@ -115,6 +115,9 @@ namespace Tests.Collab
         public void Dispose()
         {
             Application.logMessageReceived -= m_log;
+            // The Photon stand-in outlives the engine's reset: the next start must find it disconnected.
+            PhotonNetwork.Disconnect();
+            Pump(() => PhotonNetwork.NetworkClientState == Photon.Realtime.ClientState.Disconnected, 5000);
             EngineLoop.Reset();
             Run(async () => { await m_cloud.StopAsync(); return 0; });
         }

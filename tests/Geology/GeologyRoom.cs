@@ -143,6 +143,8 @@ namespace Tests.Geology
 
         public void Dispose()
         {
+            Photon.Pun.PhotonNetwork.Disconnect();
+            Until(() => Photon.Pun.PhotonNetwork.NetworkClientState == Photon.Realtime.ClientState.Disconnected);
             EngineLoop.Reset();
             Run(() => m_cloud.StopAsync());
         }
