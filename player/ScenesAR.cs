@@ -89,18 +89,7 @@ namespace Player
             var contextGo = new GameObject("SceneContext");
             var context = contextGo.AddComponent<SceneContext>();
             context.ContractNames = new[] { ARBaseContract };
-            var references = new GameObject("SceneReferences");
-            var lobby = references.AddComponent<PhotonLobby>();
-            Set(references.AddComponent<SceneReferences>(), "m_photonLobby", lobby);
-            var config = Asset<ApplicationConfiguration>();
-            Set(config, "m_activeServerURLs", servers.ToArray());
-            Set(config, "activeServerURL", servers[0].Url);
-            var baseInstaller = contextGo.AddComponent<BaseInstaller>();
-            var configurations = new GameObject("Configurations");
-            Set(baseInstaller, "m_prefabs", configurations.AddComponent<LanraTixPrefabsConfiguration>());
-            Set(baseInstaller, "m_images", configurations.AddComponent<LanraTixImagesConfiguration>());
-            Set(baseInstaller, "m_networkLobbyCallbacks", lobby);
-            Set(baseInstaller, "m_sceneReferences", references.GetComponent<SceneReferences>());
+            var (baseInstaller, configurations) = AddBaseInstaller(contextGo, servers);
             // The AR lists: cloud projects under Projects; local and cloud demos under Demos.
             var projectLists = Asset<ProjectListSettings>();
             Set(projectLists, "cloudProjectLocation", ProjectListCategory.Projects);
@@ -117,7 +106,6 @@ namespace Player
             Set(assets.OfType<LoginSettings>().First(), "m_connectionCases", Enum.GetValues<ConnectResult>().Select(r => new ServerConnectionCase<ConnectResult> { Result = r, Message = r.ToString() }).ToList());
             Set(assets.OfType<LoginSettings>().First(), "m_signInResultCases", Enum.GetValues<SignInResult>().Select(r => new ServerConnectionCase<SignInResult> { Result = r, Message = r.ToString() }).ToList());
             Set(assets.OfType<LicenseSettings>().First(), "LicenseConfigurations", Enum.GetValues<LicenseType>().Select(t => new LicenseSettings.LicenseConfiguration { LicenseType = t }).ToList());
-            baseInstaller.appConfigEditor = baseInstaller.appConfigDev = baseInstaller.appConfigProd = config;
             var geologyInstaller = contextGo.AddComponent<GeologyInstaller>();
             Set(geologyInstaller, "geologyLoadConfiguration", configurations.AddComponent<GeologyLoadConfiguration>());
             var factoryInstaller = contextGo.AddComponent<FactoryInstaller>();
