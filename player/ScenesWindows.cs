@@ -21,6 +21,9 @@ using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video;
 using Talneto.LanraTixPlatform.Platform.Unity.ARRooms.WindowSystem;
+using Talneto.LanraTix.Systems.ContextMenus;
+using Talneto.LanraTixHead.Systems.ContextMenus;
+using Talneto.LanraTixHead.Systems.UIAura.Scripts;
 using TMPro;
 using Zenject;
 using UnityEngine;
@@ -44,6 +47,8 @@ namespace Player
             var locking = window.gameObject.AddComponent<LockSelectableHandler>();
             Set(locking, "m_manipulationMediator", mediator);
             locking.ToggleButton = Child(window.gameObject, "Lock").AddComponent<Button>();
+            locking.LockedIcon = Child(locking.ToggleButton.gameObject, "Locked");
+            locking.UnlockedIcon = Child(locking.ToggleButton.gameObject, "Unlocked");
             window.gameObject.AddComponent<AttachSelectableHandler>();
             window.gameObject.AddComponent<WindowReconnectHandler>();
             Set(window.gameObject.AddComponent<WindowVisibilityHandler>(), "m_window", window);
@@ -75,11 +80,29 @@ namespace Player
             Set(videoHandler, "m_container", video);
             Set(video, "m_videoPlayerHandler", videoHandler);
             assets.Video2DContainerPrefab = video;
+            var menus = baseInstaller.GetComponent<UIAuraInstaller>().Scriptables.scriptableObjects.OfType<ContextMenuHeadPrefabs>().Single();
+            foreach (var (container, type) in new (Component, ContextMenuType)[] { (image, ContextMenuType.Image), (pdf, ContextMenuType.PDF), (video, ContextMenuType.Video) })
+            {
+                container.gameObject.AddComponent<ZenAutoInjecter>();
+                container.gameObject.AddComponent<ContextMenuRequester>().MenuType = type;
+            }
+            menus.ImageMenuPrefab = menus.PDFMenuPrefab = WindowMenu<ContextMenuHead_HoloWindow>(holder, "ContextMenuHead_HoloWindow");
+            var videoMenu = WindowMenu<ContextMenuHead_Video>(holder, "ContextMenuHead_Video");
+            var bar = videoMenu.ControlBar = Child(videoMenu.gameObject, "ControlBar").AddComponent<VideoControlBar>();
+            bar.PlayButton = Child(bar.gameObject, "Play").AddComponent<Button>().gameObject.AddComponent<ToggleButtonHelper>();
+            bar.LoopButton = Child(bar.gameObject, "Loop").AddComponent<Button>().gameObject.AddComponent<ToggleButtonHelper>();
+            bar.VolumeSlider = Child(bar.gameObject, "Volume").AddComponent<Slider>();
+            bar.VideoSlider = Child(bar.gameObject, "Playback").AddComponent<Slider>();
+            bar.SliderHelper = bar.VideoSlider.gameObject.AddComponent<Talneto.LanraTix.Platform.Unity.UIControl.CanvasUtils.CanvasSliderHelper>();
+            bar.PlaybackText = Child(bar.gameObject, "Time").AddComponent<TextMeshProUGUI>();
+            menus.VideoMenuPrefab = videoMenu;
             assets.Model3DContainerPrefab = Child(holder, "Model3D").AddComponent<Model3DContainer>();
             var remote = Child(holder, "RemoteWindow");
-            remote.AddComponent<PhotonView>();
+            // Its controls take the view over before they send (PhotonViewControlsManager.TakeAndWaitForOwnership).
+            remote.AddComponent<PhotonView>().OwnershipTransfer = OwnershipOption.Takeover;
             remote.AddComponent<HoloWindowInitializer>();
             remote.AddComponent<PhotonIdMapper>();
+            remote.AddComponent<Talneto.LanraTix.Platform.Unity.Photon.PhotonSyncTransform>();
             Resources.Register("Photon/Prefabs/RemoteWindow", remote);
             // The room object that links a spawned networked object to its id (PhotonSyncService's spawns).
             var syncObject = Child(holder, "SyncObject");
@@ -101,6 +124,24 @@ namespace Player
                 layout.Outlines.Add(slot);
             }
             Resources.Load<GameObject>("Prefabs/Config/LanraTixLayoutConfiguration").GetComponent<LanraTixLayoutConfiguration>().ConfigurationOptions.Add(layout.gameObject);
+        }
+
+        // A window's context menu: its name, aura connection and canvas group, and the toggle that shows or hides the window.
+        private static T WindowMenu<T>(GameObject holder, string name) where T : ContextMenuHead_HoloWindow
+        {
+            var menu = Child(holder, name).AddComponent<T>();
+            Set(menu, "m_selectionNameText", Child(menu.gameObject, "Name").AddComponent<TextMeshProUGUI>());
+            Set(menu, "m_auraMenuConnection", menu.gameObject.AddComponent<UIAuraMenuConnection>());
+            Set(menu, "m_canvasGroup", menu.gameObject.AddComponent<CanvasGroup>());
+            var go = Child(menu.gameObject, "Visibility");
+            go.AddComponent<Button>();
+            go.AddComponent<ContextMenuButtonUI>();
+            var toggle = go.AddComponent<WindowVisibilityToggle>();
+            toggle.Tooltip = Child(go, "Tooltip").AddComponent<Talneto.LanraTix.Systems.Tooltip.Tooltip>();
+            toggle.ToggledIndicator = Child(go, "Indicator");
+            toggle.NotToggledIcon = Child(go, "Shown");
+            toggle.ToggledIcon = Child(go, "Hidden");
+            return menu;
         }
 
         private static void BuildWindowsRoom()

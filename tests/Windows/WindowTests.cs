@@ -9,6 +9,9 @@ using UglyToad.PdfPig.Writer;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using UnityEngine.UI;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video;
+using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Platform.Unity.Selection;
+using Talneto.LanraTixHead.Systems.ContextMenus;
 using Xunit;
 
 namespace Tests.Windows
@@ -25,6 +28,8 @@ namespace Tests.Windows
             var windows = room.Resolve<IHoloWindowService>();
             HoloWindow window = null;
             Assert.True(CollabApp.Pump(() => windows.AllWindows().TryGetValue(attachment.Id, out window) && window.IsLoadingContentFinished));
+            // Its controls reach the room once the window is linked to its networked object.
+            Assert.True(CollabApp.Pump(() => window.GetComponent<PhotonLocalTransform>().Remote != null));
             return window;
         }
 
@@ -130,6 +135,32 @@ namespace Tests.Windows
             var player = container.ActiveController.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
             Assert.True(CollabApp.Pump(() => player.Control.IsPlaying()));
             Assert.True(container.GetComponentInChildren<VideoPlayerHandler>().IsPlaying);
+        }
+    
+        [Fact]
+        public void AWindowsControlsPauseItsVideoHideAndLockItForTheRoom()
+        {
+            using var room = new WindowsRoom(("drill.mp4", "video/mp4", new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 }));
+            var window = Open(room, "drill.mp4");
+            var handler = window.GetComponentInChildren<VideoPlayerHandler>();
+            room.Resolve<ISelectHoverService>().SetSelection(window.Selectable);
+            ContextMenuHead_Video menu = null;
+            Assert.True(CollabApp.Pump(() => (menu = UnityEngine.Object.FindObjectOfType<ContextMenuHead_Video>()) != null));
+
+            menu.ControlBar.PlayButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => !handler.IsPlaying));
+            Assert.False(((Video2DContainer)window.ContentContainer).ActiveController.IsPlaying);
+            Assert.False(menu.ControlBar.PlayButton.IsToggledOn);
+
+            window.LockHandler.ToggleButton.onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => window.IsLocked && window.Selectable.IsLocked));
+            Assert.True(window.LockHandler.LockedIcon.activeSelf);
+
+            var visibility = menu.GetComponentInChildren<WindowVisibilityToggle>();
+            visibility.GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => !window.IsVisible && !window.gameObject.activeSelf));
+            Assert.True(visibility.ToggledIcon.activeSelf);
+
         }
     }
 }
