@@ -24,6 +24,9 @@ using Talneto.LanraTixPlatform.Platform.Unity.ARRooms.WindowSystem;
 using Talneto.LanraTix.Systems.ContextMenus;
 using Talneto.LanraTixHead.Systems.ContextMenus;
 using Talneto.LanraTixHead.Systems.UIAura.Scripts;
+using Talneto.LanraTix.Geology.MRTK.Tools;
+using Talneto.LanraTix.Geology.Unity.Configurations;
+using Talneto.LanraTix.Platform.MRTK.UIControl.InformationPoints;
 using TMPro;
 using Zenject;
 using UnityEngine;
@@ -113,6 +116,23 @@ namespace Player
             var behaviour = point.AddComponent<InformationPointBehaviour>();
             Set(behaviour, "m_visuals", Child(point, "Visuals"));
             Set(behaviour, "m_labelText", Child(point, "Label").AddComponent<TextMeshProUGUI>());
+            Set(behaviour, "m_pointer", Child(point, "Pointer"));
+            // Points are placed on a geo target's model, which its updater gives a mesh collider.
+            var geoTarget = baseInstaller.Scriptables.scriptableObjects.OfType<GeologyPrefabsConfiguration>().Single().GeoTargetPrefab;
+            if (geoTarget.GetComponent<MeshCollider>() == null) geoTarget.AddComponent<MeshCollider>();
+            // The point's panel (head front end): its title, depth, label and editable text, and the list of its attachments.
+            var panelGo = Child(point, "Panel");
+            var panel = panelGo.AddComponent<InformationPointPanelMRTK>();
+            panel.infoPointBehaviour = behaviour;
+            foreach (var name in new[] { "m_labelText", "m_titleText", "m_MdText" })
+                Set(panel, name, Child(panelGo, name.Substring(2)).AddComponent<TextMeshProUGUI>());
+            var ui = Child(panelGo, "UIPanel");
+            Set(panel, "m_uiPanelTransform", ui.GetComponent<RectTransform>());
+            Set(panel, "m_textPanel", Child(ui, "Text").AddComponent<TMP_InputField>());
+            Set(panel, "m_textFitter", ui.AddComponent<ContentSizeFitter>());
+            var contents = panelGo.AddComponent<InformationPointPanelContentControllerMRTK>();
+            (contents.contentBehaviour, contents.panel, contents.ContentParent) = (behaviour, panel, Child(ui, "Contents").transform);
+            Set(panel, "m_contentParent", contents.ContentParent.gameObject);
             assets.InformationPointPrefab = point;
             // A layout of two slots side by side, the room's layout configuration as shipped.
             var layout = Child(holder, "TwoSideBySide").AddComponent<LayoutHelper>();
@@ -161,6 +181,15 @@ namespace Player
             Set(panel, "m_flashImage", Child(camera, "Flash").AddComponent<RawImage>());
             Set(panel, "m_flashAudio", camera.AddComponent<AudioSource>());
             new GameObject("PhotonObjectUpdater").AddComponent<PhotonObjectUpdater>();
+            // The information point placement tool (its tool object off until toggled) and the timeline files panel the point's panel opens.
+            var placement = new GameObject("InformationPointPlacement");
+            placement.SetActive(false);
+            var tool = placement.AddComponent<InformationPointPlacementTool>();
+            tool.Tool = Child(placement, "Tool");
+            tool.Tool.SetActive(false);
+            Set(tool, "m_placementTargetVisuals", Child(placement, "PlacementTarget"));
+            placement.SetActive(true);
+            new GameObject("InformationPointTimelineFiles").AddComponent<InformationPointTimelineFilesPanel>().gameObject.SetActive(false);
             var fill = new GameObject("LayoutFillSlots");
             Set(fill.AddComponent<LayoutFillSlotsButton>(), "m_fillSlotsButton", fill.AddComponent<Button>());
         }

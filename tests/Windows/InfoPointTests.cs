@@ -1,39 +1,109 @@
 using System.Linq;
-using Talneto.LanraTix.Platform.Core.Services;
+using Talneto.LanraTix.Geology.Core.Objects;
+using Talneto.LanraTix.Geology.MRTK.Tools;
+using Talneto.LanraTix.Platform.Core.Objects;
+using Talneto.LanraTix.Platform.MRTK.UIControl.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
-using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Tests.Collab;
+using TMPro;
 using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.LowLevel;
 using Xunit;
 
 namespace Tests.Windows
 {
     public class InfoPointTests
     {
+        // A geo target of the project, its model 2 m ahead of the user's view with a collider the view ray meets.
+        static GameObject Target(WindowsRoom room)
+        {
+            var projects = room.Resolve<IProjectService>();
+            var item = new GeoTarget(new ItemId("target")) { Name = "Target", Shape = new GeoTargetPoint() };
+            projects.Project.Add(item);
+            GameObject go = null;
+            Assert.True(CollabApp.Pump(() => projects.ProjectViewModel.GetViewModel(item) is { } vm && (go = projects.GameObjectLookUp.GetGameObjectWithViewModel(vm)) != null
+                && go.GetComponent<MeshCollider>().sharedMesh != null));
+            var camera = Camera.main.transform;
+            go.transform.position = camera.position + camera.forward * 2;
+            go.transform.localScale = Vector3.one * 0.01f;
+            return go;
+        }
+
+        // A left click of the mouse, pressed for one frame and released.
+        static void Click()
+        {
+            var mouse = InputSystem.devices.OfType<Mouse>().First(d => d.GetType() == typeof(Mouse));
+            InputSystem.QueueStateEvent(mouse, new MouseState { buttons = 1 });
+            EngineLoop.RunFrame();
+            InputSystem.QueueStateEvent(mouse, new MouseState());
+            EngineLoop.RunFrame();
+        }
+
         [Fact]
-        public void AnInformationPointIsPlacedWithTextAndAnAttachment()
+        public void TheToolsClickPlacesAPointWhosePanelEditsItsTextAndAddsAnAttachment()
         {
             using var room = new WindowsRoom(("outcrop.png", "image/png", System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAYAAAD0In+KAAAAEUlEQVR4nGP4z8DwHwSBJAMAPfQF+zr9uSgAAAAASUVORK5CYII=")));
             var attachment = room.Resolve<IProjectContentService>().GetCloudItemList().Values.Single();
-            // What the placement tool's target handler does on a click: a point at the hit, 1200 along the owner.
-            ServiceContainer.Instance.GetService<IInformationPointService>().CreateInfoPointCustomId(room.Resolve<IProjectService>().Project.ItemId, new Vector3(1, 2, 3), 1200f);
-            InformationPointViewModelConnection connection = null;
-            Assert.True(CollabApp.Pump(() => (connection = Object.FindObjectsOfType<InformationPointViewModelConnection>(true).FirstOrDefault())?.ViewModel != null));
-            var point = connection.GetComponent<InformationPointBehaviour>();
-            Assert.Equal(1200f, connection.ViewModel.Md);
+            var target = Target(room);
+            Object.FindObjectOfType<InformationPointPlacementTool>().ToggleTool();
+            Click();
+            InformationPointViewModelConnection point = null;
+            Assert.True(CollabApp.Pump(() => (point = Object.FindObjectsOfType<InformationPointViewModelConnection>(true).FirstOrDefault())?.ViewModel != null));
+            Assert.Equal("target", point.ViewModel.OwnerItemId);
+            // Pinned where the view ray met the model's near face.
+            Assert.True(CollabApp.Pump(() => Vector3.Distance(point.transform.position, target.transform.position - Camera.main.transform.forward * 0.2f) < 0.01f));
 
-            point.SetTextContent("Fault contact", true);
-            Assert.True(CollabApp.Pump(() => connection.ViewModel.TextContent == "Fault contact"));
-            connection.AddContent(new TimelineContentReference { ContentID = attachment.Id });
-            Assert.True(CollabApp.Pump(() => connection.ViewModel.FileContent.Count == 1));
-            Assert.Equal("Timeline:" + attachment.Id, connection.ViewModel.FileContent[0]);
+            var panel = point.GetComponentInChildren<InformationPointPanelMRTK>(true);
+            // The point's first text came from the room: the user's own edits count once its ownership time is over.
+            Assert.True(CollabApp.Pump(() => panel.IsTextOwner()));
+            panel.GetComponentInChildren<TMP_InputField>(true).text = "Fault contact";
+            Assert.True(CollabApp.Pump(() => point.ViewModel.TextContent == "Fault contact"));
+            panel.ShowTimelineItemsPanel();
+            var files = Object.FindObjectOfType<InformationPointTimelineFilesPanel>();
+            Assert.Same(point, files.Target);
+            // What a click on the attachment's button in the files panel does.
+            files.Target.AddContent(new TimelineContentReference(attachment.Id));
+            Assert.True(CollabApp.Pump(() => point.ViewModel.FileContent.Count == 1 && point.Behaviour.m_contentReferences.Count == 1));
+            Assert.Equal("Timeline:" + attachment.Id, point.ViewModel.FileContent[0]);
+            Assert.False(panel.IsOnlyLabelContent);
+        }
 
-            var references = room.Resolve<IInformationPointContentService>();
-            var reference = Assert.IsType<TimelineContentReference>(references.GetReferenceFromString("Timeline:" + attachment.Id));
-            Assert.Equal(attachment.Id, reference.ContentID);
-            Assert.Null(references.GetReferenceFromString("Unknown:x"));
-            Assert.Null(references.GetReferenceFromString("no separator"));
+        [Fact]
+        public void AClickOnNothingPlacesNoPointAndALabelOnlyPointShowsItsLabelUntilItHoldsAnAttachment()
+        {
+            using var room = new WindowsRoom(("outcrop.png", "image/png", System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAYAAAD0In+KAAAAEUlEQVR4nGP4z8DwHwSBJAMAPfQF+zr9uSgAAAAASUVORK5CYII=")));
+            var attachment = room.Resolve<IProjectContentService>().GetCloudItemList().Values.Single();
+            var points = Talneto.LanraTix.Platform.Core.Services.ServiceContainer.Instance.GetService<Talneto.LanraTix.Platform.Core.Services.IInformationPointService>();
+            Object.FindObjectOfType<InformationPointPlacementTool>().ToggleTool();
+            Click();
+            Target(room);
+            Click();
+            InformationPointViewModelConnection point = null;
+            Assert.True(CollabApp.Pump(() => (point = Object.FindObjectsOfType<InformationPointViewModelConnection>(true).FirstOrDefault())?.ViewModel != null));
+            Assert.Single(points.AllInfoViewModels);
+
+            // A label-only text from the room shows as the point's label; the panel's text field holds what is left, nothing.
+            var panel = point.GetComponentInChildren<InformationPointPanelMRTK>(true);
+            point.Behaviour.OnConnectionTextChanged("<label>Top seal</label>");
+            var label = panel.transform.Find("labelText").GetComponent<TextMeshProUGUI>();
+            Assert.True(label.gameObject.activeSelf);
+            Assert.Equal("Top seal", label.text);
+            Assert.Equal("", panel.GetComponentInChildren<TMP_InputField>(true).text);
+            Assert.Equal("<label>Top seal</label>", point.Behaviour.TextContent);
+            Assert.True(panel.IsOnlyLabelContent);
+            // Typed right after the room's edit, the user's text is not taken.
+            panel.GetComponentInChildren<TMP_InputField>(true).text = "Mine";
+            Assert.Equal("<label>Top seal</label>", point.Behaviour.TextContent);
+
+            var reference = new TimelineContentReference(attachment.Id);
+            point.AddContent(reference);
+            Assert.True(CollabApp.Pump(() => !panel.IsOnlyLabelContent));
+            Assert.Equal(0, point.GetIndex(reference));
+            point.RemoveContent(reference);
+            Assert.True(CollabApp.Pump(() => point.ViewModel.FileContent.Count == 0 && panel.IsOnlyLabelContent));
+            Assert.Equal(-1, point.GetIndex(reference));
         }
     }
 }

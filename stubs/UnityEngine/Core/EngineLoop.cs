@@ -107,7 +107,9 @@ namespace UnityEngine
 
         private static void UpdateInput()
         {
-            try { InputSystem.InputSystem.Update(); Input.NewFrame(); } catch (Exception e) { Debug.LogException(e); }
+            // As in Unity, an action callback that throws is logged and the frame's input still moves on.
+            try { InputSystem.InputSystem.Update(); } catch (Exception e) { Debug.LogException(e); }
+            Input.NewFrame();
         }
 
         // Scripts run in [DefaultExecutionOrder] order, then in the order they were added.

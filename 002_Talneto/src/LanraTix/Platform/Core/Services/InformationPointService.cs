@@ -187,6 +187,13 @@ namespace Talneto.LanraTix.Platform.Core.Services
         {
             if (e.ViewModel is InformationPointViewModel viewModel)
             {
+                // A point placed on a model (no depth) keeps its place in the owner's space: put into its own parent's space.
+                var owner = GetViewModelById(viewModel.OwnerItemId);
+                var ownerObject = owner != null ? m_projectService.GameObjectLookUp.GetGameObjectWithViewModel(owner) : null;
+                if (viewModel.Item.MD == 0 && ownerObject != null && e.GameObject.transform.parent != null)
+                {
+                    viewModel.LocalPosition = e.GameObject.transform.parent.InverseTransformPoint(ownerObject.transform.TransformPoint(viewModel.Item.Location));
+                }
                 OnViewModelGameObjectAdded?.Invoke(viewModel);
             }
         }
