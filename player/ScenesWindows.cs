@@ -1,5 +1,6 @@
 // The window parts of the scenes: the room's content filler on Space3D, the window and content container prefabs the
-// asset references name, and the networked window Photon instantiates (Resources "Photon/Prefabs/RemoteWindow").
+// asset references name, the windows' context menus, the networked window Photon instantiates (Resources
+// "Photon/Prefabs/RemoteWindow"), the information point with its panel and the point placement tool in the room.
 using System.Linq;
 using Paroxe.PdfRenderer;
 using Photon.Pun;
