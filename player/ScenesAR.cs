@@ -144,13 +144,21 @@ namespace Player
             welcome.SkipButton = Child(welcome.PanelCanvas.gameObject, "Skip").AddComponent<Button>();
 
             var signIn = Screen(MenuNavigationStateEnum.SignIn);
-            signIn.AddComponent<WebViewSignInAR>();
+            var signInScreen = Layouts<UISignIn>(signIn);
+            var servers = Child(signIn, "ServerSelection");
+            var dropdown = servers.AddComponent<Talneto.LanraTixPlatform.Platform.Unity.SignIn.ServerSelectionDropdown>();
+            Set(dropdown, "m_dropdown", servers.AddComponent<TMPro.TMP_Dropdown>());
+            Set(dropdown, "m_content", servers.transform);
+            Set(dropdown, "m_loadingIcon", Child(servers, "Loading"));
+            Set(signInScreen, "m_serverSelection", dropdown);
+            Set(signInScreen, "m_webViewSignIn", signIn.AddComponent<WebViewSignInAR>());
             var page = Child(signIn, "DeviceCodePage").AddComponent<MovingPage>();
             Set(page, "m_rectTransform", page.GetComponent<RectTransform>());
             var deviceCode = signIn.AddComponent<DeviceCodeFlowScreenControllerAR>();
             Set(deviceCode, "m_page", page);
             Set(deviceCode, "m_codeText", Child(page.gameObject, "Code").AddComponent<TMPro.TextMeshProUGUI>());
             Set(deviceCode, "m_loadingIndicator", Child(page.gameObject, "Loading"));
+            Set(signInScreen, "m_deviceCodeFlow", deviceCode);
             var typeSelection = Layouts<UIProjectTypeSelection>(Screen(MenuNavigationStateEnum.ProjectTypeSelection));
             typeSelection.animHandler = Child(typeSelection.gameObject, "Animation").AddComponent<UIMenuScreenAnimationHandler>();
             var list = Layouts<UIProjectListView>(Screen(MenuNavigationStateEnum.ProjectList));
@@ -163,7 +171,7 @@ namespace Player
             list.noInternetMessage = Child(list.gameObject, "NoInternet");
             list.noInternetMessage.AddComponent<CanvasGroup>();
             list.ActiveProjectItems = new List<UIProjectListElement>();
-            Screen(MenuNavigationStateEnum.ProjectDetails);
+            Layouts<UIProjectDetails>(Screen(MenuNavigationStateEnum.ProjectDetails));
             var register = Layouts<UIRegisterServer>(Screen(MenuNavigationStateEnum.AddServer));
             Set(register, "m_allowAllCertsButton", Child(register.gameObject, "AllowAllCerts").AddComponent<ToggleButtonHelper>());
 
@@ -194,6 +202,7 @@ namespace Player
             var context = contextGo.AddComponent<SceneContext>();
             context.ParentContractNames = new[] { ARBaseContract };
             context.Installers = new MonoInstaller[] { contextGo.AddComponent<ProjectInstaller>() };
+            ProjectRoot();
 
             var session = new GameObject("ARSession");
             var origin = session.AddComponent<XROrigin>();

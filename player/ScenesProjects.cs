@@ -109,18 +109,7 @@ namespace Player
 
         private static void BuildProjectsRoom()
         {
-            var collection = new GameObject("ProjectCollection");
-            collection.AddComponent<ProjectCollection>();
-            Resources.Register("Photon/Prefabs/ProjectCollection", collection);
-            var sync = new GameObject("ProjectSyncCollection");
-            sync.AddComponent<PhotonView>();
-            Resources.Register("Photon/Prefabs/ProjectSyncCollection", sync);
-
-            var room = new GameObject("PhotonRoom");
-            room.AddComponent<PhotonView>();
-            room.AddComponent<PhotonRoom>();
-            new GameObject("SpaceController").AddComponent<SpaceController>();
-
+            ProjectRoot();
             var canvas = new GameObject("RoomCanvas");
             canvas.AddComponent<Canvas>();
             Set(Child(canvas, "CloseProject").AddComponent<CloseProjectButton>(), "m_closeProjectButton", Child(canvas, "CloseProjectButton").AddComponent<Button>());
@@ -144,6 +133,22 @@ namespace Player
             Set(controller, "m_genericPopupComposition", composition);
             Set(controller, "popups", new GenericPopupBuilder[0]);
             Set(controller, "canvasGroup", popup.AddComponent<CanvasGroup>());
+        }
+
+        // The Photon room that spawns the project's root (its prefabs registered) and the space controller.
+        private static void ProjectRoot()
+        {
+            var collection = new GameObject("ProjectCollection");
+            collection.AddComponent<ProjectCollection>();
+            Resources.Register("Photon/Prefabs/ProjectCollection", collection);
+            var sync = new GameObject("ProjectSyncCollection");
+            sync.AddComponent<PhotonView>();
+            Resources.Register("Photon/Prefabs/ProjectSyncCollection", sync);
+
+            var room = new GameObject("PhotonRoom");
+            room.AddComponent<PhotonView>();
+            room.AddComponent<PhotonRoom>();
+            new GameObject("SpaceController").AddComponent<SpaceController>();
         }
     }
 }

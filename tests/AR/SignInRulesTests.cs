@@ -5,6 +5,7 @@ using Talneto.LanraTix.Apps.GeologyApp.AR.UI;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using Talneto.LanraTixPlatform.Platform.Unity.SignIn;
 using Talneto.LanraTixPlatform.Systems.ServerSelection;
 using TMPro;
 using Xunit;
@@ -21,13 +22,13 @@ namespace Tests.AR
         {
             using var app = new ARApp();
             app.Cloud.LoginFlow = "DeviceCode";
-            Until(() => Shown("SignIn"), "the sign-in screen");
+            Until(() => Shown("SignIn") && Find<ServerSelectionDropdown>().SelectedServer != null, "the sign-in screen with its servers");
             var deviceCode = Find<DeviceCodeFlowScreenControllerAR>();
-            var loggedIn = 0;
-            deviceCode.TryStartLogin(new LanraTixServer { Name = "Nowhere", Url = "http://127.0.0.1:1" }, () => loggedIn++);
-            deviceCode.TryStartLogin(new LanraTixServer { Name = "Local", Url = app.Url }, () => loggedIn++);
-            Until(() => loggedIn > 0, "signed in with the device code");
-            Assert.Equal(1, loggedIn);
+            var loggedIn = false;
+            deviceCode.TryStartLogin(new LanraTixServer { Name = "Nowhere", Url = "http://127.0.0.1:1" }, () => loggedIn = true);
+            Find<UISignIn>().btnSignIn.GetActive().onClick.Invoke();
+            Until(() => Shown("ProjectTypeSelection"), "signed in with the device code");
+            Assert.False(loggedIn);
             Assert.Equal(User, ServiceContainer.Instance.GetService<ILanraTixCloudService>().Account.Current.Email);
             Assert.False(string.IsNullOrEmpty(Field<TMP_Text>(deviceCode, "m_codeText").text));
         }
@@ -36,8 +37,9 @@ namespace Tests.AR
         public void AddingAServerPrefixesHttpsKeepsOnlyReachableServersAndReturnsToSignIn()
         {
             using var app = new ARApp();
-            Until(() => Shown("SignIn"), "the sign-in screen");
-            Navigate(MenuNavigationStateEnum.AddServer);
+            Until(() => Shown("SignIn") && !ServiceContainer.Instance.GetService<IGeologyMenuNavigation>().IsMenuSceneChanging, "the sign-in screen");
+            Find<UISignIn>().btnAddServer.GetActive().onClick.Invoke();
+            Until(() => Shown("AddServer"), "the add-server screen");
             var register = Find<UIRegisterServer>();
             var alias = Field<MultiLayoutInputField>(register, "inputAlias");
             var url = Field<MultiLayoutInputField>(register, "inputURL");
@@ -59,6 +61,7 @@ namespace Tests.AR
             Until(() => Shown("SignIn"), "back to sign-in");
             Assert.Equal(ConnectResult.Success.ToString(), message.text);
             Assert.Equal(app.Url.TrimEnd('/'), servers.GetServer("Office").Url.TrimEnd('/'));
+            Until(() => Field<TMP_Dropdown>(Find<ServerSelectionDropdown>(), "m_dropdown").options.Exists(o => o.text == "Office"), "the sign-in list offers the added server");
         }
     }
 }
