@@ -10,6 +10,7 @@ using Talneto.LanraTix.Apps.GeologyApp.AR.UI;
 using Talneto.LanraTix.Platform.Core.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static Tests.AR.ARApp;
@@ -40,6 +41,26 @@ namespace Tests.AR
             Until(() => projects.Loaded, "the project is loaded", 3000);
             Assert.Equal("Outcrop", projects.SelectedProject.Name);
             Assert.Equal("Top Reservoir", Assert.Single(projects.Project.FindItems<Horizon>()).Name);
+        }
+
+        // Back from the details shows the list again, built anew: the opening copy of the chosen item is gone.
+        [Fact]
+        public void BackFromTheDetailsListsTheProjectsAgainWithoutTheOpeningCopy()
+        {
+            using var app = new ARApp();
+            app.SignedInAtProjectTypeSelection();
+            app.CreateProject("Outcrop");
+            Find<UIProjectTypeSelection>().btnProjects.GetActive().onClick.Invoke();
+            var list = Find<UIProjectListView>();
+            Until(() => Shown("ProjectList") && list.ActiveProjectItems.Count == 1, "the cloud project is listed");
+            list.ActiveProjectItems[0].btnOpenProject.onClick.Invoke();
+            Until(() => Shown("ProjectDetails") && !ServiceContainer.Instance.GetService<IGeologyMenuNavigation>().IsMenuSceneChanging, "the project's details");
+            Assert.Equal(3, Object.FindObjectsOfType<UIProjectListElement>(true).Length); // the prefab, the item and its opening copy
+
+            Find<UIProjectDetails>().btnBack.GetActive().onClick.Invoke();
+            Until(() => Shown("ProjectList") && list.ActiveProjectItems.Count == 1, "the list again");
+            Until(() => Object.FindObjectsOfType<UIProjectListElement>(true).Length == 2, "the copy destroyed");
+            Assert.Equal("Outcrop", list.ActiveProjectItems[0].txtProjectTitle.text);
         }
 
         // The cloud's repository of the project holds the given tree (committed and pushed, no copy kept on the device).
