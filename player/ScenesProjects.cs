@@ -8,6 +8,10 @@ using Photon.Pun;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using TMPro;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.ProjectsPanel.Scripts;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.ProjectsPanel.Scripts.Filters;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using Assets.Talneto.LanraTixPlatform.Installers;
 using UnityEngine.UI;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
 using Talneto.LanraTix.Platform.Unity.Networking;
@@ -64,7 +68,8 @@ namespace Player
             return settings;
         }
 
-        // The projects panel's cloud list with its thumbnail prefab, the search bar, and the open button.
+        // The projects panel's lists (cloud projects, local demos, cloud demos with their refresh buttons) with their thumbnail
+        // prefab, the search bar, the filters, and the open button.
         private static void ProjectsList(GameObject canvas)
         {
             var cell = new GameObject("ProjectThumbnail", typeof(RectTransform));
@@ -81,17 +86,22 @@ namespace Player
             Resources.MakeAsset(cell);
 
             var list = Child(canvas, "CloudProjects").AddComponent<CloudProjectsList>();
-            foreach (var projects in new ProjectsList[] { list, Child(canvas, "LocalDemos").AddComponent<LocalDemoProjectsList>() })
+            var demos = Child(canvas, "CloudDemos").AddComponent<CloudDemoProjectList>();
+            foreach (var projects in new ProjectsList[] { list, Child(canvas, "LocalDemos").AddComponent<LocalDemoProjectsList>(), demos })
             {
                 Set(projects, "m_projectThumbnailPrefab", thumbnail);
                 Set(projects, "m_loadingProjectsIndicator", Child(projects.gameObject, "Loading"));
                 Set(projects, "m_gridUnlimitedScroller", Child(projects.gameObject, "Grid").AddComponent<UnlimitedScrollUI.GridUnlimitedScroller>());
             }
-            var refresh = Child(canvas, "Refresh").AddComponent<RefreshProjectsButton>();
-            Set(refresh, "m_projectsList", list);
-            Set(refresh, "m_button", refresh.gameObject.AddComponent<Button>());
-            Set(refresh, "m_loadingIcon", Child(refresh.gameObject, "Loading"));
-            Set(refresh, "m_buttonIcon", Child(refresh.gameObject, "Icon"));
+            foreach (var (parent, projects) in new (GameObject, ProjectsList)[] { (canvas, list), (demos.gameObject, demos) })
+            {
+                var refresh = Child(parent, "Refresh").AddComponent<RefreshProjectsButton>();
+                Set(refresh, "m_projectsList", projects);
+                Set(refresh, "m_button", refresh.gameObject.AddComponent<Button>());
+                Set(refresh, "m_loadingIcon", Child(refresh.gameObject, "Loading"));
+                Set(refresh, "m_buttonIcon", Child(refresh.gameObject, "Icon"));
+            }
+            ProjectFilters(Child(canvas, "Filters"));
             Set(Child(canvas, "Search").AddComponent<ProjectsSearchBar>(), "m_inputField", Child(canvas, "SearchField").AddComponent<TMP_InputField>());
             var details = Child(canvas, "ProjectDetails");
             Set(Child(details, "Description").AddComponent<ProjectDescriptionSection>(), "m_contentBodyText", Child(details, "DescriptionText").AddComponent<TextMeshProUGUI>());
@@ -105,6 +115,39 @@ namespace Player
             var open = Child(canvas, "StartProject").AddComponent<StartProjectButton>();
             Set(open, "m_button", Child(open.gameObject, "Button").AddComponent<Button>());
             Set(open, "m_text", Child(open.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+        }
+
+        // The filter bar: story, admin and PC filters, the state options behind one toggle, and the active filters' chips.
+        private static void ProjectFilters(GameObject bar)
+        {
+            T Filter<T>(GameObject parent, string name, ProjectState? state = null) where T : ProjectFilterButton
+            {
+                var filter = Child(parent, name).AddComponent<T>();
+                Set(filter, "m_filterName", name);
+                Set(filter, "m_toggleButtonHelper", filter.gameObject.AddComponent<ToggleButtonHelper>());
+                if (state != null) Set(filter, "m_applicableProjectState", state.Value);
+                return filter;
+            }
+            Filter<StoryProjectFilterButton>(bar, "Stories");
+            Filter<AdminProjectFilterButton>(bar, "Admin");
+            Filter<PCProjectFilterButton>(bar, "PC");
+            var states = Child(bar, "State").AddComponent<FilterButtonWithOptions>();
+            Set(states, "m_button", states.gameObject.AddComponent<ToggleButtonHelper>());
+            var options = Child(states.gameObject, "Options");
+            Set(states, "m_buttonParent", options.transform);
+            foreach (var state in new[] { ProjectState.ProjectState0, ProjectState.ProjectState1, ProjectState.ProjectState2 })
+                Filter<ProjectStateFilterButton>(options, state.ToString(), state);
+            Child(bar, "ActiveFilters").AddComponent<ActiveFilterManager>();
+        }
+
+        // The chip an active filter shows (the factory installer's prefab).
+        private static void ProjectFilterChip(FactoryInstaller installer)
+        {
+            var chip = new GameObject("ActiveFilterButton", typeof(RectTransform)).AddComponent<ActiveFilterButton>();
+            Set(chip, "m_button", chip.gameObject.AddComponent<Button>());
+            Set(chip, "m_text", Child(chip.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+            Resources.MakeAsset(chip.gameObject);
+            Set(installer, "m_activeFilterButton", chip);
         }
 
         private static void BuildProjectsRoom()

@@ -44,6 +44,9 @@ namespace CloudServer
         /// <summary>The sign-in the config asks the headset client for: "DeviceCode" or "Code" (browser).</summary>
         public string LoginFlow { get; set; } = "Code";
 
+        /// <summary>Tests' switch: a request it matches is answered 503 Service Unavailable (a failed download).</summary>
+        public Func<HttpRequest, bool> Fails { get; set; }
+
         /// <summary>The address the server listens on, once started.</summary>
         public string Url => m_app?.Urls.FirstOrDefault();
 
@@ -64,6 +67,11 @@ namespace CloudServer
                 if (NeedsToken(context.Request.Path) && !Identity.IsValid(Bearer(context.Request)))
                 {
                     context.Response.StatusCode = 401;
+                    return;
+                }
+                if (Fails?.Invoke(context.Request) == true)
+                {
+                    context.Response.StatusCode = 503;
                     return;
                 }
                 try { await next(); }

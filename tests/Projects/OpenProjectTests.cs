@@ -39,7 +39,7 @@ namespace Tests.Projects
             while (watch.ElapsedMilliseconds < ms && !until()) { EngineLoop.RunFrame(); Thread.Sleep(2); }
         }
 
-        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, params string[] projectNames)
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, params string[] projectNames)
         {
             var url = Tests.WindowInput.StreamTests.FreeUrl();
             var server = new CloudHost(User);
@@ -67,7 +67,8 @@ namespace Tests.Projects
                 SceneManager.LoadSceneAsync(Startup.RoomScene, LoadSceneMode.Additive);
                 Pump(() => false, 300);
                 Assert.True(Run(() => cloud.Projects.LoadAsync()));
-                job(container, cloud, url);
+                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().ClearSearch(); // the search term is shared (static) across scenes
+                job(container, cloud, server);
             }
             finally
             {
@@ -162,11 +163,11 @@ namespace Tests.Projects
         [Fact]
         public void ShowsAProjectsDetailsFromItsOverview()
         {
-            InRoom((container, cloud, url) =>
+            InRoom((container, cloud, server) =>
             {
                 Run(async () =>
                 {
-                    var connection = new LanraTixConnection(url);
+                    var connection = new LanraTixConnection(server.Url);
                     await connection.TryConnect();
                     await connection.PasswordLogin(User, "x");
                     var project = await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = "Cliff", Description = "Sandstone cliff" });
