@@ -120,13 +120,12 @@ namespace Player
         // The filter bar: story, admin and PC filters, the state options behind one toggle, and the active filters' chips.
         private static void ProjectFilters(GameObject bar)
         {
-            T Filter<T>(GameObject parent, string name, ProjectState? state = null) where T : ProjectFilterButton
+            void Filter<T>(GameObject parent, string name, ProjectState? state = null) where T : ProjectFilterButton
             {
                 var filter = Child(parent, name).AddComponent<T>();
                 Set(filter, "m_filterName", name);
                 Set(filter, "m_toggleButtonHelper", filter.gameObject.AddComponent<ToggleButtonHelper>());
                 if (state != null) Set(filter, "m_applicableProjectState", state.Value);
-                return filter;
             }
             Filter<StoryProjectFilterButton>(bar, "Stories");
             Filter<AdminProjectFilterButton>(bar, "Admin");

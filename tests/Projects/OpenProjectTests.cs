@@ -39,6 +39,14 @@ namespace Tests.Projects
             while (watch.ElapsedMilliseconds < ms && !until()) { EngineLoop.RunFrame(); Thread.Sleep(2); }
         }
 
+        // Started on the main thread as the UI starts it (so the hub it opens calls back there, as Best.SignalR's does).
+        static T OnMain<T>(Func<Task<T>> action)
+        {
+            var task = action();
+            Pump(() => task.IsCompleted);
+            return task.GetAwaiter().GetResult();
+        }
+
         internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, params string[] projectNames)
         {
             var url = Tests.WindowInput.StreamTests.FreeUrl();
@@ -62,8 +70,8 @@ namespace Tests.Projects
                 UnityEngine.Object.FindObjectOfType<WelcomePanelController>().SkipButton.onClick.Invoke();
                 var container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
                 var cloud = container.Resolve<ILanraTixCloudService>();
-                Assert.Equal(ConnectResult.Success, Run(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = url })));
-                Assert.Equal(SignInResult.Success, Run(() => cloud.PasswordSignIn(User, "x")));
+                Assert.Equal(ConnectResult.Success, OnMain(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = url })));
+                Assert.Equal(SignInResult.Success, OnMain(() => cloud.PasswordSignIn(User, "x")));
                 SceneManager.LoadSceneAsync(Startup.RoomScene, LoadSceneMode.Additive);
                 Pump(() => false, 300);
                 Assert.True(Run(() => cloud.Projects.LoadAsync()));

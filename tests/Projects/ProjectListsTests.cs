@@ -60,7 +60,7 @@ namespace Tests.Projects
                 Cloud(server.Url, async api =>
                 {
                     await api.RestClient.Put("/api/v2/Projects", new ProjectModel { Name = "Quarry", State = ProjectState.ProjectState1 });
-                    return await api.RoomPresentations.PostPresentations(cloud.Projects.Projects.Single(p => p.Name == "Outcrop").Id, new PresentationModel { Name = "Tour" });
+                    return await api.RoomPresentations.PostPresentations((await api.Projects.GetMe()).Single(p => p.Name == "Outcrop").Id, new PresentationModel { Name = "Tour" });
                 });
                 var list = Object.FindObjectOfType<CloudProjectsList>();
                 Click(Object.FindObjectOfType<RefreshProjectsButton>());
