@@ -39,7 +39,15 @@ namespace Tests.Projects
             while (watch.ElapsedMilliseconds < ms && !until()) { EngineLoop.RunFrame(); Thread.Sleep(2); }
         }
 
-        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, params string[] projectNames)
+        // Started on the main thread as the UI starts it (so the hub it opens calls back there, as Best.SignalR's does).
+        static T OnMain<T>(Func<Task<T>> action)
+        {
+            var task = action();
+            Pump(() => task.IsCompleted);
+            return task.GetAwaiter().GetResult();
+        }
+
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, params string[] projectNames)
         {
             var url = Tests.WindowInput.StreamTests.FreeUrl();
             var server = new CloudHost(User);
@@ -62,12 +70,13 @@ namespace Tests.Projects
                 UnityEngine.Object.FindObjectOfType<WelcomePanelController>().SkipButton.onClick.Invoke();
                 var container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
                 var cloud = container.Resolve<ILanraTixCloudService>();
-                Assert.Equal(ConnectResult.Success, Run(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = url })));
-                Assert.Equal(SignInResult.Success, Run(() => cloud.PasswordSignIn(User, "x")));
+                Assert.Equal(ConnectResult.Success, OnMain(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = url })));
+                Assert.Equal(SignInResult.Success, OnMain(() => cloud.PasswordSignIn(User, "x")));
                 SceneManager.LoadSceneAsync(Startup.RoomScene, LoadSceneMode.Additive);
                 Pump(() => false, 300);
                 Assert.True(Run(() => cloud.Projects.LoadAsync()));
-                job(container, cloud, url);
+                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().ClearSearch(); // the search term is shared (static) across scenes
+                job(container, cloud, server);
             }
             finally
             {
@@ -162,11 +171,11 @@ namespace Tests.Projects
         [Fact]
         public void ShowsAProjectsDetailsFromItsOverview()
         {
-            InRoom((container, cloud, url) =>
+            InRoom((container, cloud, server) =>
             {
                 Run(async () =>
                 {
-                    var connection = new LanraTixConnection(url);
+                    var connection = new LanraTixConnection(server.Url);
                     await connection.TryConnect();
                     await connection.PasswordLogin(User, "x");
                     var project = await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = "Cliff", Description = "Sandstone cliff" });
