@@ -137,15 +137,23 @@ namespace Tests.Windows
             Assert.True(container.GetComponentInChildren<VideoPlayerHandler>().IsPlaying);
         }
     
-        [Fact]
-        public void AWindowsControlsPauseItsVideoHideAndLockItForTheRoom()
+        // The video's window, selected, and the video menu its selection opens.
+        static (HoloWindow, VideoPlayerHandler, ContextMenuHead_Video) SelectVideo(WindowsRoom room)
         {
-            using var room = new WindowsRoom(("drill.mp4", "video/mp4", new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 }));
             var window = Open(room, "drill.mp4");
-            var handler = window.GetComponentInChildren<VideoPlayerHandler>();
             room.Resolve<ISelectHoverService>().SetSelection(window.Selectable);
             ContextMenuHead_Video menu = null;
             Assert.True(CollabApp.Pump(() => (menu = UnityEngine.Object.FindObjectOfType<ContextMenuHead_Video>()) != null));
+            return (window, window.GetComponentInChildren<VideoPlayerHandler>(), menu);
+        }
+
+        static readonly (string, string, byte[]) Video = ("drill.mp4", "video/mp4", new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 });
+
+        [Fact]
+        public void AWindowsControlsPauseItsVideoHideAndLockItForTheRoom()
+        {
+            using var room = new WindowsRoom(Video);
+            var (window, handler, menu) = SelectVideo(room);
 
             menu.ControlBar.PlayButton.GetComponent<Button>().onClick.Invoke();
             Assert.True(CollabApp.Pump(() => !handler.IsPlaying));
@@ -161,6 +169,27 @@ namespace Tests.Windows
             Assert.True(CollabApp.Pump(() => !window.IsVisible && !window.gameObject.activeSelf));
             Assert.True(visibility.ToggledIcon.activeSelf);
 
+        }
+
+        [Fact]
+        public void HoldingTheVideosSliderPausesItUntilReleasedAndClickingTheSelectedVideoAgainPausesIt()
+        {
+            using var room = new WindowsRoom(Video);
+            var (window, handler, menu) = SelectVideo(room);
+            var player = ((Video2DContainer)window.ContentContainer).ActiveController;
+            var bar = menu.ControlBar;
+            bar.SliderHelper.OnPointerDown(null);
+            Assert.True(CollabApp.Pump(() => handler.SomeoneIsHoldingSlider && !player.IsPlaying));
+            // The holder owns the video, so its own controls stay usable.
+            Assert.True(bar.PlayButton.Interactable);
+            bar.SliderHelper.OnPointerUp(null);
+            Assert.True(CollabApp.Pump(() => !handler.SomeoneIsHoldingSlider && player.IsPlaying));
+            Assert.True(handler.IsPlaying);
+
+            bar.LoopButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => !handler.IsLooping && !bar.LoopButton.IsToggledOn));
+            window.Selectable.TriggerClickedAgain();
+            Assert.True(CollabApp.Pump(() => !handler.IsPlaying && !player.IsPlaying));
         }
     }
 }
