@@ -93,7 +93,7 @@ namespace Player
             // The AR lists: cloud projects under Projects; local and cloud demos under Demos.
             var projectLists = Asset<ProjectListSettings>();
             Set(projectLists, "cloudProjectLocation", ProjectListCategory.Projects);
-            baseInstaller.Scriptables = Scriptables(Asset<ColorSettings>(), Asset<DebugSettings>(), Asset<DefaultDeviceSettings>(),
+            baseInstaller.Scriptables = Scriptables(Asset<ColorSettings>(), Asset<DebugSettings>(), DeviceDefaults(),
                 Asset<UIAuraSettings>(), Asset<DefaultVisibilitySettings>(), Asset<GenericPopupBuilder>(), Asset<MicrophoneSettings>(),
                 Asset<PhotonNetworkSettings>(), Asset<PointerGraphicTemplate>(), Asset<VersionSettings>(), Asset<OutlineSettings>(),
                 Asset<LoginSettings>(), Asset<AssetReferencesScriptable>(), Asset<ShaderConfig>(), Asset<AnimationSettings>(),

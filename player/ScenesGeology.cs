@@ -32,8 +32,6 @@ namespace Player
         private static void GeologyParts(BaseInstaller baseInstaller)
         {
             var scriptables = baseInstaller.Scriptables;
-            foreach (var asset in scriptables.scriptableObjects.Where(s => s is PlacementSettings || s is DefaultVisibilitySettings))
-                Deserialized(asset);
             // The shaders and materials the items are drawn with, blank as the missing art is.
             foreach (var config in scriptables.scriptableObjects.OfType<ShaderConfig>())
                 foreach (var f in typeof(ShaderConfig).GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -148,14 +146,6 @@ namespace Player
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
             return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        private static object Deserialized(object value)
-        {
-            foreach (var f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (f.GetValue(value) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && !f.FieldType.IsArray && f.FieldType != typeof(string))
-                    f.SetValue(value, Deserialized(Activator.CreateInstance(f.FieldType)));
-            return value;
         }
     }
 }

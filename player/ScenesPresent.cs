@@ -39,7 +39,8 @@ namespace Player
             ["MenuPositions"] = (new List<MenuPosition>(), false), ["OutlinesEnabled"] = (true, false),
         };
 
-        private static void BuildPresent(GameObject canvas, BaseInstaller baseInstaller)
+        // The device settings asset as serialized: its default settings with those values (no per-platform entries).
+        private static DefaultDeviceSettings DeviceDefaults()
         {
             var defaults = new Settings();
             foreach (var field in typeof(Settings).GetFields().Where(f => typeof(IDeviceSetting).IsAssignableFrom(f.FieldType)))
@@ -47,8 +48,13 @@ namespace Player
                 var setting = field.GetValue(defaults);
                 if (s_DeviceDefaults.TryGetValue(field.Name, out var d)) { Set(setting, "m_defaultValue", d.value); Set(setting, "m_global", d.global); }
             }
-            Set(baseInstaller.Scriptables.scriptableObjects.OfType<DefaultDeviceSettings>().First(), "m_defaultSettings", defaults);
+            var asset = Asset<DefaultDeviceSettings>();
+            Set(asset, "m_defaultSettings", defaults);
+            return asset;
+        }
 
+        private static void BuildPresent(GameObject canvas)
+        {
             var settings = Panel(canvas, "SettingsPanel").gameObject;
             Widget<PersonalUnitSystemDropdown>(settings, "m_dropdown", typeof(TMP_Dropdown));
             Widget<UnitySystemDropdown>(settings, "m_dropdown", typeof(TMP_Dropdown));

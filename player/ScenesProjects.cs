@@ -21,24 +21,6 @@ namespace Player
 {
     public static partial class Scenes
     {
-        // The placement asset as serialized: its configuration (default positions) present.
-        private static PlacementSettings Placement()
-        {
-            var placement = Asset<PlacementSettings>();
-            placement.placementConfiguration = new PlacementConfiguration();
-            return placement;
-        }
-
-        // The default visibilities as serialized: one setting, each item kind's visibility present with its defaults.
-        private static DefaultVisibilitySettings Visibilities()
-        {
-            var settings = Asset<DefaultVisibilitySettings>();
-            settings.Default = new VisibilitySettings();
-            foreach (var f in typeof(VisibilitySettings).GetFields())
-                if (f.FieldType == typeof(Visibility)) f.SetValue(settings.Default, new Visibility());
-            return settings;
-        }
-
         // An asset's prefab references whose art is missing: each a blank prefab named after its field.
         private static T BlankPrefabs<T>(T asset) where T : ScriptableObject
         {
@@ -50,18 +32,6 @@ namespace Player
                     f.SetValue(asset, prefab);
                 }
             return asset;
-        }
-
-        // The device settings asset as serialized: its default settings present (no per-platform entries).
-        private static DefaultDeviceSettings DeviceDefaults()
-        {
-            var settings = Asset<DefaultDeviceSettings>();
-            var defaults = new Talneto.LanraTix.Platform.Unity.Services.Settings();
-            foreach (var f in defaults.GetType().GetFields())
-                if (f.FieldType.BaseType is { IsGenericType: true } b && b.GetGenericArguments()[0] is { IsGenericType: true } list && list.GetGenericTypeDefinition() == typeof(List<>))
-                    Set(f.GetValue(defaults), "m_defaultValue", Activator.CreateInstance(list));
-            Set(settings, "m_defaultSettings", defaults);
-            return settings;
         }
 
         // The projects panel's cloud list with its thumbnail prefab, the search bar, and the open button.

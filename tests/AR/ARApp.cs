@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
-using CloudServer;
+using Tests.Shared;
 using Player;
 using UnityEngine;
 using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
@@ -22,17 +20,13 @@ using Xunit;
 namespace Tests.AR
 {
     // The AR front end as `--front ar` starts it, against the cloud stand-in on a free loopback port.
-    public sealed class ARApp : IDisposable
+    public sealed class ARApp : AppHarness
     {
         public const string User = "ada@example.com";
-        public readonly CloudHost Cloud = new CloudHost(User);
-        public readonly string Url = Tests.WindowInput.StreamTests.FreeUrl();
 
-        public ARApp(bool firstRun = false)
+        public ARApp(bool firstRun = false) : base(User, cloud => cloud.Identity.AutoApprove = true)
         {
-            Cloud.Identity.AutoApprove = true;
-            Run(() => Cloud.StartAsync(Url));
-            Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-ar-" + Guid.NewGuid().ToString("N")), "--front", "ar" }));
+            StartApp(Url, DataFolder("ar"), "--front", "ar");
             if (!firstRun)
             {
                 PlayerPrefs.SetInt("BzPreferences", 1);
@@ -41,22 +35,14 @@ namespace Tests.AR
             }
         }
 
-        public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
+        public static new void Run(Func<Task> action) => AppHarness.Run(action);
 
         public static bool Shown(string screen) => UnityEngine.Object.FindObjectsOfType<ScreenLog>(true).Any(s => s.name == screen && s.gameObject.activeInHierarchy);
 
         public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>(true).FirstOrDefault();
 
         // Runs frames (with a little real time for the app's Task.Delay waits) until the condition holds.
-        public static void Until(Func<bool> condition, string what, int frames = 900)
-        {
-            for (var i = 0; i < frames && !condition(); i++)
-            {
-                EngineLoop.RunFrame();
-                Thread.Sleep(2);
-            }
-            Assert.True(condition(), what);
-        }
+        public static void Until(Func<bool> condition, string what, double seconds = Seconds) => Assert.True(AppHarness.Until(condition, seconds), what);
 
         // Signs in through WebViewSignInAR, then shows the project type choice, as the sign-in screen does on success.
         public void SignedInAtProjectTypeSelection()
@@ -107,12 +93,6 @@ namespace Tests.AR
             Assert.True(handler.placementCanvas.placementButton.gameObject.activeSelf && handler.indicatorHandler.horizontalIndicator.canvas.gameObject.activeSelf);
             handler.placementCanvas.placementButton.onClick.Invoke();
             return handler;
-        }
-
-        public void Dispose()
-        {
-            EngineLoop.Reset();
-            Run(() => Cloud.StopAsync());
         }
     }
 }

@@ -1,9 +1,6 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using System.Threading.Tasks;
-using CloudServer;
+using Tests.Shared;
 using Player;
 using Photon.Pun;
 using System.Linq;
@@ -21,24 +18,20 @@ using Zenject;
 namespace Tests.Collab
 {
     // The app as the player starts it, against the cloud stand-in, pumped until Photon's lobby is joined.
-    sealed class CollabApp : IDisposable
+    sealed class CollabApp : AppHarness
     {
         public const string User = "collab@example.com";
-        readonly CloudHost m_cloud = new CloudHost(User);
-        public readonly DiContainer Container;
-        public readonly string Url = Tests.WindowInput.StreamTests.FreeUrl();
 
-        public static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
+        public static new T Run<T>(Func<Task<T>> action) => AppHarness.Run(action);
 
         public readonly System.Collections.Generic.List<string> Logs = new System.Collections.Generic.List<string>();
         readonly Application.LogCallback m_log;
 
-        public CollabApp(bool signIn = true)
+        public CollabApp(bool signIn = true) : base(User)
         {
             m_log = (message, stack, type) => { lock (Logs) Logs.Add(type == LogType.Exception ? message + stack : message); };
             Application.logMessageReceived += m_log;
-            Run(async () => { await m_cloud.StartAsync(Url); return 0; });
-            Startup.Start(Options.Parse(new[] { "--server", Url, "--data", Path.Combine(Path.GetTempPath(), "talneto-collab-" + Guid.NewGuid().ToString("N")) }));
+            StartApp(Url, DataFolder("collab"));
             EngineLoop.RunFrame();
             Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
             Assert.True(Settled(() => PhotonNetwork.InLobby));
@@ -48,10 +41,8 @@ namespace Tests.Collab
             Assert.Equal(SignInResult.Success, Run(() => cloud.PasswordSignIn(User, "x")));
         }
 
-        public T Resolve<T>() => Container.Resolve<T>();
-
         // Frames until the condition holds and the connection service's attempt has ended.
-        public bool Settled(Func<bool> done, int ms = 20000)
+        public bool Settled(Func<bool> done, int ms = (int)(Seconds * 1000))
         {
             var connection = Resolve<Talneto.LanraTix.Platform.Unity.Services.IPhotonConnectionService>();
             return Pump(() => done() && connection.ConnectionAttempt?.IsFinished != false, ms);
@@ -85,41 +76,30 @@ namespace Tests.Collab
             Assert.True(Pump(() => SceneManager.GetSceneByName(Startup.RoomScene).isLoaded));
             var projects = Resolve<IProjectService>();
             Resolve<IProjectOpenAndCloseService>().OpenProject(project);
-            Assert.True(Settled(() => projects.Loaded && Resolve<IPlayerService>().ActivePlayers.Count == 1, 15000));
+            Assert.True(Settled(() => projects.Loaded && Resolve<IPlayerService>().ActivePlayers.Count == 1));
             return projects;
         }
 
         public static T Find<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.name == name);
 
-        // Frames until the condition holds (async continuations and Photon's callbacks run inside them), at most 20 s.
-        public static bool Pump(Func<bool> done, int ms = 20000)
+        // Frames until the condition holds (async continuations and Photon's callbacks run inside them).
+        public static bool Pump(Func<bool> done, int ms = (int)(Seconds * 1000)) => Until(() =>
         {
-            var clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                if (clock.ElapsedMilliseconds > ms) return false;
-                UnityEngine.Debug.unityLogger.logEnabled = true; // the app's logging settings turn it off; the tests read the log
-                EngineLoop.RunFrame();
-                Thread.Sleep(1);
-            }
-            return true;
-        }
+            UnityEngine.Debug.unityLogger.logEnabled = true; // the app's logging settings turn it off; the tests read the log
+            return done();
+        }, ms / 1000.0);
 
         // Runs an async call of the app on the frame loop, pumping frames until it ends.
-        public static T Await<T>(Task<T> task)
+        public static new T Await<T>(Task<T> task)
         {
-            Assert.True(Pump(() => task.IsCompleted, 15000));
+            Assert.True(Pump(() => task.IsCompleted));
             return task.GetAwaiter().GetResult();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Application.logMessageReceived -= m_log;
-            // The Photon stand-in outlives the engine's reset: the next start must find it disconnected.
-            PhotonNetwork.Disconnect();
-            Pump(() => PhotonNetwork.NetworkClientState == Photon.Realtime.ClientState.Disconnected, 5000);
-            EngineLoop.Reset();
-            Run(async () => { await m_cloud.StopAsync(); return 0; });
+            base.Dispose();
         }
     }
 }

@@ -1,11 +1,9 @@
 using Xunit;
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
-using CloudServer;
+using Tests.Shared;
 using Player;
 using Talneto.LanraTix.Client.Data.Repository;
 using Talneto.LanraTix.Data.Domain;
@@ -26,20 +24,15 @@ namespace Tests.Geology
 {
     // The app started as the player starts it, the room scene loaded, a project made and geology items imported into it
     // through the repository processors from FlatBuffers blobs, as a cloud project's pull does.
-    public sealed class GeologyRoom : IDisposable
+    public sealed class GeologyRoom : AppHarness
     {
-        private readonly CloudHost m_cloud = new CloudHost("demo@example.com");
-        public DiContainer Container { get; private set; }
         public IProjectService Projects => Container.Resolve<IProjectService>();
         public IProject Project => Projects.Project;
         public ProjectViewModel ViewModel => (ProjectViewModel)Projects.ProjectViewModel;
 
-        public GeologyRoom()
+        public GeologyRoom() : base("demo@example.com")
         {
-            var url = Tests.WindowInput.StreamTests.FreeUrl();
-            Run(() => m_cloud.StartAsync(url));
-            var data = Path.Combine(Path.GetTempPath(), "talneto-geology-" + Guid.NewGuid().ToString("N"));
-            Startup.Start(Options.Parse(new[] { "--server", url, "--data", data }));
+            StartApp(Url, DataFolder("geology"));
             EngineLoop.Run(3);
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             EngineLoop.Run(3);
@@ -51,10 +44,6 @@ namespace Tests.Geology
             _ = Projects.JoinOrCreateRoomAsync(false, "");
             Assert.True(Until(() => Projects.Loaded));
         }
-
-        public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
-
-        public T Resolve<T>() => Container.Resolve<T>();
 
         // The repository tree of the items, imported by every processor as UnityImporter.PullAsync does, then added to the project.
         public IItem[] Import(params IRepositoryObject[] folders)
@@ -76,21 +65,7 @@ namespace Tests.Geology
                 else if (child is IRepositoryTree tree) Tasks(processor, context.With(tree), tasks);
         }
 
-        public static T Pump<T>(Func<Task<T>> work)
-        {
-            var task = work();
-            var end = DateTime.UtcNow.AddSeconds(20);
-            while (!task.IsCompleted && DateTime.UtcNow < end) EngineLoop.RunFrame();
-            return task.GetAwaiter().GetResult();
-        }
-
-        // Frames until the condition holds (commands run their handlers on the thread pool, then finish on the main thread).
-        public static bool Until(Func<bool> condition)
-        {
-            var end = DateTime.UtcNow.AddSeconds(20);
-            while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); Thread.Sleep(1); }
-            return condition();
-        }
+        public static T Pump<T>(Func<Task<T>> work) => Await(work());
 
         public static IRepositoryObject Folder(string name, params IRepositoryObject[] children) => RepositoryTree.Create(name, children, new JsonSerializer());
 
@@ -139,14 +114,6 @@ namespace Tests.Geology
                 Folder("Facies", Entity(id + "-facies", "Facies", "property"), Blob("values", Enumerable.Range(0, 8).Select(c => classes[c % classes.Length].Value).ToArray()),
                     Blob("classes", new PropertyClassesT { Classes = classes.ToList() }),
                     Blob("statistics", new PropertyStatisticsT { Min = classes.Min(c => c.Value), Max = classes.Max(c => c.Value) })));
-        }
-
-        public void Dispose()
-        {
-            Photon.Pun.PhotonNetwork.Disconnect();
-            Until(() => Photon.Pun.PhotonNetwork.NetworkClientState == Photon.Realtime.ClientState.Disconnected);
-            EngineLoop.Reset();
-            Run(() => m_cloud.StopAsync());
         }
     }
 }

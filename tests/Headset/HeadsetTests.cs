@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Brareno.WindowInput;
 using Player;
@@ -30,6 +29,7 @@ using Talneto.LanraTixHead.Systems.XR.Scripts;
 using Talneto.LanraTixPlatform.PC;
 using Talneto.LanraTixPlatform.Systems.Colocation;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.Teleportation;
+using Tests.Shared;
 using Xunit;
 using Zenject;
 
@@ -41,18 +41,13 @@ namespace Tests.Headset
     {
         internal static void Start(params string[] args)
         {
-            var data = Path.Combine(Path.GetTempPath(), "talneto-headset-" + Guid.NewGuid().ToString("N"));
-            Startup.Start(Options.Parse(new[] { "--server", Tests.WindowInput.StreamTests.FreeUrl(), "--data", data }.Concat(args).ToArray()));
+            AppHarness.StartApp(Tests.WindowInput.StreamTests.FreeUrl(), AppHarness.DataFolder("headset"), args);
             Frames(3);
         }
 
-        internal static void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
+        internal static void Frames(int n) => AppHarness.Frames(n);
 
-        internal static void Until(Func<bool> condition, int frames = 300)
-        {
-            for (var i = 0; i < frames && !condition(); i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
-            Assert.True(condition());
-        }
+        internal static void Until(Func<bool> condition, double seconds = AppHarness.Seconds) => Assert.True(AppHarness.Until(condition, seconds));
 
         internal static DiContainer Container => UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.HasInstalled).Container;
         internal static T Resolve<T>() => Container.Resolve<T>();

@@ -1,10 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Objects;
 using System.Threading.Tasks;
-using CloudServer;
+using Tests.Shared;
 using Player;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
@@ -18,23 +17,17 @@ using Zenject;
 namespace Tests.Present
 {
     // The app as the start builds it, against the cloud stand-in, optionally signed in through the cloud service and the PIN.
-    internal sealed class App : IDisposable
+    internal sealed class App : AppHarness
     {
         public const string User = "pat@example.com";
-        public readonly CloudHost Cloud = new CloudHost(User);
-        public readonly DiContainer Container;
-        public readonly string Data = Path.Combine(Path.GetTempPath(), "talneto-present-" + Guid.NewGuid().ToString("N"));
+        public readonly string Data = DataFolder("present");
 
-        public static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
-        public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
-
-        public App(bool signIn = true, string data = null, Action beforeStart = null)
+        public App(bool signIn = true, string data = null, Action beforeStart = null) : base(User)
         {
             Data = data ?? Data;
-            Run(() => Cloud.StartAsync(Tests.WindowInput.StreamTests.FreeUrl()));
             PlayerPrefs.DeleteAll();
             beforeStart?.Invoke();
-            Startup.Start(Options.Parse(new[] { "--server", Cloud.Url, "--data", Data }));
+            StartApp(Url, Data);
             EngineLoop.RunFrame();
             Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
             if (!signIn) return;
@@ -48,7 +41,7 @@ namespace Tests.Present
             SceneManager.SetActiveScene(SceneManager.GetSceneByName(Startup.RoomScene));
         }
 
-        public T Get<T>() => Container.Resolve<T>();
+        public T Get<T>() => Resolve<T>();
 
         public ProjectModel OpenProject(string name, Func<CloudProject, Task> made = null)
         {
@@ -72,32 +65,16 @@ namespace Tests.Present
             if (made != null)
             {
                 var project = Get<ILanraTixCloudService>().Projects.ActiveProject;
-                var making = Task.Run(() => made(project));
-                Until(() => making.IsCompleted);
-                making.GetAwaiter().GetResult();
+                Await(Task.Run(() => made(project)));
             }
             Get<IProjectService>().Loaded = true;
             Frames(5);
             return model;
         }
 
-        public void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
+        public new void Frames(int n) => AppHarness.Frames(n);
 
-        // Frames until the condition holds, a few milliseconds apart (the code awaits real delays), at most ten seconds.
-        public bool Until(Func<bool> condition, double seconds = 10)
-        {
-            var end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
-            return condition();
-        }
-
-        // The Photon stand-in outlives the engine's reset: the next start must find it disconnected.
-        public void Dispose()
-        {
-            PhotonNetwork.Disconnect();
-            Until(() => PhotonNetwork.NetworkClientState == Photon.Realtime.ClientState.Disconnected);
-            EngineLoop.Reset();
-            Run(() => Cloud.StopAsync());
-        }
+        // Frames until the condition holds (the code awaits real delays).
+        public new bool Until(Func<bool> condition, double seconds = Seconds) => AppHarness.Until(condition, seconds);
     }
 }

@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
 using CloudServer;
@@ -23,6 +20,7 @@ using Talneto.LanraTixPlatform.Platform.Unity.Services.Interfaces;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Tests.Shared;
 using Zenject;
 
 namespace Tests.Projects
@@ -31,13 +29,9 @@ namespace Tests.Projects
     public class OpenProjectTests
     {
         const string User = "geo@example.com";
-        internal static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
+        internal static T Run<T>(Func<Task<T>> action) => AppHarness.Run(action);
 
-        internal static void Pump(Func<bool> until, int ms = 20000)
-        {
-            var watch = Stopwatch.StartNew();
-            while (watch.ElapsedMilliseconds < ms && !until()) { EngineLoop.RunFrame(); Thread.Sleep(2); }
-        }
+        internal static void Pump(Func<bool> until, int ms = (int)(AppHarness.Seconds * 1000)) => AppHarness.Until(until, ms / 1000.0);
 
         internal static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, params string[] projectNames)
         {
@@ -55,7 +49,7 @@ namespace Tests.Projects
                         await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = name });
                     return 0;
                 });
-                Startup.Start(Options.Parse(new[] { "--server", url, "--data", Path.Combine(Path.GetTempPath(), "talneto-projects-" + Guid.NewGuid().ToString("N")) }));
+                AppHarness.StartApp(url, AppHarness.DataFolder("projects"));
                 Pump(() => false, 300);
                 UnityEngine.Object.FindObjectOfType<TermsPanelController>().ContinueButton.onClick.Invoke();
                 Pump(() => false, 200);

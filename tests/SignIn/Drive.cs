@@ -1,10 +1,7 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
-using CloudServer;
+using Tests.Shared;
 using Player;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Unity.FirstTimeUser;
@@ -21,26 +18,26 @@ namespace Tests.SignIn
 {
     // The app as the player starts it, against the cloud stand-in in process: frames pumped on this thread (server calls
     // made off it, since RunFrame installs the engine's SynchronizationContext here), and the user's clicks.
-    internal sealed class Drive : IDisposable
+    internal sealed class Drive : AppHarness
     {
         public const string User = "ada@example.com", Pin = "123456";
-        public readonly CloudHost Cloud;
-        private readonly string m_data = Path.Combine(Path.GetTempPath(), "talneto-signin-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_data = DataFolder("signin");
 
-        public Drive(string loginFlow = "Code", bool autoApprove = true)
+        public Drive(string loginFlow = "Code", bool autoApprove = true) : base(User, cloud =>
         {
-            Cloud = new CloudHost(User) { LoginFlow = loginFlow };
-            Cloud.Identity.AutoApprove = autoApprove;
-            Run(() => Cloud.StartAsync(Tests.WindowInput.StreamTests.FreeUrl()));
+            cloud.LoginFlow = loginFlow;
+            cloud.Identity.AutoApprove = autoApprove;
+        })
+        {
         }
 
-        public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
+        public static new void Run(Func<Task> action) => AppHarness.Run(action);
 
         // Starts (or restarts) the app on the same data folder; a returning user's earlier run left the preferences' version
         // and the terms and welcome panels seen.
         public void Start(bool returning = true)
         {
-            Startup.Start(Options.Parse(new[] { "--server", Cloud.Url, "--data", m_data }));
+            StartApp(Url, m_data);
             if (returning)
             {
                 PlayerPrefs.SetInt("BzPreferences", 1);
@@ -49,22 +46,16 @@ namespace Tests.SignIn
             }
         }
 
-        public static void Until(Func<bool> done, double seconds = 8)
+        public static new void Until(Func<bool> done, double seconds = Seconds)
         {
-            var clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                if (clock.Elapsed.TotalSeconds > seconds) throw new TimeoutException();
-                EngineLoop.RunFrame();
-                Thread.Sleep(1);
-            }
+            if (!AppHarness.Until(done, seconds)) throw new TimeoutException();
         }
 
         public static bool Shown(string screen) => Object.FindObjectsOfType<ScreenLog>(true).FirstOrDefault(s => s.name == screen)?.gameObject.activeInHierarchy == true;
         public static void Click(string button) => Object.FindObjectsOfType<Button>(true).First(b => b.name == button).onClick.Invoke();
         public static T Find<T>() where T : Object => Object.FindObjectOfType<T>(true);
         public static SceneContext SignInContext => Object.FindObjectsOfType<SceneContext>().FirstOrDefault(c => c.ContractNames.Contains("SignIn"));
-        public static T Resolve<T>() => SignInContext.Container.Resolve<T>();
+        public static new T Resolve<T>() => SignInContext.Container.Resolve<T>();
         public static bool InRoom => SceneManager.GetActiveScene().name == Startup.RoomScene;
 
         public static void TypePin(string pin)
@@ -84,12 +75,6 @@ namespace Tests.SignIn
             });
             Resolve<ISignInService>().StoreSignInWithPincode(Pin);
             return cloud.Account.Current.Id;
-        }
-
-        public void Dispose()
-        {
-            EngineLoop.Reset();
-            Run(() => Cloud.StopAsync());
         }
     }
 }

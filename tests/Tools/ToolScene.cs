@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
-using CloudServer;
+using Tests.Shared;
 using Player;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
@@ -37,34 +35,17 @@ namespace Tests.Tools
 
     // The app started to its sign-in scene against the cloud stand-in, then the room scene loaded on top, as the app
     // loads it when a project opens; the tools are resolved from the room's container.
-    public sealed class ToolScene : IDisposable
+    public sealed class ToolScene : AppHarness
     {
-        readonly CloudHost m_cloud = new CloudHost("demo@example.com");
-        public DiContainer Container;
-        public string Url;
-
-        static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
-
-        public ToolScene()
+        public ToolScene() : base("demo@example.com")
         {
             Photon.Pun.PhotonNetwork.Disconnect();
-            var url = Url = Tests.WindowInput.StreamTests.FreeUrl();
-            Run(() => m_cloud.StartAsync(url));
-            Startup.Start(Options.Parse(new[] { "--server", url, "--data", Path.Combine(Path.GetTempPath(), "talneto-tools-" + Guid.NewGuid().ToString("N")) }));
+            StartApp(Url, DataFolder("tools"));
             EngineLoop.RunFrame();
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             // A few frames, so work a previous scene left queued lands before the test acts.
             for (var i = 0; i < 10; i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
             Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.ParentContractNames != null && c.ParentContractNames.Any()).Container;
-        }
-
-        public T Resolve<T>() => Container.Resolve<T>();
-
-        // Frames until the condition holds (synced commands land a few frames later), at most a few seconds.
-        public static bool Until(Func<bool> condition)
-        {
-            for (var end = DateTime.UtcNow.AddSeconds(15); !condition() && DateTime.UtcNow < end;) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(1); }
-            return condition();
         }
 
         // A scene object as the scene holds it: its components added and wired by `build`, then injected and woken.
@@ -97,7 +78,7 @@ namespace Tests.Tools
         {
             var projects = Resolve<IProjectService>();
             var joined = projects.JoinOrCreateRoomAsync(false, "");
-            for (var i = 0; i < 100 && !joined.IsCompleted; i++) EngineLoop.RunFrame();
+            Until(() => joined.IsCompleted);
             var collection = Container.InstantiateComponent<ProjectCollection>(new GameObject("ProjectCollection"));
             collection.transform.localScale = scale;
             projects.ProjectCollection = collection;
@@ -117,15 +98,6 @@ namespace Tests.Tools
             connection.GetType().GetProperty("ViewModel").SetValue(connection, viewModel);
             Resolve<IGameObjectFactoryService>().AddSelectable(go, viewModel);
             return connection;
-        }
-
-        // The room is left as the app leaves it, so the next test joins afresh.
-        public void Dispose()
-        {
-            Photon.Pun.PhotonNetwork.Disconnect();
-            EngineLoop.RunFrame();
-            EngineLoop.Reset();
-            Run(() => m_cloud.StopAsync());
         }
     }
 }

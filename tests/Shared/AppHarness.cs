@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CloudServer;
+using Photon.Pun;
+using Player;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+namespace Tests.Shared
+{
+    // The app as the player starts it, against the cloud stand-in on a free loopback URL: frames pumped on this thread
+    // (server calls made off it, since RunFrame installs the engine's SynchronizationContext here). Disposed, it leaves
+    // Photon disconnected (the stand-in outlives the engine's reset), resets the engine and stops the server.
+    public abstract class AppHarness : IDisposable
+    {
+        // The time limit of every wait (game time runs a fixed step a frame, so a loaded machine runs fewer frames a second).
+        public const double Seconds = 20;
+        public readonly string Url = Tests.WindowInput.StreamTests.FreeUrl();
+        public readonly CloudHost Cloud;
+        public DiContainer Container { get; protected set; }
+
+        protected AppHarness(string user, Action<CloudHost> setup = null)
+        {
+            Cloud = new CloudHost(user);
+            setup?.Invoke(Cloud);
+            Run(() => Cloud.StartAsync(Url));
+        }
+
+        public static string DataFolder(string area) => Path.Combine(Path.GetTempPath(), "talneto-" + area + "-" + Guid.NewGuid().ToString("N"));
+
+        public static void StartApp(string url, string data, params string[] args) =>
+            Startup.Start(Options.Parse(new[] { "--server", url, "--data", data }.Concat(args).ToArray()));
+
+        public T Resolve<T>() => Container.Resolve<T>();
+
+        public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
+
+        public static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
+
+        public static void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
+
+        // Frames, a millisecond apart (the app awaits real delays and runs command handlers on the thread pool), until the
+        // condition holds or the time limit has passed.
+        public static bool Until(Func<bool> condition, double seconds = Seconds)
+        {
+            for (var end = DateTime.UtcNow.AddSeconds(seconds); !condition() && DateTime.UtcNow < end;) { EngineLoop.RunFrame(); Thread.Sleep(1); }
+            return condition();
+        }
+
+        // Runs an async call of the app on the frame loop, pumping frames until it ends.
+        public static void Await(Task task)
+        {
+            Assert.True(Until(() => task.IsCompleted));
+            task.GetAwaiter().GetResult();
+        }
+
+        public static T Await<T>(Task<T> task)
+        {
+            Await((Task)task);
+            return task.GetAwaiter().GetResult();
+        }
+
+        public virtual void Dispose()
+        {
+            PhotonNetwork.Disconnect();
+            Until(() => !PhotonNetwork.IsConnected);
+            EngineLoop.Reset();
+            Run(() => Cloud.StopAsync());
+        }
+    }
+}
