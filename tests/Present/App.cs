@@ -7,6 +7,7 @@ using Tests.Shared;
 using Player;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
+using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Build;
 using UnityEngine;
@@ -47,7 +48,10 @@ namespace Tests.Present
         {
             var cloud = Get<ILanraTixCloudService>();
             var model = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
-            // A list load already under way (the app's own) may not hold the new project yet: load until it does.
+            // The cloud announces the new project and the room's list reloads the cloud's projects (emptied while it loads):
+            // wait until that reload holds it; then (had the announcement been missed) load until the projects hold it.
+            var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>();
+            Until(() => !list.IsLoading && list.ProjectModels.Any(p => p.Id == model.Id));
             Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Projects.Any(p => p.Id == model.Id); });
             return Open(cloud.Projects.Projects.First(p => p.Id == model.Id), true, made);
         }

@@ -1,4 +1,4 @@
-// Stand-in for Best HTTP's Future<T>: the pending result of a hub call; its callbacks run on the creating thread's context.
+// Stand-in for Best HTTP's Future<T>: the pending result of a hub call; its callbacks run on its hub's context.
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,5 +1,6 @@
 // Stand-in for Best.SignalR.HubConnection (Best SignalR): hands on to Microsoft.AspNetCore.SignalR.Client for the real connection;
-// messages go through the given protocol's encoder, and events and callbacks are posted to the creating thread's context.
+// messages go through the given protocol's encoder, and events and callbacks are posted to the engine loop's context, as Best
+// delivers them on Unity's main thread whichever thread made the connection.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +18,7 @@ namespace Best.SignalR
 {
     public sealed class HubConnection
     {
-        private readonly SynchronizationContext m_context = SynchronizationContext.Current;
+        private readonly SynchronizationContext m_context = UnityEngine.EngineLoop.synchronizationContext;
         private readonly Dictionary<string, string> m_headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly MsHubConnection m_hub;
 
