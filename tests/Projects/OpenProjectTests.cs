@@ -33,7 +33,10 @@ namespace Tests.Projects
 
         internal static void Pump(Func<bool> until, int ms = (int)(AppHarness.Seconds * 1000)) => AppHarness.Until(until, ms / 1000.0);
 
-        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, string> job, params string[] projectNames)
+        // Started on the main thread as the UI starts it (so the hub it opens calls back there, as Best.SignalR's does).
+        static T OnMain<T>(Func<Task<T>> action) => AppHarness.Await(action());
+
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, params string[] projectNames)
         {
             var url = Tests.WindowInput.StreamTests.FreeUrl();
             var server = new CloudHost(User);
@@ -56,12 +59,13 @@ namespace Tests.Projects
                 UnityEngine.Object.FindObjectOfType<WelcomePanelController>().SkipButton.onClick.Invoke();
                 var container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
                 var cloud = container.Resolve<ILanraTixCloudService>();
-                Assert.Equal(ConnectResult.Success, Run(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = url })));
-                Assert.Equal(SignInResult.Success, Run(() => cloud.PasswordSignIn(User, "x")));
+                Assert.Equal(ConnectResult.Success, OnMain(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = url })));
+                Assert.Equal(SignInResult.Success, OnMain(() => cloud.PasswordSignIn(User, "x")));
                 SceneManager.LoadSceneAsync(Startup.RoomScene, LoadSceneMode.Additive);
                 Pump(() => false, 300);
                 Assert.True(Run(() => cloud.Projects.LoadAsync()));
-                job(container, cloud, url);
+                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().ClearSearch(); // the search term is shared (static) across scenes
+                job(container, cloud, server);
             }
             finally
             {
@@ -156,11 +160,11 @@ namespace Tests.Projects
         [Fact]
         public void ShowsAProjectsDetailsFromItsOverview()
         {
-            InRoom((container, cloud, url) =>
+            InRoom((container, cloud, server) =>
             {
                 Run(async () =>
                 {
-                    var connection = new LanraTixConnection(url);
+                    var connection = new LanraTixConnection(server.Url);
                     await connection.TryConnect();
                     await connection.PasswordLogin(User, "x");
                     var project = await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = "Cliff", Description = "Sandstone cliff" });
