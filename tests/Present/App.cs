@@ -1,13 +1,13 @@
 using System;
-using System.IO;
 using System.Linq;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Objects;
 using System.Threading.Tasks;
-using CloudServer;
+using Tests.Shared;
 using Player;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
+using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Build;
 using UnityEngine;
@@ -18,23 +18,17 @@ using Zenject;
 namespace Tests.Present
 {
     // The app as the start builds it, against the cloud stand-in, optionally signed in through the cloud service and the PIN.
-    internal sealed class App : IDisposable
+    internal sealed class App : AppHarness
     {
         public const string User = "pat@example.com";
-        public readonly CloudHost Cloud = new CloudHost(User);
-        public readonly DiContainer Container;
-        public readonly string Data = Path.Combine(Path.GetTempPath(), "talneto-present-" + Guid.NewGuid().ToString("N"));
+        public readonly string Data = DataFolder("present");
 
-        public static T Run<T>(Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
-        public static void Run(Func<Task> action) => Task.Run(action).GetAwaiter().GetResult();
-
-        public App(bool signIn = true, string data = null, Action beforeStart = null)
+        public App(bool signIn = true, string data = null, Action beforeStart = null) : base(User)
         {
             Data = data ?? Data;
-            Run(() => Cloud.StartAsync(Tests.WindowInput.StreamTests.FreeUrl()));
             PlayerPrefs.DeleteAll();
             beforeStart?.Invoke();
-            Startup.Start(Options.Parse(new[] { "--server", Cloud.Url, "--data", Data }));
+            StartApp(Url, Data);
             EngineLoop.RunFrame();
             Container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
             if (!signIn) return;
@@ -48,13 +42,16 @@ namespace Tests.Present
             SceneManager.SetActiveScene(SceneManager.GetSceneByName(Startup.RoomScene));
         }
 
-        public T Get<T>() => Container.Resolve<T>();
+        public T Get<T>() => Resolve<T>();
 
         public ProjectModel OpenProject(string name, Func<CloudProject, Task> made = null)
         {
             var cloud = Get<ILanraTixCloudService>();
             var model = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
-            // A list load already under way (the app's own) may not hold the new project yet: load until it does.
+            // The cloud announces the new project and the room's list reloads the cloud's projects (emptied while it loads):
+            // wait until that reload holds it; then (had the announcement been missed) load until the projects hold it.
+            var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>();
+            Until(() => !list.IsLoading && list.ProjectModels.Any(p => p.Id == model.Id));
             Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Projects.Any(p => p.Id == model.Id); });
             return Open(cloud.Projects.Projects.First(p => p.Id == model.Id), true, made);
         }
@@ -72,32 +69,16 @@ namespace Tests.Present
             if (made != null)
             {
                 var project = Get<ILanraTixCloudService>().Projects.ActiveProject;
-                var making = Task.Run(() => made(project));
-                Until(() => making.IsCompleted);
-                making.GetAwaiter().GetResult();
+                Await(Task.Run(() => made(project)));
             }
             Get<IProjectService>().Loaded = true;
             Frames(5);
             return model;
         }
 
-        public void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
+        public new void Frames(int n) => AppHarness.Frames(n);
 
-        // Frames until the condition holds, a few milliseconds apart (the code awaits real delays), at most ten seconds.
-        public bool Until(Func<bool> condition, double seconds = 10)
-        {
-            var end = DateTime.UtcNow.AddSeconds(seconds);
-            while (!condition() && DateTime.UtcNow < end) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
-            return condition();
-        }
-
-        // The Photon stand-in outlives the engine's reset: the next start must find it disconnected.
-        public void Dispose()
-        {
-            PhotonNetwork.Disconnect();
-            Until(() => PhotonNetwork.NetworkClientState == Photon.Realtime.ClientState.Disconnected);
-            EngineLoop.Reset();
-            Run(() => Cloud.StopAsync());
-        }
+        // Frames until the condition holds (the code awaits real delays).
+        public new bool Until(Func<bool> condition, double seconds = Seconds) => AppHarness.Until(condition, seconds);
     }
 }
