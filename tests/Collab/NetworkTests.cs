@@ -5,6 +5,7 @@ using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using Talneto.LanraTix.Platform.Unity.Windows;
 using TMPro;
 using UnityEngine.UI;
 using Xunit;
@@ -30,6 +31,22 @@ namespace Tests.Collab
             Click("Connect");
             Assert.True(app.Settled(() => PhotonNetwork.InRoom, 15000), status.text);
             Assert.Equal(room, PhotonNetwork.CurrentRoom.Name);
+        }
+
+        [Fact]
+        public void AWindowsNetworkedTwinIsSpawnedAgainWhenTheDroppedConnectionRejoinsTheRoom()
+        {
+            using var room = new Tests.Windows.WindowsRoom(("scan.png", "image/png", System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAYAAAD0In+KAAAAEUlEQVR4nGP4z8DwHwSBJAMAPfQF+zr9uSgAAAAASUVORK5CYII=")));
+            var id = room.Resolve<IProjectContentService>().GetCloudItemList().Values.Single().Id;
+            Await(room.Resolve<IHoloWindowItemService>().GetAttachment(id).ContinueWith(_ => true));
+            var sync = PhotonRoom.room.PhotonSyncService;
+            UnityEngine.GameObject twin = null, again = null;
+            // The twin's id link is made once its sync object has run and gone.
+            Assert.True(Pump(() => sync.ExistsAndIsAlive(id, out twin) && UnityEngine.Object.FindObjectsOfType<PhotonSyncTransformDataInitializer>().Length == 0));
+
+            PhotonNetwork.NetworkingClient.Disconnect(Photon.Realtime.DisconnectCause.ClientTimeout);
+            Assert.True(room.App.Settled(() => PhotonNetwork.InRoom && sync.ExistsAndIsAlive(id, out again)));
+            Assert.True(twin == null && again.GetComponent<HoloWindowInitializer>() != null);
         }
 
         [Fact]

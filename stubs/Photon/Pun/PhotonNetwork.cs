@@ -85,7 +85,9 @@ namespace Photon.Pun
             return true;
         }
 
-        public static void Disconnect()
+        public static void Disconnect() => Disconnect(DisconnectCause.DisconnectByClientLogic);
+
+        internal static void Disconnect(DisconnectCause cause)
         {
             if (NetworkClientState is ClientState.PeerCreated or ClientState.Disconnected && !s_offline) return;
             var wasInRoom = CurrentRoom != null;
@@ -97,7 +99,7 @@ namespace Photon.Pun
             {
                 NetworkClientState = ClientState.Disconnected;
                 if (wasInRoom) ForEach<IMatchmakingCallbacks>(c => c.OnLeftRoom());
-                ForEach<IConnectionCallbacks>(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
+                ForEach<IConnectionCallbacks>(c => c.OnDisconnected(cause));
             });
         }
 

@@ -18,7 +18,7 @@ namespace UnityEngine
         private static readonly List<(MonoBehaviour owner, string method, double due, float repeat)> s_Invokes = new List<(MonoBehaviour, string, double, float)>();
         private static readonly List<(double due, Action action)> s_Delayed = new List<(double, Action)>();
         private static readonly List<Object> s_DestroyQueue = new List<Object>();
-        private static readonly EngineSynchronizationContext s_Context = new EngineSynchronizationContext();
+        private static EngineSynchronizationContext s_Context = new EngineSynchronizationContext();
         private static double s_FixedAccumulator;
 
         /// <summary>Game time a frame advances when Time.captureDeltaTime is not set (seconds, before Time.timeScale).</summary>
@@ -86,9 +86,11 @@ namespace UnityEngine
         }
 
         /// <summary>Destroys every object but the registered assets at once and clears timers, coroutines, time, scenes and
-        /// a quit request: a fresh engine for the next test. Registered scene builders and resources stay.</summary>
+        /// a quit request: a fresh engine for the next test. Registered scene builders and resources stay. The old context is
+        /// dropped: continuations of the ended run no longer run in the next one's frames.</summary>
         public static void Reset()
         {
+            s_Context = new EngineSynchronizationContext();
             foreach (var go in GameObject.s_All.ToArray()) if (go.transform.parent is null && go != Resources.s_Holder) go.DestroyNow();
             foreach (var so in ScriptableObject.s_All.ToArray()) if (!Resources.Holds(so)) so.DestroyNow();
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Delayed.Clear(); s_DestroyQueue.Clear();
