@@ -8,6 +8,7 @@ namespace UnityEngine
     public class Material : Object
     {
         internal PropertyStore m_Props = new PropertyStore();
+        internal Renderer m_Owner;
         private HashSet<string> m_Keywords = new HashSet<string>();
         private Dictionary<string, string> m_Tags = new Dictionary<string, string>();
         private int m_RenderQueue = -1;

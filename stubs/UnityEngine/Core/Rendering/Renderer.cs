@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         private Material[] m_Materials = new Material[0];
         private MaterialPropertyBlock m_Block;
-        private bool m_Instanced;
 
         public bool enabled { get; set; } = true;
         public bool isVisible => enabled && gameObject.activeInHierarchy;
@@ -34,23 +33,22 @@ namespace UnityEngine
         public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
         public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])(value ?? new Material[0]).Clone(); }
 
-        // Unity copies the shared materials on first access of material(s), so changes stay with this renderer.
+        // Unity copies on access of material(s) each material this renderer did not copy itself (one assigned to it
+        // included), so changes stay with this renderer.
         public Material material
         {
             get { Instance(); return sharedMaterial; }
-            set { sharedMaterial = value; m_Instanced = true; }
+            set => sharedMaterial = value;
         }
         public Material[] materials
         {
             get { Instance(); return sharedMaterials; }
-            set { sharedMaterials = value; m_Instanced = true; }
+            set => sharedMaterials = value;
         }
 
         private void Instance()
         {
-            if (m_Instanced) return;
-            m_Instanced = true;
-            m_Materials = m_Materials.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
+            m_Materials = m_Materials.Select(m => m == null || m.m_Owner == this ? m : new Material(m) { name = m.name + " (Instance)", m_Owner = this }).ToArray();
         }
 
         public bool HasPropertyBlock() => m_Block != null && !m_Block.isEmpty;

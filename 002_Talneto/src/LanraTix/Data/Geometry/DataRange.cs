@@ -17,6 +17,12 @@ public partial struct DataRange : IFlatbufferObject
   public double Minimum { get { return __p.bb.GetDouble(__p.bb_pos + 0); } }
   public double Maximum { get { return __p.bb.GetDouble(__p.bb_pos + 8); } }
 
+  public static Offset<Talneto.LanraTix.Data.Geometry.DataRange> CreateDataRange(FlatBufferBuilder builder, double Minimum, double Maximum) {
+    builder.Prep(8, 16);
+    builder.PutDouble(Maximum);
+    builder.PutDouble(Minimum);
+    return new Offset<Talneto.LanraTix.Data.Geometry.DataRange>(builder.Offset);
+  }
   public DataRangeT UnPack() {
     var _o = new DataRangeT();
     this.UnPackTo(_o);
@@ -25,6 +31,13 @@ public partial struct DataRange : IFlatbufferObject
   public void UnPackTo(DataRangeT _o) {
     _o.Minimum = this.Minimum;
     _o.Maximum = this.Maximum;
+  }
+  public static Offset<Talneto.LanraTix.Data.Geometry.DataRange> Pack(FlatBufferBuilder builder, DataRangeT _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Geometry.DataRange>);
+    return CreateDataRange(
+      builder,
+      _o.Minimum,
+      _o.Maximum);
   }
 }
 

@@ -24,6 +24,17 @@ public partial struct Extent : IFlatbufferObject
   public double? MinZ { get { int o = __p.__offset(14); return o != 0 ? __p.bb.GetDouble(o + __p.bb_pos) : (double?)null; } }
 
 
+  public static void StartExtent(FlatBufferBuilder builder) { builder.StartTable(6); }
+  public static void AddCenter(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.double3> centerOffset) { builder.AddStruct(0, centerOffset.Value, 0); }
+  public static void AddSize(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.double3> sizeOffset) { builder.AddStruct(1, sizeOffset.Value, 0); }
+  public static void AddRotation(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.double4> rotationOffset) { builder.AddStruct(2, rotationOffset.Value, 0); }
+  public static void AddMinX(FlatBufferBuilder builder, double? minX) { builder.AddDouble(3, minX); }
+  public static void AddMinY(FlatBufferBuilder builder, double? minY) { builder.AddDouble(4, minY); }
+  public static void AddMinZ(FlatBufferBuilder builder, double? minZ) { builder.AddDouble(5, minZ); }
+  public static Offset<Talneto.LanraTix.Data.Geometry.Extent> EndExtent(FlatBufferBuilder builder) {
+    int o = builder.EndTable();
+    return new Offset<Talneto.LanraTix.Data.Geometry.Extent>(o);
+  }
   public ExtentT UnPack() {
     var _o = new ExtentT();
     this.UnPackTo(_o);
@@ -36,6 +47,17 @@ public partial struct Extent : IFlatbufferObject
     _o.MinX = this.MinX;
     _o.MinY = this.MinY;
     _o.MinZ = this.MinZ;
+  }
+  public static Offset<Talneto.LanraTix.Data.Geometry.Extent> Pack(FlatBufferBuilder builder, ExtentT _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Geometry.Extent>);
+    StartExtent(builder);
+    AddCenter(builder, Talneto.LanraTix.Data.Geometry.double3.Pack(builder, _o.Center));
+    AddSize(builder, Talneto.LanraTix.Data.Geometry.double3.Pack(builder, _o.Size));
+    AddRotation(builder, Talneto.LanraTix.Data.Geometry.double4.Pack(builder, _o.Rotation));
+    AddMinX(builder, _o.MinX);
+    AddMinY(builder, _o.MinY);
+    AddMinZ(builder, _o.MinZ);
+    return EndExtent(builder);
   }
 }
 

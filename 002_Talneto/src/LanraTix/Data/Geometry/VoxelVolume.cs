@@ -24,6 +24,17 @@ public partial struct VoxelVolume : IFlatbufferObject
   public Talneto.LanraTix.Data.Geometry.int3? StepSize { get { int o = __p.__offset(14); return o != 0 ? (Talneto.LanraTix.Data.Geometry.int3?)(new Talneto.LanraTix.Data.Geometry.int3()).__assign(o + __p.bb_pos, __p.bb) : null; } }
 
 
+  public static void StartVoxelVolume(FlatBufferBuilder builder) { builder.StartTable(6); }
+  public static void AddType(FlatBufferBuilder builder, Talneto.LanraTix.Data.Geometry.DataType type) { builder.AddSbyte(0, (sbyte)type, 0); }
+  public static void AddSamples(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.int3> samplesOffset) { builder.AddStruct(1, samplesOffset.Value, 0); }
+  public static void AddEdgeLength(FlatBufferBuilder builder, int edgeLength) { builder.AddInt(2, edgeLength, 0); }
+  public static void AddRange(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.DataRange> rangeOffset) { builder.AddStruct(3, rangeOffset.Value, 0); }
+  public static void AddStart(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.int3> startOffset) { builder.AddStruct(4, startOffset.Value, 0); }
+  public static void AddStepSize(FlatBufferBuilder builder, Offset<Talneto.LanraTix.Data.Geometry.int3> stepSizeOffset) { builder.AddStruct(5, stepSizeOffset.Value, 0); }
+  public static Offset<Talneto.LanraTix.Data.Geometry.VoxelVolume> EndVoxelVolume(FlatBufferBuilder builder) {
+    int o = builder.EndTable();
+    return new Offset<Talneto.LanraTix.Data.Geometry.VoxelVolume>(o);
+  }
   public VoxelVolumeT UnPack() {
     var _o = new VoxelVolumeT();
     this.UnPackTo(_o);
@@ -36,6 +47,17 @@ public partial struct VoxelVolume : IFlatbufferObject
     _o.Range = this.Range.HasValue ? this.Range.Value.UnPack() : null;
     _o.Start = this.Start.HasValue ? this.Start.Value.UnPack() : null;
     _o.StepSize = this.StepSize.HasValue ? this.StepSize.Value.UnPack() : null;
+  }
+  public static Offset<Talneto.LanraTix.Data.Geometry.VoxelVolume> Pack(FlatBufferBuilder builder, VoxelVolumeT _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Geometry.VoxelVolume>);
+    StartVoxelVolume(builder);
+    AddType(builder, _o.Type);
+    AddSamples(builder, Talneto.LanraTix.Data.Geometry.int3.Pack(builder, _o.Samples));
+    AddEdgeLength(builder, _o.EdgeLength);
+    AddRange(builder, Talneto.LanraTix.Data.Geometry.DataRange.Pack(builder, _o.Range));
+    AddStart(builder, Talneto.LanraTix.Data.Geometry.int3.Pack(builder, _o.Start));
+    AddStepSize(builder, Talneto.LanraTix.Data.Geometry.int3.Pack(builder, _o.StepSize));
+    return EndVoxelVolume(builder);
   }
 }
 

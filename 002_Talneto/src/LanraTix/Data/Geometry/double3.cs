@@ -18,6 +18,13 @@ public partial struct double3 : IFlatbufferObject
   public double Y { get { return __p.bb.GetDouble(__p.bb_pos + 8); } }
   public double Z { get { return __p.bb.GetDouble(__p.bb_pos + 16); } }
 
+  public static Offset<Talneto.LanraTix.Data.Geometry.double3> Createdouble3(FlatBufferBuilder builder, double X, double Y, double Z) {
+    builder.Prep(8, 24);
+    builder.PutDouble(Z);
+    builder.PutDouble(Y);
+    builder.PutDouble(X);
+    return new Offset<Talneto.LanraTix.Data.Geometry.double3>(builder.Offset);
+  }
   public double3T UnPack() {
     var _o = new double3T();
     this.UnPackTo(_o);
@@ -27,6 +34,14 @@ public partial struct double3 : IFlatbufferObject
     _o.X = this.X;
     _o.Y = this.Y;
     _o.Z = this.Z;
+  }
+  public static Offset<Talneto.LanraTix.Data.Geometry.double3> Pack(FlatBufferBuilder builder, double3T _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Geometry.double3>);
+    return Createdouble3(
+      builder,
+      _o.X,
+      _o.Y,
+      _o.Z);
   }
 }
 

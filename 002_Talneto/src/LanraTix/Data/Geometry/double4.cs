@@ -19,6 +19,14 @@ public partial struct double4 : IFlatbufferObject
   public double Z { get { return __p.bb.GetDouble(__p.bb_pos + 16); } }
   public double W { get { return __p.bb.GetDouble(__p.bb_pos + 24); } }
 
+  public static Offset<Talneto.LanraTix.Data.Geometry.double4> Createdouble4(FlatBufferBuilder builder, double X, double Y, double Z, double W) {
+    builder.Prep(8, 32);
+    builder.PutDouble(W);
+    builder.PutDouble(Z);
+    builder.PutDouble(Y);
+    builder.PutDouble(X);
+    return new Offset<Talneto.LanraTix.Data.Geometry.double4>(builder.Offset);
+  }
   public double4T UnPack() {
     var _o = new double4T();
     this.UnPackTo(_o);
@@ -29,6 +37,15 @@ public partial struct double4 : IFlatbufferObject
     _o.Y = this.Y;
     _o.Z = this.Z;
     _o.W = this.W;
+  }
+  public static Offset<Talneto.LanraTix.Data.Geometry.double4> Pack(FlatBufferBuilder builder, double4T _o) {
+    if (_o == null) return default(Offset<Talneto.LanraTix.Data.Geometry.double4>);
+    return Createdouble4(
+      builder,
+      _o.X,
+      _o.Y,
+      _o.Z,
+      _o.W);
   }
 }
 

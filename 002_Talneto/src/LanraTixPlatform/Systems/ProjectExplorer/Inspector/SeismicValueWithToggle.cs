@@ -55,6 +55,8 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
             // axis that was just chosen.
             this.m_sliderMinText.text = this.m_slider.minValue.ToString();
             this.m_sliderMaxText.text = this.m_slider.maxValue.ToString();
+            // The base set the value while the slider still had its former limits; set it again within the axis's limits.
+            OnPropertyChanged(SliderPropertyName);
         }
 
         /// <inheritdoc />

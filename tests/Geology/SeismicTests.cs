@@ -1,0 +1,100 @@
+using System;
+using System.Linq;
+using Player;
+using Talneto.LanraTix.Client.Data.Repository;
+using Talneto.LanraTix.Data.Geometry;
+using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
+using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
+using Talneto.LanraTix.Platform.Unity.Factories;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using GeometryExtentT = Talneto.LanraTix.Data.Geometry.ExtentT;
+
+namespace Tests.Geology
+{
+    public class SeismicTests
+    {
+        const int N = 4, Edge = 2;
+
+        // A 4x4x4 seismic cube of 32-bit floats, 300 x 200 x 100 m, in chunks of 2x2x2 samples (x fastest); the sample
+        // (x, y, z) holds x + 10 y + 100 z.
+        internal static IRepositoryObject Cube(string id, string name)
+        {
+            var values = new float[N * N * N];
+            for (int z = 0; z < N; z++) for (int y = 0; y < N; y++) for (int x = 0; x < N; x++)
+                values[(x / Edge + N / Edge * (y / Edge + N / Edge * (z / Edge))) * Edge * Edge * Edge + x % Edge + Edge * (y % Edge + Edge * (z % Edge))] = Value(x, y, z);
+            return GeologyRoom.Folder(name, GeologyRoom.Entity(id, name, "seismic"),
+                GeologyRoom.Blob("extent", new GeometryExtentT { Size = new double3T { X = 300, Y = 200, Z = 100 }, Rotation = new double4T { W = 1 }, MinX = 1000, MinY = 2000, MinZ = -500 }),
+                GeologyRoom.Blob("volume", new VoxelVolumeT { Type = DataType.Single, Samples = new int3T { I = N, J = N, K = N }, EdgeLength = Edge, Range = new DataRangeT { Minimum = 0, Maximum = 333 }, StepSize = new int3T { I = 1, J = 1, K = 1 } }),
+                new RepositoryBlob("voxel-data", DataMapping.Default[typeof(VoxelData)].ContentType, System.Runtime.InteropServices.MemoryMarshal.AsBytes(values.AsSpan()).ToArray()));
+        }
+
+        static float Value(int x, int y, int z) => x + 10 * y + 100 * z;
+
+        // The grey the slice's texture shows for a sample: its value over the cube's data range 0..333.
+        internal static byte Grey(int x, int y, int z) => (byte)(Value(x, y, z) / 333f * 255f);
+
+        static T Widget<T>(GameObject panel, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(panel.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        [Fact]
+        public void TheInlineSliderMovesTheSliceThroughTheCubeAndItsToggleHidesIt()
+        {
+            using var room = new GeologyRoom();
+            var items = room.Import(GeologyRoom.Folder("Seismic", Cube("s-1", "Cube")));
+            var seismic = (SeismicViewModel)room.ViewModel.GetViewModel(items[0]);
+            var root = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(seismic);
+            var inline = root.transform.Find("Volume/Inline");
+            Texture2D Texture() => (Texture2D)inline.GetComponent<MeshRenderer>().material.mainTexture;
+            // The slices start in the middle of the cube; the inline one (turned to span depth and y) shows the samples at x = 2.
+            Assert.Equal((2, 2, 2), (seismic.I, seismic.J, seismic.K));
+            Assert.Equal(new Vector3(200, 100, 50), inline.localPosition);
+            Assert.True(GeologyRoom.Until(() => Texture() != null));
+            Assert.Equal(new byte[] { Grey(2, 0, 3), Grey(2, 0, 0), Grey(2, 3, 3), Grey(2, 3, 0) }, Texture().GetPixels32().Select(p => p.r));
+
+            // The inspector's inline row as its prefab holds it: a toggle, and the slider in a row of its own.
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
+            var panel = new GameObject("Inspector");
+            panel.transform.SetParent(holder.transform, false);
+            var row = Widget<SeismicValueWithToggle>(panel, "Inline");
+            Scenes.Set(row, "m_sliderPropertyName", "I");
+            Scenes.Set(row, "m_togglePropertyName", "ShowI");
+            Scenes.Set(row, "m_toggleButtonHelper", Widget<Button>(row.gameObject, "Toggle").gameObject.AddComponent<ToggleButtonHelper>());
+            var sliderRow = new GameObject("SliderRow");
+            sliderRow.transform.SetParent(row.transform, false);
+            Scenes.Set(row, "m_slider", Widget<Slider>(sliderRow, "Slider"));
+            Scenes.Set(row, "m_sliderMinText", Widget<TextMeshProUGUI>(row.gameObject, "Min"));
+            Scenes.Set(row, "m_sliderMaxText", Widget<TextMeshProUGUI>(row.gameObject, "Max"));
+            var inspector = room.Resolve<BZProjectFactory>().Create(panel).transform;
+            T Find<T>(string name) => inspector.GetComponentsInChildren<Transform>(true).First(t => t.name == name).GetComponent<T>();
+            var moves = new System.Collections.Generic.List<string>();
+            room.Resolve<ISeismicSliceService>().OnSliceMove += (_, e) => moves.Add(e.Slice);
+
+            room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = root.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>() });
+            var slider = Find<Slider>("Slider");
+            Assert.Equal((0f, 3f, 2f), (slider.minValue, slider.maxValue, slider.value));
+            Assert.Equal(("0", "3"), (Find<TextMeshProUGUI>("Min").text, Find<TextMeshProUGUI>("Max").text));
+
+            slider.value = 1;
+            Assert.True(GeologyRoom.Until(() => seismic.I == 1 && inline.localPosition.x == 100));
+            Assert.Equal(new[] { "I" }, moves);
+            Assert.True(GeologyRoom.Until(() => Texture().GetPixels32()[0].r == Grey(1, 0, 3)));
+            Assert.Equal(new byte[] { Grey(1, 0, 3), Grey(1, 0, 0), Grey(1, 3, 3), Grey(1, 3, 0) }, Texture().GetPixels32().Select(p => p.r));
+
+            Find<Button>("Toggle").onClick.Invoke();
+            Assert.True(GeologyRoom.Until(() => !seismic.ShowI && !inline.gameObject.activeSelf));
+            Assert.False(Find<Transform>("SliderRow").gameObject.activeSelf);
+            Assert.True(root.transform.Find("Volume/Crossline").gameObject.activeSelf);
+        }
+    }
+}
