@@ -12,6 +12,11 @@ using Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.LowLevel;
+using Talneto.LanraTix.Geology.Unity.Pointer.Seismic;
+using Talneto.LanraTix.HEAD.WorldTransition;
+using Talneto.LanraTix.Platform.Unity.Selection;
 using Xunit;
 using GeometryExtentT = Talneto.LanraTix.Data.Geometry.ExtentT;
 
@@ -21,7 +26,7 @@ namespace Tests.Geology
     {
         const int N = 4, Edge = 2;
 
-        // A 4x4x4 seismic cube of 32-bit floats, 300 x 200 x 100 m, in chunks of 2x2x2 samples (x fastest); the sample
+        // A 4x4x4 seismic cube of 32-bit floats, 3 x 2 x 1 m (in reach of the user's ray), in chunks of 2x2x2 samples (x fastest); the sample
         // (x, y, z) holds x + 10 y + 100 z.
         internal static IRepositoryObject Cube(string id, string name)
         {
@@ -29,7 +34,7 @@ namespace Tests.Geology
             for (int z = 0; z < N; z++) for (int y = 0; y < N; y++) for (int x = 0; x < N; x++)
                 values[(x / Edge + N / Edge * (y / Edge + N / Edge * (z / Edge))) * Edge * Edge * Edge + x % Edge + Edge * (y % Edge + Edge * (z % Edge))] = Value(x, y, z);
             return GeologyRoom.Folder(name, GeologyRoom.Entity(id, name, "seismic"),
-                GeologyRoom.Blob("extent", new GeometryExtentT { Size = new double3T { X = 300, Y = 200, Z = 100 }, Rotation = new double4T { W = 1 }, MinX = 1000, MinY = 2000, MinZ = -500 }),
+                GeologyRoom.Blob("extent", new GeometryExtentT { Size = new double3T { X = 3, Y = 2, Z = 1 }, Rotation = new double4T { W = 1 }, MinX = 1000, MinY = 2000, MinZ = -500 }),
                 GeologyRoom.Blob("volume", new VoxelVolumeT { Type = DataType.Single, Samples = new int3T { I = N, J = N, K = N }, EdgeLength = Edge, Range = new DataRangeT { Minimum = 0, Maximum = 333 }, StepSize = new int3T { I = 1, J = 1, K = 1 } }),
                 new RepositoryBlob("voxel-data", DataMapping.Default[typeof(VoxelData)].ContentType, System.Runtime.InteropServices.MemoryMarshal.AsBytes(values.AsSpan()).ToArray()));
         }
@@ -57,7 +62,7 @@ namespace Tests.Geology
             Texture2D Texture() => (Texture2D)inline.GetComponent<MeshRenderer>().material.mainTexture;
             // The slices start in the middle of the cube; the inline one (turned to span depth and y) shows the samples at x = 2.
             Assert.Equal((2, 2, 2), (seismic.I, seismic.J, seismic.K));
-            Assert.Equal(new Vector3(200, 100, 50), inline.localPosition);
+            Assert.Equal(new Vector3(2, 1, 0.5f), inline.localPosition);
             Assert.True(GeologyRoom.Until(() => Texture() != null));
             Assert.Equal(new byte[] { Grey(2, 0, 3), Grey(2, 0, 0), Grey(2, 3, 3), Grey(2, 3, 0) }, Texture().GetPixels32().Select(p => p.r));
 
@@ -86,7 +91,7 @@ namespace Tests.Geology
             Assert.Equal(("0", "3"), (Find<TextMeshProUGUI>("Min").text, Find<TextMeshProUGUI>("Max").text));
 
             slider.value = 1;
-            Assert.True(GeologyRoom.Until(() => seismic.I == 1 && inline.localPosition.x == 100));
+            Assert.True(GeologyRoom.Until(() => seismic.I == 1 && inline.localPosition.x == 1));
             Assert.Equal(new[] { "I" }, moves);
             Assert.True(GeologyRoom.Until(() => Texture().GetPixels32()[0].r == Grey(1, 0, 3)));
             Assert.Equal(new byte[] { Grey(1, 0, 3), Grey(1, 0, 0), Grey(1, 3, 3), Grey(1, 3, 0) }, Texture().GetPixels32().Select(p => p.r));
@@ -95,6 +100,45 @@ namespace Tests.Geology
             Assert.True(GeologyRoom.Until(() => !seismic.ShowI && !inline.gameObject.activeSelf));
             Assert.False(Find<Transform>("SliderRow").gameObject.activeSelf);
             Assert.True(root.transform.Find("Volume/Crossline").gameObject.activeSelf);
+        }
+        // The mouse at a screen position with the given buttons down, for a frame.
+        static void Mouse(Vector2 position, int buttons = 0)
+        {
+            InputSystem.QueueStateEvent(InputSystem.devices.OfType<Mouse>().First(d => d.GetType() == typeof(Mouse)), new MouseState { position = position, buttons = (ushort)buttons });
+            EngineLoop.RunFrame();
+        }
+
+        [Fact]
+        public void DraggingTheInlineSliceWithTheMouseStopsAtTheCubesEndAndRedrawsItsCrossSectionThere()
+        {
+            using var room = new GeologyRoom();
+            var items = room.Import(GeologyRoom.Folder("Seismic", Cube("s-1", "Cube")));
+            var seismic = (SeismicViewModel)room.ViewModel.GetViewModel(items[0]);
+            var root = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(seismic);
+            var inline = root.transform.Find("Volume/Inline");
+            Texture2D Texture() => (Texture2D)inline.GetComponent<MeshRenderer>().material.mainTexture;
+            // Once the project's arrival in the room is over, the user has clicked the cube (its slices may be moved now)
+            // and looks at the inline slice from aside.
+            Assert.True(GeologyRoom.Until(() => Texture() != null && !room.Resolve<IWorldTransitionService>().IsTransitioning));
+            room.Resolve<ISelectHoverService>().SetSelection(root.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>());
+            var target = inline.position + new Vector3(0, 0.3f, 0);
+            var eye = target - new Vector3(2, 0, 4);
+            Camera.main.transform.SetPositionAndRotation(eye, Quaternion.LookRotation(target - eye));
+            var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            var helper = inline.GetComponent<SeismicSliceHelper>();
+            var indexes = new System.Collections.Generic.List<int>();
+            seismic.PropertyChanged += (_, e) => { if (e.PropertyName == "I") indexes.Add(seismic.I); };
+
+            // Pressed on the slice (at index 2) and dragged far to the right: the slice slides along the cube's x only, to its end.
+            Mouse(center);
+            Mouse(center, 1);
+            Assert.True(GeologyRoom.Until(() => helper.IsHoldingSeismic));
+            Mouse(center + new Vector2(600, 0), 1);
+            Assert.True(GeologyRoom.Until(() => inline.localPosition == new Vector3(3, 1, 0.5f) && seismic.I == 3));
+            Mouse(center + new Vector2(600, 0));
+            Assert.True(GeologyRoom.Until(() => !helper.IsHoldingSeismic && Texture().GetPixels32()[0].r == Grey(3, 0, 3)));
+            Assert.Equal(new byte[] { Grey(3, 0, 3), Grey(3, 0, 0), Grey(3, 3, 3), Grey(3, 3, 0) }, Texture().GetPixels32().Select(p => p.r));
+            Assert.Equal(new[] { 3 }, indexes.Distinct());
         }
     }
 }

@@ -50,22 +50,22 @@ public class SeismicSliceViewModelConnection : ViewModelConnection<SeismicSliceV
     {
         if (m_sliceId == 0)
         {
-            // Maps the local position to a sample index, e.g. x 50 of size 100 with 200 samples
+            // Maps the local position to a sample index, e.g. x 50 of size 100 with 201 samples
             // from start 10 gives 10 + 100 = 110.
             var relative = transform.localPosition.x / m_seismicConnection.volume.size.x;
-            return m_seismicConnection.volume.start.x + Mathf.RoundToInt(relative * m_seismicConnection.volume.samples.x);
+            return m_seismicConnection.volume.start.x + Mathf.RoundToInt(relative * (m_seismicConnection.volume.samples.x - 1));
         }
 
         if (m_sliceId == 1)
         {
             var relative = transform.localPosition.y / m_seismicConnection.volume.size.y;
-            return m_seismicConnection.volume.start.y + Mathf.RoundToInt(relative * m_seismicConnection.volume.samples.y);
+            return m_seismicConnection.volume.start.y + Mathf.RoundToInt(relative * (m_seismicConnection.volume.samples.y - 1));
         }
 
         if (m_sliceId == 2)
         {
             var relative = transform.localPosition.z / m_seismicConnection.volume.size.z;
-            return m_seismicConnection.volume.start.z + Mathf.RoundToInt(relative * m_seismicConnection.volume.samples.z);
+            return m_seismicConnection.volume.start.z + Mathf.RoundToInt(relative * (m_seismicConnection.volume.samples.z - 1));
         }
 
         // An unknown slice id gives index 0.
