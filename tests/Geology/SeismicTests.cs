@@ -27,12 +27,15 @@ namespace Tests.Geology
         const int N = 4, Edge = 2;
 
         // A 4x4x4 seismic cube of 32-bit floats, 3 x 2 x 1 m (in reach of the user's ray), in chunks of 2x2x2 samples (x fastest); the sample
-        // (x, y, z) holds x + 10 y + 100 z.
-        internal static IRepositoryObject Cube(string id, string name)
+        // (x, y, z) holds x + 10 y + 100 z, or NaN (undefined) where given.
+        internal static IRepositoryObject Cube(string id, string name, params (int x, int y, int z)[] undefined)
         {
             var values = new float[N * N * N];
             for (int z = 0; z < N; z++) for (int y = 0; y < N; y++) for (int x = 0; x < N; x++)
-                values[(x / Edge + N / Edge * (y / Edge + N / Edge * (z / Edge))) * Edge * Edge * Edge + x % Edge + Edge * (y % Edge + Edge * (z % Edge))] = Value(x, y, z);
+            {
+                var i = (x / Edge + N / Edge * (y / Edge + N / Edge * (z / Edge))) * Edge * Edge * Edge + x % Edge + Edge * (y % Edge + Edge * (z % Edge));
+                values[i] = undefined.Contains((x, y, z)) ? float.NaN : Value(x, y, z);
+            }
             return GeologyRoom.Folder(name, GeologyRoom.Entity(id, name, "seismic"),
                 GeologyRoom.Blob("extent", new GeometryExtentT { Size = new double3T { X = 3, Y = 2, Z = 1 }, Rotation = new double4T { W = 1 }, MinX = 1000, MinY = 2000, MinZ = -500 }),
                 GeologyRoom.Blob("volume", new VoxelVolumeT { Type = DataType.Single, Samples = new int3T { I = N, J = N, K = N }, EdgeLength = Edge, Range = new DataRangeT { Minimum = 0, Maximum = 333 }, StepSize = new int3T { I = 1, J = 1, K = 1 } }),
@@ -139,6 +142,39 @@ namespace Tests.Geology
             Assert.True(GeologyRoom.Until(() => !helper.IsHoldingSeismic && Texture().GetPixels32()[0].r == Grey(3, 0, 3)));
             Assert.Equal(new byte[] { Grey(3, 0, 3), Grey(3, 0, 0), Grey(3, 3, 3), Grey(3, 3, 0) }, Texture().GetPixels32().Select(p => p.r));
             Assert.Equal(new[] { 3 }, indexes.Distinct());
+        }
+
+        [Fact]
+        public void AnIndexBeyondTheCubeStopsItsSliceAtTheCubesEdge()
+        {
+            using var room = new GeologyRoom();
+            var items = room.Import(GeologyRoom.Folder("Seismic", Cube("s-1", "Cube")));
+            var seismic = (SeismicViewModel)room.ViewModel.GetViewModel(items[0]);
+            var volume = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(seismic).transform.Find("Volume");
+            var (inline, crossline) = (volume.Find("Inline"), volume.Find("Crossline"));
+            Texture2D Texture(Transform slice) => (Texture2D)slice.GetComponent<MeshRenderer>().material.mainTexture;
+
+            // Indices past either end, as a synced change from another user may bring them: each slice stops at the edge it passed.
+            seismic.SetAndSyncValue("I", 99);
+            seismic.SetAndSyncValue("J", -3);
+            Assert.True(GeologyRoom.Until(() => seismic.I == 99 && seismic.J == -3));
+            Assert.Equal((new Vector3(3, 1, 0.5f), new Vector3(1.5f, 0, 0.5f)), (inline.localPosition, crossline.localPosition));
+            // The crossline slice (spanning depth and x) shows the first samples in y.
+            Assert.True(GeologyRoom.Until(() => Texture(crossline)?.GetPixels32()[2].r == Grey(3, 0, 3)));
+            Assert.Equal(new byte[] { Grey(0, 0, 3), Grey(0, 0, 0), Grey(3, 0, 3), Grey(3, 0, 0) }, Texture(crossline).GetPixels32().Select(p => p.r));
+        }
+
+        [Fact]
+        public void UndefinedSamplesShowClearOnTheSlices()
+        {
+            using var room = new GeologyRoom();
+            var items = room.Import(GeologyRoom.Folder("Seismic", Cube("s-1", "Cube", (2, 0, 3), (2, 3, 0))));
+            var seismic = (SeismicViewModel)room.ViewModel.GetViewModel(items[0]);
+            var inline = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(seismic).transform.Find("Volume/Inline");
+            Texture2D Texture() => (Texture2D)inline.GetComponent<MeshRenderer>().material.mainTexture;
+            Assert.True(GeologyRoom.Until(() => Texture() != null));
+            var clear = new Color32(0, 0, 0, 0);
+            Assert.Equal(new[] { clear, new Color32(Grey(2, 0, 0), Grey(2, 0, 0), Grey(2, 0, 0), 255), new Color32(Grey(2, 3, 3), Grey(2, 3, 3), Grey(2, 3, 3), 255), clear }, Texture().GetPixels32());
         }
     }
 }
