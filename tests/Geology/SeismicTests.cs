@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Player;
 using Talneto.LanraTix.Client.Data.Repository;
+using Talneto.LanraTix.Data.Domain;
 using Talneto.LanraTix.Data.Geometry;
+using Talneto.LanraTix.Data.Geometry.Unity;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Unity.Factories;
@@ -18,6 +21,7 @@ using Talneto.LanraTix.Geology.Unity.Pointer.Seismic;
 using Talneto.LanraTix.HEAD.WorldTransition;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Xunit;
+using Selectable = Talneto.LanraTix.Platform.Unity.Selection.Selectable;
 using GeometryExtentT = Talneto.LanraTix.Data.Geometry.ExtentT;
 
 namespace Tests.Geology
@@ -47,6 +51,15 @@ namespace Tests.Geology
         // The grey the slice's texture shows for a sample: its value over the cube's data range 0..333.
         internal static byte Grey(int x, int y, int z) => (byte)(Value(x, y, z) / 333f * 255f);
 
+        // The cube imported into the room: its view model and its slices' volume object.
+        static (SeismicViewModel, Transform) Load(GeologyRoom room, IRepositoryObject cube)
+        {
+            var seismic = (SeismicViewModel)room.ViewModel.GetViewModel(room.Import(GeologyRoom.Folder("Seismic", cube))[0]);
+            return (seismic, room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(seismic).transform.Find("Volume"));
+        }
+
+        static Texture2D Texture(Transform slice) => (Texture2D)slice.GetComponent<MeshRenderer>().material.mainTexture;
+
         static T Widget<T>(GameObject panel, string name) where T : Component
         {
             var go = new GameObject(name);
@@ -58,16 +71,13 @@ namespace Tests.Geology
         public void TheInlineSliderMovesTheSliceThroughTheCubeAndItsToggleHidesIt()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Folder("Seismic", Cube("s-1", "Cube")));
-            var seismic = (SeismicViewModel)room.ViewModel.GetViewModel(items[0]);
-            var root = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(seismic);
-            var inline = root.transform.Find("Volume/Inline");
-            Texture2D Texture() => (Texture2D)inline.GetComponent<MeshRenderer>().material.mainTexture;
+            var (seismic, volume) = Load(room, Cube("s-1", "Cube"));
+            var (root, inline) = (volume.parent, volume.Find("Inline"));
             // The slices start in the middle of the cube; the inline one (turned to span depth and y) shows the samples at x = 2.
             Assert.Equal((2, 2, 2), (seismic.I, seismic.J, seismic.K));
             Assert.Equal(new Vector3(2, 1, 0.5f), inline.localPosition);
-            Assert.True(GeologyRoom.Until(() => Texture() != null));
-            Assert.Equal(new byte[] { Grey(2, 0, 3), Grey(2, 0, 0), Grey(2, 3, 3), Grey(2, 3, 0) }, Texture().GetPixels32().Select(p => p.r));
+            Assert.True(GeologyRoom.Until(() => Texture(inline) != null));
+            Assert.Equal(new byte[] { Grey(2, 0, 3), Grey(2, 0, 0), Grey(2, 3, 3), Grey(2, 3, 0) }, Texture(inline).GetPixels32().Select(p => p.r));
 
             // The inspector's inline row as its prefab holds it: a toggle, and the slider in a row of its own.
             var holder = new GameObject("Prefabs");
@@ -85,10 +95,10 @@ namespace Tests.Geology
             Scenes.Set(row, "m_sliderMaxText", Widget<TextMeshProUGUI>(row.gameObject, "Max"));
             var inspector = room.Resolve<BZProjectFactory>().Create(panel).transform;
             T Find<T>(string name) => inspector.GetComponentsInChildren<Transform>(true).First(t => t.name == name).GetComponent<T>();
-            var moves = new System.Collections.Generic.List<string>();
+            var moves = new List<string>();
             room.Resolve<ISeismicSliceService>().OnSliceMove += (_, e) => moves.Add(e.Slice);
 
-            room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = root.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>() });
+            room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = root.GetComponent<Selectable>() });
             var slider = Find<Slider>("Slider");
             Assert.Equal((0f, 3f, 2f), (slider.minValue, slider.maxValue, slider.value));
             Assert.Equal(("0", "3"), (Find<TextMeshProUGUI>("Min").text, Find<TextMeshProUGUI>("Max").text));
@@ -96,14 +106,15 @@ namespace Tests.Geology
             slider.value = 1;
             Assert.True(GeologyRoom.Until(() => seismic.I == 1 && inline.localPosition.x == 1));
             Assert.Equal(new[] { "I" }, moves);
-            Assert.True(GeologyRoom.Until(() => Texture().GetPixels32()[0].r == Grey(1, 0, 3)));
-            Assert.Equal(new byte[] { Grey(1, 0, 3), Grey(1, 0, 0), Grey(1, 3, 3), Grey(1, 3, 0) }, Texture().GetPixels32().Select(p => p.r));
+            Assert.True(GeologyRoom.Until(() => Texture(inline).GetPixels32()[0].r == Grey(1, 0, 3)));
+            Assert.Equal(new byte[] { Grey(1, 0, 3), Grey(1, 0, 0), Grey(1, 3, 3), Grey(1, 3, 0) }, Texture(inline).GetPixels32().Select(p => p.r));
 
             Find<Button>("Toggle").onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => !seismic.ShowI && !inline.gameObject.activeSelf));
             Assert.False(Find<Transform>("SliderRow").gameObject.activeSelf);
-            Assert.True(root.transform.Find("Volume/Crossline").gameObject.activeSelf);
+            Assert.True(volume.Find("Crossline").gameObject.activeSelf);
         }
+
         // The mouse at a screen position with the given buttons down, for a frame.
         static void Mouse(Vector2 position, int buttons = 0)
         {
@@ -115,21 +126,18 @@ namespace Tests.Geology
         public void DraggingTheInlineSliceWithTheMouseStopsAtTheCubesEndAndRedrawsItsCrossSectionThere()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Folder("Seismic", Cube("s-1", "Cube")));
-            var seismic = (SeismicViewModel)room.ViewModel.GetViewModel(items[0]);
-            var root = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(seismic);
-            var inline = root.transform.Find("Volume/Inline");
-            Texture2D Texture() => (Texture2D)inline.GetComponent<MeshRenderer>().material.mainTexture;
+            var (seismic, volume) = Load(room, Cube("s-1", "Cube"));
+            var (root, inline) = (volume.parent, volume.Find("Inline"));
             // Once the project's arrival in the room is over, the user has clicked the cube (its slices may be moved now)
             // and looks at the inline slice from aside.
-            Assert.True(GeologyRoom.Until(() => Texture() != null && !room.Resolve<IWorldTransitionService>().IsTransitioning));
-            room.Resolve<ISelectHoverService>().SetSelection(root.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>());
+            Assert.True(GeologyRoom.Until(() => Texture(inline) != null && !room.Resolve<IWorldTransitionService>().IsTransitioning));
+            room.Resolve<ISelectHoverService>().SetSelection(root.GetComponent<Selectable>());
             var target = inline.position + new Vector3(0, 0.3f, 0);
             var eye = target - new Vector3(2, 0, 4);
             Camera.main.transform.SetPositionAndRotation(eye, Quaternion.LookRotation(target - eye));
             var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
             var helper = inline.GetComponent<SeismicSliceHelper>();
-            var indexes = new System.Collections.Generic.List<int>();
+            var indexes = new List<int>();
             seismic.PropertyChanged += (_, e) => { if (e.PropertyName == "I") indexes.Add(seismic.I); };
 
             // Pressed on the slice (at index 2) and dragged far to the right: the slice slides along the cube's x only, to its end.
@@ -139,8 +147,8 @@ namespace Tests.Geology
             Mouse(center + new Vector2(600, 0), 1);
             Assert.True(GeologyRoom.Until(() => inline.localPosition == new Vector3(3, 1, 0.5f) && seismic.I == 3));
             Mouse(center + new Vector2(600, 0));
-            Assert.True(GeologyRoom.Until(() => !helper.IsHoldingSeismic && Texture().GetPixels32()[0].r == Grey(3, 0, 3)));
-            Assert.Equal(new byte[] { Grey(3, 0, 3), Grey(3, 0, 0), Grey(3, 3, 3), Grey(3, 3, 0) }, Texture().GetPixels32().Select(p => p.r));
+            Assert.True(GeologyRoom.Until(() => !helper.IsHoldingSeismic && Texture(inline).GetPixels32()[0].r == Grey(3, 0, 3)));
+            Assert.Equal(new byte[] { Grey(3, 0, 3), Grey(3, 0, 0), Grey(3, 3, 3), Grey(3, 3, 0) }, Texture(inline).GetPixels32().Select(p => p.r));
             Assert.Equal(new[] { 3 }, indexes.Distinct());
         }
 
@@ -148,11 +156,8 @@ namespace Tests.Geology
         public void AnIndexBeyondTheCubeStopsItsSliceAtTheCubesEdge()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Folder("Seismic", Cube("s-1", "Cube")));
-            var seismic = (SeismicViewModel)room.ViewModel.GetViewModel(items[0]);
-            var volume = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(seismic).transform.Find("Volume");
+            var (seismic, volume) = Load(room, Cube("s-1", "Cube"));
             var (inline, crossline) = (volume.Find("Inline"), volume.Find("Crossline"));
-            Texture2D Texture(Transform slice) => (Texture2D)slice.GetComponent<MeshRenderer>().material.mainTexture;
 
             // Indices past either end, as a synced change from another user may bring them: each slice stops at the edge it passed.
             seismic.SetAndSyncValue("I", 99);
@@ -168,13 +173,29 @@ namespace Tests.Geology
         public void UndefinedSamplesShowClearOnTheSlices()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Folder("Seismic", Cube("s-1", "Cube", (2, 0, 3), (2, 3, 0))));
-            var seismic = (SeismicViewModel)room.ViewModel.GetViewModel(items[0]);
-            var inline = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(seismic).transform.Find("Volume/Inline");
-            Texture2D Texture() => (Texture2D)inline.GetComponent<MeshRenderer>().material.mainTexture;
-            Assert.True(GeologyRoom.Until(() => Texture() != null));
+            var (seismic, volume) = Load(room, Cube("s-1", "Cube", (2, 0, 3), (2, 3, 0)));
+            var inline = volume.Find("Inline");
+            Assert.True(GeologyRoom.Until(() => Texture(inline) != null));
             var clear = new Color32(0, 0, 0, 0);
-            Assert.Equal(new[] { clear, new Color32(Grey(2, 0, 0), Grey(2, 0, 0), Grey(2, 0, 0), 255), new Color32(Grey(2, 3, 3), Grey(2, 3, 3), Grey(2, 3, 3), 255), clear }, Texture().GetPixels32());
+            Assert.Equal(new[] { clear, new Color32(Grey(2, 0, 0), Grey(2, 0, 0), Grey(2, 0, 0), 255), new Color32(Grey(2, 3, 3), Grey(2, 3, 3), Grey(2, 3, 3), 255), clear }, Texture(inline).GetPixels32());
+        }
+
+        [Fact]
+        public void AVerticalCrossSectionStandsAlongItsLineBetweenItsDepths()
+        {
+            using var room = new GeologyRoom();
+            var entity = new EntityT { Id = "x-1", Name = "Section A", DomainType = "vertical-cross-section", Color = new ColorT { A = 1 },
+                Metadata = new List<MetadataT> { new() { Key = "ZMin", Value = "-1200" }, new() { Key = "ZMax", Value = "-1000" } } };
+            var line = new PolylineT { Points = new List<float3T> { new() { X = 0, Y = 0 }, new() { X = 100, Y = 0 }, new() { X = 100, Y = 50 } } };
+            var items = room.Import(GeologyRoom.Folder("Sections", GeologyRoom.Folder("Section A", GeologyRoom.Blob("entity", entity),
+                GeologyRoom.Blob("polyline-set", new PolylineSetT { Polylines = new() { line } }))));
+            var section = (CrossSectionViewModel)room.ViewModel.GetViewModel(items[0]);
+            var wall = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(section).GetComponent<MeshFilter>();
+            // A wall of two quads: each point of the line, at ZMin and at ZMax.
+            Assert.True(GeologyRoom.Until(() => wall.sharedMesh?.vertexCount > 0));
+            Assert.Equal(new[] { new Vector3(0, 0, -1200), new Vector3(0, 0, -1000), new Vector3(100, 0, -1200), new Vector3(100, 0, -1000), new Vector3(100, 50, -1200), new Vector3(100, 50, -1000) },
+                wall.sharedMesh.vertices);
+            Assert.Equal(12, wall.sharedMesh.triangles.Length);
         }
     }
 }

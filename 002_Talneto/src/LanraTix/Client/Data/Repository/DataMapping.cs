@@ -53,7 +53,7 @@ namespace Talneto.LanraTix.Client.Data.Repository
             .Table<OutcropT>("outcrop")
             .Table<PillarGridT>("pillar-grid", null, (f, o) => PillarGrid.Pack(f, o).Value)
             .Table<PointSetT>("point-set")
-            .Table<PolylineSetT>("polyline-set")
+            .Table<PolylineSetT>("polyline-set", null, (f, o) => PolylineSet.Pack(f, o).Value)
             .Table<SeismicLine2DT>("seismic-line-2d")
             .Table<ColorTableT>("color-table")
             .Table<PropertyClassesT>("property-classes", null, (f, o) => PropertyClasses.Pack(f, o).Value)
