@@ -9,6 +9,9 @@ using UglyToad.PdfPig.Writer;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using UnityEngine.UI;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video;
+using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Platform.Unity.Selection;
+using Talneto.LanraTixHead.Systems.ContextMenus;
 using Xunit;
 
 namespace Tests.Windows
@@ -25,6 +28,8 @@ namespace Tests.Windows
             var windows = room.Resolve<IHoloWindowService>();
             HoloWindow window = null;
             Assert.True(CollabApp.Pump(() => windows.AllWindows().TryGetValue(attachment.Id, out window) && window.IsLoadingContentFinished));
+            // Its controls reach the room once the window is linked to its networked object.
+            Assert.True(CollabApp.Pump(() => window.GetComponent<PhotonLocalTransform>().Remote != null));
             return window;
         }
 
@@ -130,6 +135,61 @@ namespace Tests.Windows
             var player = container.ActiveController.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
             Assert.True(CollabApp.Pump(() => player.Control.IsPlaying()));
             Assert.True(container.GetComponentInChildren<VideoPlayerHandler>().IsPlaying);
+        }
+    
+        // The video's window, selected, and the video menu its selection opens.
+        static (HoloWindow, VideoPlayerHandler, ContextMenuHead_Video) SelectVideo(WindowsRoom room)
+        {
+            var window = Open(room, "drill.mp4");
+            room.Resolve<ISelectHoverService>().SetSelection(window.Selectable);
+            ContextMenuHead_Video menu = null;
+            Assert.True(CollabApp.Pump(() => (menu = UnityEngine.Object.FindObjectOfType<ContextMenuHead_Video>()) != null));
+            return (window, window.GetComponentInChildren<VideoPlayerHandler>(), menu);
+        }
+
+        static readonly (string, string, byte[]) Video = ("drill.mp4", "video/mp4", new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 });
+
+        [Fact]
+        public void AWindowsControlsPauseItsVideoHideAndLockItForTheRoom()
+        {
+            using var room = new WindowsRoom(Video);
+            var (window, handler, menu) = SelectVideo(room);
+
+            menu.ControlBar.PlayButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => !handler.IsPlaying));
+            Assert.False(((Video2DContainer)window.ContentContainer).ActiveController.IsPlaying);
+            Assert.False(menu.ControlBar.PlayButton.IsToggledOn);
+
+            window.LockHandler.ToggleButton.onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => window.IsLocked && window.Selectable.IsLocked));
+            Assert.True(window.LockHandler.LockedIcon.activeSelf);
+
+            var visibility = menu.GetComponentInChildren<WindowVisibilityToggle>();
+            visibility.GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => !window.IsVisible && !window.gameObject.activeSelf));
+            Assert.True(visibility.ToggledIcon.activeSelf);
+
+        }
+
+        [Fact]
+        public void HoldingTheVideosSliderPausesItUntilReleasedAndClickingTheSelectedVideoAgainPausesIt()
+        {
+            using var room = new WindowsRoom(Video);
+            var (window, handler, menu) = SelectVideo(room);
+            var player = ((Video2DContainer)window.ContentContainer).ActiveController;
+            var bar = menu.ControlBar;
+            bar.SliderHelper.OnPointerDown(null);
+            Assert.True(CollabApp.Pump(() => handler.SomeoneIsHoldingSlider && !player.IsPlaying));
+            // The holder owns the video, so its own controls stay usable.
+            Assert.True(bar.PlayButton.Interactable);
+            bar.SliderHelper.OnPointerUp(null);
+            Assert.True(CollabApp.Pump(() => !handler.SomeoneIsHoldingSlider && player.IsPlaying));
+            Assert.True(handler.IsPlaying);
+
+            bar.LoopButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => !handler.IsLooping && !bar.LoopButton.IsToggledOn));
+            window.Selectable.TriggerClickedAgain();
+            Assert.True(CollabApp.Pump(() => !handler.IsPlaying && !player.IsPlaying));
         }
     }
 }
