@@ -25,6 +25,7 @@ namespace Tests.Collab
 
             Find<Button>("ResetRoom").onClick.Invoke();
             Assert.True(Pump(() => target.Opacity == 1f));
+            Pump(() => target.ActiveSelf == shown);
             Assert.Equal(shown, target.ActiveSelf);
         }
     }

@@ -59,13 +59,13 @@ namespace Tests.Geology
             var explorer = room.Resolve<IExplorerService>();
             explorer.SelectInInspector(new InspectorAdminViewModelGroup { AdminViewModel = admin });
             collection.SetViewModel(admin);
-            EngineLoop.Run(2);
+            GeologyRoom.Until(() => collection.gameObject.activeSelf && Rows().Length == 2);
             string[] Rows() => scroller.GetComponentsInChildren<ViewModelExplorerItem>().Select(r => r.ViewModel.Name).OrderBy(n => n).ToArray();
             Assert.True(collection.gameObject.activeSelf);
             Assert.Equal(new[] { "Base Reservoir", "Top Reservoir" }, Rows());
 
             input.text = "top";
-            EngineLoop.Run(1);
+            GeologyRoom.Until(() => explorer.CurrentSearchQuery == "top" && Rows().Length == 1);
             Assert.Equal("top", explorer.CurrentSearchQuery);
             Assert.Equal(new[] { "Top Reservoir" }, Rows());
 
@@ -76,7 +76,7 @@ namespace Tests.Geology
             Assert.True(GeologyRoom.Until(() => !horizon.activeSelf));
 
             input.text = "shale";
-            EngineLoop.Run(1);
+            GeologyRoom.Until(() => Rows().Length == 0 && !collection.gameObject.activeSelf);
             Assert.Empty(Rows());
             Assert.False(collection.gameObject.activeSelf);
         }

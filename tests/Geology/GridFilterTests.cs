@@ -84,7 +84,10 @@ namespace Tests.Geology
             Scenes.Set(filters, "m_divider", Child(panel, "Divider"));
             Scenes.Set(filters, "m_enableFilterToggle", ToggleButton(panel, "Enable"));
             Scenes.Set(filters, "m_applyFilterBuytton", Child(panel, "Apply").AddComponent<Button>());
-            Scenes.Set(filters, "m_loadingIcon", Child(panel, "Loading"));
+            var loading = Child(panel, "Loading");
+            loading.SetActive(false);
+            loading.AddComponent<Shown>();
+            Scenes.Set(filters, "m_loadingIcon", loading);
             var button = Toggle<Grid3DFilteringButton>(prefab, "Filter");
             Scenes.Set(button, "m_filteringMenu", filters);
             Scenes.Set(button, "m_canvasGroup", panel.AddComponent<CanvasGroup>());
@@ -94,6 +97,13 @@ namespace Tests.Geology
         }
 
         static void Click(Component c) => c.GetComponent<Button>().onClick.Invoke();
+
+        // Counts the times its object is shown: a slice update of the grid on another thread may hide the loading icon again at once.
+        sealed class Shown : MonoBehaviour
+        {
+            public int Count;
+            void OnEnable() => Count++;
+        }
 
         [Fact]
         public void TheGridMenuFiltersTheCellsByAClassAndHidesASlice()
@@ -124,8 +134,8 @@ namespace Tests.Geology
             Click(row.transform.Find("Filter"));
             Click(classes[0].transform.Find("Toggle"));
             Click(panel.Find("Apply"));
-            Assert.True(panel.Find("Loading").gameObject.activeSelf);
-            Assert.True(GeologyRoom.Until(() => !panel.Find("Loading").gameObject.activeSelf));
+            Assert.Equal(1, panel.Find("Loading").GetComponent<Shown>().Count);
+            Assert.True(GeologyRoom.Until(() => !panel.Find("Loading").gameObject.activeSelf && grid.Item.Mesh.FullMeshResult.Indexes.Distinct().Count() == 4));
             Assert.Equal(new[] { 1 }, grid.Item.SelectedGridFilters["Facies"]);
             Assert.True(grid.GridFilter.IsGridFilterActive);
             Assert.True(button.ToggledIcon.activeSelf);
@@ -137,7 +147,7 @@ namespace Tests.Geology
             Assert.False(visibility.ToggledIcon.activeSelf);
             Click(visibility);
             Assert.True(GeologyRoom.Until(() => !grid.ShowFull));
-            Assert.True(visibility.ToggledIcon.activeSelf);
+            Assert.True(GeologyRoom.Until(() => visibility.ToggledIcon.activeSelf));
         }
 
         // Applying the filter the grid already has reloads nothing; the switch turns the filter off, keeping its classes,

@@ -104,14 +104,14 @@ namespace Tests.Geology
             Assert.Equal(("0", "3"), (Find<TextMeshProUGUI>("Min").text, Find<TextMeshProUGUI>("Max").text));
 
             slider.value = 1;
-            Assert.True(GeologyRoom.Until(() => seismic.I == 1 && inline.localPosition.x == 1));
+            Assert.True(GeologyRoom.Until(() => seismic.I == 1 && inline.localPosition.x == 1 && moves.Count > 0));
             Assert.Equal(new[] { "I" }, moves);
             Assert.True(GeologyRoom.Until(() => Texture(inline).GetPixels32()[0].r == Grey(1, 0, 3)));
             Assert.Equal(new byte[] { Grey(1, 0, 3), Grey(1, 0, 0), Grey(1, 3, 3), Grey(1, 3, 0) }, Texture(inline).GetPixels32().Select(p => p.r));
 
             Find<Button>("Toggle").onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => !seismic.ShowI && !inline.gameObject.activeSelf));
-            Assert.False(Find<Transform>("SliderRow").gameObject.activeSelf);
+            Assert.True(GeologyRoom.Until(() => !Find<Transform>("SliderRow").gameObject.activeSelf));
             Assert.True(volume.Find("Crossline").gameObject.activeSelf);
         }
 
@@ -163,6 +163,7 @@ namespace Tests.Geology
             seismic.SetAndSyncValue("I", 99);
             seismic.SetAndSyncValue("J", -3);
             Assert.True(GeologyRoom.Until(() => seismic.I == 99 && seismic.J == -3));
+            GeologyRoom.Until(() => (inline.localPosition, crossline.localPosition) == (new Vector3(3, 1, 0.5f), new Vector3(1.5f, 0, 0.5f)));
             Assert.Equal((new Vector3(3, 1, 0.5f), new Vector3(1.5f, 0, 0.5f)), (inline.localPosition, crossline.localPosition));
             // The crossline slice (spanning depth and x) shows the first samples in y.
             Assert.True(GeologyRoom.Until(() => Texture(crossline)?.GetPixels32()[2].r == Grey(3, 0, 3)));

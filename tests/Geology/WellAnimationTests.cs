@@ -66,7 +66,7 @@ namespace Tests.Geology
             Find<Button>("Play").onClick.Invoke();
             var bit = wellObject.transform.Find("DrillBit");
             Assert.True(GeologyRoom.Until(() => well.ShowAnimation && well.AnimationMD > 400 && well.AnimationMD < 1000 && bit.gameObject.activeSelf && bit.localPosition != Vector3.zero));
-            Assert.True(Find<ToggleButtonHelper>("Play").IsToggledOn);
+            Assert.True(GeologyRoom.Until(() => Find<ToggleButtonHelper>("Play").IsToggledOn));
             Assert.True(GeologyRoom.Until(() => !well.ShowAnimation && well.AnimationMD == 1000 && !bit.gameObject.activeSelf));
         }
     }

@@ -67,7 +67,7 @@ namespace Tests.Windows
             files.Target.AddContent(new TimelineContentReference(attachment.Id));
             Assert.True(CollabApp.Pump(() => point.ViewModel.FileContent.Count == 1 && point.Behaviour.m_contentReferences.Count == 1));
             Assert.Equal("Timeline:" + attachment.Id, point.ViewModel.FileContent[0]);
-            Assert.False(panel.IsOnlyLabelContent);
+            Assert.True(CollabApp.Pump(() => !panel.IsOnlyLabelContent));
         }
 
         [Fact]
@@ -99,11 +99,9 @@ namespace Tests.Windows
 
             var reference = new TimelineContentReference(attachment.Id);
             point.AddContent(reference);
-            Assert.True(CollabApp.Pump(() => !panel.IsOnlyLabelContent));
-            Assert.Equal(0, point.GetIndex(reference));
+            Assert.True(CollabApp.Pump(() => !panel.IsOnlyLabelContent && point.GetIndex(reference) == 0));
             point.RemoveContent(reference);
-            Assert.True(CollabApp.Pump(() => point.ViewModel.FileContent.Count == 0 && panel.IsOnlyLabelContent));
-            Assert.Equal(-1, point.GetIndex(reference));
+            Assert.True(CollabApp.Pump(() => point.ViewModel.FileContent.Count == 0 && panel.IsOnlyLabelContent && point.GetIndex(reference) == -1));
         }
     }
 }

@@ -56,6 +56,7 @@ namespace Tests.Windows
             controls.OnResizeButtonClicked();
             Assert.True(CollabApp.Pump(() => controls.PageFittingType == PDFViewer.PageFittingType.FitPageFully));
             controls.OnPageChangeClicked(1);
+            CollabApp.Pump(() => controls.CurrentPageIndex == 1);
             Assert.Equal(1, controls.CurrentPageIndex);
         }
     
@@ -134,7 +135,7 @@ namespace Tests.Windows
             var container = (Video2DContainer)Open(room, "drill.mp4").ContentContainer;
             var player = container.ActiveController.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
             Assert.True(CollabApp.Pump(() => player.Control.IsPlaying()));
-            Assert.True(container.GetComponentInChildren<VideoPlayerHandler>().IsPlaying);
+            Assert.True(CollabApp.Pump(() => container.GetComponentInChildren<VideoPlayerHandler>().IsPlaying));
         }
     
         // The video's window, selected, and the video menu its selection opens.
@@ -157,17 +158,17 @@ namespace Tests.Windows
 
             menu.ControlBar.PlayButton.GetComponent<Button>().onClick.Invoke();
             Assert.True(CollabApp.Pump(() => !handler.IsPlaying));
-            Assert.False(((Video2DContainer)window.ContentContainer).ActiveController.IsPlaying);
-            Assert.False(menu.ControlBar.PlayButton.IsToggledOn);
+            Assert.True(CollabApp.Pump(() => !((Video2DContainer)window.ContentContainer).ActiveController.IsPlaying));
+            Assert.True(CollabApp.Pump(() => !menu.ControlBar.PlayButton.IsToggledOn));
 
             window.LockHandler.ToggleButton.onClick.Invoke();
             Assert.True(CollabApp.Pump(() => window.IsLocked && window.Selectable.IsLocked));
-            Assert.True(window.LockHandler.LockedIcon.activeSelf);
+            Assert.True(CollabApp.Pump(() => window.LockHandler.LockedIcon.activeSelf));
 
             var visibility = menu.GetComponentInChildren<WindowVisibilityToggle>();
             visibility.GetComponent<Button>().onClick.Invoke();
             Assert.True(CollabApp.Pump(() => !window.IsVisible && !window.gameObject.activeSelf));
-            Assert.True(visibility.ToggledIcon.activeSelf);
+            Assert.True(CollabApp.Pump(() => visibility.ToggledIcon.activeSelf));
 
         }
 
@@ -184,7 +185,7 @@ namespace Tests.Windows
             Assert.True(bar.PlayButton.Interactable);
             bar.SliderHelper.OnPointerUp(null);
             Assert.True(CollabApp.Pump(() => !handler.SomeoneIsHoldingSlider && player.IsPlaying));
-            Assert.True(handler.IsPlaying);
+            Assert.True(CollabApp.Pump(() => handler.IsPlaying));
 
             bar.LoopButton.GetComponent<Button>().onClick.Invoke();
             Assert.True(CollabApp.Pump(() => !handler.IsLooping && !bar.LoopButton.IsToggledOn));
