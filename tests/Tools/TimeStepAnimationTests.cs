@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
@@ -9,16 +10,20 @@ using Talneto.LanraTix.Platform.Core.Objects.Accessors;
 using Talneto.LanraTix.Platform.Systems.TimeAnimations;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTixHead.Systems.TimeStepAnimation;
+using TMPro;
 using Unity.Mathematics;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Tools
 {
     public class TimeStepAnimationTests
     {
-        // A grid with a pressure series of three years in an open project, chosen as the tool's player by clicking it.
-        static (TimeStepAnimationTool, Grid3DViewModelConnection) PlayerOnGrid(ToolScene scene)
+        // A grid with a pressure series of three years in an open project, its tool opened and the grid chosen as the
+        // player through the panel's select button and a click on the grid.
+        static (TimeStepAnimationTool, Grid3DViewModelConnection, TimeStepAnimationPanel) PlayerOnGrid(ToolScene scene)
         {
             var collection = scene.Collection(Vector3.one);
             var tool = scene.TimeStepTool();
@@ -36,44 +41,64 @@ namespace Tests.Tools
             EngineLoop.Run(3);
 
             tool.ToggleTool(true);
-            tool.ChangeTargetOnSelection = true;
+            var panel = tool.Tool.GetComponent<TimeStepAnimationPanel>();
+            EngineLoop.Run(2);
+            Control<Button>(panel, "m_btnSelect").onClick.Invoke();
             scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, connection.gameObject, Vector3.zero, null));
             Assert.True(ToolScene.Until(() => tool.ActivePlayer != null));
-            return (tool, connection);
+            return (tool, connection, panel);
         }
 
+        static T Control<T>(TimeStepAnimationPanel panel, string field) where T : Component =>
+            ((Component)typeof(TimeStepAnimationPanel).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).GetComponent<T>();
+
         [Fact]
-        public void APressureSeriesOfTheGridPlaysStepByStep()
+        public void ThePanelPlaysThePressureSeriesOfTheGridAndItsSliderSetsTheStep()
         {
             using var scene = new ToolScene();
-            var (tool, connection) = PlayerOnGrid(scene);
-            tool.LoadAnimation(1);
-            Assert.Equal("Pressure 2020", tool.ActiveAnimation.Id);
+            var (tool, connection, panel) = PlayerOnGrid(scene);
+            Assert.Equal("Grid", Control<TextMeshProUGUI>(panel, "m_txtTitle").text);
+            var animations = Control<TMP_Dropdown>(panel, "m_dropDownAnims");
+            Assert.Equal(new[] { "None", "Pressure 2020" }, animations.options.Select(o => o.text));
+            animations.value = 1;
             Assert.Equal(new[] { "Pressure 2020", "Pressure 2021", "Pressure 2022" }, tool.ActiveAnimation.GetSteps().Select(s => s.Id));
-            tool.SetPlaybackSpeed(1f, true);
-            Assert.True(ToolScene.Until(() => tool.PlayBackSpeedNormalized == 1f));
-            tool.SetPlaying(true, true);
+            Assert.Equal(3, Control<TMP_Dropdown>(panel, "m_dropDownTime").options.Count);
+            Control<Slider>(panel, "m_playBackTimeSlider").value = 0.5f;
+            Assert.True(ToolScene.Until(() => tool.PlayBackSpeedNormalized == 0.5f));
 
+            var play = Control<Button>(panel, "m_btnPlayFwd");
+            play.onClick.Invoke();
             Assert.True(ToolScene.Until(() => tool.IsPlaying && tool.PlayBackTime > 0.1f));
+            play.onClick.Invoke();
+            Assert.True(ToolScene.Until(() => !tool.IsPlaying));
             Assert.True(tool.PlayBackTime < 1f);
             Assert.Equal(tool.PlayBackTime, connection.ViewModel.PropertyTimeStep, 3);
+
+            Control<Slider>(panel, "m_sliderTime").value = 0.5f;
+            Assert.True(ToolScene.Until(() => connection.ViewModel.PropertyTimeStep == 0.5f));
+            Assert.Equal("Pressure 2021", tool.GetActiveStep().Id);
+            Assert.Equal("01/2021", Control<TextMeshProUGUI>(panel, "m_txtDate").text);
         }
 
         [Fact]
-        public void ClickingNothingKeepsThePlayerAndSteppingBeforeTheFirstStepWrapsToTheLast()
+        public void ClickingNothingKeepsThePlayerAndTheStepButtonsWrapPastEitherEnd()
         {
             using var scene = new ToolScene();
-            var (tool, _) = PlayerOnGrid(scene);
+            var (tool, _, panel) = PlayerOnGrid(scene);
             var player = tool.ActivePlayer;
             scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, null, Vector3.zero, null));
             Assert.Same(player, tool.ActivePlayer);
 
-            tool.LoadAnimation(1);
-            tool.SetStep(1);
-            Assert.True(ToolScene.Until(() => tool.PlayBackTime == 0.5f));
-            Assert.Equal("Pressure 2021", tool.GetActiveStep().Id);
-            tool.SetStep(-1);
+            Control<TMP_Dropdown>(panel, "m_dropDownAnims").value = 1;
+            Control<TMP_Dropdown>(panel, "m_dropDownTime").value = 2;
+            Assert.True(ToolScene.Until(() => tool.PlayBackTime == 1f));
+            Assert.Equal("Pressure 2022", tool.GetActiveStep().Id);
+            Control<Button>(panel, "m_btnForward").onClick.Invoke();
+            Assert.True(ToolScene.Until(() => tool.PlayBackTime == 0f));
+            Assert.Equal("Pressure 2020", tool.GetActiveStep().Id);
+            Control<Button>(panel, "m_btnBack").onClick.Invoke();
             Assert.True(ToolScene.Until(() => tool.GetActiveStep().Id == "Pressure 2022"));
+            Assert.Equal(2, Control<TMP_Dropdown>(panel, "m_dropDownTime").value);
         }
     }
 }
