@@ -75,9 +75,8 @@ namespace Tests.Tools
             Assert.Equal(tool.PlayBackTime, connection.ViewModel.PropertyTimeStep, 3);
 
             Control<Slider>(panel, "m_sliderTime").value = 0.5f;
-            Assert.True(ToolScene.Until(() => connection.ViewModel.PropertyTimeStep == 0.5f));
+            Assert.True(ToolScene.Until(() => connection.ViewModel.PropertyTimeStep == 0.5f && Control<TextMeshProUGUI>(panel, "m_txtDate").text == "01/2021"));
             Assert.Equal("Pressure 2021", tool.GetActiveStep().Id);
-            Assert.Equal("01/2021", Control<TextMeshProUGUI>(panel, "m_txtDate").text);
         }
 
         [Fact]
@@ -97,8 +96,7 @@ namespace Tests.Tools
             Assert.True(ToolScene.Until(() => tool.PlayBackTime == 0f));
             Assert.Equal("Pressure 2020", tool.GetActiveStep().Id);
             Control<Button>(panel, "m_btnBack").onClick.Invoke();
-            Assert.True(ToolScene.Until(() => tool.GetActiveStep().Id == "Pressure 2022"));
-            Assert.Equal(2, Control<TMP_Dropdown>(panel, "m_dropDownTime").value);
+            Assert.True(ToolScene.Until(() => tool.GetActiveStep().Id == "Pressure 2022" && Control<TMP_Dropdown>(panel, "m_dropDownTime").value == 2));
         }
     }
 }
