@@ -1,6 +1,6 @@
 // The tools' parts of the room scene (area D): the time-step animation tool and the well-core table that the room's
-// installer binds, with their serialized parts (the time-step panel's controls); their panels stay hidden until the tool
-// is opened.
+// installer binds, with their serialized parts (the time-step panel's controls, the table's header and filter panel);
+// their panels stay hidden until the tool is opened. The sign-in scene's part: the table item and core model prefabs.
 using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools;
 using Talneto.LanraTix.Geology.MRTK.Tools;
 using Talneto.LanraTix.Platform.Unity.Application;
@@ -67,12 +67,14 @@ namespace Player
             Set(installer, "wellCoreTableTool", tool);
 
             // The table's header (labels, pin, ruler, filter and reset buttons) and its filter panel, hidden until the filter
-            // button opens it: toggles for wells, core sets and core types made from a toggle prefab, and the depth filter (its range
-            // fields and sliders).
+            // button opens it: toggles for wells, core sets and core types made from a toggle prefab, and the depth filter
+            // (its range fields and sliders).
             var ui = Child(panel, "UI").AddComponent<UIWellCoreTable>();
             Set(ui, "m_tableTool", tool);
             foreach (var name in new[] { "m_activeWellBoresLabel", "m_activeSubTitleText" }) Set(ui, name, Child(ui.gameObject, name).AddComponent<TextMeshPro>());
-            foreach (var name in new[] { "m_pinTableButton", "m_rulerButton", "m_filterPanelButton" }) Set(ui, name, ToggleButton(ui.gameObject, name));
+            foreach (var name in new[] { "m_pinTableButton", "m_rulerButton" }) Set(ui, name, ToggleButton(ui.gameObject, name));
+            var filterButton = ToggleButton(ui.gameObject, "m_filterPanelButton");
+            Set(ui, "m_filterPanelButton", filterButton);
             Set(ui, "m_resetCoresButton", Child(ui.gameObject, "Reset").AddComponent<Button>());
             Set(ui, "m_noCoresSelectedObject", Child(ui.gameObject, "NoCores"));
             var ruler = Child(panel, "Ruler");
@@ -87,7 +89,7 @@ namespace Player
             Set(ui, "m_coreTableFilterManager", filterPanel);
             Set(ui, "m_coreTableFilterMonobehaviourMessages", filters.AddComponent<MonoBehaviourMessages>());
             Set(filterPanel, "m_closeButton", Child(filters, "Close").AddComponent<Button>());
-            Set(filterPanel, "m_toggle", ui.GetType().GetField("m_filterPanelButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ui));
+            Set(filterPanel, "m_toggle", filterButton);
             filterPanel.WellBoresContainer = Child(filters, "WellBores").AddComponent<GridLayoutGroup>();
             filterPanel.CoreSetsContainer = Child(filters, "CoreSets").AddComponent<GridLayoutGroup>();
             filterPanel.TypesFilterContainer = Child(filters, "Types").AddComponent<GridLayoutGroup>();
