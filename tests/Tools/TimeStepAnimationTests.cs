@@ -70,13 +70,12 @@ namespace Tests.Tools
             play.onClick.Invoke();
             Assert.True(ToolScene.Until(() => tool.IsPlaying && tool.PlayBackTime > 0.1f));
             play.onClick.Invoke();
-            Assert.True(ToolScene.Until(() => !tool.IsPlaying));
-            Assert.True(tool.PlayBackTime < 1f);
-            Assert.Equal(tool.PlayBackTime, connection.ViewModel.PropertyTimeStep, 3);
+            Assert.True(ToolScene.Until(() => !tool.IsPlaying && connection.ViewModel.PropertyTimeStep == tool.PlayBackTime));
+            Assert.InRange(tool.PlayBackTime, 0.1f, 0.99f);
 
             Control<Slider>(panel, "m_sliderTime").value = 0.5f;
-            Assert.True(ToolScene.Until(() => connection.ViewModel.PropertyTimeStep == 0.5f && Control<TextMeshProUGUI>(panel, "m_txtDate").text == "01/2021"));
-            Assert.Equal("Pressure 2021", tool.GetActiveStep().Id);
+            Assert.True(ToolScene.Until(() => connection.ViewModel.PropertyTimeStep == 0.5f && tool.GetActiveStep().Id == "Pressure 2021"
+                && Control<TextMeshProUGUI>(panel, "m_txtDate").text == "01/2021"));
         }
 
         [Fact]
@@ -89,14 +88,14 @@ namespace Tests.Tools
             Assert.Same(player, tool.ActivePlayer);
 
             Control<TMP_Dropdown>(panel, "m_dropDownAnims").value = 1;
-            Control<TMP_Dropdown>(panel, "m_dropDownTime").value = 2;
-            Assert.True(ToolScene.Until(() => tool.PlayBackTime == 1f));
-            Assert.Equal("Pressure 2022", tool.GetActiveStep().Id);
+            var steps = Control<TMP_Dropdown>(panel, "m_dropDownTime");
+            bool Shows(string step, int index) => ToolScene.Until(() => tool.PlayBackTime == index / 2f && tool.GetActiveStep().Id == step && steps.value == index);
+            steps.value = 2;
+            Assert.True(Shows("Pressure 2022", 2));
             Control<Button>(panel, "m_btnForward").onClick.Invoke();
-            Assert.True(ToolScene.Until(() => tool.PlayBackTime == 0f));
-            Assert.Equal("Pressure 2020", tool.GetActiveStep().Id);
+            Assert.True(Shows("Pressure 2020", 0));
             Control<Button>(panel, "m_btnBack").onClick.Invoke();
-            Assert.True(ToolScene.Until(() => tool.GetActiveStep().Id == "Pressure 2022" && Control<TMP_Dropdown>(panel, "m_dropDownTime").value == 2));
+            Assert.True(Shows("Pressure 2022", 2));
         }
     }
 }
