@@ -74,7 +74,7 @@ namespace Tests.Tools
             Assert.InRange(tool.PlayBackTime, 0.1f, 0.99f);
 
             Control<Slider>(panel, "m_sliderTime").value = 0.5f;
-            Assert.True(ToolScene.Until(() => connection.ViewModel.PropertyTimeStep == 0.5f && tool.GetActiveStep().Id == "Pressure 2021"
+            Assert.True(ToolScene.Until(() => connection.ViewModel.PropertyTimeStep == 0.5f && tool.GetActiveStep()?.Id == "Pressure 2021"
                 && Control<TextMeshProUGUI>(panel, "m_txtDate").text == "01/2021"));
         }
 
@@ -89,7 +89,7 @@ namespace Tests.Tools
 
             Control<TMP_Dropdown>(panel, "m_dropDownAnims").value = 1;
             var steps = Control<TMP_Dropdown>(panel, "m_dropDownTime");
-            bool Shows(string step, int index) => ToolScene.Until(() => tool.PlayBackTime == index / 2f && tool.GetActiveStep().Id == step && steps.value == index);
+            bool Shows(string step, int index) => ToolScene.Until(() => tool.PlayBackTime == index / 2f && tool.GetActiveStep()?.Id == step && steps.value == index);
             steps.value = 2;
             Assert.True(Shows("Pressure 2022", 2));
             Control<Button>(panel, "m_btnForward").onClick.Invoke();
