@@ -41,6 +41,14 @@ namespace Tests.Windows
             EngineLoop.RunFrame();
         }
 
+        // An added content comes back through the command bus as the point's file references, which reload (clear and refill) its content.
+        static System.Func<bool> Reloaded(InformationPointViewModelConnection point)
+        {
+            var reloads = 0;
+            point.ViewModel.FileContent.CollectionChanged += (_, e) => reloads += e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset ? 1 : 0;
+            return () => reloads > 0;
+        }
+
         [Fact]
         public void TheToolsClickPlacesAPointWhosePanelEditsItsTextAndAddsAnAttachment()
         {
@@ -64,8 +72,9 @@ namespace Tests.Windows
             var files = Object.FindObjectOfType<InformationPointTimelineFilesPanel>();
             Assert.Same(point, files.Target);
             // What a click on the attachment's button in the files panel does.
+            var reloaded = Reloaded(point);
             files.Target.AddContent(new TimelineContentReference(attachment.Id));
-            Assert.True(CollabApp.Pump(() => point.ViewModel.FileContent.Count == 1 && point.Behaviour.m_contentReferences.Count == 1));
+            Assert.True(CollabApp.Pump(() => reloaded() && point.ViewModel.FileContent.Count == 1 && point.Behaviour.m_contentReferences.Count == 1));
             Assert.Equal("Timeline:" + attachment.Id, point.ViewModel.FileContent[0]);
             Assert.True(CollabApp.Pump(() => !panel.IsOnlyLabelContent));
         }
@@ -98,8 +107,9 @@ namespace Tests.Windows
             Assert.Equal("<label>Top seal</label>", point.Behaviour.TextContent);
 
             var reference = new TimelineContentReference(attachment.Id);
+            var reloaded = Reloaded(point);
             point.AddContent(reference);
-            Assert.True(CollabApp.Pump(() => !panel.IsOnlyLabelContent && point.GetIndex(reference) == 0));
+            Assert.True(CollabApp.Pump(() => reloaded() && point.ViewModel.FileContent.Count == 1 && !panel.IsOnlyLabelContent && point.GetIndex(reference) == 0));
             point.RemoveContent(reference);
             Assert.True(CollabApp.Pump(() => point.ViewModel.FileContent.Count == 0 && panel.IsOnlyLabelContent && point.GetIndex(reference) == -1));
         }
