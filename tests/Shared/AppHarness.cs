@@ -51,6 +51,9 @@ namespace Tests.Shared
             return condition();
         }
 
+        // Frames until the command handlers the app queued on the thread pool have run (no queued work for ten frames).
+        public static bool Settled() { var idle = 0; return Until(() => (idle = ThreadPool.PendingWorkItemCount == 0 ? idle + 1 : 0) >= 10); }
+
         // Runs an async call of the app on the frame loop, pumping frames until it ends.
         public static void Await(Task task)
         {

@@ -45,7 +45,7 @@ namespace Tests.Tools
             EngineLoop.Run(2);
             Control<Button>(panel, "m_btnSelect").onClick.Invoke();
             scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, connection.gameObject, Vector3.zero, null));
-            Assert.True(ToolScene.Until(() => tool.ActivePlayer != null));
+            Assert.True(ToolScene.Until(() => tool.ActivePlayer != null) && ToolScene.Settled());
             return (tool, connection, panel);
         }
 
@@ -88,6 +88,7 @@ namespace Tests.Tools
             Assert.Same(player, tool.ActivePlayer);
 
             Control<TMP_Dropdown>(panel, "m_dropDownAnims").value = 1;
+            Assert.True(ToolScene.Settled());
             var steps = Control<TMP_Dropdown>(panel, "m_dropDownTime");
             bool Shows(string step, int index) => ToolScene.Until(() => tool.PlayBackTime == index / 2f && tool.GetActiveStep()?.Id == step && steps.value == index);
             steps.value = 2;
