@@ -26,6 +26,7 @@ using Talneto.LanraTix.HEAD.Systems.FirstTimeUser;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Configurations;
 using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using UnityEngine;
 using UnityEngine.Events;
@@ -99,7 +100,7 @@ namespace Player
                 Asset<LoginSettings>(), Asset<AssetReferencesScriptable>(), Asset<ShaderConfig>(), Asset<AnimationSettings>(),
                 Asset<RuntimeVariableSettings>(), Asset<SoundSettings>(), Asset<LanraTixInputSettings>(), Asset<CameraRenderSettings>(), Asset<DisplayStringSettings>(), Asset<AvatarSettings>(),
                 Asset<GeologyPrefabsConfiguration>(), Asset<LicenseSettings>(), Asset<SaveAndCloseSettings>(), projectLists,
-                Asset<PlacementSettings>(), Asset<MiscellaneousStringSettings>(), Asset<PlatformSpecificRuntimeVariableSettings>(), Asset<DeepLinkSettings>());
+                Asset<PlacementSettings>(), Asset<MiscellaneousStringSettings>(), Asset<PlatformSpecificRuntimeVariableSettings>(), Asset<DeepLinkSettings>(), Asset<DisplaySettings>());
             GeologyParts(baseInstaller);
             // The login messages (one per result) and the licence configurations, as the headset's sign-in scene sets them.
             var assets = baseInstaller.Scriptables.scriptableObjects;
@@ -112,6 +113,7 @@ namespace Player
             Set(factoryInstaller, "m_gameObjectFactoryAssets", Asset<GameObjectFactoryAssets>());
             context.Installers = new MonoInstaller[] { baseInstaller, contextGo.AddComponent<ARInstaller>(), factoryInstaller, geologyInstaller };
             new GameObject("ARGeologyInitialize").AddComponent<ARGeologyInitialize>();
+            BuildWindows(baseInstaller);
         }
 
         private static void BuildARStartup()
@@ -247,6 +249,23 @@ namespace Player
                 Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>()), Parts(Child(bar.gameObject, "CloudItems").AddComponent<ARCloudItemsPanel>()),
                 Parts(Child(bar.gameObject, "Collaboration").AddComponent<ARCollaborationPanel>()), Parts(Child(bar.gameObject, "Profile").AddComponent<ARProfilePanel>()) };
             bar.PanelButtons = bar.Panels.Select(panel => Child(bar.gameObject, panel.name + "Button").AddComponent<Button>()).ToList();
+            ARViewerRoom(bar);
+        }
+
+        // The viewer's room: the view controls' rotation sync, the network manager the view controls ask for ownership, the Photon room that spawns the project collection once placement joins it, the shared space
+        // the placement service anchors, and the collection prefabs it loads.
+        private static void ARViewerRoom(ARControlPanel bar)
+        {
+            var controls = bar.GetComponentInChildren<ViewControls>(true);
+            Set(controls, "m_SyncProjectCollectionRotation", controls.GetComponent<SyncProjectCollectionRotation>());
+            Child(new GameObject("SharedViewer"), "SharedProject");
+            new GameObject("SpaceController").AddComponent<SpaceController>();
+            new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
+            var room = new GameObject("PhotonRoom");
+            room.AddComponent<Photon.Pun.PhotonView>();
+            room.AddComponent<PhotonRoom>();
+            Resources.Register("Photon/Prefabs/ProjectCollection", new GameObject("ProjectCollection", typeof(Talneto.LanraTix.Platform.Unity.Project.ProjectCollection)));
+            Resources.Register("Photon/Prefabs/ProjectSyncCollection", new GameObject("ProjectSyncCollection", typeof(Photon.Pun.PhotonView)));
         }
 
         // The sketch scene: the orthographic sketch camera, the SketchManager with its line prefabs and background, the

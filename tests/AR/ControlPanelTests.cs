@@ -14,7 +14,7 @@ namespace Tests.AR
             using var app = new ARApp();
             app.OpenInViewer("Outcrop");
             var bar = Find<ARControlPanel>();
-            // The view controls panel reads the opened project's collection; opening a project in the room is not reached here.
+            // The view controls panel needs the placed, loaded project (ViewControlsTests).
             foreach (var i in new[] { 0, 2, 3, 4, 5 })
             {
                 bar.PanelButtons[i].onClick.Invoke();
