@@ -199,7 +199,7 @@ namespace Player
 
             var session = new GameObject("ARSession");
             var origin = session.AddComponent<XROrigin>();
-            origin.Camera = new GameObject("ARCamera").AddComponent<Camera>();
+            origin.Camera = new GameObject("ARCamera") { tag = "MainCamera" }.AddComponent<Camera>();
             origin.Camera.transform.SetParent(session.transform, false);
             session.AddComponent<ARRaycastManager>();
             session.AddComponent<ARPlaneManager>();
@@ -287,7 +287,7 @@ namespace Player
             Child(manager.LineItemPrefab, "Lines");
             Child(manager.LineItemPrefab, "Text").AddComponent<LineItemSetName>().Name = Child(manager.LineItemPrefab.transform.Find("Text").gameObject, "Name").AddComponent<TMPro.TextMeshPro>();
             manager.LinePrefab = Child(prefabs, "Line");
-            manager.LinePrefab.AddComponent<LineRenderer>();
+            manager.LinePrefab.AddComponent<LineRenderer>().sharedMaterial = new Material(Shader.Find("Sprites/Default"));
             manager.LinePrefab.AddComponent<EdgeCollider2D>();
             manager.BackgroundImage = Child(manager.gameObject, "Background");
             manager.BackgroundImage.AddComponent<SpriteRenderer>();

@@ -1,6 +1,6 @@
-using System;
 using System.IO;
 using System.Linq;
+using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
 using Talneto.LanraTix.Apps.GeologyApp.AR.UI;
 using Talneto.LanraTix.Geology.AR.Sketch;
 using Talneto.LanraTix.Geology.Core.Sketch;
@@ -21,8 +21,20 @@ namespace Tests.AR
 {
     public class SketchTests
     {
+        // One stroke across the screen: press, drag, release.
+        private static void Stroke(params float[] xs)
+        {
+            var mouse = InputSystem.AddDevice<Mouse>();
+            foreach (var (x, buttons) in xs.Select(x => (x, 1)).Append((xs.Last(), 0)))
+            {
+                InputSystem.QueueStateEvent(mouse, new MouseState { position = new Vector2(x, 540), buttons = (ushort)buttons });
+                EngineLoop.RunFrame();
+            }
+            InputSystem.RemoveDevice(mouse);
+        }
+
         [Fact]
-        public void AHorizonStrokeEntersTheSketchSavingSketchBinStopsOnNet10AndViewInAROpensTheSketchProject()
+        public void AHorizonStrokeIsSavedToSketchBinTheViewerLoadsItAndTheSketchIsRebuiltFromIt()
         {
             using var app = new ARApp();
             app.SignedInAtProjectTypeSelection();
@@ -34,28 +46,56 @@ namespace Tests.AR
             panel.SetSketchMode("Horizon");
             Assert.Equal(SKETCHMODE.HORIZON, Find<SketchManager>().SketchMode);
             Assert.NotEqual(Color.white, panel.HorizonButton.GetComponent<Image>().color);
+            Stroke(600, 900, 1200);
+            var drawn = SketchModel.Instance;
+            var nodes = Assert.Single(Assert.Single(drawn.Horizons).Lines).Nodes;
+            Assert.Equal("Horizon1", drawn.Horizons[0].Name);
+            Assert.True(new FileInfo(Path.Combine(Application.persistentDataPath, "sketch.bin")).Length > 0);
 
-            // One stroke across the screen: press, drag, release.
-            var mouse = InputSystem.AddDevice<Mouse>();
-            foreach (var (x, buttons) in new[] { (600f, 1), (900f, 1), (1200f, 1), (1200f, 0) })
-            {
-                InputSystem.QueueStateEvent(mouse, new MouseState { position = new Vector2(x, 540), buttons = (ushort)buttons });
-                EngineLoop.RunFrame();
-            }
-            InputSystem.RemoveDevice(mouse);
-            var horizon = Assert.Single(SketchModel.Instance.Horizons);
-            Assert.Equal("Horizon1", horizon.Name);
-
-            // The model is saved with BinaryFormatter, which .NET 10 no longer runs: sketch.bin is not written.
-            Assert.Throws<PlatformNotSupportedException>(() => SketchModel.Instance.OnSave());
-            Assert.Equal(0, new FileInfo(Path.Combine(Application.persistentDataPath, "sketch.bin")).Length);
-
-            // "View in AR" opens the sketch as a project in the viewer.
+            // "View in AR" opens the sketch as a project; placed, the viewer's import reads it back from sketch.bin.
             Find<UIARSketch>().viewInAR.onClick.Invoke();
             Until(() => SceneManager.GetSceneByName(Scenes.ARViewer).isLoaded && !SceneManager.GetSceneByName(Scenes.ARSketch).isLoaded, "the sketch in the viewer");
             var projects = ServiceContainer.Instance.GetService<IProjectService>();
             Assert.Equal(ProjectType.Sketch, projects.SelectedProject.ProjectType);
             Assert.Equal(IMPORTTYPE.SKETCH, projects.ImportType);
+            PlaceOnFloor(new Vector3(0, -1, 1));
+            Until(() => projects.Loaded, "the sketch project is loaded");
+            Assert.NotSame(drawn, SketchModel.Instance);
+            Assert.Equal(nodes, SketchModel.Instance.Horizons.Single().Lines.Single().Nodes);
+
+            // Back in the sketch scene, its line is drawn from the loaded model.
+            ARGeologySceneNavigation.SetSceneNavigation(SceneNavigationStateEnum.Sketch);
+            Until(() => Find<SketchManager>() != null, "the sketch scene again");
+            var line = Find<SketchManager>().transform.Find("Horizon1").GetComponentInChildren<LineRenderer>();
+            var points = new Vector3[line.positionCount];
+            line.GetPositions(points);
+            Assert.Equal(nodes, points);
+        }
+
+        // Loading with no sketch.bin keeps the model in memory; reset and undo save at once, so a load reads their result.
+        [Fact]
+        public void LoadingWithoutSketchBinKeepsTheModelAndResetAndUndoAreSaved()
+        {
+            using var app = new ARApp();
+            app.SignedInAtProjectTypeSelection();
+            Find<UIProjectTypeSelection>().btnSketch.GetActive().onClick.Invoke();
+            Until(() => Find<SketchManager>() != null && Find<ARSketchPanel>() != null, "the sketch scene");
+            EngineLoop.RunFrame();
+            var panel = Find<ARSketchPanel>();
+            var file = Path.Combine(Application.persistentDataPath, "sketch.bin");
+            var model = SketchModel.Instance;
+            panel.OnLoad();
+            Assert.False(File.Exists(file));
+            Assert.Same(model, SketchModel.Instance);
+
+            panel.OnReset();
+            panel.SetSketchMode("Fault");
+            Stroke(600, 900, 1200);
+            Assert.Equal("Fault1", Assert.Single(SketchModel.Instance.Faults).Name);
+            panel.OnUndo();
+            panel.OnLoad();
+            Assert.NotSame(model, SketchModel.Instance);
+            Assert.Equal((0, 0), (SketchModel.Instance.Faults.Count, SketchModel.Instance.Horizons.Count));
         }
     }
 }
