@@ -40,6 +40,7 @@ namespace Tests.AR
 
             handler.placementCanvas.placementButton.onClick.Invoke();
             Assert.True(handler.space3D.activeSelf && !handler.placementCanvas.gameObject.activeSelf);
+            Until(() => Photon.Pun.PhotonNetwork.InRoom, "the room is joined");
             Find<ARControlPanel>().RepositionRoom();
             Assert.False(handler.space3D.activeSelf);
             Assert.True(handler.placementCanvas.gameObject.activeSelf && planes.enabled);

@@ -26,6 +26,7 @@ namespace Tests.AR
             Assert.True(handler.space3D.activeSelf);
             Assert.False(planes.enabled);
             Assert.False(handler.placementCanvas.gameObject.activeSelf);
+            Until(() => Photon.Pun.PhotonNetwork.InRoom, "the room is joined");
         }
     }
 }
