@@ -1,5 +1,6 @@
 // The window parts of the scenes: the room's content filler on Space3D, the window and content container prefabs the
-// asset references name, and the networked window Photon instantiates (Resources "Photon/Prefabs/RemoteWindow").
+// asset references name, the windows' context menus, the networked window Photon instantiates (Resources
+// "Photon/Prefabs/RemoteWindow"), the information point with its panel and the point placement tool in the room.
 using System.Linq;
 using Paroxe.PdfRenderer;
 using Photon.Pun;
@@ -21,6 +22,12 @@ using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video;
 using Talneto.LanraTixPlatform.Platform.Unity.ARRooms.WindowSystem;
+using Talneto.LanraTix.Systems.ContextMenus;
+using Talneto.LanraTixHead.Systems.ContextMenus;
+using Talneto.LanraTixHead.Systems.UIAura.Scripts;
+using Talneto.LanraTix.Geology.MRTK.Tools;
+using Talneto.LanraTix.Geology.Unity.Configurations;
+using Talneto.LanraTix.Platform.MRTK.UIControl.InformationPoints;
 using TMPro;
 using Zenject;
 using UnityEngine;
@@ -44,6 +51,8 @@ namespace Player
             var locking = window.gameObject.AddComponent<LockSelectableHandler>();
             Set(locking, "m_manipulationMediator", mediator);
             locking.ToggleButton = Child(window.gameObject, "Lock").AddComponent<Button>();
+            locking.LockedIcon = Child(locking.ToggleButton.gameObject, "Locked");
+            locking.UnlockedIcon = Child(locking.ToggleButton.gameObject, "Unlocked");
             window.gameObject.AddComponent<AttachSelectableHandler>();
             window.gameObject.AddComponent<WindowReconnectHandler>();
             Set(window.gameObject.AddComponent<WindowVisibilityHandler>(), "m_window", window);
@@ -75,11 +84,29 @@ namespace Player
             Set(videoHandler, "m_container", video);
             Set(video, "m_videoPlayerHandler", videoHandler);
             assets.Video2DContainerPrefab = video;
+            var menus = baseInstaller.GetComponent<UIAuraInstaller>().Scriptables.scriptableObjects.OfType<ContextMenuHeadPrefabs>().Single();
+            foreach (var (container, type) in new (Component, ContextMenuType)[] { (image, ContextMenuType.Image), (pdf, ContextMenuType.PDF), (video, ContextMenuType.Video) })
+            {
+                container.gameObject.AddComponent<ZenAutoInjecter>();
+                container.gameObject.AddComponent<ContextMenuRequester>().MenuType = type;
+            }
+            menus.ImageMenuPrefab = menus.PDFMenuPrefab = WindowMenu<ContextMenuHead_HoloWindow>(holder, "ContextMenuHead_HoloWindow");
+            var videoMenu = WindowMenu<ContextMenuHead_Video>(holder, "ContextMenuHead_Video");
+            var bar = videoMenu.ControlBar = Child(videoMenu.gameObject, "ControlBar").AddComponent<VideoControlBar>();
+            bar.PlayButton = Child(bar.gameObject, "Play").AddComponent<Button>().gameObject.AddComponent<ToggleButtonHelper>();
+            bar.LoopButton = Child(bar.gameObject, "Loop").AddComponent<Button>().gameObject.AddComponent<ToggleButtonHelper>();
+            bar.VolumeSlider = Child(bar.gameObject, "Volume").AddComponent<Slider>();
+            bar.VideoSlider = Child(bar.gameObject, "Playback").AddComponent<Slider>();
+            bar.SliderHelper = bar.VideoSlider.gameObject.AddComponent<Talneto.LanraTix.Platform.Unity.UIControl.CanvasUtils.CanvasSliderHelper>();
+            bar.PlaybackText = Child(bar.gameObject, "Time").AddComponent<TextMeshProUGUI>();
+            menus.VideoMenuPrefab = videoMenu;
             assets.Model3DContainerPrefab = Child(holder, "Model3D").AddComponent<Model3DContainer>();
             var remote = Child(holder, "RemoteWindow");
-            remote.AddComponent<PhotonView>();
+            // Its controls take the view over before they send (PhotonViewControlsManager.TakeAndWaitForOwnership).
+            remote.AddComponent<PhotonView>().OwnershipTransfer = OwnershipOption.Takeover;
             remote.AddComponent<HoloWindowInitializer>();
             remote.AddComponent<PhotonIdMapper>();
+            remote.AddComponent<Talneto.LanraTix.Platform.Unity.Photon.PhotonSyncTransform>();
             Resources.Register("Photon/Prefabs/RemoteWindow", remote);
             // The room object that links a spawned networked object to its id (PhotonSyncService's spawns).
             var syncObject = Child(holder, "SyncObject");
@@ -90,6 +117,23 @@ namespace Player
             var behaviour = point.AddComponent<InformationPointBehaviour>();
             Set(behaviour, "m_visuals", Child(point, "Visuals"));
             Set(behaviour, "m_labelText", Child(point, "Label").AddComponent<TextMeshProUGUI>());
+            Set(behaviour, "m_pointer", Child(point, "Pointer"));
+            // Points are placed on a geo target's model, which its updater gives a mesh collider.
+            var geoTarget = baseInstaller.Scriptables.scriptableObjects.OfType<GeologyPrefabsConfiguration>().Single().GeoTargetPrefab;
+            if (geoTarget.GetComponent<MeshCollider>() == null) geoTarget.AddComponent<MeshCollider>();
+            // The point's panel (head front end): its title, depth, label and editable text, and the list of its attachments.
+            var panelGo = Child(point, "Panel");
+            var panel = panelGo.AddComponent<InformationPointPanelMRTK>();
+            panel.infoPointBehaviour = behaviour;
+            foreach (var name in new[] { "m_labelText", "m_titleText", "m_MdText" })
+                Set(panel, name, Child(panelGo, name.Substring(2)).AddComponent<TextMeshProUGUI>());
+            var ui = Child(panelGo, "UIPanel");
+            Set(panel, "m_uiPanelTransform", ui.GetComponent<RectTransform>());
+            Set(panel, "m_textPanel", Child(ui, "Text").AddComponent<TMP_InputField>());
+            Set(panel, "m_textFitter", ui.AddComponent<ContentSizeFitter>());
+            var contents = panelGo.AddComponent<InformationPointPanelContentControllerMRTK>();
+            (contents.contentBehaviour, contents.panel, contents.ContentParent) = (behaviour, panel, Child(ui, "Contents").transform);
+            Set(panel, "m_contentParent", contents.ContentParent.gameObject);
             assets.InformationPointPrefab = point;
             // A layout of two slots side by side, the room's layout configuration as shipped.
             var layout = Child(holder, "TwoSideBySide").AddComponent<LayoutHelper>();
@@ -101,6 +145,24 @@ namespace Player
                 layout.Outlines.Add(slot);
             }
             Resources.Load<GameObject>("Prefabs/Config/LanraTixLayoutConfiguration").GetComponent<LanraTixLayoutConfiguration>().ConfigurationOptions.Add(layout.gameObject);
+        }
+
+        // A window's context menu: its name, aura connection and canvas group, and the toggle that shows or hides the window.
+        private static T WindowMenu<T>(GameObject holder, string name) where T : ContextMenuHead_HoloWindow
+        {
+            var menu = Child(holder, name).AddComponent<T>();
+            Set(menu, "m_selectionNameText", Child(menu.gameObject, "Name").AddComponent<TextMeshProUGUI>());
+            Set(menu, "m_auraMenuConnection", menu.gameObject.AddComponent<UIAuraMenuConnection>());
+            Set(menu, "m_canvasGroup", menu.gameObject.AddComponent<CanvasGroup>());
+            var go = Child(menu.gameObject, "Visibility");
+            go.AddComponent<Button>();
+            go.AddComponent<ContextMenuButtonUI>();
+            var toggle = go.AddComponent<WindowVisibilityToggle>();
+            toggle.Tooltip = Child(go, "Tooltip").AddComponent<Talneto.LanraTix.Systems.Tooltip.Tooltip>();
+            toggle.ToggledIndicator = Child(go, "Indicator");
+            toggle.NotToggledIcon = Child(go, "Shown");
+            toggle.ToggledIcon = Child(go, "Hidden");
+            return menu;
         }
 
         private static void BuildWindowsRoom()
@@ -120,6 +182,15 @@ namespace Player
             Set(panel, "m_flashImage", Child(camera, "Flash").AddComponent<RawImage>());
             Set(panel, "m_flashAudio", camera.AddComponent<AudioSource>());
             new GameObject("PhotonObjectUpdater").AddComponent<PhotonObjectUpdater>();
+            // The information point placement tool (its tool object off until toggled) and the timeline files panel the point's panel opens.
+            var placement = new GameObject("InformationPointPlacement");
+            placement.SetActive(false);
+            var tool = placement.AddComponent<InformationPointPlacementTool>();
+            tool.Tool = Child(placement, "Tool");
+            tool.Tool.SetActive(false);
+            Set(tool, "m_placementTargetVisuals", Child(placement, "PlacementTarget"));
+            placement.SetActive(true);
+            new GameObject("InformationPointTimelineFiles").AddComponent<InformationPointTimelineFilesPanel>().gameObject.SetActive(false);
             var fill = new GameObject("LayoutFillSlots");
             Set(fill.AddComponent<LayoutFillSlotsButton>(), "m_fillSlotsButton", fill.AddComponent<Button>());
         }
