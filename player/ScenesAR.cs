@@ -25,8 +25,8 @@ using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.HEAD.Systems.FirstTimeUser;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Configurations;
+using Talneto.LanraTix.Platform.Unity.Layouts;
 using Talneto.LanraTix.Platform.Unity.Networking;
-using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using UnityEngine;
 using UnityEngine.Events;
@@ -113,7 +113,7 @@ namespace Player
             Set(factoryInstaller, "m_gameObjectFactoryAssets", Asset<GameObjectFactoryAssets>());
             context.Installers = new MonoInstaller[] { baseInstaller, contextGo.AddComponent<ARInstaller>(), factoryInstaller, geologyInstaller };
             new GameObject("ARGeologyInitialize").AddComponent<ARGeologyInitialize>();
-            BuildWindows(baseInstaller);
+            ARRoomAssets();
         }
 
         private static void BuildARStartup()
@@ -261,20 +261,30 @@ namespace Player
             ARViewerRoom(bar);
         }
 
-        // The viewer's room: the view controls' rotation sync, the network manager the view controls ask for ownership, the Photon room that spawns the project collection once placement joins it, the shared space
-        // the placement service anchors, and the collection prefabs it loads.
+        // The room's shared assets as the build's Resources hold them: the object a networked spawn links to its id
+        // (PhotonSyncService) and the layout configuration's layout of two slots.
+        private static void ARRoomAssets()
+        {
+            var holder = new GameObject("RoomPrefabs");
+            holder.SetActive(false);
+            var syncObject = Child(holder, "SyncObject");
+            syncObject.AddComponent<Photon.Pun.PhotonView>();
+            syncObject.AddComponent<PhotonSyncTransformDataInitializer>();
+            Resources.Register("Photon/Prefabs/SyncObject", syncObject);
+            var layout = Child(holder, "TwoSideBySide").AddComponent<LayoutHelper>();
+            foreach (var x in new[] { -0.6f, 0.6f })
+                layout.Outlines.Add(Child(layout.gameObject, "Slot").AddComponent<LayoutSlot>());
+            Resources.Load<GameObject>("Prefabs/Config/LanraTixLayoutConfiguration").GetComponent<LanraTixLayoutConfiguration>().ConfigurationOptions.Add(layout.gameObject);
+        }
+
+        // The viewer's room beside its Photon room: the view controls' rotation sync, the network manager they ask for
+        // ownership and the shared space the placement service anchors.
         private static void ARViewerRoom(ARControlPanel bar)
         {
             var controls = bar.GetComponentInChildren<ViewControls>(true);
             Set(controls, "m_SyncProjectCollectionRotation", controls.GetComponent<SyncProjectCollectionRotation>());
-            Child(new GameObject("SharedViewer"), "SharedProject");
-            new GameObject("SpaceController").AddComponent<SpaceController>();
             new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
-            var room = new GameObject("PhotonRoom");
-            room.AddComponent<Photon.Pun.PhotonView>();
-            room.AddComponent<PhotonRoom>();
-            Resources.Register("Photon/Prefabs/ProjectCollection", new GameObject("ProjectCollection", typeof(Talneto.LanraTix.Platform.Unity.Project.ProjectCollection)));
-            Resources.Register("Photon/Prefabs/ProjectSyncCollection", new GameObject("ProjectSyncCollection", typeof(Photon.Pun.PhotonView)));
+            Child(new GameObject("SharedViewer"), "SharedProject");
         }
 
         // The sketch scene: the orthographic sketch camera, the SketchManager with its line prefabs and background, the

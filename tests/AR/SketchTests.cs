@@ -59,7 +59,7 @@ namespace Tests.AR
             Assert.Equal(ProjectType.Sketch, projects.SelectedProject.ProjectType);
             Assert.Equal(IMPORTTYPE.SKETCH, projects.ImportType);
             PlaceOnFloor(new Vector3(0, -1, 1));
-            Until(() => projects.Loaded, "the sketch project is loaded", 3000);
+            Until(() => projects.Loaded, "the sketch project is loaded");
             Assert.NotSame(drawn, SketchModel.Instance);
             Assert.Equal(nodes, SketchModel.Instance.Horizons.Single().Lines.Single().Nodes);
 

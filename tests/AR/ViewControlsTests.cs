@@ -28,7 +28,7 @@ namespace Tests.AR
             PlaceOnFloor(new Vector3(0, -1, 1));
             var projects = ServiceContainer.Instance.GetService<IProjectService>();
             var bar = Find<ARControlPanel>();
-            Until(() => projects.Loaded && bar.gameObject.activeSelf, "the project is loaded and the control bar shown", 3000);
+            Until(() => projects.Loaded && bar.gameObject.activeSelf, "the project is loaded and the control bar shown");
             var horizon = Import(projects, GeologyRoom.Folder("Horizons", GeologyRoom.Horizon("h-top", "Top Reservoir", -1000))).Single();
             GameObject Shown() => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(horizon));
             Until(() => Shown() != null, "the horizon is shown");
