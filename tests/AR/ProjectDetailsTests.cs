@@ -38,7 +38,7 @@ namespace Tests.AR
             Until(() => SceneManager.GetSceneByName(Scenes.ARViewer).isLoaded, "the project viewer");
             PlaceOnFloor(new Vector3(0, -1, 1));
             var projects = ServiceContainer.Instance.GetService<IProjectService>();
-            Until(() => projects.Loaded, "the project is loaded", 3000);
+            Until(() => projects.Loaded, "the project is loaded");
             Assert.Equal("Outcrop", projects.SelectedProject.Name);
             Assert.Equal("Top Reservoir", Assert.Single(projects.Project.FindItems<Horizon>()).Name);
         }
