@@ -25,6 +25,7 @@ using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.HEAD.Systems.FirstTimeUser;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Configurations;
+using Talneto.LanraTix.Platform.Unity.Layouts;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using UnityEngine;
@@ -99,7 +100,7 @@ namespace Player
                 Asset<LoginSettings>(), Asset<AssetReferencesScriptable>(), Asset<ShaderConfig>(), Asset<AnimationSettings>(),
                 Asset<RuntimeVariableSettings>(), Asset<SoundSettings>(), Asset<LanraTixInputSettings>(), Asset<CameraRenderSettings>(), Asset<DisplayStringSettings>(), Asset<AvatarSettings>(),
                 Asset<GeologyPrefabsConfiguration>(), Asset<LicenseSettings>(), Asset<SaveAndCloseSettings>(), projectLists,
-                Asset<PlacementSettings>(), Asset<MiscellaneousStringSettings>(), Asset<PlatformSpecificRuntimeVariableSettings>(), Asset<DeepLinkSettings>());
+                Asset<PlacementSettings>(), Asset<MiscellaneousStringSettings>(), Asset<PlatformSpecificRuntimeVariableSettings>(), Asset<DeepLinkSettings>(), Asset<DisplaySettings>());
             GeologyParts(baseInstaller);
             // The login messages (one per result) and the licence configurations, as the headset's sign-in scene sets them.
             var assets = baseInstaller.Scriptables.scriptableObjects;
@@ -112,6 +113,7 @@ namespace Player
             Set(factoryInstaller, "m_gameObjectFactoryAssets", Asset<GameObjectFactoryAssets>());
             context.Installers = new MonoInstaller[] { baseInstaller, contextGo.AddComponent<ARInstaller>(), factoryInstaller, geologyInstaller };
             new GameObject("ARGeologyInitialize").AddComponent<ARGeologyInitialize>();
+            ARRoomAssets();
         }
 
         private static void BuildARStartup()
@@ -206,7 +208,7 @@ namespace Player
 
             var session = new GameObject("ARSession");
             var origin = session.AddComponent<XROrigin>();
-            origin.Camera = new GameObject("ARCamera").AddComponent<Camera>();
+            origin.Camera = new GameObject("ARCamera") { tag = "MainCamera" }.AddComponent<Camera>();
             origin.Camera.transform.SetParent(session.transform, false);
             session.AddComponent<ARRaycastManager>();
             session.AddComponent<ARPlaneManager>();
@@ -256,6 +258,33 @@ namespace Player
                 Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>()), Parts(Child(bar.gameObject, "CloudItems").AddComponent<ARCloudItemsPanel>()),
                 Parts(Child(bar.gameObject, "Collaboration").AddComponent<ARCollaborationPanel>()), Parts(Child(bar.gameObject, "Profile").AddComponent<ARProfilePanel>()) };
             bar.PanelButtons = bar.Panels.Select(panel => Child(bar.gameObject, panel.name + "Button").AddComponent<Button>()).ToList();
+            ARViewerRoom(bar);
+        }
+
+        // The room's shared assets as the build's Resources hold them: the object a networked spawn links to its id
+        // (PhotonSyncService) and the layout configuration's layout of two slots.
+        private static void ARRoomAssets()
+        {
+            var holder = new GameObject("RoomPrefabs");
+            holder.SetActive(false);
+            var syncObject = Child(holder, "SyncObject");
+            syncObject.AddComponent<Photon.Pun.PhotonView>();
+            syncObject.AddComponent<PhotonSyncTransformDataInitializer>();
+            Resources.Register("Photon/Prefabs/SyncObject", syncObject);
+            var layout = Child(holder, "TwoSideBySide").AddComponent<LayoutHelper>();
+            foreach (var x in new[] { -0.6f, 0.6f })
+                layout.Outlines.Add(Child(layout.gameObject, "Slot").AddComponent<LayoutSlot>());
+            Resources.Load<GameObject>("Prefabs/Config/LanraTixLayoutConfiguration").GetComponent<LanraTixLayoutConfiguration>().ConfigurationOptions.Add(layout.gameObject);
+        }
+
+        // The viewer's room beside its Photon room: the view controls' rotation sync, the network manager they ask for
+        // ownership and the shared space the placement service anchors.
+        private static void ARViewerRoom(ARControlPanel bar)
+        {
+            var controls = bar.GetComponentInChildren<ViewControls>(true);
+            Set(controls, "m_SyncProjectCollectionRotation", controls.GetComponent<SyncProjectCollectionRotation>());
+            new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
+            Child(new GameObject("SharedViewer"), "SharedProject");
         }
 
         // The sketch scene: the orthographic sketch camera, the SketchManager with its line prefabs and background, the
@@ -277,7 +306,7 @@ namespace Player
             Child(manager.LineItemPrefab, "Lines");
             Child(manager.LineItemPrefab, "Text").AddComponent<LineItemSetName>().Name = Child(manager.LineItemPrefab.transform.Find("Text").gameObject, "Name").AddComponent<TMPro.TextMeshPro>();
             manager.LinePrefab = Child(prefabs, "Line");
-            manager.LinePrefab.AddComponent<LineRenderer>();
+            manager.LinePrefab.AddComponent<LineRenderer>().sharedMaterial = new Material(Shader.Find("Sprites/Default"));
             manager.LinePrefab.AddComponent<EdgeCollider2D>();
             manager.BackgroundImage = Child(manager.gameObject, "Background");
             manager.BackgroundImage.AddComponent<SpriteRenderer>();
