@@ -89,7 +89,7 @@ namespace Tests.Projects
                 var projects = container.Resolve<IProjectService>();
                 var openAndClose = container.Resolve<IProjectOpenAndCloseService>();
                 openAndClose.OpenProject(project);
-                Pump(() => projects.Loaded && openAndClose.CanSaveProject, 12000);
+                Pump(() => projects.Loaded && openAndClose.CanSaveProject);
 
                 Assert.True(PhotonNetwork.InRoom);
                 Assert.Equal("Outcrop", projects.ProjectCollection.name);
@@ -105,10 +105,10 @@ namespace Tests.Projects
                 UnityEngine.UI.Button Accept() => popup.gameObject.activeSelf ? popup.GetComponentsInChildren<GenericPopupButton>().FirstOrDefault()?.GetComponent<UnityEngine.UI.Button>() : null;
                 var close = typeof(CloseProjectButton).GetField("m_closeProjectButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
                 ((UnityEngine.UI.Button)close.GetValue(UnityEngine.Object.FindObjectOfType<CloseProjectButton>(true))).onClick.Invoke();
-                Pump(() => Accept() != null, 2000);
+                Pump(() => Accept() != null);
                 Assert.Equal(texts.SaveTitle, popup.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
                 Accept().onClick.Invoke();
-                Pump(() => saved && Accept()?.interactable == true, 6000);
+                Pump(() => saved && Accept()?.interactable == true);
                 Assert.True(saved);
                 Assert.Equal(texts.CloseProjectTitle, popup.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
                 Accept().onClick.Invoke();
@@ -119,7 +119,7 @@ namespace Tests.Projects
                 Pump(() => projects.Loaded);
                 var target = Assert.Single(projects.Project.FindItems<GeoTarget>());
                 Assert.Equal(("Target A", new Vector3(1, 2, 3)), (target.Name, target.Location));
-                Pump(() => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target)) != null, 2000);
+                Pump(() => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target)) != null);
                 Assert.NotNull(projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target)));
             });
         }
@@ -134,20 +134,20 @@ namespace Tests.Projects
                 var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>();
                 string[] Titles() => list.GetComponentsInChildren<ProjectThumbnail>().Select(t => t.GetComponentInChildren<TMPro.TMP_Text>().text).OrderBy(t => t).ToArray();
                 UnityEngine.Object.FindObjectOfType<RefreshProjectsButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                Pump(() => Titles().Length == 2, 4000);
+                Pump(() => Titles().Length == 2);
                 Assert.Equal(new[] { "Outcrop", "Quarry" }, Titles());
 
                 UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "QUAR";
-                Pump(() => Titles().Length == 1, 2000);
+                Pump(() => Titles().Length == 1);
                 Assert.Equal(new[] { "Quarry" }, Titles());
 
                 var thumbnail = list.GetComponentInChildren<ProjectThumbnail>();
-                Pump(() => thumbnail.ProjectThumbnailInfo != null, 2000);
+                Pump(() => thumbnail.ProjectThumbnailInfo != null);
                 thumbnail.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 var start = UnityEngine.Object.FindObjectOfType<StartProjectButton>(true);
                 var projects = container.Resolve<IProjectService>();
                 start.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
-                Pump(() => projects.Loaded, 12000);
+                Pump(() => projects.Loaded);
                 Assert.Equal("Quarry", projects.SelectedProject.Name);
                 Assert.Equal("Quarry", projects.ProjectCollection.name);
                 var closed = false;
@@ -177,7 +177,7 @@ namespace Tests.Projects
                 ProjectThumbnail Thumbnail() => UnityEngine.Object.FindObjectOfType<CloudProjectsList>().GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "Cliff");
                 var description = UnityEngine.Object.FindObjectOfType<ProjectDescriptionSection>(true);
                 // The list refreshes when the hub reports the project changed, so the click goes to the thumbnail shown now.
-                Pump(() => { Thumbnail()?.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return description.gameObject.activeSelf; }, 4000);
+                Pump(() => { Thumbnail()?.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return description.gameObject.activeSelf; });
                 Assert.True(description.gameObject.activeSelf);
                 Assert.Equal("Sandstone cliff", description.transform.parent.Find("DescriptionText").GetComponent<TMPro.TMP_Text>().text);
                 var row = Assert.Single(description.transform.parent.Find("FilesTable").GetComponentsInChildren<ProjectInfoItem>());
@@ -195,14 +195,14 @@ namespace Tests.Projects
                 var demos = UnityEngine.Object.FindObjectOfType<LocalDemoProjectsList>();
                 UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "simple";
                 var listed = demos.TryPopulateProjects();
-                Pump(() => listed.IsCompleted, 2000);
+                Pump(() => listed.IsCompleted);
                 Assert.True(listed.Result);
                 ProjectThumbnail Thumbnail() => demos.GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "1. Simple Geology");
-                Pump(() => Thumbnail() != null, 4000);
+                Pump(() => Thumbnail() != null);
                 Thumbnail().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 var projects = container.Resolve<IProjectService>();
                 UnityEngine.Object.FindObjectOfType<StartProjectButton>(true).GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
-                Pump(() => projects.Loaded, 12000);
+                Pump(() => projects.Loaded);
 
                 Assert.Equal(IMPORTTYPE.LOCAL, projects.ImportType);
                 var targets = projects.Project.FindItems<GeoTarget>().OrderBy(t => t.Name).ToArray();

@@ -47,7 +47,11 @@ namespace Tests.Shared
         // condition holds or the time limit has passed.
         public static bool Until(Func<bool> condition, double seconds = Seconds)
         {
-            for (var end = DateTime.UtcNow.AddSeconds(seconds); !condition() && DateTime.UtcNow < end;) { EngineLoop.RunFrame(); Thread.Sleep(1); }
+            for (var end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; Thread.Sleep(1))
+            {
+                if (condition()) return true;
+                EngineLoop.RunFrame();
+            }
             return condition();
         }
 
