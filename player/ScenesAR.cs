@@ -90,17 +90,10 @@ namespace Player
             var contextGo = new GameObject("SceneContext");
             var context = contextGo.AddComponent<SceneContext>();
             context.ContractNames = new[] { ARBaseContract };
-            var (baseInstaller, configurations) = AddBaseInstaller(contextGo, servers);
             // The AR lists: cloud projects under Projects; local and cloud demos under Demos.
             var projectLists = Asset<ProjectListSettings>();
             Set(projectLists, "cloudProjectLocation", ProjectListCategory.Projects);
-            baseInstaller.Scriptables = Scriptables(Asset<ColorSettings>(), Asset<DebugSettings>(), DeviceDefaults(),
-                Asset<UIAuraSettings>(), Asset<DefaultVisibilitySettings>(), Asset<GenericPopupBuilder>(), Asset<MicrophoneSettings>(),
-                Asset<PhotonNetworkSettings>(), Asset<PointerGraphicTemplate>(), Asset<VersionSettings>(), Asset<OutlineSettings>(),
-                Asset<LoginSettings>(), Asset<AssetReferencesScriptable>(), Asset<ShaderConfig>(), Asset<AnimationSettings>(),
-                Asset<RuntimeVariableSettings>(), Asset<SoundSettings>(), Asset<LanraTixInputSettings>(), Asset<CameraRenderSettings>(), Asset<DisplayStringSettings>(), Asset<AvatarSettings>(),
-                Asset<GeologyPrefabsConfiguration>(), Asset<LicenseSettings>(), Asset<SaveAndCloseSettings>(), projectLists,
-                Asset<PlacementSettings>(), Asset<MiscellaneousStringSettings>(), Asset<PlatformSpecificRuntimeVariableSettings>(), Asset<DeepLinkSettings>(), Asset<DisplaySettings>());
+            var (baseInstaller, configurations) = AddBaseInstaller(contextGo, servers, Asset<GeologyPrefabsConfiguration>(), projectLists);
             GeologyParts(baseInstaller);
             // The login messages (one per result) and the licence configurations, as the headset's sign-in scene sets them.
             var assets = baseInstaller.Scriptables.scriptableObjects;
