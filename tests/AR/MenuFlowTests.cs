@@ -1,5 +1,6 @@
 using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
 using Talneto.LanraTix.Apps.GeologyApp.AR.UI;
+using Talneto.LanraTixPlatform.Platform.Unity.SignIn;
 using Talneto.LanraTix.HEAD.Systems.FirstTimeUser;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Services;
@@ -31,14 +32,13 @@ namespace Tests.AR
             Until(() => Shown("SignIn"), "sign-in after the welcome");
 
             var navigation = ServiceContainer.Instance.GetService<IGeologyMenuNavigation>();
-            var signedIn = false;
-            Find<WebViewSignInAR>().OnSuccesfullWebSignIn += (_, _) => signedIn = true;
-            Find<WebViewSignInAR>().TryStartLogin(new LanraTixServer { Name = "Local", Url = app.Url });
-            Until(() => signedIn, "signed in through the web view");
+            // The sign-in screen's button signs in to the server chosen in its list (the web view follows the cloud's sign-in
+            // to its bzapp:// redirect), then the project type choice is shown.
+            Until(() => Find<ServerSelectionDropdown>().SelectedServer != null, "the sign-in screen's servers");
+            Assert.Equal(app.Url.TrimEnd('/'), Find<ServerSelectionDropdown>().SelectedServer.Url.TrimEnd('/'));
+            Find<UISignIn>().btnSignIn.GetActive().onClick.Invoke();
+            Until(() => Shown("ProjectTypeSelection"), "the project type choice");
             Assert.Equal(User, ServiceContainer.Instance.GetService<ILanraTixCloudService>().Account.Current.Email);
-
-            Navigate(MenuNavigationStateEnum.ProjectTypeSelection);
-            Assert.True(Shown("ProjectTypeSelection"));
 
             // The profile: the account's own sign-out button; the licence is refused by the cloud, so the details stay unfilled.
             navigation.OnClickShowProfile();
