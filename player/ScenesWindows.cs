@@ -147,22 +147,37 @@ namespace Player
             Resources.Load<GameObject>("Prefabs/Config/LanraTixLayoutConfiguration").GetComponent<LanraTixLayoutConfiguration>().ConfigurationOptions.Add(layout.gameObject);
         }
 
-        // A window's context menu: its name, aura connection and canvas group, and the toggle that shows or hides the window.
+        // A window's context menu, with the toggle that shows or hides the window.
         private static T WindowMenu<T>(GameObject holder, string name) where T : ContextMenuHead_HoloWindow
         {
-            var menu = Child(holder, name).AddComponent<T>();
+            var menu = ContextMenu<T>(holder, name);
+            MenuToggle<ContextMenuHead_HoloWindow, WindowVisibilityToggle>(menu.gameObject, "Visibility");
+            return menu;
+        }
+
+        // A context menu as its prefab holds one: the selection's name, the aura connection and the canvas group.
+        public static T ContextMenu<T>(GameObject parent, string name) where T : ContextMenuBase
+        {
+            var menu = Child(parent, name).AddComponent<T>();
             Set(menu, "m_selectionNameText", Child(menu.gameObject, "Name").AddComponent<TextMeshProUGUI>());
             Set(menu, "m_auraMenuConnection", menu.gameObject.AddComponent<UIAuraMenuConnection>());
             Set(menu, "m_canvasGroup", menu.gameObject.AddComponent<CanvasGroup>());
-            var go = Child(menu.gameObject, "Visibility");
+            return menu;
+        }
+
+        // A context-menu toggle as the menu prefab holds one: a button, its tooltip, indicator and the icons of its two states.
+        public static T MenuToggle<TMenu, T>(GameObject menu, string name) where TMenu : ContextMenuBase where T : ContextMenuToggleBase<TMenu>
+        {
+            var go = Child(menu, name);
             go.AddComponent<Button>();
             go.AddComponent<ContextMenuButtonUI>();
-            var toggle = go.AddComponent<WindowVisibilityToggle>();
+            var toggle = go.AddComponent<T>();
             toggle.Tooltip = Child(go, "Tooltip").AddComponent<Talneto.LanraTix.Systems.Tooltip.Tooltip>();
+            Set(toggle.Tooltip, "m_text", Child(go, "TooltipText").AddComponent<TextMeshProUGUI>());
             toggle.ToggledIndicator = Child(go, "Indicator");
-            toggle.NotToggledIcon = Child(go, "Shown");
-            toggle.ToggledIcon = Child(go, "Hidden");
-            return menu;
+            toggle.NotToggledIcon = Child(go, "Off");
+            toggle.ToggledIcon = Child(go, "On");
+            return toggle;
         }
 
         private static void BuildWindowsRoom()

@@ -20,32 +20,11 @@ namespace Tests.Geology
 {
     public class GridFilterTests
     {
-        static GameObject Child(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         static ToggleButtonHelper ToggleButton(GameObject parent, string name)
         {
-            var go = Child(parent, name);
+            var go = Scenes.Child(parent, name);
             go.AddComponent<Button>();
             return go.AddComponent<ToggleButtonHelper>();
-        }
-
-        static T Toggle<T>(GameObject menu, string name) where T : ContextMenuToggleBase<ContextMenuHead_Grid3D>
-        {
-            var go = Child(menu, name);
-            go.AddComponent<Button>();
-            go.AddComponent<ContextMenuButtonUI>();
-            var toggle = go.AddComponent<T>();
-            toggle.Tooltip = Child(go, "Tooltip").AddComponent<Tooltip>();
-            Scenes.Set(toggle.Tooltip, "m_text", Child(go, "TooltipText").AddComponent<TextMeshProUGUI>());
-            toggle.ToggledIndicator = Child(go, "Indicator");
-            toggle.NotToggledIcon = Child(go, "Off");
-            toggle.ToggledIcon = Child(go, "On");
-            return toggle;
         }
 
         // The grid menu prefab: name, slice slider, the filter button with its panel (property and class rows, the
@@ -54,45 +33,42 @@ namespace Tests.Geology
         {
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);
-            var prefab = Child(holder, "ContextMenuHead_Grid3D");
-            var menu = prefab.AddComponent<ContextMenuHead_Grid3D>();
-            Scenes.Set(menu, "m_selectionNameText", Child(prefab, "Name").AddComponent<TextMeshProUGUI>());
-            Scenes.Set(menu, "m_auraMenuConnection", prefab.AddComponent<UIAuraMenuConnection>());
-            Scenes.Set(menu, "m_canvasGroup", prefab.AddComponent<CanvasGroup>());
-            menu.SliceSlider = Child(prefab, "Slider").AddComponent<Grid3DSliceSlider>();
+            var menu = Scenes.ContextMenu<ContextMenuHead_Grid3D>(holder, "ContextMenuHead_Grid3D");
+            var prefab = menu.gameObject;
+            menu.SliceSlider = Scenes.Child(prefab, "Slider").AddComponent<Grid3DSliceSlider>();
             Scenes.Set(menu.SliceSlider, "m_slider", menu.SliceSlider.gameObject.AddComponent<Slider>());
 
-            var propertyRow = Child(holder, "PropertyRow").AddComponent<GridFilterPropertyItem>();
-            Scenes.Set(propertyRow, "m_divider", Child(propertyRow.gameObject, "Divider"));
-            Scenes.Set(propertyRow, "m_buttonText", Child(propertyRow.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+            var propertyRow = Scenes.Child(holder, "PropertyRow").AddComponent<GridFilterPropertyItem>();
+            Scenes.Set(propertyRow, "m_divider", Scenes.Child(propertyRow.gameObject, "Divider"));
+            Scenes.Set(propertyRow, "m_buttonText", Scenes.Child(propertyRow.gameObject, "Text").AddComponent<TextMeshProUGUI>());
             Scenes.Set(propertyRow, "m_propertyToggle", ToggleButton(propertyRow.gameObject, "Filter"));
             Scenes.Set(propertyRow, "m_propertySettingsToggle", ToggleButton(propertyRow.gameObject, "Classes"));
-            Scenes.Set(propertyRow, "m_toggledImage", Child(propertyRow.gameObject, "Image").AddComponent<Image>());
-            var classRow = Child(holder, "ClassRow").AddComponent<GridFilterPropertyClassItem>();
-            Scenes.Set(classRow, "m_divider", Child(classRow.gameObject, "Divider"));
-            Scenes.Set(classRow, "m_buttonText", Child(classRow.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+            Scenes.Set(propertyRow, "m_toggledImage", Scenes.Child(propertyRow.gameObject, "Image").AddComponent<Image>());
+            var classRow = Scenes.Child(holder, "ClassRow").AddComponent<GridFilterPropertyClassItem>();
+            Scenes.Set(classRow, "m_divider", Scenes.Child(classRow.gameObject, "Divider"));
+            Scenes.Set(classRow, "m_buttonText", Scenes.Child(classRow.gameObject, "Text").AddComponent<TextMeshProUGUI>());
             Scenes.Set(classRow, "m_propertyToggle", ToggleButton(classRow.gameObject, "Toggle"));
-            Scenes.Set(classRow, "m_colorIndicator", Child(classRow.gameObject, "Color").AddComponent<Image>());
-            Scenes.Set(classRow, "m_toggledImage", Child(classRow.gameObject, "Image").AddComponent<Image>());
+            Scenes.Set(classRow, "m_colorIndicator", Scenes.Child(classRow.gameObject, "Color").AddComponent<Image>());
+            Scenes.Set(classRow, "m_toggledImage", Scenes.Child(classRow.gameObject, "Image").AddComponent<Image>());
 
-            var panel = Child(prefab, "FilterPanel");
+            var panel = Scenes.Child(prefab, "FilterPanel");
             var filters = panel.AddComponent<Grid3DFilteringMenu>();
             Scenes.Set(filters, "m_gridFilterPropertyItem", propertyRow);
             Scenes.Set(filters, "m_gridFilterPropertyClassItem", classRow);
-            Scenes.Set(filters, "m_propertyList", Child(panel, "Properties").transform);
-            Scenes.Set(filters, "m_classesList", Child(panel, "Classes").transform);
-            Scenes.Set(filters, "m_divider", Child(panel, "Divider"));
+            Scenes.Set(filters, "m_propertyList", Scenes.Child(panel, "Properties").transform);
+            Scenes.Set(filters, "m_classesList", Scenes.Child(panel, "Classes").transform);
+            Scenes.Set(filters, "m_divider", Scenes.Child(panel, "Divider"));
             Scenes.Set(filters, "m_enableFilterToggle", ToggleButton(panel, "Enable"));
-            Scenes.Set(filters, "m_applyFilterBuytton", Child(panel, "Apply").AddComponent<Button>());
-            var loading = Child(panel, "Loading");
+            Scenes.Set(filters, "m_applyFilterBuytton", Scenes.Child(panel, "Apply").AddComponent<Button>());
+            var loading = Scenes.Child(panel, "Loading");
             loading.SetActive(false);
             loading.AddComponent<Shown>();
             Scenes.Set(filters, "m_loadingIcon", loading);
-            var button = Toggle<Grid3DFilteringButton>(prefab, "Filter");
+            var button = Scenes.MenuToggle<ContextMenuHead_Grid3D, Grid3DFilteringButton>(prefab, "Filter");
             Scenes.Set(button, "m_filteringMenu", filters);
             Scenes.Set(button, "m_canvasGroup", panel.AddComponent<CanvasGroup>());
             Scenes.Set(button, "m_parent", button.gameObject);
-            Toggle<Grid3DSliceVisibilityToggle>(prefab, "Visibility");
+            Scenes.MenuToggle<ContextMenuHead_Grid3D, Grid3DSliceVisibilityToggle>(prefab, "Visibility");
             return prefab;
         }
 

@@ -15,28 +15,6 @@ namespace Tests.Geology
 {
     public class ItemToggleTests
     {
-        static GameObject Child(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        // A context-menu toggle as the menu prefab holds one: a button, its icons and tooltip.
-        static T Toggle<T>(GameObject menu, string name) where T : ContextMenuToggleBase<ContextMenuHead_GeoModelItem>
-        {
-            var go = Child(menu, name);
-            go.AddComponent<Button>();
-            go.AddComponent<ContextMenuButtonUI>();
-            var toggle = go.AddComponent<T>();
-            toggle.Tooltip = Child(go, "Tooltip").AddComponent<Tooltip>();
-            Scenes.Set(toggle.Tooltip, "m_text", Child(go, "TooltipText").AddComponent<TextMeshProUGUI>());
-            toggle.ToggledIndicator = Child(go, "Indicator");
-            toggle.NotToggledIcon = Child(go, "Off");
-            toggle.ToggledIcon = Child(go, "On");
-            return toggle;
-        }
-
         [Fact]
         public void TheItemMenuTogglesAHorizonsTransparencyAndMeshForTheRoom()
         {
@@ -47,13 +25,9 @@ namespace Tests.Geology
 
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);
-            var prefab = Child(holder, "ContextMenuHead_GeoModelItem");
-            var menuPrefab = prefab.AddComponent<ContextMenuHead_GeoModelItem>();
-            Scenes.Set(menuPrefab, "m_selectionNameText", Child(prefab, "Name").AddComponent<TextMeshProUGUI>());
-            Scenes.Set(menuPrefab, "m_auraMenuConnection", prefab.AddComponent<UIAuraMenuConnection>());
-            Scenes.Set(menuPrefab, "m_canvasGroup", prefab.AddComponent<CanvasGroup>());
-            Toggle<GeoModelItemTransparencyToggle>(prefab, "Transparency");
-            Toggle<GeoModelItemMeshToggle>(prefab, "Mesh");
+            var prefab = Scenes.ContextMenu<ContextMenuHead_GeoModelItem>(holder, "ContextMenuHead_GeoModelItem").gameObject;
+            Scenes.MenuToggle<ContextMenuHead_GeoModelItem, GeoModelItemTransparencyToggle>(prefab, "Transparency");
+            Scenes.MenuToggle<ContextMenuHead_GeoModelItem, GeoModelItemMeshToggle>(prefab, "Mesh");
             var menu = room.Resolve<BZProjectFactory>().Create(prefab).GetComponent<ContextMenuHead_GeoModelItem>();
             menu.Initialize(target);
             Assert.Same(horizon, menu.ViewModel);

@@ -33,12 +33,8 @@ namespace Tests.Geology
             // The item menu with its well animation bar, as the menu prefab holds them.
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);
-            var prefab = new GameObject("ContextMenuHead_GeoModelItem");
-            prefab.transform.SetParent(holder.transform, false);
-            var menuPrefab = prefab.AddComponent<ContextMenuHead_GeoModelItem>();
-            Scenes.Set(menuPrefab, "m_selectionNameText", Ui<TextMeshProUGUI>(prefab, "Name"));
-            Scenes.Set(menuPrefab, "m_auraMenuConnection", prefab.AddComponent<UIAuraMenuConnection>());
-            Scenes.Set(menuPrefab, "m_canvasGroup", prefab.AddComponent<CanvasGroup>());
+            var menuPrefab = Scenes.ContextMenu<ContextMenuHead_GeoModelItem>(holder, "ContextMenuHead_GeoModelItem");
+            var prefab = menuPrefab.gameObject;
             var bar = Ui<WellAnimationControlBar>(prefab, "WellAnimation");
             Scenes.Set(bar, "m_contextMenu", menuPrefab);
             Scenes.Set(bar, "m_playButton", Ui<Button>(prefab, "Play").gameObject.AddComponent<ToggleButtonHelper>());
