@@ -141,9 +141,10 @@ namespace Player
             Set(panel, "m_closeButton", Child(panelCanvas.gameObject, "Close").AddComponent<Button>());
             Set(panel, "m_whereToOpenPanel", WhereToOpenPanel.InFrontOfUser);
             Set(Child(panelCanvas.gameObject, "Environment").AddComponent<EnvironmentDropdown>(), "m_dropdown", Child(panelCanvas.gameObject, "EnvironmentDropdown").AddComponent<TMP_Dropdown>());
+            ClippingControls(panelCanvas.gameObject);
 
-            // Hand menu (palm or controller) and the screen main menu, with the buttons that open the panel, the grid and
-            // passthrough.
+            // Hand menu (palm or controller) and the screen main menu, with the buttons that open the panel, the grid,
+            // passthrough and the tools' sub-menu.
             var handMenu = Child(rig, "HandMenu");
             var handPanel = Child(handMenu, "HandPanel");
             var handController = handMenu.AddComponent<MainMenuHandController>();
@@ -161,6 +162,7 @@ namespace Player
                 Set(toggle, "m_applicableApplicationTypes", new List<ApplicationType> { ApplicationType.PCVR, ApplicationType.OCULUS });
                 Set(toggle, "m_toggleButtonHelper", toggle.GetComponentInChildren<ToggleButtonHelper>());
             }
+            HandToolButtons(collection);
             var screenMenu = Child(canvas, "ScreenMainMenu");
             var screenButtons = Child(screenMenu, "ScreenButtons").AddComponent<ScreenMainMenuButtonCollection>();
             Set(screenButtons, "m_buttonCollection", screenButtons.transform);
@@ -217,6 +219,18 @@ namespace Player
         // A hand menu button: its HandMenuButton and the component that drives it, with a clickable toggle.
         private static T HandButton<T>(HandMenuButtonCollection collection, string name) where T : MonoBehaviour
         {
+            var button = HandMenuEntry(collection, name);
+            var go = button.gameObject;
+            var driver = go.AddComponent<T>();
+            Set(driver, "m_mainMenuButton", button);
+            if (driver is ShowOnProjectModelButton) Set(driver, "m_toggleButtonHelper", Child(go, "Toggle").AddComponent<ToggleButtonHelper>());
+            else Child(go, "Toggle").AddComponent<ToggleButtonHelper>();
+            return driver;
+        }
+
+        // A hand menu entry: its background, its divider and the content it hides while off.
+        private static HandMenuButton HandMenuEntry(HandMenuButtonCollection collection, string name)
+        {
             var go = Child(collection.gameObject, name);
             var button = go.AddComponent<HandMenuButton>();
             Set(button, "m_handMenuButtonCollection", collection);
@@ -224,11 +238,7 @@ namespace Player
             Set(button, "m_divider", Child(go, "Divider"));
             Set(button, "m_backGroundImage", go.AddComponent<Image>());
             Set(button, "m_canvasGroup", go.AddComponent<CanvasGroup>());
-            var driver = go.AddComponent<T>();
-            Set(driver, "m_mainMenuButton", button);
-            if (driver is ShowOnProjectModelButton) Set(driver, "m_toggleButtonHelper", Child(go, "Toggle").AddComponent<ToggleButtonHelper>());
-            else Child(go, "Toggle").AddComponent<ToggleButtonHelper>();
-            return driver;
+            return button;
         }
 
         private static void BuildColocation(GameObject canvas)

@@ -1,7 +1,20 @@
 // The tools' parts of the room scene (area D): the time-step animation tool and the well-core table that the room's
 // installer binds, with their serialized parts (the time-step panel's controls, the table's header and filter panel);
-// their panels stay hidden until the tool is opened. The sign-in scene's part: the table item and core model prefabs.
+// their panels stay hidden until the tool is opened; and the tools' working objects (ruler, probe, scale bar, legend,
+// clipping tool). The sign-in scene's part: the table item and core model prefabs, the hand menu's tool buttons and the
+// project explorer's clipping controls.
+using System.Collections.Generic;
 using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools;
+using Photon.Pun;
+using Talneto.LanraTix.Geology.MRTK;
+using Talneto.LanraTix.Geology.Unity.Services;
+using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Systems.Probe;
+using Talneto.LanraTix.Systems.Tooltip;
+using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
+using Talneto.LanraTixPlatform.Geology.MRTK.Toolbox.Tools.ClippingTool;
+using Talneto.LanraTixPlatform.Geology.Unity.Tools.ColorsetLegend;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
 using Talneto.LanraTix.Geology.MRTK.Tools;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTix.Platform.Unity.Utils;
@@ -28,6 +41,7 @@ namespace Player
     {
         private static void RoomToolParts(ProjectInstaller installer)
         {
+            RoomToolObjects();
             var animation = new GameObject("TimeStepAnimationTool").AddComponent<TimeStepAnimationTool>();
             animation.Tool = Child(animation.gameObject, "TimeStepAnimationPanel");
             animation.Tool.SetActive(false);
@@ -146,6 +160,170 @@ namespace Player
                 labels.Mesh = handler.Mesh;
                 Resources.Register(path, core);
             }
+        }
+
+        // The tools' working objects in the room scene, idle or hidden until their buttons turn them on.
+        private static void RoomToolObjects()
+        {
+            MeasurementToolObject();
+            ProbeObject();
+            ScaleToolObject();
+            LegendToolObject();
+            ClippingToolObject();
+        }
+
+        // The ruler: its input handler (the clicked points), the line, the point marker, the distance and help labels.
+        private static MeasurementTool MeasurementToolObject()
+        {
+            var tool = new GameObject("MeasurementTool").AddComponent<MeasurementTool>();
+            tool.gameObject.AddComponent<MeasurementToolInputHandler>();
+            tool.LineRenderer = tool.gameObject.AddComponent<LineRenderer>();
+            tool.PointObject = Child(tool.gameObject, "Point");
+            tool.DistanceCanvas = Child(tool.gameObject, "DistanceCanvas");
+            tool.DistanceCanvas.AddComponent<Canvas>();
+            tool.DistanceLabel = Child(tool.DistanceCanvas, "Distance").AddComponent<TextMeshProUGUI>();
+            tool.HelpCanvas = Child(tool.gameObject, "HelpCanvas");
+            tool.HelpCanvas.AddComponent<Canvas>();
+            tool.HelpLabel = Child(Child(tool.HelpCanvas, "HelpPanel"), "Help").AddComponent<TextMeshProUGUI>();
+            return tool;
+        }
+
+        // The probe: a tooltip (title, rows of values made from key and value prefabs, an unpin button) that follows the
+        // pointer over an item and is pinned to the model by a click and hold.
+        private static ProbeOnPointerPinnable ProbeObject()
+        {
+            var probe = new GameObject("Probe").AddComponent<ProbeOnPointerPinnable>();
+            var tooltip = Child(probe.gameObject, "Tooltip").AddComponent<TooltipWithInfoFields>();
+            var panel = Child(tooltip.gameObject, "Panel");
+            panel.SetActive(false);
+            Set(tooltip, "m_panel", panel);
+            Set(tooltip, "m_canvasGroup", panel.AddComponent<CanvasGroup>());
+            Set(tooltip, "m_title", Child(panel, "Title").AddComponent<TextMeshProUGUI>());
+            Set(tooltip, "m_description", Child(panel, "Description").AddComponent<TextMeshProUGUI>());
+            Set(tooltip, "m_fieldsParent", Child(panel, "Fields").transform);
+            foreach (var name in new[] { "m_keyPrefab", "m_valuePrefab" })
+            {
+                var text = new GameObject(name.Substring(2), typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+                Resources.MakeAsset(text.gameObject);
+                Set(tooltip, name, text);
+            }
+            Set(probe, "m_tooltip", tooltip);
+            Set(probe, "unpinButton", Child(panel, "Unpin").AddComponent<Button>());
+            var scale = probe.gameObject.AddComponent<FixedScale>();
+            scale.FixScale = Vector3.one;
+            scale.enabled = false;
+            Set(probe, "m_fixedScale", scale);
+            return probe;
+        }
+
+        // The scale bar: a bar above its anchor with the "1 : n" text, its ticks and a close button, hidden until opened.
+        private static ScaleTool ScaleToolObject()
+        {
+            var tool = new GameObject("ScaleTool").AddComponent<ScaleTool>();
+            var bar = Child(tool.gameObject, "ScaleBar");
+            bar.transform.localPosition = Vector3.up;
+            bar.SetActive(false);
+            Set(tool, "m_toolObject", bar);
+            Set(tool, "m_anchor", tool.transform);
+            Set(tool, "m_closeButton", Child(bar, "Close").AddComponent<Button>());
+            Set(tool, "m_scaleText", Child(bar, "Scale").AddComponent<TextMeshProUGUI>());
+            var ticks = Child(bar, "Ticks");
+            Set(tool, "m_ticks", new List<ColorsetLegendTick> { Tick(ticks), Tick(ticks), Tick(ticks) });
+            return tool;
+        }
+
+        // The colour legend, shown while the legend service says so: item and property names, a close button, the
+        // continuous legend (colour bar, ticks made from a tick prefab, the floating tick) and the discrete one (an entry a
+        // class, made from an entry prefab).
+        private static ColorsetLegendTool LegendToolObject()
+        {
+            var tool = new GameObject("ColorsetLegendTool").AddComponent<ColorsetLegendTool>();
+            var panel = Child(tool.gameObject, "Legend");
+            panel.SetActive(false);
+            var legend = panel.AddComponent<ColorsetLegend>();
+            Set(tool, "m_colorSetLegendTool", panel);
+            Set(tool, "m_colorSetLegend", legend);
+            Set(legend, "m_itemName", Child(panel, "ItemName").AddComponent<TextMeshProUGUI>());
+            Set(legend, "m_propertyName", Child(panel, "PropertyName").AddComponent<TextMeshProUGUI>());
+            Set(legend, "m_closeButton", Child(panel, "Close").AddComponent<Button>());
+            Set(legend, "m_legendCanvasGroup", panel.AddComponent<CanvasGroup>());
+            Set(legend, "m_legendLayoutElement", panel.AddComponent<LayoutElement>());
+            var bar = Child(panel, "NonDiscreteLegend").AddComponent<NonDiscreteLegend>();
+            bar.RectTransform = bar.GetComponent<RectTransform>();
+            Set(bar, "m_rawImage", Child(bar.gameObject, "ColorBar").AddComponent<RawImage>());
+            Set(bar, "m_floatingTick", Tick(bar.gameObject));
+            var tickPrefab = Tick(bar.gameObject);
+            Resources.MakeAsset(tickPrefab.gameObject);
+            Set(bar, "m_tickPrefab", tickPrefab.transform);
+            var ticks = Child(bar.gameObject, "Ticks");
+            Tick(ticks);
+            Set(bar, "m_tickCollection", ticks.GetComponent<RectTransform>());
+            Set(legend, "m_nonDiscreteLegend", bar);
+            var classes = Child(panel, "DiscreteLegend").AddComponent<DiscreteLegend>();
+            classes.RectTransform = classes.GetComponent<RectTransform>();
+            Set(classes, "m_verticalLayoutGroup", classes.gameObject.AddComponent<VerticalLayoutGroup>());
+            var entry = new GameObject("Entry", typeof(RectTransform)).AddComponent<DiscreteLegendEntry>();
+            Set(entry, "m_colorImage", entry.gameObject.AddComponent<Image>());
+            Set(entry, "m_text", Child(entry.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+            Set(entry, "m_layoutElement", entry.gameObject.AddComponent<LayoutElement>());
+            Resources.MakeAsset(entry.gameObject);
+            Set(classes, "m_entryPrefab", entry);
+            Set(legend, "m_discreteLegend", classes);
+            return tool;
+        }
+
+        // A legend or scale tick: its value text.
+        private static ColorsetLegendTick Tick(GameObject parent)
+        {
+            var tick = Child(parent, "Tick").AddComponent<ColorsetLegendTick>();
+            Set(tick, "m_valueText", tick.gameObject.AddComponent<TextMeshProUGUI>());
+            return tick;
+        }
+
+        // The clipping tool: its PhotonView (whoever places it takes it over) and one shape a type, each hidden until chosen,
+        // with the renderer the shape registers as clippable.
+        private static ClippingToolHelper ClippingToolObject()
+        {
+            var tool = new GameObject("ClippingTool");
+            tool.AddComponent<PhotonView>();
+            var helper = tool.AddComponent<ClippingToolHelper>();
+            Set(helper, "m_ownershipHandler", tool.AddComponent<OwnershipHandler>());
+            Set(helper, "m_clippingShapes", new List<ClippingShapeBase>
+                { ClippingShape<ClippingSphere>(tool, ClippingShapeType.Sphere), ClippingShape<ClippingBox>(tool, ClippingShapeType.Cube), ClippingShape<ClippingPlane>(tool, ClippingShapeType.Plane) });
+            return helper;
+        }
+
+        private static ClippingShapeBase ClippingShape<T>(GameObject tool, ClippingShapeType type) where T : ClippingShapeBase
+        {
+            var shape = Child(tool, type.ToString());
+            shape.SetActive(false);
+            shape.AddComponent<MeshFilter>();
+            shape.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            var clipping = shape.AddComponent<T>();
+            Set(clipping, "m_clippingShapeType", type);
+            return clipping;
+        }
+
+        // The hand menu's tools: a sub-menu button, shown while one of its tools can be used, with the ruler, probe, scale
+        // bar and legend buttons.
+        private static void HandToolButtons(HandMenuButtonCollection handButtons)
+        {
+            var tools = HandMenuEntry(handButtons, "ToolsButton");
+            var collection = Child(tools.transform.Find("Content").gameObject, "ToolButtons").AddComponent<HandMenuButtonCollection>();
+            Set(collection, "m_isSubMenu", true);
+            HandButton<MeasurementToolButton>(collection, "MeasurementToolButton");
+            HandButton<ProbeButton>(collection, "ProbeButton");
+            HandButton<ScaleToolButton>(collection, "ScaleToolButton");
+            HandButton<LegendToolButton>(collection, "LegendToolButton");
+        }
+
+        // The project explorer panel's clipping controls: the shape dropdown and the clip side toggle.
+        private static void ClippingControls(GameObject panel)
+        {
+            var shapes = Child(panel, "ClippingShapes");
+            Set(shapes.AddComponent<ClippingShapesDropdown>(), "m_dropdown", shapes.AddComponent<TMP_Dropdown>());
+            var side = ToggleButton(panel, "ClipSide");
+            Set(side.gameObject.AddComponent<ClipSideToggle>(), "m_toggleButtonHelper", side);
         }
 
         // A toggle button as the UI prefabs hold it: its button and the helper showing its state.

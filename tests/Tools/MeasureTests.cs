@@ -1,31 +1,18 @@
+using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.MRTK;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Geology.Unity.Viewer;
+using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
+using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Selection;
-using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Tools
 {
     public class MeasureTests
     {
-        static MeasurementTool Tool(ToolScene scene) => scene.Make("MeasurementTool", go =>
-        {
-            var tool = go.AddComponent<MeasurementTool>();
-            go.AddComponent<MeasurementToolInputHandler>();
-            tool.DistanceCanvas = new GameObject("DistanceCanvas");
-            tool.DistanceLabel = tool.DistanceCanvas.AddComponent<TextMeshProUGUI>();
-            tool.HelpCanvas = new GameObject("HelpCanvas", typeof(RectTransform));
-            tool.HelpLabel = new GameObject("HelpLabel").AddComponent<TextMeshProUGUI>();
-            tool.HelpLabel.transform.SetParent(tool.HelpCanvas.transform);
-            tool.LineRenderer = go.AddComponent<LineRenderer>();
-            tool.PointObject = new GameObject("Point");
-        }).GetComponent<MeasurementTool>();
-
         static void Click(ToolScene scene, GameObject target, Vector3 at)
         {
             EngineLoop.Run(40);
@@ -33,38 +20,41 @@ namespace Tests.Tools
             EngineLoop.RunFrame();
         }
 
+        static GameObject Horizon(ToolScene scene, Vector3 scale) =>
+            scene.Item<HorizonViewModelConnection>(new Horizon(new ItemId("H1")) { Name = "Top Reservoir" }, scene.Collection(scale).transform).gameObject;
+
         [Fact]
-        public void TwoClicksOnAnItemMeasureTheRealWorldDistance()
+        public void TwoMeasurementsBetweenPointsClickedOnAHorizonShowTheirRealWorldDistances()
         {
             using var scene = new ToolScene();
-            var collection = scene.Collection(new Vector3(0.5f, 0.5f, 0.5f));
-            var target = scene.Target("T1", collection.transform);
-            var tool = Tool(scene);
-            var button = scene.HandMenuToggle<MeasurementToolButton>();
+            var horizon = Horizon(scene, new Vector3(0.5f, 0.5f, 0.5f));
+            var tool = ToolScene.Find<MeasurementTool>();
             EngineLoop.Run(2);
-            button.onClick.Invoke();
+            ToolScene.Click<MeasurementToolButton>();
             Assert.Equal(DisplayTool.Measure, scene.Resolve<IRayTipToolsService>().Tool);
 
-            Click(scene, target, new Vector3(0, 0, 0));
-            Click(scene, target, new Vector3(3, 0, 4) * 0.5f);
-            Assert.True(tool.StartPointSet && tool.EndPointSet);
-            Assert.Equal(5f, tool.DistanceInMeters, 3);
+            Click(scene, horizon, new Vector3(0, 0, 0));
+            Click(scene, horizon, new Vector3(3, 0, 4) * 0.5f);
+            Assert.True(tool.StartPointSet && tool.EndPointSet && tool.LineRenderer.enabled && tool.DistanceCanvas.activeSelf);
             Assert.Equal("5.00", tool.DistanceLabel.text);
+
+            Click(scene, horizon, new Vector3(1, 0, 0));
+            Click(scene, horizon, new Vector3(4, 0, 4));
+            Assert.Equal("10.0", tool.DistanceLabel.text);
         }
 
         [Fact]
         public void OnePointOnlyMeasuresNothingAndOtherObjectsQuickClicksAndSwitchingAwayAreIgnoredOrReset()
         {
             using var scene = new ToolScene();
-            var collection = scene.Collection(Vector3.one);
-            var target = scene.Target("T1", collection.transform);
-            var tool = Tool(scene);
+            var horizon = Horizon(scene, Vector3.one);
+            var tool = ToolScene.Find<MeasurementTool>();
             scene.Resolve<IRayTipToolsService>().Tool = DisplayTool.Measure;
 
             Click(scene, new GameObject("Wall"), Vector3.one);
             Assert.False(tool.StartPointSet);
-            Click(scene, target, new Vector3(1, 0, 0));
-            scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, target, new Vector3(4, 0, 0), null));
+            Click(scene, horizon, new Vector3(1, 0, 0));
+            scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, horizon, new Vector3(4, 0, 0), null));
             EngineLoop.RunFrame();
             Assert.True(tool.StartPointSet && !tool.EndPointSet);
             Assert.Equal(0f, tool.DistanceInMeters);

@@ -4,12 +4,13 @@ using UnityEngine;
 
 namespace Tests.Tools
 {
-    // The user's right-hand ray, resting on a point of a target object.
+    // The user's desktop ray (the mouse's, as the rig's ray and its click-and-hold detector take it), resting on a point
+    // of a target object.
     public sealed class Pointer : ILanraTixInteractor
     {
         public GameObject Target;
         public Vector3 Point, Origin = new Vector3(0, 1.6f, -1);
-        public LanraTixHandedness LanraTixHandedness => LanraTixHandedness.Right;
+        public LanraTixHandedness LanraTixHandedness => LanraTixHandedness.Middle;
         public bool IsGrabbing => false;
         public bool IsOverUI => false;
         public bool TryGetTargetGameObject(out GameObject targetGameObject) => (targetGameObject = Target) != null;

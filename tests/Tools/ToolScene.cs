@@ -64,6 +64,12 @@ namespace Tests.Tools
 
         public WellCoreTableTool CoreTable() => Resolve<WellCoreTableTool>();
 
+        // The player's object carrying T, in either scene, shown or hidden.
+        public static T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>(true);
+
+        // The player's button on (or under) the object carrying T, clicked as the user clicks it.
+        public static void Click<T>() where T : Component => Find<T>().GetComponentInChildren<Button>(true).onClick.Invoke();
+
         // A hand-menu toggle button of type T, with its button helper and hand-menu button as the menu's prefab holds them.
         public Button HandMenuToggle<T>() where T : ShowOnProjectModelButton => Make(typeof(T).Name, go =>
         {
