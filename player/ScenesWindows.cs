@@ -1,6 +1,7 @@
 // The window parts of the scenes: the room's content filler on Space3D, the window and content container prefabs the
 // asset references name, the windows' context menus, the networked window Photon instantiates (Resources
-// "Photon/Prefabs/RemoteWindow"), the information point with its panel and the point placement tool in the room.
+// "Photon/Prefabs/RemoteWindow"), the information point with its panel and content item, the point placement tool in the
+// room, and the room's layouts with the layout dropdown of the project explorer panel.
 using System.Linq;
 using Paroxe.PdfRenderer;
 using Photon.Pun;
@@ -28,6 +29,7 @@ using Talneto.LanraTixHead.Systems.UIAura.Scripts;
 using Talneto.LanraTix.Geology.MRTK.Tools;
 using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.Platform.MRTK.UIControl.InformationPoints;
+using Talneto.LanraTix.Platform.Unity.UIControl.CanvasUtils;
 using TMPro;
 using Zenject;
 using UnityEngine;
@@ -37,7 +39,7 @@ namespace Player
 {
     public static partial class Scenes
     {
-        private static void BuildWindows(BaseInstaller baseInstaller)
+        private static void BuildWindows(BaseInstaller baseInstaller, GameObject canvas)
         {
             var holder = new GameObject("WindowPrefabs");
             holder.SetActive(false);
@@ -90,14 +92,23 @@ namespace Player
                 container.gameObject.AddComponent<ZenAutoInjecter>();
                 container.gameObject.AddComponent<ContextMenuRequester>().MenuType = type;
             }
-            menus.ImageMenuPrefab = menus.PDFMenuPrefab = WindowMenu<ContextMenuHead_HoloWindow>(holder, "ContextMenuHead_HoloWindow");
+            menus.ImageMenuPrefab = WindowMenu<ContextMenuHead_HoloWindow>(holder, "ContextMenuHead_HoloWindow");
+            // The PDF's menu: its control bar (scroll slider, page up and down, page number) and the page-fitting toggle.
+            var pdfMenu = WindowMenu<ContextMenuHead_PDF>(holder, "ContextMenuHead_PDF");
+            var pdfBar = pdfMenu.ControlBar = Child(pdfMenu.gameObject, "ControlBar").AddComponent<PDFControlBar>();
+            Set(pdfBar, "m_contextMenuHolowindow", pdfMenu);
+            (pdfBar.PDFSlider, pdfBar.SliderHelper) = HeldSlider(pdfBar.gameObject, "Scroll");
+            pdfBar.PageUpButton = MenuButton(pdfBar.gameObject, "PageUp");
+            pdfBar.PageDownButton = MenuButton(pdfBar.gameObject, "PageDown");
+            pdfBar.PageText = Child(pdfBar.gameObject, "Page").AddComponent<TextMeshProUGUI>();
+            MenuToggle<ContextMenuHead_PDF, ResizePDFButton>(pdfMenu.gameObject, "Resize");
+            menus.PDFMenuPrefab = pdfMenu;
             var videoMenu = WindowMenu<ContextMenuHead_Video>(holder, "ContextMenuHead_Video");
             var bar = videoMenu.ControlBar = Child(videoMenu.gameObject, "ControlBar").AddComponent<VideoControlBar>();
             bar.PlayButton = Child(bar.gameObject, "Play").AddComponent<Button>().gameObject.AddComponent<ToggleButtonHelper>();
             bar.LoopButton = Child(bar.gameObject, "Loop").AddComponent<Button>().gameObject.AddComponent<ToggleButtonHelper>();
             bar.VolumeSlider = Child(bar.gameObject, "Volume").AddComponent<Slider>();
-            bar.VideoSlider = Child(bar.gameObject, "Playback").AddComponent<Slider>();
-            bar.SliderHelper = bar.VideoSlider.gameObject.AddComponent<Talneto.LanraTix.Platform.Unity.UIControl.CanvasUtils.CanvasSliderHelper>();
+            (bar.VideoSlider, bar.SliderHelper) = HeldSlider(bar.gameObject, "Playback");
             bar.PlaybackText = Child(bar.gameObject, "Time").AddComponent<TextMeshProUGUI>();
             menus.VideoMenuPrefab = videoMenu;
             assets.Model3DContainerPrefab = Child(holder, "Model3D").AddComponent<Model3DContainer>();
@@ -135,16 +146,47 @@ namespace Player
             (contents.contentBehaviour, contents.panel, contents.ContentParent) = (behaviour, panel, Child(ui, "Contents").transform);
             Set(panel, "m_contentParent", contents.ContentParent.gameObject);
             assets.InformationPointPrefab = point;
-            // A layout of two slots side by side, the room's layout configuration as shipped.
-            var layout = Child(holder, "TwoSideBySide").AddComponent<LayoutHelper>();
-            layout.Name = "Two side by side";
-            foreach (var x in new[] { -0.6f, 0.6f })
+            // The item a point's attachment or a timeline file shows as in the point's panels: its name, thumbnail and button.
+            var item = Child(holder, "InfoPointContentItem").AddComponent<InfoPointContentItemPanel>();
+            item.text = Child(item.gameObject, "Text").AddComponent<TextMeshProUGUI>();
+            item.titleTextGO = item.text.gameObject;
+            item.ThumbnailImage = Child(item.gameObject, "Thumbnail").AddComponent<RawImage>();
+            item.Fitter = item.ThumbnailImage.gameObject.AddComponent<AspectRatioFitter>();
+            item.NoThumbnailImageSlot = Child(item.gameObject, "NoThumbnail").AddComponent<RawImage>();
+            item.ContentButton = item.gameObject.AddComponent<Button>();
+            assets.InfoPointContentItemPrefab = item.gameObject;
+            // The room's layout configuration as shipped: two slots side by side, and three in a row.
+            var layouts = Resources.Load<GameObject>("Prefabs/Config/LanraTixLayoutConfiguration").GetComponent<LanraTixLayoutConfiguration>();
+            foreach (var (name, xs) in new[] { ("Two side by side", new[] { -0.6f, 0.6f }), ("Three in a row", new[] { -1.2f, 0f, 1.2f }) })
             {
-                var slot = Child(layout.gameObject, "Slot").AddComponent<LayoutSlot>();
-                slot.transform.localPosition = new Vector3(x, 1.5f, 2f);
-                layout.Outlines.Add(slot);
+                var layout = Child(holder, name).AddComponent<LayoutHelper>();
+                layout.Name = name;
+                foreach (var x in xs)
+                {
+                    var slot = Child(layout.gameObject, "Slot").AddComponent<LayoutSlot>();
+                    slot.transform.localPosition = new Vector3(x, 1.5f, 2f);
+                    layout.Outlines.Add(slot);
+                }
+                layouts.ConfigurationOptions.Add(layout.gameObject);
             }
-            Resources.Load<GameObject>("Prefabs/Config/LanraTixLayoutConfiguration").GetComponent<LanraTixLayoutConfiguration>().ConfigurationOptions.Add(layout.gameObject);
+            // The layout choice in the project explorer panel, which opens once the room has its project (and so its layouts).
+            var explorer = canvas.transform.Find("ProjectExplorer/ProjectExplorerPanel").gameObject;
+            Set(Child(explorer, "LayoutTypes").AddComponent<LayoutTypesDropdown>(), "m_dropdown", Child(explorer, "LayoutTypesDropdown").AddComponent<TMP_Dropdown>());
+        }
+
+        // A slider the user holds (its pointer helper tells when it is grabbed and released).
+        private static (Slider, CanvasSliderHelper) HeldSlider(GameObject parent, string name)
+        {
+            var slider = Child(parent, name).AddComponent<Slider>();
+            return (slider, slider.gameObject.AddComponent<CanvasSliderHelper>());
+        }
+
+        // A context-menu button: a button whose clicks the menu's handlers hear.
+        private static ContextMenuButtonUI MenuButton(GameObject parent, string name)
+        {
+            var go = Child(parent, name);
+            go.AddComponent<Button>();
+            return go.AddComponent<ContextMenuButtonUI>();
         }
 
         // A window's context menu, with the toggle that shows or hides the window.
@@ -168,9 +210,7 @@ namespace Player
         // A context-menu toggle as the menu prefab holds one: a button, its tooltip, indicator and the icons of its two states.
         public static T MenuToggle<TMenu, T>(GameObject menu, string name) where TMenu : ContextMenuBase where T : ContextMenuToggleBase<TMenu>
         {
-            var go = Child(menu, name);
-            go.AddComponent<Button>();
-            go.AddComponent<ContextMenuButtonUI>();
+            var go = MenuButton(menu, name).gameObject;
             var toggle = go.AddComponent<T>();
             toggle.Tooltip = Child(go, "Tooltip").AddComponent<Talneto.LanraTix.Systems.Tooltip.Tooltip>();
             Set(toggle.Tooltip, "m_text", Child(go, "TooltipText").AddComponent<TextMeshProUGUI>());

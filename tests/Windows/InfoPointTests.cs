@@ -71,12 +71,18 @@ namespace Tests.Windows
             panel.ShowTimelineItemsPanel();
             var files = Object.FindObjectOfType<InformationPointTimelineFilesPanel>();
             Assert.Same(point, files.Target);
-            // What a click on the attachment's button in the files panel does.
+            // The files panel's button of the attachment links it to the point, whose panel lists it.
+            InfoPointContentItemPanel button = null;
+            Assert.True(CollabApp.Pump(() => (button = files.GetComponentInChildren<InfoPointContentItemPanel>()) != null));
+            Assert.Equal("outcrop.png", button.text.text);
             var reloaded = Reloaded(point);
-            files.Target.AddContent(new TimelineContentReference(attachment.Id));
+            button.ContentButton.onClick.Invoke();
             Assert.True(CollabApp.Pump(() => reloaded() && point.ViewModel.FileContent.Count == 1 && point.Behaviour.m_contentReferences.Count == 1));
             Assert.Equal("Timeline:" + attachment.Id, point.ViewModel.FileContent[0]);
             Assert.True(CollabApp.Pump(() => !panel.IsOnlyLabelContent));
+            var listed = panel.GetComponent<InformationPointPanelContentControllerMRTK>().ContentParent;
+            Assert.True(CollabApp.Pump(() => listed.childCount == 1));
+            Assert.Equal("outcrop.png", listed.GetComponentInChildren<InfoPointContentItemPanel>(true).text.text);
         }
 
         [Fact]

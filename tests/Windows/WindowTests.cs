@@ -12,6 +12,7 @@ using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTixHead.Systems.ContextMenus;
+using TMPro;
 using Xunit;
 
 namespace Tests.Windows
@@ -43,21 +44,30 @@ namespace Tests.Windows
         }
 
         [Fact]
-        public void APdfOpensInAWindowAndItsPagesAreFittedToWidthOnResize()
+        public void APdfsMenuPagesThroughItAndFitsItsPagesWhole()
         {
             var builder = new PdfDocumentBuilder();
             builder.AddPage(595, 842);
             builder.AddPage(842, 595);
             using var room = new WindowsRoom(("report.pdf", "application/pdf", builder.Build()));
-            var controls = Open(room, "report.pdf").ContentContainer.GetComponent<PDFControlHandler>();
+            var window = Open(room, "report.pdf");
+            var controls = window.ContentContainer.GetComponent<PDFControlHandler>();
             Assert.True(CollabApp.Pump(() => controls.LoadedDocument != null));
-            Assert.True(controls.NeedsResizeButton);
+            var menu = Menu<ContextMenuHead_PDF>(room, window);
+            var bar = menu.ControlBar;
+            // Pages of unlike widths are fitted to width, so the bar (for scrolling) and the resize toggle show.
             Assert.Equal(PDFViewer.PageFittingType.FitWidth, controls.PageFittingType);
-            controls.OnResizeButtonClicked();
-            Assert.True(CollabApp.Pump(() => controls.PageFittingType == PDFViewer.PageFittingType.FitPageFully));
-            controls.OnPageChangeClicked(1);
-            CollabApp.Pump(() => controls.CurrentPageIndex == 1);
-            Assert.Equal(1, controls.CurrentPageIndex);
+            Assert.True(bar.gameObject.activeSelf);
+            Assert.Equal("1", bar.PageText.text);
+            bar.PageUpButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => controls.CurrentPageIndex == 1 && bar.PageText.text == "2"));
+            bar.PageDownButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => controls.CurrentPageIndex == 0 && bar.PageText.text == "1"));
+
+            var resize = menu.GetComponentInChildren<ResizePDFButton>();
+            Assert.False(resize.ToggledIcon.activeSelf);
+            resize.GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => controls.PageFittingType == PDFViewer.PageFittingType.FitPageFully && resize.ToggledIcon.activeSelf));
         }
     
         [Fact]
@@ -71,6 +81,20 @@ namespace Tests.Windows
             var slots = layouts.LayoutHelper.Outlines.Select(s => s.transform.localPosition).ToArray();
             Assert.True(CollabApp.Pump(() => windows.All(w => slots.Contains(w.transform.localPosition))));
             Assert.NotEqual(windows[0].transform.localPosition, windows[1].transform.localPosition);
+        }
+
+        [Fact]
+        public void TheProjectExplorersLayoutDropdownSwitchesTheRoomToTheChosenLayout()
+        {
+            using var room = new WindowsRoom();
+            var layouts = room.Resolve<IRoomLayoutService>();
+            Assert.True(CollabApp.Pump(() => layouts.LayoutHelper != null));
+            CollabApp.Find<UnityEngine.Transform>("ProjectExplorerButton").GetComponentInChildren<Button>(true).onClick.Invoke();
+            var dropdown = CollabApp.Find<TMP_Dropdown>("LayoutTypesDropdown");
+            Assert.Equal(new[] { "Two side by side", "Three in a row" }, dropdown.options.Select(o => o.text));
+            dropdown.value = 1;
+            Assert.Equal("Three in a row", layouts.LayoutHelper.Name);
+            Assert.True(layouts.LayoutHelper.gameObject.activeSelf && !layouts.LayoutHelpers[0].gameObject.activeSelf);
         }
     
         [Fact]
@@ -128,27 +152,73 @@ namespace Tests.Windows
             Assert.Single(windows.AllWindows());
         }
     
+        // An MP4 file of the given length: its file type box and a movie box holding the movie header (mvhd, version 0, the
+        // duration in a timescale of 1000 a second).
+        static byte[] Mp4(int milliseconds)
+        {
+            var file = new byte[16 + 8 + 108];
+            void Int(int at, int value)
+            {
+                for (var i = 0; i < 4; i++) file[at + i] = (byte)(value >> (24 - 8 * i));
+            }
+            void Box(int at, int size, string type)
+            {
+                Int(at, size);
+                System.Text.Encoding.ASCII.GetBytes(type).CopyTo(file, at + 4);
+            }
+            Box(0, 16, "ftyp");
+            System.Text.Encoding.ASCII.GetBytes("isom").CopyTo(file, 8);
+            Box(16, 8 + 108, "moov");
+            Box(24, 108, "mvhd");
+            Int(44, 1000);
+            Int(48, milliseconds);
+            return file;
+        }
+
+        static readonly (string, string, byte[]) Video = ("drill.mp4", "video/mp4", Mp4(12000));
+
         [Fact]
         public void AVideoPlaysInAWindow()
         {
-            using var room = new WindowsRoom(("drill.mp4", "video/mp4", new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 }));
+            using var room = new WindowsRoom(Video);
             var container = (Video2DContainer)Open(room, "drill.mp4").ContentContainer;
             var player = container.ActiveController.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
             Assert.True(CollabApp.Pump(() => player.Control.IsPlaying()));
             Assert.True(CollabApp.Pump(() => container.GetComponentInChildren<VideoPlayerHandler>().IsPlaying));
         }
     
+        // The window, selected, and the menu its selection opens.
+        static T Menu<T>(WindowsRoom room, HoloWindow window) where T : UnityEngine.Component
+        {
+            room.Resolve<ISelectHoverService>().SetSelection(window.Selectable);
+            T menu = null;
+            Assert.True(CollabApp.Pump(() => (menu = UnityEngine.Object.FindObjectOfType<T>()) != null));
+            return menu;
+        }
+
         // The video's window, selected, and the video menu its selection opens.
         static (HoloWindow, VideoPlayerHandler, ContextMenuHead_Video) SelectVideo(WindowsRoom room)
         {
             var window = Open(room, "drill.mp4");
-            room.Resolve<ISelectHoverService>().SetSelection(window.Selectable);
-            ContextMenuHead_Video menu = null;
-            Assert.True(CollabApp.Pump(() => (menu = UnityEngine.Object.FindObjectOfType<ContextMenuHead_Video>()) != null));
-            return (window, window.GetComponentInChildren<VideoPlayerHandler>(), menu);
+            return (window, window.GetComponentInChildren<VideoPlayerHandler>(), Menu<ContextMenuHead_Video>(room, window));
         }
 
-        static readonly (string, string, byte[]) Video = ("drill.mp4", "video/mp4", new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 });
+        [Fact]
+        public void DraggingTheVideosSliderSeeksToThatShareOfTheClipWhichPlaysOnFromThere()
+        {
+            using var room = new WindowsRoom(Video);
+            var (window, _, menu) = SelectVideo(room);
+            var player = ((Video2DContainer)window.ContentContainer).ActiveController;
+            Assert.Equal(12f, player.Length);
+            Assert.True(CollabApp.Pump(() => player.Time > 0.1f));
+            var bar = menu.ControlBar;
+            bar.SliderHelper.OnPointerDown(null);
+            bar.VideoSlider.value = 0.6f;
+            Assert.True(CollabApp.Pump(() => System.Math.Abs(player.Time - 7.2f) < 0.1f));
+            bar.SliderHelper.OnPointerUp(null);
+            Assert.True(CollabApp.Pump(() => player.Time > 7.4f));
+            Assert.Equal(player.Time / 12f, bar.VideoSlider.value, 0.05f);
+        }
 
         [Fact]
         public void AWindowsControlsPauseItsVideoHideAndLockItForTheRoom()

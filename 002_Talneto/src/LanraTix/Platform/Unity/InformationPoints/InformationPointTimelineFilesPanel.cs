@@ -6,6 +6,7 @@ using Talneto.LanraTix.Platform.Core.Services;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Unity.UIControl;
+using Talneto.LanraTix.Platform.Unity.UIControl.Factories;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Zenject;
 using UnityEngine;
@@ -39,6 +40,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
         }
         public void Start()
         {
+            _ = CreateCloudItemButtons();
         }
 
         public void Open()
@@ -87,8 +89,15 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
 
            var files= m_contentService.GetCloudItemList();
 
-            // The fetched file list is not turned into buttons. The list returned is always empty.
-            return new List<GameObject>();
+            // One item button per timeline file, under this panel; a click links the file to the target or unlinks it.
+            foreach (var file in files.Values)
+            {
+                var button = new InfoPointContentFactory(file.Id, file.FileName, file, OnClickCloudItemButton).Create();
+                button.transform.SetParent(transform, false);
+                button.SetActive(true);
+                m_createdButtons.Add(file.Id, button);
+            }
+            return new List<GameObject>(m_createdButtons.Values);
         }
     }
 }

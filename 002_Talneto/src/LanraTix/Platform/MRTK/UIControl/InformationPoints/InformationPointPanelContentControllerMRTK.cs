@@ -82,13 +82,12 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.InformationPoints
         /// <param name="newItems"></param>
         private async void OnContentItemsChanged(List<IContentItemReference> newItems)
         {
-            // Changes are only recorded here; building items is deferred to the next panel open
-            // unless the panel is already showing.
+            // Nothing opens the panel (OnPanelStartOpen is never raised), so the items are built as
+            // the changes arrive.
             m_itemsChanged = true;
             m_lastSetContentItems = newItems;
 
-            if (panel.IsOpen)
-                OnContainerOpened();
+            OnContainerOpened();
 
             RefreshItemContainer();
         }
