@@ -156,6 +156,9 @@ namespace Player
             Set(signInScreen, "m_deviceCodeFlow", deviceCode);
             var typeSelection = Layouts<UIProjectTypeSelection>(Screen(MenuNavigationStateEnum.ProjectTypeSelection));
             typeSelection.animHandler = Child(typeSelection.gameObject, "Animation").AddComponent<UIMenuScreenAnimationHandler>();
+            // The chosen button's CanvasGroup follows the retarget source's alpha.
+            foreach (var button in new[] { typeSelection.btnProjects, typeSelection.btnResumeSession, typeSelection.btnDemos, typeSelection.btnSketch })
+                button.PortraitObject.gameObject.AddComponent<CanvasGroup>();
             var list = Layouts<UIProjectListView>(Screen(MenuNavigationStateEnum.ProjectList));
             list.ListItemPrefab = ListItem(list.gameObject);
             // The list content sits three levels below its layout container (container, scroll view, viewport).
@@ -251,7 +254,16 @@ namespace Player
                 Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>()), Parts(Child(bar.gameObject, "CloudItems").AddComponent<ARCloudItemsPanel>()),
                 Parts(Child(bar.gameObject, "Collaboration").AddComponent<ARCollaborationPanel>()), Parts(Child(bar.gameObject, "Profile").AddComponent<ARProfilePanel>()) };
             bar.PanelButtons = bar.Panels.Select(panel => Child(bar.gameObject, panel.name + "Button").AddComponent<Button>()).ToList();
+            CollaborationToggles(bar.GetComponentInChildren<ARCollaborationPanel>(true));
             ARViewerRoom(bar);
+        }
+
+        // The collaboration panel's toggles, each joined to the panel's method that flips its setting.
+        private static void CollaborationToggles(ARCollaborationPanel panel)
+        {
+            foreach (var (toggle, flip) in new (GameObject, UnityAction)[] { (panel.VoiceToggle, panel.ToggleMicrophone), (panel.LaserToggle, panel.ToggleLaser),
+                (panel.BodyToggle, panel.ToggleBody), (panel.HeadToggle, panel.ToggleFaces), (panel.NamesToggle, panel.ToggleNames) })
+                toggle.GetComponent<Toggle>().onValueChanged.AddListener(_ => flip());
         }
 
         // The room's shared assets as the build's Resources hold them: the object a networked spawn links to its id
@@ -308,8 +320,17 @@ namespace Player
             var canvas = new GameObject("SketchCanvas", typeof(RectTransform));
             canvas.AddComponent<Canvas>();
             var panel = Parts(Child(canvas, "SketchPanel").AddComponent<ARSketchPanel>());
-            foreach (var button in new[] { panel.NoneButton, panel.HorizonButton, panel.FaultButton, panel.WellButton, panel.TextButton, panel.SnapButton, panel.ResetCameraButton })
-                button.AddComponent<Image>();
+            // Each mode object's button sets its mode; the others, and the save, load, undo and reset buttons, call their handler.
+            foreach (var (button, click) in new (GameObject, UnityAction)[] { (panel.NoneButton, () => panel.SetSketchMode("None")),
+                (panel.HorizonButton, () => panel.SetSketchMode("Horizon")), (panel.FaultButton, () => panel.SetSketchMode("Fault")),
+                (panel.WellButton, () => panel.SetSketchMode("Well")), (panel.TextButton, panel.OnText), (panel.SnapButton, panel.OnSnap),
+                (panel.ResetCameraButton, panel.OnResetCamera), (Child(panel.gameObject, "Save"), panel.OnSave), (Child(panel.gameObject, "Load"), panel.OnLoad),
+                (Child(panel.gameObject, "Undo"), panel.OnUndo), (Child(panel.gameObject, "Reset"), panel.OnReset) })
+            {
+                var control = button.AddComponent<Button>();
+                Label(control);
+                control.onClick.AddListener(click);
+            }
             Parts(Child(canvas, "ViewInAR").AddComponent<UIARSketch>());
         }
 

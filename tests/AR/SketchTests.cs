@@ -3,7 +3,9 @@ using System.Linq;
 using Talneto.LanraTix.Apps.GeologyApp.AR.Scripts;
 using Talneto.LanraTix.Apps.GeologyApp.AR.UI;
 using Talneto.LanraTix.Geology.AR.Sketch;
+using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Core.Sketch;
+using Talneto.LanraTix.Platform.Core.Objects;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.LowLevel;
@@ -33,26 +35,41 @@ namespace Tests.AR
             InputSystem.RemoveDevice(mouse);
         }
 
-        [Fact]
-        public void AHorizonStrokeIsSavedToSketchBinTheViewerLoadsItAndTheSketchIsRebuiltFromIt()
+        // The sketch scene after the project type choice's sketch button, and a click on one of its panel's buttons.
+        private static ARSketchPanel SketchPanel(ARApp app)
         {
-            using var app = new ARApp();
             app.SignedInAtProjectTypeSelection();
             Find<UIProjectTypeSelection>().btnSketch.GetActive().onClick.Invoke();
             Until(() => Find<SketchManager>() != null && Find<ARSketchPanel>() != null, "the sketch scene");
             EngineLoop.RunFrame();
+            return Find<ARSketchPanel>();
+        }
 
-            var panel = Find<ARSketchPanel>();
-            panel.SetSketchMode("Horizon");
+        private static void Click(string button) => Find<ARSketchPanel>().transform.Find(button).GetComponent<Button>().onClick.Invoke();
+
+        [Fact]
+        public void DrawnLinesAreSavedLoadedAndShownInTheViewerAsHorizonFaultAndWell()
+        {
+            using var app = new ARApp();
+            var panel = SketchPanel(app);
+            Click("FaultButton");
+            Stroke(700, 800);
+            Click("WellButton");
+            Stroke(1000, 1100);
+            Click("HorizonButton");
             Assert.Equal(SKETCHMODE.HORIZON, Find<SketchManager>().SketchMode);
             Assert.NotEqual(Color.white, panel.HorizonButton.GetComponent<Image>().color);
             Stroke(600, 900, 1200);
+            Click("Save");
             var drawn = SketchModel.Instance;
             var nodes = Assert.Single(Assert.Single(drawn.Horizons).Lines).Nodes;
             Assert.Equal("Horizon1", drawn.Horizons[0].Name);
             Assert.True(new FileInfo(Path.Combine(Application.persistentDataPath, "sketch.bin")).Length > 0);
+            Click("Load");
+            Assert.NotSame(drawn, SketchModel.Instance);
+            Assert.Equal(nodes, SketchModel.Instance.Horizons.Single().Lines.Single().Nodes);
 
-            // "View in AR" opens the sketch as a project; placed, the viewer's import reads it back from sketch.bin.
+            // "View in AR" opens the sketch as a project; placed, the viewer's import builds its items from sketch.bin.
             Find<UIARSketch>().viewInAR.onClick.Invoke();
             Until(() => SceneManager.GetSceneByName(Scenes.ARViewer).isLoaded && !SceneManager.GetSceneByName(Scenes.ARSketch).isLoaded, "the sketch in the viewer");
             var projects = ServiceContainer.Instance.GetService<IProjectService>();
@@ -60,8 +77,11 @@ namespace Tests.AR
             Assert.Equal(IMPORTTYPE.SKETCH, projects.ImportType);
             PlaceOnFloor(new Vector3(0, -1, 1));
             Until(() => projects.Loaded, "the sketch project is loaded");
-            Assert.NotSame(drawn, SketchModel.Instance);
-            Assert.Equal(nodes, SketchModel.Instance.Horizons.Single().Lines.Single().Nodes);
+            var horizon = Assert.Single(projects.Project.FindItems<Horizon>());
+            Assert.Equal(("Horizon1", new Vector3(nodes[0].x, 0, nodes[0].y)), (horizon.Name, horizon.Trimesh.Vertices.First()));
+            Assert.Equal(nodes.Count * 2, horizon.Trimesh.Vertices.Count());
+            var items = new IItem[] { horizon, Assert.Single(projects.Project.FindItems<Fault>()), Assert.Single(projects.Project.FindItems<WellBore>()) };
+            Until(() => items.All(item => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(item)) != null), "the sketch's items in 3D");
 
             // Back in the sketch scene, its line is drawn from the loaded model.
             ARGeologySceneNavigation.SetSceneNavigation(SceneNavigationStateEnum.Sketch);
@@ -77,23 +97,19 @@ namespace Tests.AR
         public void LoadingWithoutSketchBinKeepsTheModelAndResetAndUndoAreSaved()
         {
             using var app = new ARApp();
-            app.SignedInAtProjectTypeSelection();
-            Find<UIProjectTypeSelection>().btnSketch.GetActive().onClick.Invoke();
-            Until(() => Find<SketchManager>() != null && Find<ARSketchPanel>() != null, "the sketch scene");
-            EngineLoop.RunFrame();
-            var panel = Find<ARSketchPanel>();
+            SketchPanel(app);
             var file = Path.Combine(Application.persistentDataPath, "sketch.bin");
             var model = SketchModel.Instance;
-            panel.OnLoad();
+            Click("Load");
             Assert.False(File.Exists(file));
             Assert.Same(model, SketchModel.Instance);
 
-            panel.OnReset();
-            panel.SetSketchMode("Fault");
+            Click("Reset");
+            Click("FaultButton");
             Stroke(600, 900, 1200);
             Assert.Equal("Fault1", Assert.Single(SketchModel.Instance.Faults).Name);
-            panel.OnUndo();
-            panel.OnLoad();
+            Click("Undo");
+            Click("Load");
             Assert.NotSame(model, SketchModel.Instance);
             Assert.Equal((0, 0), (SketchModel.Instance.Faults.Count, SketchModel.Instance.Horizons.Count));
         }

@@ -7,7 +7,8 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.Scripts
 {
     /// <summary>
     /// The AR front end's own bindings in ARGeology-1-Base, beside BaseInstaller and GeologyInstaller: the settings
-    /// service keeps its ARFOUNDATION default; the menus follow the room's placement.
+    /// service keeps its ARFOUNDATION default; the menus follow the room's placement; the manipulation service, as the
+    /// headset's installer binds it, prepares the scene's manipulation mediators.
     /// </summary>
     public class ARInstaller : MonoInstaller
     {
@@ -17,6 +18,7 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.Scripts
             Container.Bind<ISettingsService>().FromInstance(settingsService).AsSingle().NonLazy();
             Container.Bind<ApplicationType>().FromInstance(settingsService.GetApplicationType()).AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<MenusActiveOnHEADService>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<XRManipulationService>().AsSingle().NonLazy();
         }
     }
 }
