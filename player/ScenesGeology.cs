@@ -22,7 +22,19 @@ using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
+using Assets.Talneto.LanraTixPlatform.Installers;
+using Talneto.LanraTix.Platform.Unity.UIControl;
+using Talneto.LanraTix.Platform.Unity.UIControl.CanvasUtils;
+using Talneto.LanraTix.Systems.ContextMenus;
+using Talneto.LanraTixHead.Systems.ContextMenus;
+using Talneto.LanraTixHead.Systems.UIAura.Scripts;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.GeoModelSettingsPanel;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+using UnlimitedScrollUI;
 using Zenject;
 
 namespace Player
@@ -139,6 +151,199 @@ namespace Player
             var simulation = well.AddComponent<RealTimeSimulationControl>();
             Set(simulation, "m_drillBit", bit);
             Set(simulation, "m_clippingSphere", sphere.AddComponent<ClippingSphere>());
+        }
+
+        // The geology viewing parts of the sign-in scene: the item and grid context menus the menu service opens, the
+        // project explorer (groups, their rows, the cloud-files lists) with the inspector's widgets for the selected item and
+        // the geomodel settings, inside the project explorer panel.
+        private static void BuildGeology(GameObject canvas, BaseInstaller baseInstaller)
+        {
+            var holder = new GameObject("GeologyUIPrefabs");
+            holder.SetActive(false);
+            var menus = baseInstaller.GetComponent<UIAuraInstaller>().Scriptables.scriptableObjects.OfType<ContextMenuHeadPrefabs>().Single();
+            var item = ContextMenu<ContextMenuHead_GeoModelItem>(holder, "ContextMenuHead_GeoModelItem");
+            MenuToggle<ContextMenuHead_GeoModelItem, GeoModelItemVisibilityToggle>(item.gameObject, "Visibility");
+            MenuToggle<ContextMenuHead_GeoModelItem, GeoModelItemTransparencyToggle>(item.gameObject, "Transparency");
+            MenuToggle<ContextMenuHead_GeoModelItem, GeoModelItemMeshToggle>(item.gameObject, "Mesh");
+            SelectionPanel(MenuToggle<ContextMenuHead_GeoModelItem, GeoModelItemPropertyToggle>(item.gameObject, "Property"), holder);
+            SelectionPanel(MenuToggle<ContextMenuHead_GeoModelItem, GeoModelWellBoreLogToggle>(item.gameObject, "WellBoreLogs"), holder);
+            SelectionPanel(MenuToggle<ContextMenuHead_GeoModelItem, GeoModelLogLogToggle>(item.gameObject, "Logs"), holder);
+            // The drilling animation of a well: play and clipping-sphere toggles, the MD and speed sliders and the MD text.
+            var bar = Child(item.gameObject, "WellAnimation").AddComponent<WellAnimationControlBar>();
+            Set(bar, "m_contextMenu", item);
+            Set(bar, "m_playButton", ToggleButton(bar.gameObject, "Play"));
+            Set(bar, "m_clippingSphereButton", ToggleButton(bar.gameObject, "ClippingSphere"));
+            var md = Child(bar.gameObject, "MD").AddComponent<Slider>();
+            md.gameObject.AddComponent<CanvasSliderHelper>();
+            Set(bar, "m_playbackSlider", md);
+            Set(bar, "m_speedSlider", Child(bar.gameObject, "Speed").AddComponent<Slider>());
+            Set(bar, "m_nameTransform", item.transform.Find("Name").GetComponent<RectTransform>());
+            Set(bar, "m_sliderValueText", Child(bar.gameObject, "MDText").AddComponent<TextMeshProUGUI>());
+            menus.GeoModelBasicPrefab = item;
+
+            // The grid's menu: the slice slider, the filter button with its panel (property and class rows made from row
+            // prefabs, the filter switch, apply button and loading icon), the slice visibility and time-step animation toggles.
+            var grid = ContextMenu<ContextMenuHead_Grid3D>(holder, "ContextMenuHead_Grid3D");
+            grid.SliceSlider = Child(grid.gameObject, "Slider").AddComponent<Grid3DSliceSlider>();
+            Set(grid.SliceSlider, "m_slider", grid.SliceSlider.gameObject.AddComponent<Slider>());
+            var propertyRow = Child(holder, "GridFilterPropertyRow").AddComponent<GridFilterPropertyItem>();
+            var classRow = Child(holder, "GridFilterClassRow").AddComponent<GridFilterPropertyClassItem>();
+            foreach (var row in new MonoBehaviour[] { propertyRow, classRow })
+            {
+                Set(row, "m_divider", Child(row.gameObject, "Divider"));
+                Set(row, "m_buttonText", Child(row.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+                Set(row, "m_propertyToggle", ToggleButton(row.gameObject, row == propertyRow ? "Filter" : "Toggle"));
+                Set(row, "m_toggledImage", Child(row.gameObject, "Image").AddComponent<Image>());
+            }
+            Set(propertyRow, "m_propertySettingsToggle", ToggleButton(propertyRow.gameObject, "Classes"));
+            Set(classRow, "m_colorIndicator", Child(classRow.gameObject, "Color").AddComponent<Image>());
+            var filterPanel = Child(grid.gameObject, "FilterPanel");
+            var filters = filterPanel.AddComponent<Grid3DFilteringMenu>();
+            Set(filters, "m_gridFilterPropertyItem", propertyRow);
+            Set(filters, "m_gridFilterPropertyClassItem", classRow);
+            Set(filters, "m_propertyList", Child(filterPanel, "Properties").transform);
+            Set(filters, "m_classesList", Child(filterPanel, "Classes").transform);
+            Set(filters, "m_divider", Child(filterPanel, "Divider"));
+            Set(filters, "m_enableFilterToggle", ToggleButton(filterPanel, "Enable"));
+            Set(filters, "m_applyFilterBuytton", Child(filterPanel, "Apply").AddComponent<Button>());
+            var loading = Child(filterPanel, "Loading");
+            loading.SetActive(false);
+            Set(filters, "m_loadingIcon", loading);
+            var filterButton = MenuToggle<ContextMenuHead_Grid3D, Grid3DFilteringButton>(grid.gameObject, "Filter");
+            Set(filterButton, "m_filteringMenu", filters);
+            Set(filterButton, "m_canvasGroup", filterPanel.AddComponent<CanvasGroup>());
+            Set(filterButton, "m_parent", filterButton.gameObject);
+            MenuToggle<ContextMenuHead_Grid3D, Grid3DSliceVisibilityToggle>(grid.gameObject, "Visibility");
+            MenuToggle<ContextMenuHead_Grid3D, TimeStepAnimationToolToggle>(grid.gameObject, "TimeStepAnimation");
+            menus.Grid3DPrefab = grid;
+
+            var panel = canvas.transform.Find("ProjectExplorer/ProjectExplorerPanel").gameObject;
+            BuildExplorer(panel, holder, baseInstaller.GetComponent<FactoryInstaller>());
+            BuildInspector(Child(panel, "Inspector"));
+            // The geomodel settings: vertical exaggeration (a dropdown, +/- 0.5 buttons and reset), the model's reset
+            // buttons, and the lock and free-rotation toggles.
+            var settings = Child(panel, "GeoModelSettingsPanel");
+            var scale = Child(settings, "VerticalScale").AddComponent<VerticalScaleSetting>();
+            Set(scale, "m_dropdown", Child(scale.gameObject, "Dropdown").AddComponent<TMP_Dropdown>());
+            var value = Child(scale.gameObject, "Value").AddComponent<TextMeshProUGUI>();
+            value.text = "1";
+            Set(scale, "m_valueText", value);
+            Set(scale, "m_valueCorrectionButtons", new[] { "0.5", "-0.5" }.Select(step =>
+            {
+                var button = Child(scale.gameObject, step).AddComponent<Button>();
+                Child(button.gameObject, "Label").AddComponent<TextMeshProUGUI>().text = step;
+                return button;
+            }).ToList());
+            Set(scale, "m_dropdownValues", new List<float> { 1, 2, 5 });
+            Set(scale, "m_resetButton", Child(scale.gameObject, "ResetScale").AddComponent<Button>());
+            var reset = Child(settings, "Reset").AddComponent<ResetGeomodelButtons>();
+            foreach (var name in new[] { "m_resetLocation", "m_resetRotation", "m_resetScale" }) Set(reset, name, Child(reset.gameObject, name.Substring(2)).AddComponent<Button>());
+            Set(Child(settings, "Lock").AddComponent<LockModelButton>(), "m_toggleButtonHelper", ToggleButton(settings, "LockToggle"));
+            Set(Child(settings, "FreeRotate").AddComponent<FreeRotateButton>(), "m_toggleButtonHelper", ToggleButton(settings, "FreeRotateToggle"));
+        }
+
+        // A menu toggle's list to pick from (property or log names) made from a row prefab, and the button that expands it.
+        private static void SelectionPanel(Component toggle, GameObject holder)
+        {
+            var row = Child(holder, toggle.name + "Row").AddComponent<ItemSelectionPanelItem>();
+            Set(row, "m_textObject", Child(row.gameObject, "Text").AddComponent<TextMeshProUGUI>());
+            Set(row, "m_button", row.gameObject.AddComponent<Button>());
+            Set(row, "m_selectionIndicator", Child(row.gameObject, "Selected"));
+            Set(row, "m_divider", Child(row.gameObject, "Divider"));
+            var list = Child(toggle.gameObject, "Selection");
+            var panel = list.AddComponent<ItemSelectionPanel>();
+            Set(panel, "m_itemPrefab", row);
+            Set(panel, "m_itemsParent", Child(list, "Items").transform);
+            Set(toggle, "m_propertySelectionPanel", panel);
+            var expand = toggle.gameObject.AddComponent<ExpandPanelButton>();
+            var button = Child(toggle.gameObject, "Expand");
+            button.AddComponent<Button>();
+            Set(expand, "m_expandButton", button.AddComponent<ContextMenuButtonUI>());
+            Set(expand, "m_expandIcon", Child(button, "Icon").GetComponent<RectTransform>());
+            Set(expand, "m_panelToExpand", list);
+            var hover = toggle.gameObject.AddComponent<HoverTargetHandler>();
+            Set(hover, "m_hoverTarget", toggle.gameObject);
+            Set(expand, "m_hoverTargetHandler", hover);
+            Set(toggle, "m_expandPanelButton", expand);
+        }
+
+        // The explorer: its groups (an admin row each, its items' list with a row prefab), the cloud-files groups and their
+        // lists of files, the refresh toggle and the search bar; the factories' prefabs are the scene's factory installer's.
+        private static void BuildExplorer(GameObject panel, GameObject holder, FactoryInstaller factories)
+        {
+            var explorerGo = Child(panel, "Explorer");
+            var explorer = explorerGo.AddComponent<Explorer>();
+            Set(explorer, "m_toggleButtonHelper", ToggleButton(explorerGo, "Refresh"));
+            Set(explorer, "m_adminParent", Child(Child(explorerGo, "Groups"), "Content").transform);
+            Set(explorer, "m_fileAdminParent", Child(Child(explorerGo, "Files"), "Content").transform);
+            Set(explorer, "m_viewModelCollectionParent", Child(explorerGo, "Lists").transform);
+            Set(explorer, "m_noItemsText", Child(explorerGo, "NoItems").AddComponent<TextMeshProUGUI>().transform);
+            Set(Child(explorerGo, "Search").AddComponent<ExplorerSearchBar>(), "m_inputField", Child(explorerGo, "SearchInput").AddComponent<TMP_InputField>());
+
+            void Row(MonoBehaviour row)
+            {
+                Set(row, "m_adminName", Child(row.gameObject, "Name").AddComponent<TextMeshProUGUI>());
+                Set(row, "m_visibilityToggle", ToggleButton(row.gameObject, "Visibility"));
+                Set(row, "m_itemToggle", ToggleButton(row.gameObject, "Item"));
+            }
+            var admin = Child(holder, "CollapsableAdmin").AddComponent<CollapsableAdmin>();
+            Row(admin);
+            Set(admin, "m_viewModelParent", Child(admin.gameObject, "ViewModels").transform);
+            Set(admin, "m_list", Child(admin.gameObject, "List"));
+            Set(factories, "m_collapsableAdmin", admin);
+            var viewModel = Child(holder, "CollapsableViewModel").AddComponent<CollapsableViewModel>();
+            Row(viewModel);
+            Set(viewModel, "m_viewModelParent", Child(viewModel.gameObject, "ViewModels").transform);
+            Set(viewModel, "m_expandButton", Child(viewModel.gameObject, "Expand"));
+            Set(factories, "m_collapsableViewModel", viewModel);
+            var cell = Child(holder, "ViewModelExplorerItem").AddComponent<ViewModelExplorerItem>();
+            Row(cell);
+            Set(cell, "m_colorImage", Child(cell.gameObject, "Color").AddComponent<Image>());
+            Set(factories, "m_viewModelItem", cell);
+            var collection = Child(holder, "ViewModelCollection").AddComponent<ViewModelCollection>();
+            Set(collection, "m_gridUnlimitedScroller", Child(collection.gameObject, "Grid").AddComponent<GridUnlimitedScroller>());
+            Set(collection, "m_cellPrefab", cell.gameObject);
+            Set(collection, "m_showAllButton", Child(collection.gameObject, "ShowAll").AddComponent<Button>());
+            Set(collection, "m_hideAllButton", Child(collection.gameObject, "HideAll").AddComponent<Button>());
+            Set(factories, "m_viewModelCollection", collection);
+
+            var entry = Child(holder, "FileAdminEntry").AddComponent<FileAdminEntry>();
+            Set(entry, "m_titleText", Child(entry.gameObject, "Title").AddComponent<TextMeshProUGUI>());
+            Set(entry, "m_toggleButtonHelper", ToggleButton(entry.gameObject, "Item"));
+            Set(entry, "m_contentParent", Child(entry.gameObject, "Content").transform);
+            Set(entry, "m_toggleButton", Child(entry.gameObject, "Expand"));
+            Set(factories, "m_fileAdminEntry", entry);
+            var file = Child(holder, "CloudFileExplorerItem");
+            file.AddComponent<Button>();
+            Set(file.AddComponent<ToggleButtonHelper>().gameObject.AddComponent<CloudFileExplorerItem>(), "m_toggleButtonHelper", file.GetComponent<ToggleButtonHelper>());
+            Set(file.GetComponent<CloudFileExplorerItem>(), "m_itemToggle", ToggleButton(file, "Open"));
+            Set(file.GetComponent<CloudFileExplorerItem>(), "m_titleText", Child(file, "Title").AddComponent<TextMeshProUGUI>());
+            var files = Child(holder, "CloudItemCollection").AddComponent<CloudItemCollection>();
+            Set(files, "m_gridUnlimitedScroller", Child(files.gameObject, "Grid").AddComponent<GridUnlimitedScroller>());
+            Set(files, "m_cellPrefab", file);
+            Set(factories, "m_cloudItemCollection", files);
+        }
+
+        // The inspector's widgets for the item selected in the explorer: its property, the property's colour set, contours
+        // and contour steps, and a seismic cube's inline, crossline and time slices (a toggle, and the slider in a row of its own).
+        private static void BuildInspector(GameObject inspector)
+        {
+            Set(Child(inspector, "Property").AddComponent<InspectorProperty>(), "m_dropdown", Child(inspector, "PropertyDropdown").AddComponent<TMP_Dropdown>());
+            Set(Child(inspector, "ColorSet").AddComponent<InspectorColorSet>(), "m_colorSetImage", Child(inspector, "ColorSetImage").AddComponent<Image>());
+            var contours = Child(inspector, "Contours").AddComponent<InspectorPropertyToggle>();
+            Set(contours, "m_propertyName", "Contours");
+            Set(contours, "m_toggleButtonHelper", ToggleButton(inspector, "ContoursToggle"));
+            Set(Child(inspector, "ContouringSteps").AddComponent<InspectorContouringSteps>(), "m_tmpInputField", Child(inspector, "StepsInput").AddComponent<TMP_InputField>());
+            foreach (var (name, axis) in new[] { ("Inline", "I"), ("Crossline", "J"), ("Timeslice", "K") })
+            {
+                var row = Child(inspector, name).AddComponent<SeismicValueWithToggle>();
+                Set(row, "m_sliderPropertyName", axis);
+                Set(row, "m_togglePropertyName", "Show" + axis);
+                Set(row, "m_toggleButtonHelper", ToggleButton(row.gameObject, "Toggle"));
+                Set(row, "m_slider", Child(Child(row.gameObject, "SliderRow"), "Slider").AddComponent<Slider>());
+                Set(row, "m_sliderMinText", Child(row.gameObject, "Min").AddComponent<TextMeshProUGUI>());
+                Set(row, "m_sliderMaxText", Child(row.gameObject, "Max").AddComponent<TextMeshProUGUI>());
+            }
         }
 
         private static T Part<T>(Component parent, string name) where T : Component
