@@ -237,7 +237,8 @@ namespace Player
             Set(scale, "m_dropdownValues", new List<float> { 1, 2, 5 });
             Set(scale, "m_resetButton", Child(scale.gameObject, "ResetScale").AddComponent<Button>());
             var reset = Child(settings, "Reset").AddComponent<ResetGeomodelButtons>();
-            foreach (var name in new[] { "m_resetLocation", "m_resetRotation", "m_resetScale" }) Set(reset, name, Child(reset.gameObject, name.Substring(2)).AddComponent<Button>());
+            foreach (var (field, name) in new[] { ("m_resetLocation", "ResetLocation"), ("m_resetRotation", "ResetRotation"), ("m_resetScale", "ResetModelScale") })
+                Set(reset, field, Child(reset.gameObject, name).AddComponent<Button>());
             Set(Child(settings, "Lock").AddComponent<LockModelButton>(), "m_toggleButtonHelper", ToggleButton(settings, "LockToggle"));
             Set(Child(settings, "FreeRotate").AddComponent<FreeRotateButton>(), "m_toggleButtonHelper", ToggleButton(settings, "FreeRotateToggle"));
         }

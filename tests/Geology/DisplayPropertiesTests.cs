@@ -16,13 +16,6 @@ namespace Tests.Geology
 {
     public class DisplayPropertiesTests
     {
-        static T Widget<T>(GameObject panel, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(panel.transform, false);
-            return go.AddComponent<T>();
-        }
-
         [Fact]
         public void TheInspectorShowsTheDepthPropertyWithAColourSetContoursAndContourSteps()
         {
@@ -31,18 +24,8 @@ namespace Tests.Geology
             var horizon = (HorizonViewModel)room.ViewModel.GetViewModel(items[0]);
             var surface = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(horizon);
 
-            // The inspector's property widgets as its prefab holds them.
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var panel = new GameObject("Inspector");
-            panel.transform.SetParent(holder.transform, false);
-            Scenes.Set(Widget<InspectorProperty>(panel, "Property"), "m_dropdown", Widget<TMP_Dropdown>(panel, "PropertyDropdown"));
-            Scenes.Set(Widget<InspectorColorSet>(panel, "ColorSet"), "m_colorSetImage", Widget<Image>(panel, "ColorSetImage"));
-            var contours = Widget<InspectorPropertyToggle>(panel, "Contours");
-            Scenes.Set(contours, "m_propertyName", "Contours");
-            Scenes.Set(contours, "m_toggleButtonHelper", Widget<Button>(panel, "ContoursToggle").gameObject.AddComponent<ToggleButtonHelper>());
-            Scenes.Set(Widget<InspectorContouringSteps>(panel, "Steps"), "m_tmpInputField", Widget<TMP_InputField>(panel, "StepsInput"));
-            var inspector = room.Resolve<BZProjectFactory>().Create(panel).transform;
+            // The explorer opened, its inspector shows the horizon selected in it.
+            var inspector = GeologyRoom.OpenExplorer().Find("Inspector");
             T Find<T>(string name) => inspector.Find(name).GetComponent<T>();
 
             room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = surface.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>() });

@@ -1,8 +1,6 @@
-using System.Collections.Generic;
-using Player;
+using System.Linq;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
-using Talneto.LanraTixPlatform.Systems.MenuPanels.GeoModelSettingsPanel;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,22 +10,6 @@ namespace Tests.Geology
 {
     public class GeomodelControlTests
     {
-        static T Ui<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
-        static Button Labelled(GameObject parent, string label)
-        {
-            var button = Ui<Button>(parent, label);
-            Ui<TextMeshProUGUI>(button.gameObject, "Label").text = label;
-            return button;
-        }
-
-        static ToggleButtonHelper Toggle(GameObject parent, string name) => Ui<Button>(parent, name).gameObject.AddComponent<ToggleButtonHelper>();
-
         [Fact]
         public void TheGeomodelPanelSetsVerticalExaggerationLocksFreesRotationAndResetsTheModel()
         {
@@ -36,25 +18,9 @@ namespace Tests.Geology
             var model = room.Projects.ProjectCollection.transform;
             var control = room.Resolve<IControl3DService>();
 
-            // The geomodel settings panel as its prefab holds it, injected and woken as the room's factory does.
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var panel = new GameObject("GeoModelSettingsPanel");
-            panel.transform.SetParent(holder.transform, false);
-            var scale = panel.AddComponent<VerticalScaleSetting>();
-            Scenes.Set(scale, "m_dropdown", Ui<TMP_Dropdown>(panel, "Dropdown"));
-            Scenes.Set(scale, "m_valueText", Ui<TextMeshProUGUI>(panel, "Value").Also(t => t.text = "1"));
-            Scenes.Set(scale, "m_valueCorrectionButtons", new List<Button> { Labelled(panel, "0.5"), Labelled(panel, "-0.5") });
-            Scenes.Set(scale, "m_dropdownValues", new List<float> { 1, 2, 5 });
-            Scenes.Set(scale, "m_resetButton", Ui<Button>(panel, "ResetScale"));
-            var reset = panel.AddComponent<ResetGeomodelButtons>();
-            Scenes.Set(reset, "m_resetLocation", Ui<Button>(panel, "ResetLocation"));
-            Scenes.Set(reset, "m_resetRotation", Ui<Button>(panel, "ResetRotation"));
-            Scenes.Set(reset, "m_resetScale", Ui<Button>(panel, "ResetModelScale"));
-            Scenes.Set(Ui<LockModelButton>(panel, "Lock"), "m_toggleButtonHelper", Toggle(panel, "LockToggle"));
-            Scenes.Set(Ui<FreeRotateButton>(panel, "FreeRotate"), "m_toggleButtonHelper", Toggle(panel, "FreeRotateToggle"));
-            var ui = room.Resolve<Talneto.LanraTix.Platform.Unity.Factories.BZProjectFactory>().Create(panel);
-            Transform Find(string name) => ui.transform.Find(name);
+            // The geomodel settings in the opened explorer panel.
+            var ui = GeologyRoom.OpenExplorer().Find("GeoModelSettingsPanel");
+            Transform Find(string name) => ui.GetComponentsInChildren<Transform>(true).First(t => t.name == name);
 
             // Vertical exaggeration 2 from the dropdown: the model's height doubles and it drops so the view stays put.
             var start = model.position;
@@ -82,10 +48,5 @@ namespace Tests.Geology
             Find("ResetRotation").GetComponent<Button>().onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => model.localPosition == Vector3.zero && model.localRotation == Quaternion.identity));
         }
-    }
-
-    static class Extensions
-    {
-        public static T Also<T>(this T value, System.Action<T> action) { action(value); return value; }
     }
 }

@@ -20,58 +20,6 @@ namespace Tests.Geology
 {
     public class GridFilterTests
     {
-        static ToggleButtonHelper ToggleButton(GameObject parent, string name)
-        {
-            var go = Scenes.Child(parent, name);
-            go.AddComponent<Button>();
-            return go.AddComponent<ToggleButtonHelper>();
-        }
-
-        // The grid menu prefab: name, slice slider, the filter button with its panel (property and class rows, the
-        // filter switch, apply button, loading icon) and the slice visibility toggle.
-        static GameObject MenuPrefab()
-        {
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var menu = Scenes.ContextMenu<ContextMenuHead_Grid3D>(holder, "ContextMenuHead_Grid3D");
-            var prefab = menu.gameObject;
-            menu.SliceSlider = Scenes.Child(prefab, "Slider").AddComponent<Grid3DSliceSlider>();
-            Scenes.Set(menu.SliceSlider, "m_slider", menu.SliceSlider.gameObject.AddComponent<Slider>());
-
-            var propertyRow = Scenes.Child(holder, "PropertyRow").AddComponent<GridFilterPropertyItem>();
-            Scenes.Set(propertyRow, "m_divider", Scenes.Child(propertyRow.gameObject, "Divider"));
-            Scenes.Set(propertyRow, "m_buttonText", Scenes.Child(propertyRow.gameObject, "Text").AddComponent<TextMeshProUGUI>());
-            Scenes.Set(propertyRow, "m_propertyToggle", ToggleButton(propertyRow.gameObject, "Filter"));
-            Scenes.Set(propertyRow, "m_propertySettingsToggle", ToggleButton(propertyRow.gameObject, "Classes"));
-            Scenes.Set(propertyRow, "m_toggledImage", Scenes.Child(propertyRow.gameObject, "Image").AddComponent<Image>());
-            var classRow = Scenes.Child(holder, "ClassRow").AddComponent<GridFilterPropertyClassItem>();
-            Scenes.Set(classRow, "m_divider", Scenes.Child(classRow.gameObject, "Divider"));
-            Scenes.Set(classRow, "m_buttonText", Scenes.Child(classRow.gameObject, "Text").AddComponent<TextMeshProUGUI>());
-            Scenes.Set(classRow, "m_propertyToggle", ToggleButton(classRow.gameObject, "Toggle"));
-            Scenes.Set(classRow, "m_colorIndicator", Scenes.Child(classRow.gameObject, "Color").AddComponent<Image>());
-            Scenes.Set(classRow, "m_toggledImage", Scenes.Child(classRow.gameObject, "Image").AddComponent<Image>());
-
-            var panel = Scenes.Child(prefab, "FilterPanel");
-            var filters = panel.AddComponent<Grid3DFilteringMenu>();
-            Scenes.Set(filters, "m_gridFilterPropertyItem", propertyRow);
-            Scenes.Set(filters, "m_gridFilterPropertyClassItem", classRow);
-            Scenes.Set(filters, "m_propertyList", Scenes.Child(panel, "Properties").transform);
-            Scenes.Set(filters, "m_classesList", Scenes.Child(panel, "Classes").transform);
-            Scenes.Set(filters, "m_divider", Scenes.Child(panel, "Divider"));
-            Scenes.Set(filters, "m_enableFilterToggle", ToggleButton(panel, "Enable"));
-            Scenes.Set(filters, "m_applyFilterBuytton", Scenes.Child(panel, "Apply").AddComponent<Button>());
-            var loading = Scenes.Child(panel, "Loading");
-            loading.SetActive(false);
-            loading.AddComponent<Shown>();
-            Scenes.Set(filters, "m_loadingIcon", loading);
-            var button = Scenes.MenuToggle<ContextMenuHead_Grid3D, Grid3DFilteringButton>(prefab, "Filter");
-            Scenes.Set(button, "m_filteringMenu", filters);
-            Scenes.Set(button, "m_canvasGroup", panel.AddComponent<CanvasGroup>());
-            Scenes.Set(button, "m_parent", button.gameObject);
-            Scenes.MenuToggle<ContextMenuHead_Grid3D, Grid3DSliceVisibilityToggle>(prefab, "Visibility");
-            return prefab;
-        }
-
         static void Click(Component c) => c.GetComponent<Button>().onClick.Invoke();
 
         // Counts the times its object is shown: a slice update of the grid on another thread may hide the loading icon again at once.
@@ -93,8 +41,7 @@ namespace Tests.Geology
             Assert.True(GeologyRoom.Until(() => parts.FullVolume.GetComponent<MeshFilter>().sharedMesh?.vertexCount > 0));
             var cells = grid.Item.Mesh.FullMeshResult.Indexes.Distinct().Count();
 
-            var menu = room.Resolve<BZProjectFactory>().Create(MenuPrefab()).GetComponent<ContextMenuHead_Grid3D>();
-            menu.Initialize(parts.FullVolume.GetComponent<Selectable>());
+            var menu = room.SelectMenu<ContextMenuHead_Grid3D>(parts.FullVolume.GetComponent<Selectable>());
             Assert.Equal("Reservoir - FULL", menu.transform.Find("Name").GetComponent<TextMeshProUGUI>().text);
             var button = menu.GetComponentInChildren<Grid3DFilteringButton>();
             Assert.True(button.gameObject.activeSelf);
@@ -102,6 +49,7 @@ namespace Tests.Geology
             var panel = menu.transform.Find("FilterPanel");
             Assert.True(panel.gameObject.activeSelf);
 
+            var shown = panel.Find("Loading").gameObject.AddComponent<Shown>();
             var row = panel.GetComponentInChildren<GridFilterPropertyItem>();
             Assert.Equal("Facies", row.transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
             Click(row.transform.Find("Classes"));
@@ -110,7 +58,7 @@ namespace Tests.Geology
             Click(row.transform.Find("Filter"));
             Click(classes[0].transform.Find("Toggle"));
             Click(panel.Find("Apply"));
-            Assert.Equal(1, panel.Find("Loading").GetComponent<Shown>().Count);
+            Assert.Equal(1, shown.Count);
             Assert.True(GeologyRoom.Until(() => !panel.Find("Loading").gameObject.activeSelf && grid.Item.Mesh.FullMeshResult.Indexes.Distinct().Count() == 4));
             Assert.Equal(new[] { 1 }, grid.Item.SelectedGridFilters["Facies"]);
             Assert.True(grid.GridFilter.IsGridFilterActive);
@@ -138,8 +86,7 @@ namespace Tests.Geology
             var grid = (Grid3DViewModel)room.ViewModel.GetViewModel(items.Single());
             var parts = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(grid).GetComponent<Grid3DGameComponent>();
             Assert.True(GeologyRoom.Until(() => parts.FullVolume.GetComponent<MeshFilter>().sharedMesh?.vertexCount > 0));
-            var menu = room.Resolve<BZProjectFactory>().Create(MenuPrefab()).GetComponent<ContextMenuHead_Grid3D>();
-            menu.Initialize(parts.FullVolume.GetComponent<Selectable>());
+            var menu = room.SelectMenu<ContextMenuHead_Grid3D>(parts.FullVolume.GetComponent<Selectable>());
             Click(menu.GetComponentInChildren<Grid3DFilteringButton>());
             var panel = menu.transform.Find("FilterPanel");
             var row = panel.GetComponentInChildren<GridFilterPropertyItem>();

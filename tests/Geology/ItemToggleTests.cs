@@ -23,13 +23,7 @@ namespace Tests.Geology
             var horizon = (HorizonViewModel)room.ViewModel.GetViewModel(items[0]);
             var target = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(horizon).GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
 
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var prefab = Scenes.ContextMenu<ContextMenuHead_GeoModelItem>(holder, "ContextMenuHead_GeoModelItem").gameObject;
-            Scenes.MenuToggle<ContextMenuHead_GeoModelItem, GeoModelItemTransparencyToggle>(prefab, "Transparency");
-            Scenes.MenuToggle<ContextMenuHead_GeoModelItem, GeoModelItemMeshToggle>(prefab, "Mesh");
-            var menu = room.Resolve<BZProjectFactory>().Create(prefab).GetComponent<ContextMenuHead_GeoModelItem>();
-            menu.Initialize(target);
+            var menu = room.SelectMenu<ContextMenuHead_GeoModelItem>(target);
             Assert.Same(horizon, menu.ViewModel);
             Assert.Equal("Horizon - Top Reservoir", menu.transform.Find("Name").GetComponent<TextMeshProUGUI>().text);
 

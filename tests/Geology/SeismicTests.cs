@@ -60,13 +60,6 @@ namespace Tests.Geology
 
         static Texture2D Texture(Transform slice) => (Texture2D)slice.GetComponent<MeshRenderer>().material.mainTexture;
 
-        static T Widget<T>(GameObject panel, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(panel.transform, false);
-            return go.AddComponent<T>();
-        }
-
         [Fact]
         public void TheInlineSliderMovesTheSliceThroughTheCubeAndItsToggleHidesIt()
         {
@@ -79,21 +72,8 @@ namespace Tests.Geology
             Assert.True(GeologyRoom.Until(() => Texture(inline) != null));
             Assert.Equal(new byte[] { Grey(2, 0, 3), Grey(2, 0, 0), Grey(2, 3, 3), Grey(2, 3, 0) }, Texture(inline).GetPixels32().Select(p => p.r));
 
-            // The inspector's inline row as its prefab holds it: a toggle, and the slider in a row of its own.
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var panel = new GameObject("Inspector");
-            panel.transform.SetParent(holder.transform, false);
-            var row = Widget<SeismicValueWithToggle>(panel, "Inline");
-            Scenes.Set(row, "m_sliderPropertyName", "I");
-            Scenes.Set(row, "m_togglePropertyName", "ShowI");
-            Scenes.Set(row, "m_toggleButtonHelper", Widget<Button>(row.gameObject, "Toggle").gameObject.AddComponent<ToggleButtonHelper>());
-            var sliderRow = new GameObject("SliderRow");
-            sliderRow.transform.SetParent(row.transform, false);
-            Scenes.Set(row, "m_slider", Widget<Slider>(sliderRow, "Slider"));
-            Scenes.Set(row, "m_sliderMinText", Widget<TextMeshProUGUI>(row.gameObject, "Min"));
-            Scenes.Set(row, "m_sliderMaxText", Widget<TextMeshProUGUI>(row.gameObject, "Max"));
-            var inspector = room.Resolve<BZProjectFactory>().Create(panel).transform;
+            // The explorer's inspector: the inline row has a toggle, and the slider in a row of its own.
+            var inspector = GeologyRoom.OpenExplorer().Find("Inspector/Inline");
             T Find<T>(string name) => inspector.GetComponentsInChildren<Transform>(true).First(t => t.name == name).GetComponent<T>();
             var moves = new List<string>();
             room.Resolve<ISeismicSliceService>().OnSliceMove += (_, e) => moves.Add(e.Slice);

@@ -14,13 +14,6 @@ namespace Tests.Geology
 {
     public class WellAnimationTests
     {
-        static T Ui<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
-        }
-
         [Fact]
         public void TheControlBarPlaysTheDrillingDownTheWellAtTheChosenSpeedAndSeeksByMeasuredDepth()
         {
@@ -30,25 +23,8 @@ namespace Tests.Geology
             var wellObject = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(well);
             Assert.True(GeologyRoom.Until(() => well.AnimationMD == 1000));
 
-            // The item menu with its well animation bar, as the menu prefab holds them.
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var menuPrefab = Scenes.ContextMenu<ContextMenuHead_GeoModelItem>(holder, "ContextMenuHead_GeoModelItem");
-            var prefab = menuPrefab.gameObject;
-            var bar = Ui<WellAnimationControlBar>(prefab, "WellAnimation");
-            Scenes.Set(bar, "m_contextMenu", menuPrefab);
-            Scenes.Set(bar, "m_playButton", Ui<Button>(prefab, "Play").gameObject.AddComponent<ToggleButtonHelper>());
-            Scenes.Set(bar, "m_clippingSphereButton", Ui<Button>(prefab, "ClippingSphere").gameObject.AddComponent<ToggleButtonHelper>());
-            var md = Ui<Slider>(prefab, "MD");
-            md.gameObject.AddComponent<CanvasSliderHelper>();
-            Scenes.Set(bar, "m_playbackSlider", md);
-            Scenes.Set(bar, "m_speedSlider", Ui<Slider>(prefab, "Speed"));
-            Scenes.Set(bar, "m_nameTransform", Ui<RectTransform>(prefab, "NameTransform"));
-            Scenes.Set(bar, "m_sliderValueText", Ui<TextMeshProUGUI>(prefab, "MDText"));
-            var menu = room.Resolve<BZProjectFactory>().Create(prefab).GetComponent<ContextMenuHead_GeoModelItem>();
-            T Find<T>(string name) => menu.transform.Find(name).GetComponent<T>();
-
-            menu.Initialize(wellObject.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>());
+            var menu = room.SelectMenu<ContextMenuHead_GeoModelItem>(wellObject.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>());
+            T Find<T>(string name) => menu.transform.Find("WellAnimation/" + name).GetComponent<T>();
             Assert.True(menu.transform.Find("WellAnimation").gameObject.activeSelf);
             Assert.Equal((0f, 1000f, 1000f), (Find<Slider>("MD").minValue, Find<Slider>("MD").maxValue, Find<Slider>("MD").value));
 

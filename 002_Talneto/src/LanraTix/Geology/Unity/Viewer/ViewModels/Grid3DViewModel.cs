@@ -27,7 +27,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.ViewModels
     /// notifications only when the value actually changes.
     /// </summary>
     [Serializable]
-    public class Grid3DViewModel : PropertyItemViewModel<Grid3D>, IMeshWireFrameItemViewModel
+    public class Grid3DViewModel : PropertyItemViewModel<Grid3D>, IMeshWireFrameItemViewModel, Talneto.LanraTixPlatform.Systems.ContextMenus.IContextMenuTarget
     {
         [SerializeField, ReadOnly] private bool m_meshWireframe;
         /// <summary>
