@@ -70,15 +70,6 @@ namespace Tests.Geology
             return menu;
         }
 
-        // The project explorer panel, opened with the hand menu's button.
-        public static Transform OpenExplorer()
-        {
-            UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.name == "ProjectExplorerButton").GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
-            var panel = UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.name == "ProjectExplorerPanel");
-            Assert.True(Until(() => panel.gameObject.activeInHierarchy));
-            return panel;
-        }
-
         private static void Tasks(IProcessor processor, ProcessorContext context, List<ImportTask> tasks)
         {
             foreach (var child in context.Tree.Children)

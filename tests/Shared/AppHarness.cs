@@ -71,6 +71,15 @@ namespace Tests.Shared
             return task.GetAwaiter().GetResult();
         }
 
+        // The project explorer panel, opened with the hand menu's button.
+        public static Transform OpenExplorer()
+        {
+            UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.name == "ProjectExplorerButton").GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+            var panel = UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.name == "ProjectExplorerPanel");
+            Assert.True(Until(() => panel.gameObject.activeInHierarchy));
+            return panel;
+        }
+
         public virtual void Dispose()
         {
             PhotonNetwork.Disconnect();

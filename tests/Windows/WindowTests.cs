@@ -12,6 +12,7 @@ using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls.Video;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTixHead.Systems.ContextMenus;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
 using Xunit;
 
 namespace Tests.Windows
@@ -20,11 +21,20 @@ namespace Tests.Windows
     {
         static readonly byte[] Png = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAYAAAD0In+KAAAAEUlEQVR4nGP4z8DwHwSBJAMAPfQF+zr9uSgAAAAASUVORK5CYII=");
 
-        // The window of the attachment, brought in as a click on its explorer cell does and pumped until its content loaded.
+        // The window of the attachment, brought in by a click on its cell in the explorer (opened after the project, so its
+        // files are listed on a refresh; their timeline group picked first) and pumped until its content loaded.
         static HoloWindow Open(WindowsRoom room, string fileName)
         {
             var attachment = room.Resolve<IProjectContentService>().GetCloudItemList().Values.Single(a => a.FileName == fileName);
-            CollabApp.Await(room.Resolve<IHoloWindowItemService>().GetAttachment(attachment.Id).ContinueWith(_ => true));
+            Assert.True(CollabApp.Pump(() => !room.Resolve<IProjectLoadingService>().IsProjectLoading));
+            var explorer = CollabApp.OpenExplorer();
+            explorer.Find("Explorer/Refresh").GetComponent<Button>().onClick.Invoke();
+            FileAdminEntry group = null;
+            Assert.True(CollabApp.Pump(() => (group = explorer.GetComponentsInChildren<FileAdminEntry>().FirstOrDefault(e => e.PathName != "Timeline Files" && attachment.FilePath.StartsWith(e.PathName))) != null));
+            group.transform.Find("Item").GetComponent<Button>().onClick.Invoke();
+            CloudFileExplorerItem cell = null;
+            Assert.True(CollabApp.Pump(() => (cell = explorer.GetComponentsInChildren<CloudFileExplorerItem>().FirstOrDefault(c => c.transform.Find("Title").GetComponent<TMPro.TMP_Text>().text == fileName)) != null));
+            cell.transform.Find("Open").GetComponent<Button>().onClick.Invoke();
             var windows = room.Resolve<IHoloWindowService>();
             HoloWindow window = null;
             Assert.True(CollabApp.Pump(() => windows.AllWindows().TryGetValue(attachment.Id, out window) && window.IsLoadingContentFinished));
