@@ -43,6 +43,8 @@ namespace Tests.Geology
             Projects.SelectedProject = new ProjectModel { Id = Guid.NewGuid().ToString(), Name = "Geology", ProjectType = ProjectType.CloudProject };
             _ = Projects.JoinOrCreateRoomAsync(false, "");
             Assert.True(Until(() => Projects.Loaded));
+            // The project's folder on the device, as a pulled project has one (the grids cache their meshes there).
+            Project.Folder = DataFolder("geology-project");
         }
 
         // The repository tree of the items, imported by every processor as UnityImporter.PullAsync does, then added to the project.

@@ -43,6 +43,8 @@ namespace Tests.Geology
 
             var menu = room.SelectMenu<ContextMenuHead_Grid3D>(parts.FullVolume.GetComponent<Selectable>());
             Assert.Equal("Reservoir - FULL", menu.transform.Find("Name").GetComponent<TextMeshProUGUI>().text);
+            // The facies has no time steps: the menu offers no time-step animation.
+            Assert.False(menu.transform.Find("TimeStepAnimation").gameObject.activeSelf);
             var button = menu.GetComponentInChildren<Grid3DFilteringButton>();
             Assert.True(button.gameObject.activeSelf);
             Click(button);

@@ -10,7 +10,8 @@ namespace Talneto.LanraTix.Platform.Core.Cloud
 {
     /// <summary>
     /// JSON.NET settings for the cloud's models: a type with [SerializeField] fields is written and read
-    /// through those fields under their own names, as Unity's serializer does; other types as usual.
+    /// through those fields under their own names, as Unity's serializer does, and Unity's value types through their
+    /// public fields; other types as usual.
     /// Nulls are left out and unknown members ignored.
     /// </summary>
     public static class LanraTixJsonSettings
@@ -29,6 +30,10 @@ namespace Talneto.LanraTix.Platform.Core.Cloud
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
+                // Unity's value types (Vector2, Color...) are written as their public fields, as Unity's serializer writes them:
+                // their computed properties (a vector's 'normalized') would loop.
+                if (objectType.IsValueType && objectType.Namespace == "UnityEngine")
+                    return objectType.GetFields(BindingFlags.Instance | BindingFlags.Public).Cast<MemberInfo>().ToList();
                 var fields = objectType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     .Where(f => f.IsDefined(typeof(SerializeField), false)).Cast<MemberInfo>().ToList();
                 return fields.Count > 0 ? fields : base.GetSerializableMembers(objectType);
