@@ -43,6 +43,8 @@ namespace Tests.Geology
             Projects.SelectedProject = new ProjectModel { Id = Guid.NewGuid().ToString(), Name = "Geology", ProjectType = ProjectType.CloudProject };
             _ = Projects.JoinOrCreateRoomAsync(false, "");
             Assert.True(Until(() => Projects.Loaded));
+            // The project's folder on the device, as a pulled project has one (the grids cache their meshes there).
+            Project.Folder = DataFolder("geology-project");
         }
 
         // The repository tree of the items, imported by every processor as UnityImporter.PullAsync does, then added to the project.
@@ -56,6 +58,18 @@ namespace Tests.Geology
             Project.AddRange(items);
             Until(() => items.All(i => ViewModel.GetViewModel(i) is { } vm && Projects.GameObjectLookUp.GetGameObjectWithViewModel(vm) != null));
             return items;
+        }
+
+        // The item selected as the user's click selects it (once its menu requester has started), and the context menu its
+        // selection opens.
+        public T SelectMenu<T>(Talneto.LanraTix.Platform.Unity.Selection.Selectable item) where T : Talneto.LanraTix.Platform.Systems.ContextMenus.ContextMenuBase
+        {
+            Assert.True(Until(() => item.ContextRequester != null));
+            Frames(1);
+            Resolve<Talneto.LanraTix.Platform.Unity.Selection.ISelectHoverService>().SetSelection(item);
+            T menu = null;
+            Assert.True(Until(() => (menu = item.ContextRequester?.ContextMenu as T) != null));
+            return menu;
         }
 
         private static void Tasks(IProcessor processor, ProcessorContext context, List<ImportTask> tasks)
