@@ -13,6 +13,7 @@ using Talneto.LanraTix.HEAD.Systems.HoloPlacement.Scripts;
 using Talneto.LanraTix.HEAD.UIControls;
 using Talneto.LanraTix.HEAD.WorldTransition;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
+using Talneto.LanraTix.Platform.Systems.MenuPanels.ProfilePanel;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
@@ -34,6 +35,8 @@ using Talneto.LanraTixHead.Systems.XR.Scripts;
 using Talneto.LanraTixPlatform.PC;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
+using Talneto.LanraTixPlatform.Systems.MenuPanels;
+using Talneto.LanraTixPlatform.Systems.MenuPanels.ProfilePanel;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
 using Talneto.LanraTixPlatform.Systems.ObjectManipulation;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
@@ -170,6 +173,21 @@ namespace Player
             Set(screenPanelButton, "m_mainMenuButton", screenButton.GetComponent<ScreenMainMenuButton>());
             Set(screenPanelButton, "m_toggleButtonHelper", screenButton.AddComponent<ToggleButtonHelper>());
             Set(screenPanelButton, "m_menuPanelType", MenuPanelType.ProjectExplorer);
+            // The profile button: the account's picture or initials, opening the profile page of its menu.
+            var profilePage = canvas.GetComponentInChildren<ProfilePanel>(true).GetComponent<RectTransform>();
+            var profileButton = Child(screenButtons.gameObject, "ScreenProfileButton");
+            Set(profileButton.AddComponent<ScreenMainMenuButton>(), "m_buttonCollection", screenButtons);
+            var profileOpener = profileButton.AddComponent<MenuStackControllerPanelButton>();
+            Set(profileOpener, "m_button", profileButton.AddComponent<ToggleButtonHelper>());
+            Set(profileOpener, "m_menuPage", profilePage);
+            Set(profileOpener, "m_menuStackController", profilePage.parent.GetComponent<MenuStackController>());
+            var looks = profileButton.AddComponent<ProfileButton>();
+            var (picture, initials) = (Child(profileButton, "Picture"), Child(profileButton, "Initials"));
+            Set(looks, "m_emptyProfileObject", Child(profileButton, "Empty"));
+            Set(looks, "m_nameInitialsObject", initials);
+            Set(looks, "m_profilePictureObject", picture);
+            Set(looks, "m_profileImage", picture.AddComponent<Image>());
+            Set(looks, "m_nameInitialsText", initials.AddComponent<TextMeshProUGUI>());
             var open = Child(screenMenu, "OpenMenu").AddComponent<OpenScreenMainMenuButton>();
             Set(open, "m_toggleButtonHelper", open.gameObject.AddComponent<ToggleButtonHelper>());
             Set(open, "m_mainMenu", screenButtons.GetComponent<RectTransform>());
@@ -249,11 +267,7 @@ namespace Player
 
             var menuGo = Child(canvas, "ColocationMenu");
             var stack = Child(menuGo, "Stack");
-            var menuController = stack.AddComponent<MenuStackControllerWithFade>();
-            Set(menuController, "m_canvasGroup", stack.AddComponent<CanvasGroup>());
-            Set(menuController, "m_menuContainer", stack.GetComponent<RectTransform>());
-            Set(menuController, "m_backButton", Child(stack, "Back").AddComponent<Button>());
-            Set(menuController, "m_menuIconGroups", new List<MenuIconGroup>());
+            var menuController = MenuStack(stack);
             RectTransform Page(string name) { var page = Panel(stack, name).GetComponent<RectTransform>(); return page; }
             var start = Page("ColocationStartPage");
             var found = Page("ColocationSessionFoundPage");

@@ -87,6 +87,7 @@ namespace Player
             foreach (var file in Directory.EnumerateFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "DemoProjectData"), "*.json"))
             {
                 var demo = ScriptableObject.CreateInstance<DemoProjectData>();
+                demo.name = Path.GetFileNameWithoutExtension(file);
                 JsonConvert.PopulateObject(File.ReadAllText(file), demo);
                 Resources.Register("DemoProjectData/" + demo.Id, demo);
             }

@@ -44,7 +44,6 @@ namespace Player
             Set(assets.OfType<LicenseSettings>().First(), "LicenseConfigurations", Enum.GetValues<LicenseType>().Select(t => new LicenseSettings.LicenseConfiguration { LicenseType = t }).ToList());
 
             Set(menu, "m_backgroundImage", menu.gameObject.AddComponent<Image>());
-            Set(menu, "m_menuIconGroups", new List<MenuIconGroup>());
             var container = menu.gameObject;
             var welcomePage = Panel(container, "WelcomeScreen").gameObject;
             welcomePage.SetActive(true);
@@ -111,6 +110,7 @@ namespace Player
 
             var welcome = welcomePage.AddComponent<WelcomeScreenController>();
             Set(welcome, "m_menuController", menu);
+            Set(welcome, "m_demoToLoad", WelcomeTour);
             foreach (var (field, name) in new[] { ("m_welcomeTourButton", "WelcomeTour"), ("m_loginButton", "Login"), ("m_exploreButton", "Explore"), ("m_exitButton", "Exit"), ("m_resumeButton", "Resume") })
                 Set(welcome, field, Child(welcomePage, name).AddComponent<Button>());
             Set(welcome, "m_avatarSelectionPage", avatarPage.GetComponent<RectTransform>());
@@ -118,7 +118,8 @@ namespace Player
             Set(welcome, "m_pinCodePage", pinPage.GetComponent<RectTransform>());
             Set(welcome, "m_pincodeController", pincode);
 
-            var profileGo = Panel(canvas, "ProfilePanel").gameObject;
+            // The profile page in its menu (the screen main menu's profile button opens it, see BuildHeadset).
+            var profileGo = Panel(MenuStack(Child(canvas, "ProfileMenu")).gameObject, "ProfilePanel").gameObject;
             var profile = profileGo.AddComponent<ProfilePanel>();
             Set(profile, "m_profileImage", Child(Child(profileGo, "PictureRow"), "Picture").AddComponent<Image>());
             foreach (var field in new[] { "m_nameText", "m_emailText", "m_licenseText", "m_companyText", "m_jobFunctionText", "m_serverText" })

@@ -2,7 +2,12 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Tests.Shared;
+using Assets.Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts;
+using Assets.Talneto.LanraTixHead.Systems.SignIn.Scripts;
 using Player;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTixPlatform.Platform.Unity.Services.Interfaces;
+using TMPro;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Unity.FirstTimeUser;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
@@ -61,6 +66,47 @@ namespace Tests.SignIn
         public static void TypePin(string pin)
         {
             foreach (var digit in pin) Find<PincodeController>().AddNumberToPincode(digit.ToString());
+        }
+
+        // From the welcome screen: the remembered account's tile, then its PIN page.
+        public static void PickTheAccount()
+        {
+            Click("Login");
+            Until(() => Object.FindObjectsOfType<AccountButton>().Any());
+            Object.FindObjectsOfType<AccountButton>().First().GetComponent<Button>().onClick.Invoke();
+            Until(() => Shown("Pincode"));
+        }
+
+        // A returning user signed in with the PIN, in the room with a new cloud project open; returns the sign-in scene's context.
+        public SceneContext InAProject()
+        {
+            Start();
+            SignedInBefore();
+            Start();
+            Until(() => Shown("WelcomeScreen"));
+            PickTheAccount();
+            TypePin(Pin);
+            Until(() => InRoom);
+            var cloud = Resolve<ILanraTixCloudService>();
+            var model = AppHarness.Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = "Outcrop" }));
+            Run(() => cloud.Projects.LoadAsync());
+            Resolve<IProjectOpenAndCloseService>().OpenProject(cloud.Projects.Projects.First(p => p.Id == model.Id));
+            Until(() => Resolve<IProjectService>().Loaded);
+            return SignInContext;
+        }
+
+        // Frames until the condition holds, each prompt of the room (save, close) answered once with its first button.
+        public static void AcceptPromptsUntil(Func<bool> done)
+        {
+            var popup = Find<GenericPopupController>();
+            string answered = null;
+            Until(() =>
+            {
+                var title = popup != null && popup.gameObject.activeSelf ? popup.GetComponentInChildren<TMP_Text>().text : null;
+                var accept = title == null ? null : popup.GetComponentInChildren<GenericPopupButton>()?.GetComponent<Button>();
+                if (title != answered && accept?.interactable == true) { answered = title; accept.onClick.Invoke(); }
+                return done();
+            });
         }
 
         // An earlier session at the welcome screen: signed in on the server and a PIN chosen; returns the account id.

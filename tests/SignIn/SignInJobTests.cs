@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
+using Talneto.LanraTix.HEAD.Systems.FirstTimeUser;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixHead.Scripts.Support;
 using Talneto.LanraTixPlatform.Platform.Unity.SignIn;
@@ -45,6 +46,22 @@ namespace Tests.SignIn
             Assert.True(Resolve<ISignInService>().IsDemoUser);
             Assert.False(Resolve<ISignInService>().IsSignedIn);
             Until(() => !Shown("StartMenu"));
+        }
+
+        // The tour, from the start menu or from a first run's welcome panel (the terms accepted), loads the room and opens the
+        // welcome tour demo.
+        [Theory, InlineData(false), InlineData(true)]
+        public void TheWelcomeTourOpensItsDemo(bool firstRun)
+        {
+            using var app = new Drive();
+            app.Start(returning: !firstRun);
+            Until(() => Shown(firstRun ? "TermsPanel" : "WelcomeScreen"));
+            if (firstRun) Find<TermsPanelController>().ContinueButton.onClick.Invoke();
+            Until(() => Shown(firstRun ? "WelcomePanel" : "WelcomeScreen"));
+            Click(firstRun ? "TakeTour" : "WelcomeTour");
+            var projects = Resolve<IProjectService>();
+            Until(() => InRoom && projects.Loaded);
+            Assert.Equal("0. Welcome Tour", projects.SelectedProject.Name);
         }
 
         [Fact]
@@ -127,10 +144,7 @@ namespace Tests.SignIn
             AtWelcome(app);
             var id = app.SignedInBefore();
             AtWelcome(app);
-            Click("Login");
-            Until(() => Object.FindObjectsOfType<AccountButton>().Any());
-            Object.FindObjectsOfType<AccountButton>().First().GetComponent<Button>().onClick.Invoke();
-            Until(() => Shown("Pincode"));
+            PickTheAccount();
             TypePin("000000");
             Until(() => Named<TMP_Text>("Information").text == nameof(SignInResult.InvalidPincode));
             Assert.False(Resolve<ISignInService>().IsSignedIn);
@@ -202,18 +216,47 @@ namespace Tests.SignIn
             Assert.False(signIn.IsSignedIn);
         }
 
-        // The licence endpoint refuses: rights stay at the Explorer fallback; the profile shows the account, then signs out.
+        // With a cloud project open, the profile's sign-out and the sign-out after a long pause close it (the save and close
+        // prompts answered) and reach a fresh sign-in scene's welcome screen.
+        [Theory, InlineData(false), InlineData(true)]
+        public void SignOutWithAProjectOpen(bool afterAPause)
+        {
+            using var app = new Drive();
+            var context = app.InAProject();
+            if (afterAPause)
+            {
+                Find<SignOutAfterApplicationPause>().SignOutAfterMinutes = 0;
+                Application.SetFocus(false);
+                Thread.Sleep(10);
+                Application.SetFocus(true);
+            }
+            else
+            {
+                Click("ScreenProfileButton");
+                Until(() => Shown("ProfilePanel"));
+                Click("SignOut");
+            }
+            AcceptPromptsUntil(() => SignInContext != null && SignInContext != context && Shown("WelcomeScreen"));
+            Assert.False(context.Container.Resolve<ISignInService>().IsSignedIn);
+        }
+
+        // The licence endpoint refuses: the profile, opened from the main menu, shows the account, its company, job title and
+        // server without a licence row, and the rights stay at the Explorer fallback; then it signs out.
         [Fact]
         public void ViewTheProfileWithTheRefusedLicenceAndSignOut()
         {
             using var app = new Drive();
+            var account = app.Cloud.Accounts.Me;
+            (account["Company"], account["JobTitle"]) = ("Talneto", "Geologist");
+            app.Cloud.Store.Put("accounts", app.Cloud.Accounts.Id, account);
             AtWelcome(app);
             app.SignedInBefore();
             var rights = Resolve<ILicenseRightsService>();
             var context = SignInContext;
-            Find<ProfilePanel>().gameObject.SetActive(true);
-            Assert.Equal(User, Named<TMP_Text>("emailText").text);
-            for (var i = 0; i < 30; i++) EngineLoop.RunFrame();
+            Click("ScreenProfileButton");
+            Until(() => Shown("ProfilePanel"));
+            Assert.Equal(new[] { User, "Talneto", "Geologist", "Local" }, new[] { "emailText", "companyText", "jobFunctionText", "serverText" }.Select(t => Named<TMP_Text>(t).text));
+            Assert.False(Active("licenseText"));
             Assert.Null(Resolve<ILanraTixCloudService>().Account.GetSavedLicense());
             Assert.Equal(LicenseType.Explorer, rights.LicenseConfiguration.LicenseType);
             Assert.False(rights.HasUserPresentationCreationRights());

@@ -52,8 +52,8 @@ namespace Talneto.LanraTixPlatform.Systems.MenuPanels.ProfilePanel
             {
                 SetText(m_nameText, account.Name);
                 SetText(m_emailText, account.Email);
-                // Runs only when an account exists, and assumes a saved licence is present.
-                SetText(m_licenseText, m_lanraTixCloudService.Account.GetSavedLicense().Type.ToString());
+                // Runs only when an account exists; a refused licence leaves none saved, which hides the licence row.
+                SetText(m_licenseText, m_lanraTixCloudService.Account.GetSavedLicense()?.Type.ToString());
                 SetText(m_serverText, m_lanraTixCloudService.ConnectedServer?.Name);
                 SetText(m_companyText, account.Company);
                 SetText(m_jobFunctionText, account.JobTitle);
