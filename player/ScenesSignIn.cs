@@ -88,7 +88,17 @@ namespace Player
             var accountsGo = Child(avatarPage, "Accounts");
             var servers = Child(avatarPage, "ServerSelection");
             var dropdown = servers.AddComponent<ServerSelectionDropdown>();
-            Set(dropdown, "m_dropdown", servers.AddComponent<TMP_Dropdown>());
+            var serverList = servers.AddComponent<TMP_Dropdown>();
+            Set(dropdown, "m_dropdown", serverList);
+            // The list's template: its item (a toggle and its label) with the server item and its remove button.
+            var template = Child(servers, "Template");
+            var item = Child(Child(template, "Content"), "Item");
+            item.AddComponent<Toggle>();
+            var serverItem = item.AddComponent<ServerDropdownItem>();
+            Set(serverItem, "Text", serverList.itemText = Child(item, "ItemLabel").AddComponent<TextMeshProUGUI>());
+            Set(serverItem, "btnRemoveServer", Child(item, "RemoveServer").AddComponent<Button>());
+            template.SetActive(false);
+            serverList.template = template.GetComponent<RectTransform>();
             Set(dropdown, "m_content", servers.transform);
             Set(dropdown, "m_loadingIcon", Child(servers, "Loading"));
             var avatars = avatarPage.AddComponent<AvatarSelectionScreenController>();

@@ -88,6 +88,26 @@ namespace Tests.SignIn
             Assert.True(Find<ServerSelectionDropdown>().IsUserDefinedServer("Mine"));
         }
 
+        // The open server list offers a remove button on a server the user added only; removing it drops it from the list.
+        [Fact]
+        public void RemoveAnAddedServerFromTheList()
+        {
+            using var app = new Drive();
+            AtWelcome(app);
+            Resolve<IUserDefinedLoginServerCollection>().StoreServer(new UserDefinedServer { Alias = "Mine", Url = app.Cloud.Url });
+            Click("Login");
+            Until(() => Shown("AvatarSelection"));
+            var dropdown = Find<ServerSelectionDropdown>().GetComponent<TMP_Dropdown>();
+            Until(() => dropdown.options.Any(o => o.text == "Mine"));
+            dropdown.OnPointerClick(null);
+            GameObject Remove(string item) => Object.FindObjectsOfType<ServerDropdownItem>().FirstOrDefault(i => i.name == item)?.transform.Find("RemoveServer").gameObject;
+            Until(() => Remove("Item 0: Local")?.activeSelf == false);
+            Assert.True(Remove("Item 1: Mine").activeSelf);
+            Remove("Item 1: Mine").GetComponent<Button>().onClick.Invoke();
+            Until(() => dropdown.options.All(o => o.text != "Mine"));
+            Assert.False(Resolve<IUserDefinedLoginServerCollection>().GetUserServers(out _));
+        }
+
         [Fact]
         public void SignInWithTheBrowserThenChooseAPin()
         {

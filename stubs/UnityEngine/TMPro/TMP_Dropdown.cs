@@ -1,4 +1,5 @@
-// Stand-in for TMPro.TMP_Dropdown (TextMeshPro): options, the chosen index with onValueChanged, the caption shown, open state.
+// Stand-in for TMPro.TMP_Dropdown (TextMeshPro): options, the chosen index with onValueChanged, the caption shown, open state;
+// shown, the list made from its template (the template's item copied once per option, its label set, its toggle choosing it).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,6 +35,9 @@ namespace TMPro
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
         public List<OptionData> options { get => m_Options; set { m_Options = value ?? new List<OptionData>(); RefreshShownValue(); } }
         public bool IsExpanded { get; private set; }
+        public RectTransform template { get; set; }
+        public TMP_Text itemText { get; set; }
+        private GameObject m_Dropdown;
 
         // A multi-select dropdown's value is the bit mask of its chosen options.
         public bool MultiSelect { get; set; }
@@ -61,8 +65,35 @@ namespace TMPro
         public void AddOptions(List<Sprite> options) { foreach (var s in options) this.options.Add(new OptionData(s)); RefreshShownValue(); }
         public void ClearOptions() { options.Clear(); m_Value = 0; RefreshShownValue(); }
 
-        public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
-        public void Hide() => IsExpanded = false;
+        public void Show()
+        {
+            if (!IsActive() || !IsInteractable() || m_Dropdown != null) return;
+            IsExpanded = true;
+            if (template == null) return;
+            m_Dropdown = Instantiate(template.gameObject, template.parent, false);
+            m_Dropdown.name = "Dropdown List";
+            m_Dropdown.SetActive(true);
+            var itemTemplate = m_Dropdown.GetComponentInChildren<Toggle>(true);
+            for (var i = 0; i < options.Count; i++)
+            {
+                var item = Instantiate(itemTemplate, itemTemplate.transform.parent, false);
+                item.name = "Item " + i + ": " + options[i].text;
+                item.gameObject.SetActive(true);
+                foreach (var label in item.GetComponentsInChildren<TMP_Text>(true))
+                    if (label.name == itemText?.name) label.text = options[i].text;
+                item.isOn = i == value;
+                var index = i;
+                item.onValueChanged.AddListener(_ => { value = index; Hide(); });
+            }
+            itemTemplate.gameObject.SetActive(false);
+        }
+
+        public void Hide()
+        {
+            IsExpanded = false;
+            if (m_Dropdown != null) Destroy(m_Dropdown);
+            m_Dropdown = null;
+        }
         public virtual void OnPointerClick(PointerEventData eventData) => Show();
         public virtual void OnSubmit(BaseEventData eventData) => Show();
     }
