@@ -66,6 +66,7 @@ namespace Player
             if (UnityEngine.Object.FindObjectOfType<GenericNetworkManager>() == null) new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
             var rig = new GameObject("XR Origin");
             rig.AddComponent<OVRManager>();
+            rig.AddComponent<OVRPassthroughLayer>();
             // The head camera sits in the rig (a main camera another part made is moved there).
             var cameraGo = Camera.main != null ? Camera.main.gameObject : Child(rig, "Main Camera");
             cameraGo.transform.SetParent(rig.transform, false);
@@ -192,10 +193,8 @@ namespace Player
             Set(open, "m_toggleButtonHelper", open.gameObject.AddComponent<ToggleButtonHelper>());
             Set(open, "m_mainMenu", screenButtons.GetComponent<RectTransform>());
 
-            // Passthrough layer, colocation (settings toggle, menu pages, host and guest managers) and the compass.
-            var passthrough = new GameObject("Passthrough");
-            passthrough.AddComponent<OVRPassthroughLayer>();
-            passthrough.AddComponent<PassthroughManager>();
+            // Passthrough manager (its layer is the rig's), colocation (settings toggle, menu pages, host and guest managers) and the compass.
+            new GameObject("Passthrough").AddComponent<PassthroughManager>();
             BuildColocation(canvas);
             var compass = Child(rig, "UICompass").AddComponent<UICompass>();
             compass.PointersParent = compass.transform;

@@ -155,7 +155,7 @@ namespace Tests.Headset
         }
 
         [Fact]
-        public void ThePassthroughButtonClearsTheCameraBackgroundAndHidesTheWorld()
+        public void ThePassthroughButtonClearsTheCameraBackgroundAndHidesTheWorldEachTimeItIsOn()
         {
             try
             {
@@ -172,6 +172,11 @@ namespace Tests.Headset
                 Assert.False(UnityEngine.Object.FindObjectOfType<OVRPassthroughLayer>(true).enabled);
                 Assert.True(Find("Worlds/Geo House").activeSelf);
                 Assert.Equal(0, PlayerPrefs.GetInt("PassthroughEnabled"));
+
+                // On again: the manager, switched off with its object, still finds the rig's layer.
+                Click("PassthroughButton");
+                Assert.Equal(CameraClearFlags.SolidColor, Camera.main.clearFlags);
+                Assert.True(UnityEngine.Object.FindObjectOfType<OVRPassthroughLayer>(true).enabled);
             }
             finally { EngineLoop.Reset(); }
         }
