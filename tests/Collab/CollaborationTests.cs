@@ -1,3 +1,4 @@
+using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar;
 using Photon.Voice.PUN;
 using Photon.Voice.Unity;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
@@ -31,12 +32,15 @@ namespace Tests.Collab
             Assert.False(collaboration.LaserEnabled || IsOn("Laser") || laser.enabled);
 
             Assert.True(IsOn("HideAvatars") && IsOn("HideAvatarNames"));
+            var name = Object.FindObjectOfType<NameTagControl>(true).transform.Find("Name").gameObject;
+            Assert.True(name.activeSelf);
             Click("HideAvatars");
             Click("HideAvatarNames");
             Assert.False(collaboration.AvatarEnabled || IsOn("HideAvatars"));
-            Assert.False(collaboration.NamesEnabled || IsOn("HideAvatarNames"));
+            Assert.False(collaboration.NamesEnabled || IsOn("HideAvatarNames") || name.activeSelf);
             Click("HideAvatars");
-            Assert.True(collaboration.AvatarEnabled && IsOn("HideAvatars"));
+            Click("HideAvatarNames");
+            Assert.True(collaboration.AvatarEnabled && IsOn("HideAvatars") && name.activeSelf);
         }
     
 
