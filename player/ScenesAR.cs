@@ -174,12 +174,7 @@ namespace Player
             profile.director = profile.gameObject.AddComponent<UnityEngine.Playables.PlayableDirector>();
             var details = Layouts<UIAppDetailsPanel>(Panel(canvas, "AppDetailsPanel").gameObject);
             details.m_animHandler = details.gameObject.AddComponent<UIMenuScreenAnimationHandler>();
-            var web = Child(canvas, "WebView").AddComponent<WebViewObject>();
-            Set(web, "m_webView", Child(web.gameObject, "View").AddComponent<CanvasWebViewPrefab>());
-            Set(web, "m_loadingIcon", Child(web.gameObject, "Loading"));
-            foreach (var button in new[] { "m_backButton", "m_forwardButton", "m_refreshButton", "m_closeButton", "m_urlEnterButton" })
-                Set(web, button, Child(web.gameObject, button).AddComponent<Button>());
-            Set(web, "m_urlBar", Child(web.gameObject, "Url").AddComponent<TMPro.TMP_InputField>());
+            WebViewPanel(canvas);
             var navigation = canvas.AddComponent<ARGeologyMenuNavigation>();
             navigation.UIProfilePanel = profile;
             navigation.UIAppDetailsPanel = details;

@@ -65,6 +65,9 @@ namespace Player
                 part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
                 f.SetValue(grid, part);
             }
+            // The grid's time-step animation player, injected on waking as the grid's factory instantiates it plainly.
+            prefabs.Grid3DPrefab.AddComponent<ZenAutoInjecter>();
+            prefabs.Grid3DPrefab.AddComponent<Talneto.LanraTix.Platform.Systems.TimeAnimations.Grid3DPropertyTimeStepAnimationProvider>();
             // A core's label, injected on waking as the core's updater instantiates it plainly: its header and depth texts,
             // and the info part whose toggle opens the core's pop-up.
             var coreLabel = prefabs.WellCorePrefab;

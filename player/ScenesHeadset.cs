@@ -134,13 +134,8 @@ namespace Player
                 Set(container, "m_isUserSelectable", id != "LoadingSpace");
                 Set(container, "m_isVisibleAtStart", atStart);
             }
-            var panel = Child(canvas, "ProjectExplorer").AddComponent<MenuPanel>();
-            var panelCanvas = Panel(panel.gameObject, "ProjectExplorerPanel");
-            Set(panel, "m_menuPanelType", MenuPanelType.ProjectExplorer);
-            Set(panel, "m_canvasGroup", panelCanvas);
-            Set(panel, "m_closeButton", Child(panelCanvas.gameObject, "Close").AddComponent<Button>());
-            Set(panel, "m_whereToOpenPanel", WhereToOpenPanel.InFrontOfUser);
-            Set(Child(panelCanvas.gameObject, "Environment").AddComponent<EnvironmentDropdown>(), "m_dropdown", Child(panelCanvas.gameObject, "EnvironmentDropdown").AddComponent<TMP_Dropdown>());
+            var panelCanvas = MenuPanel(canvas, "ProjectExplorer", MenuPanelType.ProjectExplorer);
+            Set(Child(panelCanvas, "Environment").AddComponent<EnvironmentDropdown>(), "m_dropdown", Child(panelCanvas, "EnvironmentDropdown").AddComponent<TMP_Dropdown>());
 
             // Hand menu (palm or controller) and the screen main menu, with the buttons that open the panel, the grid and
             // passthrough.
@@ -161,6 +156,7 @@ namespace Player
                 Set(toggle, "m_applicableApplicationTypes", new List<ApplicationType> { ApplicationType.PCVR, ApplicationType.OCULUS });
                 Set(toggle, "m_toggleButtonHelper", toggle.GetComponentInChildren<ToggleButtonHelper>());
             }
+            HeadsetToolMenus(canvas, collection);
             var screenMenu = Child(canvas, "ScreenMainMenu");
             var screenButtons = Child(screenMenu, "ScreenButtons").AddComponent<ScreenMainMenuButtonCollection>();
             Set(screenButtons, "m_buttonCollection", screenButtons.transform);
@@ -200,6 +196,18 @@ namespace Player
             Set(auraMenus, "m_uiConnectionParent", Child(aura, "Connections").transform);
             Set(auraMenus, "m_boxCollider", Child(aura, "Cube").AddComponent<BoxCollider>());
             aura.AddComponent<UIAuraCameraFollower>();
+        }
+
+        // A menu panel the menu panels service opens in front of the user: its hidden canvas with a close button.
+        private static GameObject MenuPanel(GameObject canvas, string name, MenuPanelType type)
+        {
+            var panel = Child(canvas, name).AddComponent<MenuPanel>();
+            var panelCanvas = Panel(panel.gameObject, name + "Panel");
+            Set(panel, "m_menuPanelType", type);
+            Set(panel, "m_canvasGroup", panelCanvas);
+            Set(panel, "m_closeButton", Child(panelCanvas.gameObject, "Close").AddComponent<Button>());
+            Set(panel, "m_whereToOpenPanel", WhereToOpenPanel.InFrontOfUser);
+            return panelCanvas.gameObject;
         }
 
         private static T Player<T>(GameObject parent, XRRayInteractorCustom ray, Func<string, string, InputActionReference> act) where T : MonoBehaviour

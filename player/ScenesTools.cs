@@ -18,6 +18,21 @@ using Talneto.LanraTix.Platform.Unity.Helpers;
 using Talneto.LanraTix.Platform.Unity.UIControl;
 using Talneto.LanraTix.Platform.Unity.UIControl.CanvasUtils;
 using Talneto.LanraTixPlatform.Systems.CoreTable.Scripts;
+using System.Collections.Generic;
+using System.Reflection;
+using Meta.WitAi.Dictation;
+using Meta.WitAi.TTS.Utilities;
+using Talneto.LanraTix.Platform.Systems.MenuPanels;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTixAR.Systems.WebView;
+using Talneto.LanraTixHead.Systems.Modeling.ModelingMenu;
+using Talneto.LanraTixHead.Systems.Modeling.ModelingMenu.GeoTargetModeling;
+using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
+using Talneto.LanraTixPlatform.Systems.AIIntegration;
+using Talneto.LanraTixPlatform.Systems.InputSystem.SpeechToText;
+using Talneto.LanraTixPlatform.Systems.Pointers.PointerVisual;
+using Talneto.LanraTixPlatform.Systems.WebView;
+using Vuplex.WebView;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -114,6 +129,95 @@ namespace Player
             filterPanel.GenericButtonPrefab = toggle.gameObject.AddComponent<CoreTableFilterToggle>();
             Set(filterPanel.GenericButtonPrefab, "m_label", Child(toggle.gameObject, "Label").AddComponent<TextMeshPro>());
             Set(filterPanel.GenericButtonPrefab, "m_toggleButton", toggle);
+        }
+
+        // The headset's tool menus (sign-in scene): the hand menu's core-table toggle, the web browser button with its panel,
+        // and the concept-modelling and AI-assistant menu panels with the hand-menu buttons that open them.
+        private static void HeadsetToolMenus(GameObject canvas, HandMenuButtonCollection collection)
+        {
+            var coreTable = HandButton<CoreTableToolToggle>(collection, "CoreTableToggle");
+            Set(coreTable, "m_toggleButtonHelper", coreTable.GetComponentInChildren<ToggleButtonHelper>());
+            var web = HandButton<WebViewButton>(collection, "WebViewButton");
+            Set(web, "m_applicableApplicationTypes", new List<ApplicationType> { ApplicationType.PCVR, ApplicationType.OCULUS });
+            Set(web, "m_uiAuraButton", web.GetComponentInChildren<ToggleButtonHelper>());
+            WebViewPanel(canvas);
+
+            Set(HandButton<ModelingToolsButton>(collection, "ModelingToolsButton"), "m_menuPanelType", MenuPanelType.Modeling);
+            ModelingPanel(MenuPanel(canvas, "Modeling", MenuPanelType.Modeling));
+            Set(HandButton<MenuPanelButton>(collection, "AIAssistantButton"), "m_menuPanelType", MenuPanelType.AIAssistant);
+            AIAssistantPanel(MenuPanel(canvas, "AIAssistant", MenuPanelType.AIAssistant));
+        }
+
+        // The web browser panel: the web view, its loading icon, navigation buttons and address bar.
+        private static WebViewObject WebViewPanel(GameObject canvas)
+        {
+            var web = Child(canvas, "WebView").AddComponent<WebViewObject>();
+            Set(web, "m_webView", Child(web.gameObject, "View").AddComponent<CanvasWebViewPrefab>());
+            Set(web, "m_loadingIcon", Child(web.gameObject, "Loading"));
+            foreach (var button in new[] { "m_backButton", "m_forwardButton", "m_refreshButton", "m_closeButton", "m_urlEnterButton" })
+                Set(web, button, Child(web.gameObject, button).AddComponent<Button>());
+            Set(web, "m_urlBar", Child(web.gameObject, "Url").AddComponent<TMP_InputField>());
+            return web;
+        }
+
+        // The concept-modelling panel: undo, redo and the convert-items toggle, and one part an item kind (wells, geo targets
+        // with their shape editors, horizons, faults, anti-collision planes, logs), each with its item dropdown, edit/create
+        // tabs and create toggle.
+        private static void ModelingPanel(GameObject panel)
+        {
+            panel.AddComponent<ModelingPanel>();
+            Set(Child(panel, "Undo").AddComponent<UndoButton>(), "m_undoButton", Child(panel, "UndoButton").AddComponent<Button>());
+            Set(Child(panel, "Redo").AddComponent<RedoButton>(), "m_redoButton", Child(panel, "RedoButton").AddComponent<Button>());
+            ToolParts(Child(panel, "ConvertItems").AddComponent<ConvertItems>());
+            var wells = ToolParts(Child(panel, "Wells").AddComponent<ModelPanelWells>());
+            var method = new WellBoreCalculationMethods();
+            Set(method, "m_default", true);
+            Set(method, "m_name", "Minimum curvature");
+            Set(wells, "m_calculationMethods", new List<WellBoreCalculationMethods> { method });
+            var targets = ToolParts(Child(panel, "GeoTargets").AddComponent<ModelPanelGeoTarget>());
+            Set(targets, "m_shapeProviders", new List<GeoTargetShapeProviderBase> { ToolParts(Child(targets.gameObject, "Point").AddComponent<GeoTargetPointMenu>()),
+                ToolParts(Child(targets.gameObject, "Rectangular").AddComponent<GeoTargetRectangularMenu>()), ToolParts(Child(targets.gameObject, "Circular").AddComponent<GeoTargetCircularMenu>()),
+                ToolParts(Child(targets.gameObject, "Elliptical").AddComponent<GeoTargetEllipticalMenu>()) });
+            ToolParts(Child(panel, "Horizons").AddComponent<ModelPanelHorizons>());
+            ToolParts(Child(panel, "Faults").AddComponent<ModelPanelFaults>());
+            ToolParts(Child(panel, "AntiCollisionPlanes").AddComponent<ModelPanelAntiCollisionPlane>());
+            ToolParts(Child(panel, "Logs").AddComponent<ModelPanelLogs>());
+        }
+
+        // The AI-assistant panel: record, voice and cancel buttons, the assistant dropdown, the chat and its text-box prefab,
+        // and the AI service's connection; beside it the speech-to-text and text-to-speech parts of the voice SDK.
+        private static void AIAssistantPanel(GameObject panel)
+        {
+            var holder = Child(panel, "Prefabs");
+            holder.SetActive(false);
+            var box = Child(holder, "TextBox").AddComponent<TextBox>();
+            Set(box, "m_sourceText", Child(box.gameObject, "Source").AddComponent<TextMeshProUGUI>());
+            Set(box, "m_content", Child(box.gameObject, "Content").AddComponent<TextMeshProUGUI>());
+            Set(box, "m_loader", Child(box.gameObject, "Loader"));
+            var assistant = ToolParts(panel.AddComponent<AIAssistantPanel>());
+            Set(assistant, "m_textBox", box);
+            Set(assistant, "m_textBoxParent", Child(panel, "Chat").transform);
+            Set(assistant, "m_aiConnection", panel.AddComponent<AIConnection>());
+            var voice = new GameObject("VoiceSDK");
+            Set(voice.AddComponent<SpeechToTextVoiceSDK>(), "m_dictationService", voice.AddComponent<DictationService>());
+            Set(voice.AddComponent<TextToSpeechVoiceSDK>(), "m_ttsSpeaker", voice.AddComponent<TTSSpeaker>());
+        }
+
+        // A tool part's serialized references as the scene holds them (Parts), its toggle buttons and input fields each a child
+        // of its name, its pointer graphic a settings asset.
+        private static T ToolParts<T>(T component) where T : Component
+        {
+            for (var t = component.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (f.FieldType == typeof(ToggleButtonHelper) && f.GetValue(component) == null) f.SetValue(component, ToggleButton(component.gameObject, f.Name));
+                    else if (f.FieldType == typeof(ModelingInputField) && f.GetValue(component) == null)
+                    {
+                        var field = Child(component.gameObject, f.Name).AddComponent<ModelingInputField>();
+                        Set(field, "m_inputField", field.gameObject.AddComponent<TMP_InputField>());
+                        f.SetValue(component, field);
+                    }
+                    else if (f.FieldType == typeof(PointerGraphicTemplate)) f.SetValue(component, Asset<PointerGraphicTemplate>());
+            return Parts(component);
         }
 
         // The core table's item (its buttons) and the cores' models the table loads by image format: the mesh and collider

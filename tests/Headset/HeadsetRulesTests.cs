@@ -75,9 +75,11 @@ namespace Tests.Headset
             {
                 Start();
                 OpenModel();
-                var buttons = Find("HandButtons").transform.Cast<Transform>().ToArray();
-                Until(() => Math.Abs(buttons[2].localEulerAngles.z - 240f) < 0.01f);
-                Assert.Equal(new[] { 300f, 270f, 240f }, buttons.Select(b => (float)Math.Round(b.localEulerAngles.z, 2)));
+                // The active buttons fan 30 degrees apart around 270.
+                var buttons = Find("HandButtons").transform.Cast<Transform>().Where(b => b.GetComponent<Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.HandMenuButton>().IsActive).ToArray();
+                var fan = buttons.Select((_, i) => 270f + ((buttons.Length - 1) / 2f - i) * 30f).ToArray();
+                Until(() => Math.Abs(buttons[^1].localEulerAngles.z - fan[^1]) < 0.01f);
+                Assert.Equal(fan, buttons.Select(b => (float)Math.Round(b.localEulerAngles.z, 2)));
 
                 var panels = Resolve<IMenuPanelsService>();
                 Assert.Equal(MenuPanelState.NotAvailable, panels.GetPanelState(MenuPanelType.Camera));

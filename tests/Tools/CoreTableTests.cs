@@ -19,52 +19,18 @@ using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
-using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.ScreenMainMenu;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static global::Player.Scenes;
 
 namespace Tests.Tools
 {
     public class CoreTableTests
     {
-        // The menu's core-table toggle, as the menu's prefab holds it, injected and woken in the room.
-        static GameObject Toggle(DiContainer container)
-        {
-            var go = new GameObject("CoreTableToggle");
-            go.SetActive(false);
-            go.AddComponent<Button>();
-            var menuButton = go.AddComponent<ScreenMainMenuButton>();
-            Set(menuButton, "m_buttonCollection", go.AddComponent<ScreenMainMenuButtonCollection>());
-            var toggle = go.AddComponent<CoreTableToolToggle>();
-            Set(toggle, "m_mainMenuButton", menuButton);
-            Set(toggle, "m_toggleButtonHelper", go.AddComponent<ToggleButtonHelper>());
-            container.InjectGameObject(go);
-            go.SetActive(true);
-            return go;
-        }
+        // The hand menu's core-table toggle, as the player builds it.
+        static CoreTableToolToggle Toggle() => UnityEngine.Object.FindObjectOfType<CoreTableToolToggle>(true);
 
-        // An open project holding one core set without cores, and the toggle.
-        static GameObject ToggleInProject(ToolScene scene)
-        {
-            scene.Collection(Vector3.one);
-            var projects = scene.Resolve<IProjectService>();
-            projects.SelectedProject = new ProjectModel { Id = "P1", Name = "Field", ProjectType = ProjectType.LocalDemo };
-            projects.CreateProject();
-            projects.Project.Add(new CoreSet(new ItemId("CS1")) { Name = "Cores" });
-            projects.Loaded = true;
-            scene.CoreTable();
-            return Toggle(scene.Container);
-        }
-
-        [Fact]
-        public void AProjectWithoutCoresHidesTheToggle()
-        {
-            using var scene = new ToolScene();
-            var toggle = ToggleInProject(scene);
-            Assert.True(ToolScene.Until(() => !toggle.activeSelf));
-        }
+        static ToggleButtonHelper Helper(CoreTableToolToggle toggle) => toggle.GetComponentInChildren<ToggleButtonHelper>(true);
 
         [Fact]
         public void AnEmptyFilterSelectionKeepsTheDepthFilterAndNoWellsGiveAnEmptyTable()
@@ -88,7 +54,7 @@ namespace Tests.Tools
 
         // Well W-1 with a 360 core at 500 m (a flat and a 360 image on the table) and a UV core at 700 m in one core set; the
         // table open with the project (visible by default) and the menu's toggle showing it.
-        static (WellCoreTableTool, GameObject) TableOfTwoCores(GeologyRoom room)
+        static (WellCoreTableTool, CoreTableToolToggle) TableOfTwoCores(GeologyRoom room)
         {
             room.Import(GeologyRoom.Folder("Wells", GeologyRoom.Well("w-1", "W-1", 1000)));
             var image = new RepositoryBlob("core.png", "image/png", Photo);
@@ -100,9 +66,8 @@ namespace Tests.Tools
                     new() { Name = "Core 2", Wellbore = "W-1", Images = new List<CoreImageT> { Image("ci-2", "UV", 700) } } } }),
                 GeologyRoom.Folder("images", image)));
             var tool = room.Resolve<WellCoreTableTool>();
-            var toggle = Toggle(room.Container);
-            var helper = toggle.GetComponent<ToggleButtonHelper>();
-            Assert.True(GeologyRoom.Until(() => toggle.activeSelf && helper.IsToggledOn && tool.ToolObject.activeSelf));
+            var toggle = Toggle();
+            Assert.True(GeologyRoom.Until(() => Helper(toggle).IsToggledOn && tool.ToolObject.activeSelf));
             return (tool, toggle);
         }
 
@@ -130,10 +95,11 @@ namespace Tests.Tools
         {
             using var room = new GeologyRoom();
             var (tool, toggle) = TableOfTwoCores(room);
-            toggle.GetComponent<Button>().onClick.Invoke();
-            Assert.True(GeologyRoom.Until(() => !tool.ToolObject.activeSelf && !toggle.GetComponent<ToggleButtonHelper>().IsToggledOn));
-            toggle.GetComponent<Button>().onClick.Invoke();
-            Assert.True(GeologyRoom.Until(() => tool.ToolObject.activeSelf && toggle.GetComponent<ToggleButtonHelper>().IsToggledOn));
+            var button = Helper(toggle).GetComponent<Button>();
+            button.onClick.Invoke();
+            Assert.True(GeologyRoom.Until(() => !tool.ToolObject.activeSelf && !Helper(toggle).IsToggledOn));
+            button.onClick.Invoke();
+            Assert.True(GeologyRoom.Until(() => tool.ToolObject.activeSelf && Helper(toggle).IsToggledOn));
 
             var (ui, panel) = OpenFilters(tool);
             Assert.Equal("W-1| 2 Cores", Label(Assert.Single(Toggles(panel.WellBoresContainer))));

@@ -25,7 +25,7 @@ namespace Tests.Tools
         // player through the panel's select button and a click on the grid.
         static (TimeStepAnimationTool, Grid3DViewModelConnection, TimeStepAnimationPanel) PlayerOnGrid(ToolScene scene)
         {
-            var collection = scene.Collection(Vector3.one);
+            scene.Collection(Vector3.one);
             var tool = scene.TimeStepTool();
             var projects = scene.Resolve<IProjectService>();
             projects.SelectedProject = new ProjectModel { Id = "P1", Name = "Field" };
@@ -36,8 +36,9 @@ namespace Tests.Tools
             for (var year = 0; year < 3; year++)
                 grid.AddProperty(new Property(new ItemId("G1/P" + year), new ValuesPropertyAccessor(Enumerable.Repeat(100f + year, 8).ToArray()), null)
                     { Name = $"Pressure {2020 + year}", Series = "Pressure", StartDate = new DateTime(2020 + year, 1, 1) });
-            var connection = scene.Item<Grid3DViewModelConnection>(grid, collection.transform);
-            scene.Container.InstantiateComponent<Grid3DPropertyTimeStepAnimationProvider>(connection.gameObject);
+            projects.Project.Add(grid);
+            Grid3DViewModelConnection connection = null;
+            Assert.True(ToolScene.Until(() => (connection = UnityEngine.Object.FindObjectOfType<Grid3DViewModelConnection>()) != null));
             EngineLoop.Run(3);
 
             tool.ToggleTool(true);
