@@ -106,6 +106,11 @@ namespace Talneto.LanraTixPlatform.Systems.AIIntegration
                         }
                 }), CallType.Post, false);
 
+                if (string.IsNullOrEmpty(jsonResponse))
+                {
+                    return new Response(ResponseType.Error, "Prompt could not be send " + jsonResponse);
+                }
+
                 OpenAIResponse openAIResponse = JsonConvert.DeserializeObject<OpenAIResponse>(jsonResponse);
                 return new Response(ResponseType.Success, openAIResponse.Choices[0].Message.Content.Trim());
             }
@@ -117,7 +122,7 @@ namespace Talneto.LanraTixPlatform.Systems.AIIntegration
                     {
                     }), CallType.Post);
 
-                    IDInfo threadInfo = JsonConvert.DeserializeObject<IDInfo>(jsonResponse);
+                    IDInfo threadInfo = string.IsNullOrEmpty(jsonResponse) ? null : JsonConvert.DeserializeObject<IDInfo>(jsonResponse);
                     m_threadID = threadInfo?.Id;
                 }
 
