@@ -166,8 +166,10 @@ namespace Player
         private static void ModelingPanel(GameObject panel)
         {
             panel.AddComponent<ModelingPanel>();
-            Set(Child(panel, "Undo").AddComponent<UndoButton>(), "m_undoButton", Child(panel, "UndoButton").AddComponent<Button>());
-            Set(Child(panel, "Redo").AddComponent<RedoButton>(), "m_redoButton", Child(panel, "RedoButton").AddComponent<Button>());
+            var undo = Child(panel, "Undo");
+            Set(undo.AddComponent<UndoButton>(), "m_undoButton", undo.AddComponent<Button>());
+            var redo = Child(panel, "Redo");
+            Set(redo.AddComponent<RedoButton>(), "m_redoButton", redo.AddComponent<Button>());
             ToolParts(Child(panel, "ConvertItems").AddComponent<ConvertItems>());
             var wells = ToolParts(Child(panel, "Wells").AddComponent<ModelPanelWells>());
             var method = new WellBoreCalculationMethods();

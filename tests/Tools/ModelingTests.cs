@@ -1,23 +1,43 @@
+using System.Linq;
 using System.Threading.Tasks;
+using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
+using Talneto.LanraTix.Platform.Systems.MenuPanels;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTixHead.Systems.Modeling.ModelingMenu;
+using Talneto.LanraTixHead.Systems.Modeling.ModelingMenu.GeoTargetModeling;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
+using Tests.Geology;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static global::Player.Scenes;
 
 namespace Tests.Tools
 {
     public class ModelingTests
     {
         static T Run<T>(System.Func<Task<T>> action) => Task.Run(action).GetAwaiter().GetResult();
+
+        static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().BaseType.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+
+        static Button Clickable(Component control) => control.GetComponent<Button>();
+
+        // The modelling menu panel, opened as its hand-menu button asks the menu panels service (the button itself shows
+        // only under a licence with the modelling panel), and its part T.
+        static T OpenPanel<T>(IMenuPanelsService panels) where T : MonoBehaviour
+        {
+            panels.RequestPanelStateChange(MenuPanelType.Modeling, MenuPanelState.Open);
+            var part = Object.FindObjectOfType<T>(true);
+            Assert.True(GeologyRoom.Until(() => part.isActiveAndEnabled));
+            return part;
+        }
 
         [Fact]
         public void TheSignedInUsersLicenceIsRefusedSoTheModellingToolsStayHidden()
@@ -29,11 +49,38 @@ namespace Tests.Tools
             var rights = scene.Resolve<LicenseRightsService>();
             Run(async () => { await rights.SetLicenseConfiguration(); return 0; });
 
-            var button = scene.HandMenuToggle<ModelingToolsButton>();
-            EngineLoop.RunFrame();
+            // The hand menu shown again reads the licence.
+            var button = Object.FindObjectOfType<ModelingToolsButton>(true);
+            button.gameObject.SetActive(false);
+            button.gameObject.SetActive(true);
             Assert.Equal(LicenseType.Explorer, rights.LicenseConfiguration.LicenseType);
             Assert.False(rights.LicenseConfiguration.ModelingPanel);
             Assert.False(button.GetComponent<HandMenuButton>().IsActive);
+        }
+
+        [Fact]
+        public void AWellAndAGeoTargetClickedOnAHorizonFromThePanelAreMadeThenUndone()
+        {
+            using var room = new GeologyRoom();
+            var horizon = room.Import(GeologyRoom.Horizon("h-1", "Top", 1000)).Single();
+            var target = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(room.ViewModel.GetViewModel(horizon));
+            var pointer = new Pointer { Target = target, Point = target.transform.position };
+            var wells = OpenPanel<ModelPanelWells>(room.Resolve<IMenuPanelsService>());
+
+            // Each part's create toggle, then a click on the horizon.
+            Clickable(Field<ToggleButtonHelper>(wells, "m_toggleButtonHelper")).onClick.Invoke();
+            room.Resolve<IPointerService>().PointerClicked(pointer);
+            Assert.True(GeologyRoom.Until(() => room.Project.Items.OfType<WellBore>().Count() == 1));
+            var targets = Object.FindObjectOfType<ModelPanelGeoTarget>();
+            Clickable(Field<ToggleButtonHelper>(targets, "m_toggleButtonHelper")).onClick.Invoke();
+            room.Resolve<IPointerService>().PointerClicked(pointer);
+            Assert.True(GeologyRoom.Until(() => room.Project.Items.OfType<GeoTarget>().Count() == 1));
+
+            var undo = Clickable(Object.FindObjectOfType<UndoButton>());
+            undo.onClick.Invoke();
+            Assert.True(GeologyRoom.Until(() => !room.Project.Items.OfType<GeoTarget>().Any()));
+            undo.onClick.Invoke();
+            Assert.True(GeologyRoom.Until(() => !room.Project.Items.OfType<WellBore>().Any()));
         }
 
         [Fact]
@@ -42,14 +89,12 @@ namespace Tests.Tools
             using var scene = new ToolScene();
             var stack = scene.Resolve<CommandStackService>();
             var modeling = scene.Resolve<IConceptModelingService>();
-            Button undo = null, redo = null;
-            scene.Make("Undo", go => Set(go.AddComponent<UndoButton>(), "m_undoButton", undo = go.AddComponent<Button>()));
-            scene.Make("Redo", go => Set(go.AddComponent<RedoButton>(), "m_redoButton", redo = go.AddComponent<Button>()));
+            var undo = OpenPanel<UndoButton>(scene.Resolve<IMenuPanelsService>());
             var switched = 0;
             modeling.ModelingModeSwitched += () => switched++;
 
-            undo.onClick.Invoke();
-            redo.onClick.Invoke();
+            Clickable(undo).onClick.Invoke();
+            Clickable(Object.FindObjectOfType<RedoButton>()).onClick.Invoke();
             Assert.False(stack.CanUndo || stack.CanRedo);
             Assert.True(switched >= 1);
         }

@@ -10,7 +10,8 @@ namespace Talneto.LanraTix.Platform.Core.Cloud
 {
     /// <summary>
     /// JSON.NET settings for the cloud's models: a type with [SerializeField] fields is written and read
-    /// through those fields under their own names, as Unity's serializer does; other types as usual.
+    /// through those fields under their own names, as Unity's serializer does, and so is an engine struct (Vector3, Color)
+    /// through its public fields (its properties, such as Vector3.normalized, would loop); other types as usual.
     /// Nulls are left out and unknown members ignored.
     /// </summary>
     public static class LanraTixJsonSettings
@@ -30,7 +31,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
                 var fields = objectType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(f => f.IsDefined(typeof(SerializeField), false)).Cast<MemberInfo>().ToList();
+                    .Where(f => f.IsDefined(typeof(SerializeField), false) || (f.IsPublic && objectType.IsValueType && objectType.Namespace == "UnityEngine")).Cast<MemberInfo>().ToList();
                 return fields.Count > 0 ? fields : base.GetSerializableMembers(objectType);
             }
 
