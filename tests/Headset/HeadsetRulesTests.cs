@@ -75,11 +75,12 @@ namespace Tests.Headset
             {
                 Start();
                 OpenModel();
-                // The active buttons fan 30 degrees apart around 270.
-                var buttons = Find("HandButtons").transform.Cast<Transform>().Where(b => b.GetComponent<Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.HandMenuButton>().IsActive).ToArray();
-                var fan = buttons.Select((_, i) => 270f + ((buttons.Length - 1) / 2f - i) * 30f).ToArray();
-                Until(() => Math.Abs(buttons[^1].localEulerAngles.z - fan[^1]) < 0.01f);
-                Assert.Equal(fan, buttons.Select(b => (float)Math.Round(b.localEulerAngles.z, 2)));
+                // The active buttons (with a model open the tools' sub-menu button among them) fan 30 degrees apart around 270.
+                float[] Angles() => Find("HandButtons").transform.Cast<Transform>().Where(b => b.GetComponent<Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.HandMenuButton>().IsActive)
+                    .Select(b => (float)Math.Round(b.localEulerAngles.z, 2) % 360f).ToArray();
+                float[] Fan(int count) => Enumerable.Range(0, count).Select(i => (270f + ((count - 1) / 2f - i) * 30f) % 360f).ToArray();
+                Until(() => Angles().Length > 3 && Angles().SequenceEqual(Fan(Angles().Length)));
+                Assert.Equal(Fan(Angles().Length), Angles());
 
                 var panels = Resolve<IMenuPanelsService>();
                 Assert.Equal(MenuPanelState.NotAvailable, panels.GetPanelState(MenuPanelType.Camera));
