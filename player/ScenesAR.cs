@@ -251,6 +251,7 @@ namespace Player
             bar.PanelButtons = bar.Panels.Select(panel => Child(bar.gameObject, panel.name + "Button").AddComponent<Button>()).ToList();
             CollaborationToggles(bar.GetComponentInChildren<ARCollaborationPanel>(true));
             ARViewerRoom(bar);
+            ARViewerTools();
         }
 
         // The collaboration panel's toggles, each joined to the panel's method that flips its setting.

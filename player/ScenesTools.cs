@@ -1,8 +1,9 @@
 // The tools' parts of the room scene (area D): the time-step animation tool and the well-core table that the room's
 // installer binds, with their serialized parts (the time-step panel's controls, the table's header and filter panel);
 // their panels stay hidden until the tool is opened; and the tools' working objects (ruler, probe, scale bar, legend,
-// clipping tool). The sign-in scene's part: the table item and core model prefabs, the hand menu's tool buttons and the
-// project explorer's clipping controls.
+// clipping tool), which the AR viewer holds too. The sign-in scene's part: the table item and core model prefabs, the hand
+// menu's tool buttons, core-table toggle, browser button and panel, the modelling and AI-assistant menu panels with their
+// buttons, and the project explorer's clipping controls.
 using System.Collections.Generic;
 using Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools;
 using Photon.Pun;
@@ -143,6 +144,16 @@ namespace Player
             filterPanel.GenericButtonPrefab = toggle.gameObject.AddComponent<CoreTableFilterToggle>();
             Set(filterPanel.GenericButtonPrefab, "m_label", Child(toggle.gameObject, "Label").AddComponent<TextMeshPro>());
             Set(filterPanel.GenericButtonPrefab, "m_toggleButton", toggle);
+        }
+
+        // The AR viewer's tool objects, which its tools panel's toggles (tooltip, measure, legend, clipping shape and side)
+        // switch: the ruler, the probe, the legend and the clipping tool.
+        private static void ARViewerTools()
+        {
+            MeasurementToolObject();
+            ProbeObject();
+            LegendToolObject();
+            ClippingToolObject();
         }
 
         // The headset's tool menus (sign-in scene): the hand menu's core-table toggle, the web browser button with its panel,

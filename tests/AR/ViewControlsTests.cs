@@ -22,7 +22,7 @@ namespace Tests.AR
     public class ViewControlsTests
     {
         // A cloud project opened in the viewer and placed on the floor; its horizon imported as a pull imports it.
-        private static (IProjectService, ARViewControlsPanel, GameObject) ViewerWithHorizon(ARApp app)
+        internal static (IProjectService, ARViewControlsPanel, GameObject) ViewerWithHorizon(ARApp app)
         {
             app.OpenInViewer("Outcrop");
             PlaceOnFloor(new Vector3(0, -1, 1));

@@ -8,7 +8,8 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.Scripts
     /// <summary>
     /// The AR front end's own bindings in ARGeology-1-Base, beside BaseInstaller and GeologyInstaller: the settings
     /// service keeps its ARFOUNDATION default; the menus follow the room's placement; the manipulation service, as the
-    /// headset's installer binds it, prepares the scene's manipulation mediators.
+    /// headset's installer binds it, prepares the scene's manipulation mediators; the controller input service, as the
+    /// headset's installer binds it, is the click-and-hold the viewer's probe asks for.
     /// </summary>
     public class ARInstaller : MonoInstaller
     {
@@ -19,6 +20,7 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.Scripts
             Container.Bind<ApplicationType>().FromInstance(settingsService.GetApplicationType()).AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<MenusActiveOnHEADService>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<XRManipulationService>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<Talneto.LanraTix.HEAD.Systems.ControllerInput.ControllerInputService>().AsSingle().NonLazy();
         }
     }
 }
