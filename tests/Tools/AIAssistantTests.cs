@@ -41,7 +41,7 @@ namespace Tests.Tools
         {
             var button = UnityEngine.Object.FindObjectsOfType<MenuPanelButton>(true).Single(b => Field<MenuPanelType>(b, "m_menuPanelType") == MenuPanelType.AIAssistant);
             button.GetComponentInChildren<ToggleButtonHelper>(true).GetComponent<Button>().onClick.Invoke();
-            var part = UnityEngine.Object.FindObjectOfType<T>(true);
+            var part = ToolScene.Find<T>();
             Assert.True(ToolScene.Until(() => part.isActiveAndEnabled));
             return part;
         }
@@ -53,7 +53,7 @@ namespace Tests.Tools
             var panel = OpenAssistant<AIAssistantPanel>();
             var record = Field<ToggleButtonHelper>(panel, "m_recordButton").GetComponent<Button>();
             var chat = Field<Transform>(panel, "m_textBoxParent");
-            var dictation = UnityEngine.Object.FindObjectOfType<DictationService>();
+            var dictation = ToolScene.Find<DictationService>();
             var spoken = new List<string>();
             scene.Resolve<IInputService>().TextToSpeechRequested += spoken.Add;
             Field<ToggleButtonHelper>(panel, "m_useVoiceToggle").GetComponent<Button>().onClick.Invoke();

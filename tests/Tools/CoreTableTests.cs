@@ -28,7 +28,7 @@ namespace Tests.Tools
     public class CoreTableTests
     {
         // The hand menu's core-table toggle, as the player builds it.
-        static CoreTableToolToggle Toggle() => UnityEngine.Object.FindObjectOfType<CoreTableToolToggle>(true);
+        static CoreTableToolToggle Toggle() => ToolScene.Find<CoreTableToolToggle>();
 
         static ToggleButtonHelper Helper(CoreTableToolToggle toggle) => toggle.GetComponentInChildren<ToggleButtonHelper>(true);
 

@@ -34,7 +34,7 @@ namespace Tests.Tools
         static T OpenPanel<T>(IMenuPanelsService panels) where T : MonoBehaviour
         {
             panels.RequestPanelStateChange(MenuPanelType.Modeling, MenuPanelState.Open);
-            var part = Object.FindObjectOfType<T>(true);
+            var part = ToolScene.Find<T>();
             Assert.True(GeologyRoom.Until(() => part.isActiveAndEnabled));
             return part;
         }
@@ -50,7 +50,7 @@ namespace Tests.Tools
             Run(async () => { await rights.SetLicenseConfiguration(); return 0; });
 
             // The hand menu shown again reads the licence.
-            var button = Object.FindObjectOfType<ModelingToolsButton>(true);
+            var button = ToolScene.Find<ModelingToolsButton>();
             button.gameObject.SetActive(false);
             button.gameObject.SetActive(true);
             Assert.Equal(LicenseType.Explorer, rights.LicenseConfiguration.LicenseType);
@@ -71,12 +71,12 @@ namespace Tests.Tools
             Clickable(Field<ToggleButtonHelper>(wells, "m_toggleButtonHelper")).onClick.Invoke();
             room.Resolve<IPointerService>().PointerClicked(pointer);
             Assert.True(GeologyRoom.Until(() => room.Project.Items.OfType<WellBore>().Count() == 1));
-            var targets = Object.FindObjectOfType<ModelPanelGeoTarget>();
+            var targets = ToolScene.Find<ModelPanelGeoTarget>();
             Clickable(Field<ToggleButtonHelper>(targets, "m_toggleButtonHelper")).onClick.Invoke();
             room.Resolve<IPointerService>().PointerClicked(pointer);
             Assert.True(GeologyRoom.Until(() => room.Project.Items.OfType<GeoTarget>().Count() == 1));
 
-            var undo = Clickable(Object.FindObjectOfType<UndoButton>());
+            var undo = Clickable(ToolScene.Find<UndoButton>());
             undo.onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => !room.Project.Items.OfType<GeoTarget>().Any()));
             undo.onClick.Invoke();
@@ -94,7 +94,7 @@ namespace Tests.Tools
             modeling.ModelingModeSwitched += () => switched++;
 
             Clickable(undo).onClick.Invoke();
-            Clickable(Object.FindObjectOfType<RedoButton>()).onClick.Invoke();
+            Clickable(ToolScene.Find<RedoButton>()).onClick.Invoke();
             Assert.False(stack.CanUndo || stack.CanRedo);
             Assert.True(switched >= 1);
         }

@@ -28,11 +28,6 @@ using static global::Player.Scenes;
 
 namespace Tests.Tools
 {
-    static class ToolExtensions
-    {
-        public static T Also<T>(this T value, Action<T> action) { action(value); return value; }
-    }
-
     // The app started to its sign-in scene against the cloud stand-in, then the room scene loaded on top, as the app
     // loads it when a project opens; the tools are resolved from the room's container.
     public sealed class ToolScene : AppHarness
@@ -48,17 +43,6 @@ namespace Tests.Tools
             Container = UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.ParentContractNames != null && c.ParentContractNames.Any()).Container;
         }
 
-        // A scene object as the scene holds it: its components added and wired by `build`, then injected and woken.
-        public GameObject Make(string name, Action<GameObject> build)
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            build(go);
-            Container.InjectGameObject(go);
-            go.SetActive(true);
-            return go;
-        }
-
         // The room's time-step animation tool and core table, as the room scene holds them.
         public TimeStepAnimationTool TimeStepTool() => Resolve<TimeStepAnimationTool>();
 
@@ -69,15 +53,6 @@ namespace Tests.Tools
 
         // The player's button on (or under) the object carrying T, clicked as the user clicks it.
         public static void Click<T>() where T : Component => Find<T>().GetComponentInChildren<Button>(true).onClick.Invoke();
-
-        // A hand-menu toggle button of type T, with its button helper and hand-menu button as the menu's prefab holds them.
-        public Button HandMenuToggle<T>() where T : ShowOnProjectModelButton => Make(typeof(T).Name, go =>
-        {
-            go.AddComponent<Button>();
-            var button = go.AddComponent<T>();
-            Set(button, "m_toggleButtonHelper", go.AddComponent<ToggleButtonHelper>());
-            Set(button, "m_mainMenuButton", go.AddComponent<HandMenuButton>());
-        }).GetComponent<Button>();
 
         // The project's collection of items in an offline room, placed under the project service as a loaded project has it.
         public ProjectCollection Collection(Vector3 scale)
@@ -90,9 +65,6 @@ namespace Tests.Tools
             projects.ProjectCollection = collection;
             return collection;
         }
-
-        // A geo-target item with its view model and GameObject, made as the project's factories make them.
-        public GameObject Target(string id, Transform parent) => Item<GeoTargetViewModelConnection>(new GeoTarget(new ItemId(id)) { Name = id, Shape = new GeoTargetPoint() }, parent).gameObject;
 
         // An item's view model (from the view-model factory) on a new GameObject with its connection and selectable.
         public TConnection Item<TConnection>(IItem item, Transform parent) where TConnection : Component, IViewModelConnection

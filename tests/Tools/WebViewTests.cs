@@ -15,11 +15,6 @@ namespace Tests.Tools
         static T Field<T>(object owner, string name) where T : class =>
             (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
 
-        static void WaitFor(System.Func<bool> done)
-        {
-            for (var i = 0; i < 300 && !done(); i++) { EngineLoop.RunFrame(); System.Threading.Thread.Sleep(5); }
-        }
-
         [Fact]
         public void TheBrowserOpensOnItsPageAndGoesToATypedAddressAndBack()
         {
@@ -27,10 +22,10 @@ namespace Tests.Tools
             var home = scene.Url + "/api/v2/isAlive";
             var other = scene.Url + "/api/v2/config";
             // The hand menu's browser button, its start page set to the cloud's, and the browser panel, as the player builds them.
-            var button = Object.FindObjectOfType<WebViewButton>(true);
+            var button = ToolScene.Find<WebViewButton>();
             Set(button, "m_defaultURL", home);
             var open = button.GetComponentInChildren<ToggleButtonHelper>(true).GetComponent<Button>();
-            var web = Object.FindObjectOfType<WebViewObject>(true);
+            var web = ToolScene.Find<WebViewObject>();
             var panel = Field<BaseWebViewPrefab>(web, "m_webView").gameObject;
             var urlBar = Field<TMP_InputField>(web, "m_urlBar");
 
@@ -41,10 +36,10 @@ namespace Tests.Tools
             urlBar.text = other;
             Field<Button>(web, "m_urlEnterButton").onClick.Invoke();
             var webView = panel.GetComponent<CanvasWebViewPrefab>().WebView;
-            WaitFor(() => webView.Url == other);
+            Assert.True(ToolScene.Until(() => webView.Url == other));
             Assert.Equal(other, urlBar.text);
             Field<Button>(web, "m_backButton").onClick.Invoke();
-            WaitFor(() => webView.Url == home);
+            Assert.True(ToolScene.Until(() => webView.Url == home));
             Assert.Equal(home, urlBar.text);
 
             open.onClick.Invoke();
