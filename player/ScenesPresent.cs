@@ -1,6 +1,7 @@
 // The presentation and settings parts: in the sign-in scene the default device settings asset's values, the settings
-// panel (unit, sensitivity and movement widgets, the clear-cache buttons), the developer options and the log console; the
-// demo presentation's data; in the room scene the story creator toggle and the spectator's presentation panels.
+// menu with its pages (the settings panel: unit, sensitivity and movement widgets, the clear-cache buttons; the microphone
+// choice; the developer options) and the log console; the demo presentation's data; in the room scene the story creator
+// toggle, the story creator panel and the spectator's presentation panels.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +18,11 @@ using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTix.Platform.Unity.Application;
 using Talneto.LanraTixHead.Systems.ConsoleViewer;
 using Talneto.LanraTixPlatform.Platform.Unity.Settings;
+using Talneto.LanraTixPlatform.Systems.MenuPanels;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
+using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
+using Talneto.LanraTixPlatform.UIAssets.Scripts;
+using Assets.Talneto.LanraTixHead.Systems.UIControls.Buttons;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -55,7 +60,17 @@ namespace Player
 
         private static void BuildPresent(GameObject canvas)
         {
-            var settings = Panel(canvas, "SettingsPanel").gameObject;
+            // The settings menu: a page each for the settings, the microphone choice and the developer options, each pushed
+            // by its opener.
+            var menuGo = Child(canvas, "SettingsMenu");
+            var menu = menuGo.AddComponent<MenuStackControllerWithFade>();
+            Set(menu, "m_canvasGroup", menuGo.AddComponent<CanvasGroup>());
+            Set(menu, "m_menuContainer", menuGo.GetComponent<RectTransform>());
+            Set(menu, "m_backgroundImage", menuGo.AddComponent<Image>());
+            Set(menu, "m_menuIconGroups", new List<MenuIconGroup>());
+            var openers = Child(menuGo, "Openers");
+            var settings = Panel(menuGo, "SettingsPanel").gameObject;
+            Opener(menu, openers, "OpenSettings", settings);
             Widget<PersonalUnitSystemDropdown>(settings, "m_dropdown", typeof(TMP_Dropdown));
             Widget<UnitySystemDropdown>(settings, "m_dropdown", typeof(TMP_Dropdown));
             Widget<MovementSensitivitySlider>(settings, "m_slider", typeof(Slider));
@@ -64,7 +79,14 @@ namespace Player
             Set(Widget<ClearCacheButton>(settings, "m_button", typeof(Button), "ClearProjectCache"), "m_onlyForCurrentProject", true);
             Widget<ClearCacheButton>(settings, "m_button", typeof(Button), "ClearAllCaches");
 
-            var dev = Panel(canvas, "DevOptionsPanel").gameObject.AddComponent<DevOptionsPanel>();
+            var micPage = Panel(menuGo, "MicrophonePage").gameObject;
+            var mic = Widget<MicrophonesettingButton>(micPage, "m_dropdown", typeof(TMP_Dropdown), "MicrophoneSetting");
+            Set(mic, "m_refreshButton", Child(mic.gameObject, "Refresh").AddComponent<Button>());
+            Set(mic, "m_menuButton", Opener(menu, openers, "OpenMicrophone", micPage).GetComponent<Button>());
+            Set(mic, "m_menuPage", micPage.GetComponent<RectTransform>());
+
+            var dev = Panel(menuGo, "DevOptionsPanel").gameObject.AddComponent<DevOptionsPanel>();
+            Opener(menu, openers, "OpenDevOptions", dev.gameObject);
             Set(dev, "m_maxVerticesPerFrameInput", Child(dev.gameObject, "MaxVerticesPerFrame").AddComponent<TMP_InputField>());
             Set(dev, "m_maxVerticesForInstantCalcInput", Child(dev.gameObject, "MaxVerticesForInstantCalc").AddComponent<TMP_InputField>());
 
@@ -93,7 +115,7 @@ namespace Player
         }
 
         // The room's presentation parts: the story creator toggle of the screen menu, the presentation controller with its
-        // audio source, the spectator panel with its step panels and overview, and the audio sync.
+        // audio source, the story creator panel, the spectator panel with its step panels and overview, and the audio sync.
         private static void BuildPresentRoom()
         {
             var canvas = new GameObject("PresentationCanvas");
@@ -111,7 +133,7 @@ namespace Player
             var controller = canvas.AddComponent<PresentationController>();
             Set(controller, "audioSource", canvas.AddComponent<AudioSource>());
             var collection = controller.PresentationCollection = Panel(canvas, "PresentationCollection").gameObject;
-            controller.PresentationCreatorPanel = Child(collection, "PresentationCreatorPanel");
+            controller.PresentationCreatorPanel = CreatorPanel(collection);
             controller.PresenterRoleToggle = Child(collection, "PresenterRoleToggle");
             controller.SpectatorRoleToggle = Child(collection, "SpectatorRoleToggle");
             var spectator = controller.SpectatorPanel = Panel(collection, "SpectatorPanel").gameObject;
@@ -123,6 +145,79 @@ namespace Player
             chapter.ChapterImage = Child(chapter.ImageArea.gameObject, "ChapterImage").AddComponent<Image>();
             Set(panel, "ChapterPanel", chapter.gameObject);
             canvas.AddComponent<PresentationAudioCollaborationController>();
+        }
+
+        // The story creator: its side panel (close, publish, sync state, hold to clear the steps), woken before the editor
+        // that reads its publish button, then the editor: the steps strip (the step widgets before the add button), the
+        // navigation buttons and the selected step's text area (title and story, or a chapter's title); and the step widget.
+        private static GameObject CreatorPanel(GameObject collection)
+        {
+            var panel = Child(collection, "PresentationCreatorPanel");
+            var side = Child(panel, "SidePanel");
+            var publish = Child(side, "Publish").AddComponent<PresentationPublishButton>();
+            publish.selectionOutline = Child(publish.gameObject, "Outline");
+            publish.CheckIcon = Child(publish.gameObject, "Check");
+            publish.text = Child(publish.gameObject, "Text").AddComponent<TextMeshProUGUI>();
+            var sync = Child(side, "Sync").AddComponent<SyncPresentationButton>();
+            sync.SyncButton = sync.gameObject.AddComponent<Button>();
+            sync.Text = Child(sync.gameObject, "Text").AddComponent<TextMeshProUGUI>();
+            sync.Icon = Child(sync.gameObject, "Icon").AddComponent<Image>();
+            sync.Rotator = sync.Icon.gameObject.AddComponent<Rotator>();
+            var clear = Child(side, "ClearSteps").AddComponent<HoldButton>();
+            clear.RectTransform = Child(clear.gameObject, "Progress").GetComponent<RectTransform>();
+
+            var creator = Child(panel, "Editor").AddComponent<PresentationCreatorPanelController>();
+            var editor = creator.gameObject;
+            creator.CloseButton = Child(side, "Close").AddComponent<Button>();
+            creator.PublishButton = publish;
+            creator.ClearStepsButton = clear;
+            creator.StepsScrollRect = Child(editor, "StepsArea").AddComponent<ScrollRect>();
+            creator.StepsScrollRect.vertical = false;
+            creator.StepsParent = creator.StepsScrollRect.content = Child(creator.StepsScrollRect.gameObject, "Steps").GetComponent<RectTransform>();
+            creator.AddStepButton = Child(creator.StepsParent.gameObject, "AddStep").AddComponent<Button>();
+            creator.SelectFirstStepButton = Child(editor, "First").AddComponent<Button>();
+            creator.SelectPreviousStepButton = Child(editor, "Previous").AddComponent<Button>();
+            creator.SelectNextStepButton = Child(editor, "Next").AddComponent<Button>();
+            creator.SelectLastStepButton = Child(editor, "Last").AddComponent<Button>();
+            creator.CanvasRect = Child(editor, "TextArea").GetComponent<RectTransform>();
+            creator.TextArea_Normal = Child(creator.CanvasRect.gameObject, "Normal");
+            StepText(creator.TextArea_Normal, PresentationStepTextField.TextType.Title);
+            StepText(creator.TextArea_Normal, PresentationStepTextField.TextType.Story);
+            creator.TextArea_Chapter = Child(creator.CanvasRect.gameObject, "Chapter");
+            StepText(creator.TextArea_Chapter, PresentationStepTextField.TextType.Title);
+
+            var widget = new GameObject("PresentationStepWidget", typeof(RectTransform)).AddComponent<PresentationStepWidget>();
+            var go = widget.gameObject;
+            widget.SelectButton = go.AddComponent<Button>();
+            widget.StepIndexText = Child(go, "Index").AddComponent<TextMeshProUGUI>();
+            widget.SelectionOutline = Child(go, "Outline");
+            widget.RemoveButton = Child(go, "Remove").AddComponent<Button>();
+            widget.ChapterButton = Child(go, "Chapter").AddComponent<Button>();
+            widget.ChapterIcon = Child(go, "ChapterIcon").AddComponent<Image>();
+            widget.RecordButton = Child(go, "Record").AddComponent<Button>();
+            widget.RecordButton.targetGraphic = widget.RecordButton.gameObject.AddComponent<Image>();
+            widget.SaveButton = Child(go, "Save").AddComponent<Button>();
+            widget.SaveCheckmark = Child(go, "SaveCheckmark");
+            widget.SwapButton = Child(go, "Swap").AddComponent<Button>();
+            widget.Arrow = Child(go, "Arrow");
+            Resources.MakeAsset(go);
+            creator.StepWidget = widget;
+            return panel;
+        }
+
+        private static void StepText(GameObject area, PresentationStepTextField.TextType type) =>
+            Child(area, type.ToString()).AddComponent<PresentationStepTextField>().textType = type;
+
+        // A button of the settings menu that pushes its page (and pops it when clicked again).
+        private static GameObject Opener(MenuStackController menu, GameObject openers, string name, GameObject page)
+        {
+            var go = Child(openers, name);
+            go.AddComponent<Button>();
+            var opener = go.AddComponent<MenuStackControllerPanelButton>();
+            Set(opener, "m_button", go.AddComponent<ToggleButtonHelper>());
+            Set(opener, "m_menuPage", page.GetComponent<RectTransform>());
+            Set(opener, "m_menuStackController", menu);
+            return go;
         }
 
         private static T StepPanel<T>(GameObject parent, string name) where T : StepPanelBase

@@ -35,6 +35,14 @@ namespace CloudServer
 
         public bool Deleted => (bool?)Me["Deactivated"] == true;
 
+        /// <summary>The account holds the role from now on (Admin: an administrator).</summary>
+        public void Grant(string role)
+        {
+            var me = Me;
+            me["Roles"]!.AsArray().Add(role);
+            m_server.Store.Put(Collection, Id, me);
+        }
+
         /// <summary>The account as a member or user model (Id, Name).</summary>
         public JsonObject User => new() { ["Id"] = Id, ["Name"] = (string)Me["Name"] };
 

@@ -1,4 +1,5 @@
 using System;
+using CloudServer;
 using System.Linq;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Core.Objects;
@@ -23,7 +24,7 @@ namespace Tests.Present
         public const string User = "pat@example.com";
         public readonly string Data = DataFolder("present");
 
-        public App(bool signIn = true, string data = null, Action beforeStart = null) : base(User)
+        public App(bool signIn = true, string data = null, Action beforeStart = null, Action<CloudHost> serving = null) : base(User, serving)
         {
             Data = data ?? Data;
             PlayerPrefs.DeleteAll();
@@ -54,6 +55,15 @@ namespace Tests.Present
             Until(() => !list.IsLoading && list.ProjectModels.Any(p => p.Id == model.Id));
             Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Projects.Any(p => p.Id == model.Id); });
             return Open(cloud.Projects.Projects.First(p => p.Id == model.Id), true, made);
+        }
+
+        // A demo on the cloud (the user is none of its members), listed in the cloud's demos and opened as a cloud demo.
+        public ProjectModel OpenCloudDemo(string name)
+        {
+            var cloud = Get<ILanraTixCloudService>();
+            var model = Run(() => cloud.Api.RestClient.Put<ProjectModel>("/api/v2/Projects", new ProjectModel { Name = name, IsDemo = true }, default));
+            Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Demos.Any(d => d.Id == model.Id); });
+            return Open(new ProjectModel { Id = model.Id, Name = name, IsDemo = true, ProjectType = ProjectType.CloudDemo, Participants = Array.Empty<ProjectMemberModel>() }, true);
         }
 
         public ProjectModel OpenDemo(string name) =>

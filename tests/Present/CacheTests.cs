@@ -13,8 +13,7 @@ namespace Tests.Present
         public void ClearingTheProjectsCacheThenAllCachesDeletesTheLocalProjectData()
         {
             using var app = new App();
-            SettingsTests.Screen("SettingsPanel").SetActive(true);
-            app.Frames(1);
+            SettingsTests.Open(app, "OpenSettings", "SettingsPanel");
             var project = app.OpenProject("Outcrop");
             string Local(params string[] path) => Path.Combine(new[] { Application.persistentDataPath }.Concat(path).ToArray());
             foreach (var file in new[] { Local("projects", project.Id, "a"), Local("projects", "other", "b"), Local("repository", project.Id, "c"), Local("repository", "other", "d") })

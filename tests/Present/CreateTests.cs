@@ -1,7 +1,12 @@
 using System.Linq;
+using Talneto.LanraTix.Platform.Core.Cloud.Projects;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.HEAD.Systems.Presentation.Scripts;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Present
@@ -25,6 +30,58 @@ namespace Tests.Present
             Assert.False(SettingsTests.Screen("PresentationCreatorPanel").activeInHierarchy);
             Assert.Equal(PresentationRole.NONE, presentation.SelectedPresentationRole);
             Assert.Empty(App.Run(() => cloud.Projects.ActiveProject.Presentations.GetPresentations()));
+        }
+
+        // An administrator in a cloud demo (none of its members) may make stories though the licence is refused: the screen
+        // menu's story creator opens the creator; two steps added and titled there, published and synced reach the cloud.
+        [Fact]
+        public void AnAdministratorMakesAndPublishesAStoryInACloudDemoThroughTheCreator()
+        {
+            using var app = new App(serving: c => c.Accounts.Grant("Admin"));
+            app.OpenCloudDemo("Volcano");
+            var presentation = app.Get<IPresentationSetupService>();
+            Assert.False(app.Get<ILicenseRightsService>().HasUserPresentationCreationRights());
+            Assert.True(SettingsTests.Screen("StoryCreator").activeSelf);
+            SettingsTests.Screen("StoryCreator").GetComponent<Button>().onClick.Invoke();
+            var creator = Object.FindObjectOfType<PresentationCreatorPanelController>();
+            Assert.Equal(PresentationRole.CREATOR, presentation.SelectedPresentationRole);
+
+            var titles = new[] { "Crater", "Lava flows" };
+            foreach (var title in titles)
+            {
+                creator.AddStepButton.onClick.Invoke();
+                Assert.True(app.Until(() => presentation.SelectedRoomState != null && presentation.SelectedRoomState.StepTitle == ""));
+                creator.TextArea_Normal.GetComponentsInChildren<PresentationStepTextField>().First(f => f.textType == PresentationStepTextField.TextType.Title)
+                    .GetComponent<TMP_InputField>().text = title;
+            }
+            Assert.Equal(2, creator.StepsParent.GetComponentsInChildren<PresentationStepWidget>().Length);
+            creator.PublishButton.button.onClick.Invoke();
+            Object.FindObjectOfType<SyncPresentationButton>().SyncButton.onClick.Invoke();
+            Assert.True(app.Until(() => presentation.SyncState == SyncState.SYNCED));
+
+            var saved = App.Run(() => app.Get<ILanraTixCloudService>().Projects.ActiveProject.Presentations.GetPresentations()).Single();
+            Assert.Equal(titles, saved.Steps.Select(s => s.Model.Title));
+            Assert.Equal(RoomPresentation.PresentationFeatures.Published, saved.Features);
+        }
+
+        // Three steps made one by one through the loaded project's presentation, each saved as it is made, then published
+        // and saved: the cloud holds all three, though the reload each save announces comes while the next step is made.
+        [Fact]
+        public void StepsMadeOneAfterAnotherAllReachTheCloud()
+        {
+            using var app = new App();
+            RoomPresentation tour = null;
+            var titles = new[] { "Basin", "Horizons", "Faults" };
+            app.OpenProject("Outcrop", async project =>
+            {
+                await project.LoadAsync();
+                tour = await project.Presentations.CreateNew("Tour");
+                foreach (var title in titles) await (await tour.AddStep(title)).SaveAsync();
+                tour.Features = RoomPresentation.PresentationFeatures.Published;
+                await tour.SaveAsync(true);
+            });
+            var saved = App.Run(() => app.Get<ILanraTixCloudService>().Projects.ActiveProject.Presentations.GetPresentationByID(tour.Id));
+            Assert.Equal(titles, saved.Steps.Select(s => s.Model.Title));
         }
     }
 }

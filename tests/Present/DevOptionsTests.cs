@@ -20,7 +20,7 @@ namespace Tests.Present
             Assert.Equal(app.Get<ILanraTixCloudService>().Account.Current.Id, CrashReportHandler.GetUserMetadata("CurrentUser Id"));
             Assert.Equal("Outcrop", CrashReportHandler.GetUserMetadata("SelectedProject Name"));
 
-            SettingsTests.Screen("DevOptionsPanel").SetActive(true);
+            SettingsTests.Open(app, "OpenDevOptions", "DevOptionsPanel");
             var perFrame = SettingsTests.Screen("MaxVerticesPerFrame").GetComponent<TMP_InputField>();
             Assert.Equal("2000", perFrame.text);
             perFrame.text = "5000";

@@ -18,7 +18,7 @@ namespace Tests.Present
         public void TheConsolesLimitSignOutInCrashReportsAndClearingWithoutAProject()
         {
             using var app = new App();
-            SettingsTests.Screen("SettingsPanel").SetActive(true);
+            SettingsTests.Open(app, "OpenSettings", "SettingsPanel");
             SettingsTests.Screen("OpenConsole").GetComponent<Button>().onClick.Invoke();
             app.Frames(1);
             app.Get<DebugSettings>().EnableDebugToolsLogging = true;

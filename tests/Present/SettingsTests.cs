@@ -4,6 +4,7 @@ using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
+using Talneto.LanraTix.Platform.Unity.Microphone;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,12 +16,18 @@ namespace Tests.Present
     {
         internal static GameObject Screen(string name) => Object.FindObjectsOfType<Transform>(true).First(t => t.name == name).gameObject;
 
+        // Clicks the settings menu's opener and waits until it has shown its page.
+        internal static void Open(App app, string opener, string page)
+        {
+            Screen(opener).GetComponent<Button>().onClick.Invoke();
+            Assert.True(app.Until(() => Screen(page).activeInHierarchy));
+        }
+
         [Fact]
         public void TheSettingsPanelsChoicesAreTheUsersAndKeptInTheSettingsFile()
         {
             using var app = new App();
-            Screen("SettingsPanel").SetActive(true);
-            app.Frames(1);
+            Open(app, "OpenSettings", "SettingsPanel");
             var settings = app.Get<IDeviceSettingsService>().Settings;
             Assert.Equal("Metric", settings.PersonalUnitSystem.Value);
 
@@ -37,6 +44,23 @@ namespace Tests.Present
             var file = File.ReadAllText(Path.Combine(Application.persistentDataPath, "Settings", "ab00f18d-7ef9-4b14-8954-b6922715d445.json"));
             Assert.Contains("Field", file);
             Assert.Contains(DeviceSettingsService.GetUserID(), file);
+        }
+
+        // With two microphones the settings menu offers the choice: the one chosen is the recorder's and kept as the
+        // SelectedMic preference.
+        [Fact]
+        public void TheMicrophoneChosenInTheSettingsIsTheRecordersAndKept()
+        {
+            using var app = new App();
+            Microphone.Plug("Headset");
+            Microphone.Plug("Desk");
+            Open(app, "OpenMicrophone", "MicrophonePage");
+            var dropdown = Screen("MicrophoneSetting").GetComponent<TMP_Dropdown>();
+            Assert.Equal(new[] { "Headset", "Desk" }, dropdown.options.Select(o => o.text));
+
+            dropdown.value = 1;
+            Assert.Equal("Desk", PlayerPrefs.GetString("SelectedMic"));
+            Assert.Equal(1, app.Get<IMicrophoneService>().GetRecorder.PhotonMicrophoneDeviceId);
         }
     }
 }

@@ -1,10 +1,13 @@
-// Stand-in for Photon.Voice.AudioInEnumerator (Photon Voice 2): the microphone list, empty as there is no device.
+// Stand-in for Photon.Voice.AudioInEnumerator (Photon Voice 2): the microphone list, the engine's microphones as of the
+// last Refresh.
 namespace Photon.Voice
 {
     public class AudioInEnumerator
     {
-        public int Count => 0;
-        public string NameAtIndex(int i) => null;
-        public void Refresh() { }
+        private string[] m_Devices = UnityEngine.Microphone.devices;
+
+        public int Count => m_Devices.Length;
+        public string NameAtIndex(int i) => i >= 0 && i < m_Devices.Length ? m_Devices[i] : null;
+        public void Refresh() => m_Devices = UnityEngine.Microphone.devices;
     }
 }

@@ -99,6 +99,7 @@ namespace UnityEngine
             Application.s_QuitRequested = false;
             SceneManagement.SceneManager.ResetScenes();
             InputSystem.InputAction.s_Bound.Clear();
+            Microphone.s_Devices.Clear();
         }
 
         private static void Phase(string message)

@@ -409,6 +409,9 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Projects
         {
             // Updates that arrive during a save or load are dropped, not queued.
             if (m_isSaving) return;
+            // Steps still being added here (no id when the fetch begins, or added since) may be missing from the fetched
+            // model: they are kept after its steps, so a save that follows does not drop them from the server.
+            var saved = Steps.Where(x => !string.IsNullOrWhiteSpace(x.Model.Id)).ToList();
             
             var model = await m_api.RoomPresentations.GetById(update.ProjectId, update.PresentationId);
 
@@ -421,7 +424,9 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Projects
                     Steps = Array.Empty<PresentationStepModel>()
                 };
             }
+            var local = Steps;
             LoadSteps(model);
+            Steps.AddRange(local.Where(x => !saved.Contains(x) && Steps.All(s => s.Model.Id != x.Model.Id)));
             
             await LoadAsync();
 
