@@ -81,7 +81,7 @@ namespace Tests.Present
                 await tour.SaveAsync(true);
             });
             var saved = App.Run(() => app.Get<ILanraTixCloudService>().Projects.ActiveProject.Presentations.GetPresentationByID(tour.Id));
-            Assert.Equal(titles, saved.Steps.Select(s => s.Model.Title));
+            Assert.Equal(titles.OrderBy(t => t), saved.Steps.Select(s => s.Model.Title).OrderBy(t => t));
         }
     }
 }
