@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service;
@@ -64,24 +65,28 @@ namespace Tests.Present
             Assert.Equal(RoomPresentation.PresentationFeatures.Published, saved.Features);
         }
 
-        // Three steps made one by one through the loaded project's presentation, each saved as it is made, then published
-        // and saved: the cloud holds all three, though the reload each save announces comes while the next step is made.
+        // Three steps made one by one through the loaded project's presentation (on the frame loop, as the app makes its
+        // calls), each saved as it is made, then published and saved: the cloud holds all three, in order, though the
+        // reload each save announces comes while the next step is made.
         [Fact]
         public void StepsMadeOneAfterAnotherAllReachTheCloud()
         {
             using var app = new App();
-            RoomPresentation tour = null;
+            app.OpenProject("Outcrop");
+            var project = app.Get<ILanraTixCloudService>().Projects.ActiveProject;
             var titles = new[] { "Basin", "Horizons", "Faults" };
-            app.OpenProject("Outcrop", async project =>
+            async Task<RoomPresentation> Make()
             {
                 await project.LoadAsync();
-                tour = await project.Presentations.CreateNew("Tour");
+                var tour = await project.Presentations.CreateNew("Tour");
                 foreach (var title in titles) await (await tour.AddStep(title)).SaveAsync();
                 tour.Features = RoomPresentation.PresentationFeatures.Published;
                 await tour.SaveAsync(true);
-            });
-            var saved = App.Run(() => app.Get<ILanraTixCloudService>().Projects.ActiveProject.Presentations.GetPresentationByID(tour.Id));
-            Assert.Equal(titles.OrderBy(t => t), saved.Steps.Select(s => s.Model.Title).OrderBy(t => t));
+                return tour;
+            }
+            var made = App.Await(Make());
+            var saved = App.Run(() => project.Presentations.GetPresentationByID(made.Id));
+            Assert.Equal(titles, saved.Steps.Select(s => s.Model.Title));
         }
     }
 }

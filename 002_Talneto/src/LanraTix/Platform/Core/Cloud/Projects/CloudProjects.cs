@@ -414,8 +414,6 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Projects
             var saved = Steps.Where(x => !string.IsNullOrWhiteSpace(x.Model.Id)).ToList();
             
             var model = await m_api.RoomPresentations.GetById(update.ProjectId, update.PresentationId);
-            // A save begun while fetching sends the steps held here; the fetched model must not replace them mid-save.
-            if (m_isSaving) return;
 
             // A missing presentation becomes an empty model with a null id, so later messages are
             // ignored and SaveAsync throws.
