@@ -42,6 +42,9 @@ using Talneto.LanraTix.Geology.AR.Controls;
 using Talneto.LanraTix.Geology.AR.Controls.UI;
 using Talneto.LanraTix.Geology.Unity.Viewer.Controls;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels;
+using Talneto.LanraTix.Platform.AR.UIControl;
+using Talneto.LanraTix.Platform.AR.UIControl.CloudItemPanel;
+using Talneto.LanraTix.Platform.Unity.UIControl.CloudItems;
 using Talneto.LanraTix.Platform.AR.PlacementIndicator;
 using Unity.XR.CoreUtils;
 using UnityEngine.XR.ARFoundation;
@@ -107,6 +110,7 @@ namespace Player
             context.Installers = new MonoInstaller[] { baseInstaller, contextGo.AddComponent<ARInstaller>(), factoryInstaller, geologyInstaller };
             new GameObject("ARGeologyInitialize").AddComponent<ARGeologyInitialize>();
             ARRoomAssets();
+            WindowPrefabs(baseInstaller, false);
         }
 
         private static void BuildARStartup()
@@ -209,6 +213,8 @@ namespace Player
             placement.sessionOrigin = origin;
             placement.space3D = new GameObject("Space3D");
             placement.space3D.SetActive(false);
+            AddRoomFiller(placement.space3D);
+            new GameObject("PhotonObjectUpdater").AddComponent<Talneto.LanraTix.Platform.Unity.Networking.PhotonObjectUpdater>();
 
             var canvas = new GameObject("PlacementCanvas", typeof(RectTransform));
             canvas.AddComponent<Canvas>();
@@ -248,7 +254,7 @@ namespace Player
             bar.OnlineStatusDotLandscape = Parts(Child(bar.gameObject, "OnlineLandscape").AddComponent<UIOnlineStatusDot>());
             bar.OnlineStatusDotPortrait = Parts(Child(bar.gameObject, "OnlinePortrait").AddComponent<UIOnlineStatusDot>());
             bar.Panels = new List<ARPanelBase> { Parts(Child(bar.gameObject, "Tools").AddComponent<ARToolsPanel>()), Parts(Child(bar.gameObject, "ViewControlsPanel").AddComponent<ARViewControlsPanel>()),
-                Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>()), Parts(Child(bar.gameObject, "CloudItems").AddComponent<ARCloudItemsPanel>()),
+                Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>()), Parts(CloudItemTabs(Child(bar.gameObject, "CloudItems").AddComponent<ARCloudItemsPanel>())),
                 Parts(Child(bar.gameObject, "Collaboration").AddComponent<ARCollaborationPanel>()), Parts(Child(bar.gameObject, "Profile").AddComponent<ARProfilePanel>()) };
             bar.PanelButtons = bar.Panels.Select(panel => Child(bar.gameObject, panel.name + "Button").AddComponent<Button>()).ToList();
             ARViewerRoom(bar);
@@ -278,6 +284,27 @@ namespace Player
             Set(controls, "m_SyncProjectCollectionRotation", controls.GetComponent<SyncProjectCollectionRotation>());
             new GameObject("GenericNetworkManager").AddComponent<GenericNetworkManager>();
             Child(new GameObject("SharedViewer"), "SharedProject");
+        }
+
+        // The cloud items panel's tab helper (a tab holds a button grid; a tab and its tab button are made per content type)
+        // and its item button prefab (the AR button helper, with an icon named after each content type), kept inactive.
+        private static ARCloudItemsPanel CloudItemTabs(ARCloudItemsPanel panel)
+        {
+            var prefabs = Child(panel.gameObject, "Prefabs");
+            prefabs.SetActive(false);
+            var tabs = panel.TabHelper = Child(panel.gameObject, "Tabs").AddComponent<ARTabHelperDynamic>();
+            (tabs.TabButtons, tabs.CorrespondingTabs) = (new List<Button>(), new List<GameObject>());
+            tabs.TabPrefab = Child(prefabs, "Tab");
+            Child(tabs.TabPrefab, "Grid").AddComponent<GridLayoutGroup>();
+            tabs.ButtonPrefab = Child(prefabs, "TabButton");
+            Label(tabs.ButtonPrefab.AddComponent<Button>());
+            (tabs.TabsParent, tabs.ButtonsParent) = (Child(tabs.gameObject, "TabsParent").transform, Child(tabs.gameObject, "TabButtons").transform);
+            panel.CloudItemButtonPrefab = Child(prefabs, "CloudItemButton");
+            panel.CloudItemButtonPrefab.AddComponent<Button>();
+            var icon = new Texture2D(1, 1);
+            Parts(panel.CloudItemButtonPrefab.AddComponent<CloudItemARButtonHelper>()).ButtonIcons = CloudItemType.EnumNames.Values
+                .Select(name => { var sprite = Sprite.Create(icon, new Rect(0, 0, 1, 1), Vector2.zero); sprite.name = name; return sprite; }).ToList();
+            return panel;
         }
 
         // The sketch scene: the orthographic sketch camera, the SketchManager with its line prefabs and background, the

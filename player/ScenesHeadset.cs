@@ -32,6 +32,7 @@ using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.Screen
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.Scripts;
 using Talneto.LanraTixHead.Systems.XR.Scripts;
 using Talneto.LanraTixPlatform.PC;
+using Talneto.LanraTix.Systems.Tooltip;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
@@ -161,6 +162,12 @@ namespace Player
                 Set(toggle, "m_applicableApplicationTypes", new List<ApplicationType> { ApplicationType.PCVR, ApplicationType.OCULUS });
                 Set(toggle, "m_toggleButtonHelper", toggle.GetComponentInChildren<ToggleButtonHelper>());
             }
+            var save = HandButton<HandMenuSaveButton>(collection, "SaveButton");
+            var exit = HandButton<HandMenuExitButton>(collection, "ExitButton");
+            foreach (var action in new MonoBehaviour[] { save, exit })
+                Set(action, "m_button", action.transform.Find("Toggle").GetComponent<Button>());
+            Set(exit, "m_tooltip", Child(exit.gameObject, "Tooltip").AddComponent<TooltipOnObject>());
+            Set(exit.GetComponent<HandMenuButton>(), "m_isActive", true); // always shown (its own code never toggles it)
             var screenMenu = Child(canvas, "ScreenMainMenu");
             var screenButtons = Child(screenMenu, "ScreenButtons").AddComponent<ScreenMainMenuButtonCollection>();
             Set(screenButtons, "m_buttonCollection", screenButtons.transform);
@@ -225,7 +232,7 @@ namespace Player
             Set(button, "m_backGroundImage", go.AddComponent<Image>());
             Set(button, "m_canvasGroup", go.AddComponent<CanvasGroup>());
             var driver = go.AddComponent<T>();
-            Set(driver, "m_mainMenuButton", button);
+            if (!(driver is HandMenuSaveButton || driver is HandMenuExitButton)) Set(driver, "m_mainMenuButton", button);
             if (driver is ShowOnProjectModelButton) Set(driver, "m_toggleButtonHelper", Child(go, "Toggle").AddComponent<ToggleButtonHelper>());
             else Child(go, "Toggle").AddComponent<ToggleButtonHelper>();
             return driver;

@@ -17,7 +17,9 @@ using Talneto.LanraTix.Platform.Unity.ARRooms.UIControls;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Settings;
+using Talneto.LanraTix.Platform.Unity.Utils;
 using Talneto.LanraTixPlatform.Platform.Unity.Settings;
+using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
 using UnityEngine;
 using Zenject;
 
@@ -38,8 +40,9 @@ namespace Player
             return asset;
         }
 
-        // The projects panel's lists (cloud projects, local demos, cloud demos with their refresh buttons) with their thumbnail
-        // prefab, the search bar, the filters, and the open button.
+        // The projects panel (ProjectsPanel and its menu stack of two pages). The list page: the lists (cloud projects, local
+        // demos, cloud demos with their refresh buttons) with their thumbnail prefab and each its category tab, the search bar
+        // and the filters. The details page: the description, files, content and general sections, and the open button.
         private static void ProjectsList(GameObject canvas)
         {
             var cell = new GameObject("ProjectThumbnail", typeof(RectTransform));
@@ -55,15 +58,35 @@ namespace Player
             Set(thumbnail, "m_iconManager", icons);
             Resources.MakeAsset(cell);
 
-            var list = Child(canvas, "CloudProjects").AddComponent<CloudProjectsList>();
-            var demos = Child(canvas, "CloudDemos").AddComponent<CloudDemoProjectList>();
-            foreach (var projects in new ProjectsList[] { list, Child(canvas, "LocalDemos").AddComponent<LocalDemoProjectsList>(), demos })
+            var panel = Child(canvas, "ProjectsPanel");
+            var messages = panel.AddComponent<MonoBehaviourMessages>();
+            var page = Child(panel, "Projects");
+            var details = Child(panel, "ProjectDetails");
+            details.SetActive(false);
+            var stack = panel.AddComponent<MenuStackControllerWithFade>();
+            Set(stack, "m_canvasGroup", panel.AddComponent<CanvasGroup>());
+            Set(stack, "m_menuContainer", panel.GetComponent<RectTransform>());
+            Set(stack, "m_startingMenu", page.GetComponent<RectTransform>());
+            Set(stack, "m_backButton", Child(panel, "Back").AddComponent<Button>());
+            Set(stack, "m_menuIconGroups", new List<MenuIconGroup>());
+            var projectsPanel = panel.AddComponent<ProjectsPanel>();
+            foreach (var (field, value) in new (string, object)[] { ("m_projectDetails", details.GetComponent<RectTransform>()),
+                ("m_projectsPanel", page.GetComponent<RectTransform>()), ("m_menuStackController", stack), ("m_panelMonobehaviourMessages", messages) })
+                Set(projectsPanel, field, value);
+
+            var tabs = Child(page, "Categories");
+            var list = Child(page, "CloudProjects").AddComponent<CloudProjectsList>();
+            var demos = Child(page, "CloudDemos").AddComponent<CloudDemoProjectList>();
+            foreach (var projects in new ProjectsList[] { list, demos, Child(page, "LocalDemos").AddComponent<LocalDemoProjectsList>() })
             {
                 Set(projects, "m_projectThumbnailPrefab", thumbnail);
                 Set(projects, "m_loadingProjectsIndicator", Child(projects.gameObject, "Loading"));
                 Set(projects, "m_gridUnlimitedScroller", Child(projects.gameObject, "Grid").AddComponent<UnlimitedScrollUI.GridUnlimitedScroller>());
+                var tab = Child(tabs, projects.name).AddComponent<ProjectCategoryToggle>();
+                Set(tab, "m_toggle", tab.gameObject.AddComponent<ToggleButtonHelper>());
+                Set(tab, "m_connectedList", projects);
             }
-            foreach (var (parent, projects) in new (GameObject, ProjectsList)[] { (canvas, list), (demos.gameObject, demos) })
+            foreach (var (parent, projects) in new (GameObject, ProjectsList)[] { (page, list), (demos.gameObject, demos) })
             {
                 var refresh = Child(parent, "Refresh").AddComponent<RefreshProjectsButton>();
                 Set(refresh, "m_projectsList", projects);
@@ -71,18 +94,20 @@ namespace Player
                 Set(refresh, "m_loadingIcon", Child(refresh.gameObject, "Loading"));
                 Set(refresh, "m_buttonIcon", Child(refresh.gameObject, "Icon"));
             }
-            ProjectFilters(Child(canvas, "Filters"));
-            Set(Child(canvas, "Search").AddComponent<ProjectsSearchBar>(), "m_inputField", Child(canvas, "SearchField").AddComponent<TMP_InputField>());
-            var details = Child(canvas, "ProjectDetails");
+            ProjectFilters(Child(page, "Filters"));
+            Set(Child(page, "Search").AddComponent<ProjectsSearchBar>(), "m_inputField", Child(page, "SearchField").AddComponent<TMP_InputField>());
             Set(Child(details, "Description").AddComponent<ProjectDescriptionSection>(), "m_contentBodyText", Child(details, "DescriptionText").AddComponent<TextMeshProUGUI>());
             var item = new GameObject("ProjectInfoItem", typeof(RectTransform)).AddComponent<ProjectInfoItem>();
             Set(item, "m_itemName", Child(item.gameObject, "Name").AddComponent<TextMeshProUGUI>());
             Set(item, "m_itemValue", Child(item.gameObject, "Value").AddComponent<TextMeshProUGUI>());
             Resources.MakeAsset(item.gameObject);
-            var files = Child(details, "Files").AddComponent<ProjectFilesInfoSection>();
-            Set(files, "m_projectInfoItemPrefab", item);
-            Set(files, "m_parent", Child(details, "FilesTable").transform);
-            var open = Child(canvas, "StartProject").AddComponent<StartProjectButton>();
+            foreach (var (name, section) in new (string, ProjectTableInfoSection)[] { ("Files", Child(details, "Files").AddComponent<ProjectFilesInfoSection>()),
+                ("Content", Child(details, "Content").AddComponent<ProjectContentInfoSection>()), ("General", Child(details, "General").AddComponent<ProjectGeneralInfoSection>()) })
+            {
+                Set(section, "m_projectInfoItemPrefab", item);
+                Set(section, "m_parent", Child(details, name + "Table").transform);
+            }
+            var open = Child(details, "StartProject").AddComponent<StartProjectButton>();
             Set(open, "m_button", Child(open.gameObject, "Button").AddComponent<Button>());
             Set(open, "m_text", Child(open.gameObject, "Text").AddComponent<TextMeshProUGUI>());
         }

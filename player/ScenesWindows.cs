@@ -39,57 +39,10 @@ namespace Player
     {
         private static void BuildWindows(BaseInstaller baseInstaller)
         {
-            var holder = new GameObject("WindowPrefabs");
-            holder.SetActive(false);
-            var assets = baseInstaller.Scriptables.scriptableObjects.OfType<AssetReferencesScriptable>().Single();
-            var windowGo = Child(holder, "HoloWindow");
-            windowGo.AddComponent<ZenAutoInjecter>();
-            var window = windowGo.AddComponent<HoloWindow>();
-            var mediator = windowGo.AddComponent<ManipulationMediator>();
-            window.gameObject.AddComponent<PhotonLocalTransform>();
-            window.gameObject.AddComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
-            var locking = window.gameObject.AddComponent<LockSelectableHandler>();
-            Set(locking, "m_manipulationMediator", mediator);
-            locking.ToggleButton = Child(window.gameObject, "Lock").AddComponent<Button>();
-            locking.LockedIcon = Child(locking.ToggleButton.gameObject, "Locked");
-            locking.UnlockedIcon = Child(locking.ToggleButton.gameObject, "Unlocked");
-            window.gameObject.AddComponent<AttachSelectableHandler>();
-            window.gameObject.AddComponent<WindowReconnectHandler>();
-            Set(window.gameObject.AddComponent<WindowVisibilityHandler>(), "m_window", window);
-            Set(window, "m_contentParent", Child(window.gameObject, "Content"));
-            window.Title = Child(window.gameObject, "Title").AddComponent<TextMeshProUGUI>();
-            var connection = Child(window.gameObject, "LayoutConnection").AddComponent<LayoutConnection>();
-            connection.Parent = window.transform;
-            Set(connection, "m_manipulationMediator", mediator);
-            assets.HoloWindowPrefab = window;
-            var image = Child(holder, "Image2D").AddComponent<Image2DContainer>();
-            image.MainImage = Child(image.gameObject, "MainImage").AddComponent<Image>();
-            Set(image, "m_background", Child(image.gameObject, "Background").GetComponent<RectTransform>());
-            assets.Image2DContainerPrefab = image;
-            var pdf = Child(holder, "PDF").AddComponent<PDFContainer>();
-            pdf.PDFViewer = pdf.gameObject.AddComponent<PDFViewer>();
-            var pdfControls = pdf.gameObject.AddComponent<PDFControlHandler>();
-            pdfControls.PDFViewer = pdf.PDFViewer;
-            pdfControls.PageContainer = Child(pdf.gameObject, "Pages").GetComponent<RectTransform>();
-            assets.PDFContainerPrefab = pdf;
-            var video = Child(holder, "Video2D").AddComponent<Video2DContainer>();
-            var unityPlayer = Child(video.gameObject, "UnityVideo");
-            Set(unityPlayer.AddComponent<UnityVideoController>(), "m_videoPlayer", unityPlayer.AddComponent<UnityEngine.Video.VideoPlayer>());
-            Set(unityPlayer.GetComponent<UnityVideoController>(), "m_rawImage", unityPlayer.AddComponent<RawImage>());
-            var avpro = Child(video.gameObject, "AVProVideo");
-            avpro.AddComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
-            Set(video, "m_unityVideoPlayer", unityPlayer.GetComponent<UnityVideoController>());
-            Set(video, "m_avproVideoPlayer", avpro.AddComponent<AVPRoVideoController>());
-            var videoHandler = Child(video.gameObject, "Controls").AddComponent<VideoPlayerHandler>();
-            Set(videoHandler, "m_container", video);
-            Set(video, "m_videoPlayerHandler", videoHandler);
-            assets.Video2DContainerPrefab = video;
+            var (holder, assets) = WindowPrefabs(baseInstaller);
             var menus = baseInstaller.GetComponent<UIAuraInstaller>().Scriptables.scriptableObjects.OfType<ContextMenuHeadPrefabs>().Single();
-            foreach (var (container, type) in new (Component, ContextMenuType)[] { (image, ContextMenuType.Image), (pdf, ContextMenuType.PDF), (video, ContextMenuType.Video) })
-            {
-                container.gameObject.AddComponent<ZenAutoInjecter>();
+            foreach (var (container, type) in new (Component, ContextMenuType)[] { (assets.Image2DContainerPrefab, ContextMenuType.Image), (assets.PDFContainerPrefab, ContextMenuType.PDF), (assets.Video2DContainerPrefab, ContextMenuType.Video) })
                 container.gameObject.AddComponent<ContextMenuRequester>().MenuType = type;
-            }
             menus.ImageMenuPrefab = menus.PDFMenuPrefab = WindowMenu<ContextMenuHead_HoloWindow>(holder, "ContextMenuHead_HoloWindow");
             var videoMenu = WindowMenu<ContextMenuHead_Video>(holder, "ContextMenuHead_Video");
             var bar = videoMenu.ControlBar = Child(videoMenu.gameObject, "ControlBar").AddComponent<VideoControlBar>();
@@ -100,14 +53,6 @@ namespace Player
             bar.SliderHelper = bar.VideoSlider.gameObject.AddComponent<Talneto.LanraTix.Platform.Unity.UIControl.CanvasUtils.CanvasSliderHelper>();
             bar.PlaybackText = Child(bar.gameObject, "Time").AddComponent<TextMeshProUGUI>();
             menus.VideoMenuPrefab = videoMenu;
-            assets.Model3DContainerPrefab = Child(holder, "Model3D").AddComponent<Model3DContainer>();
-            var remote = Child(holder, "RemoteWindow");
-            // Its controls take the view over before they send (PhotonViewControlsManager.TakeAndWaitForOwnership).
-            remote.AddComponent<PhotonView>().OwnershipTransfer = OwnershipOption.Takeover;
-            remote.AddComponent<HoloWindowInitializer>();
-            remote.AddComponent<PhotonIdMapper>();
-            remote.AddComponent<Talneto.LanraTix.Platform.Unity.Photon.PhotonSyncTransform>();
-            Resources.Register("Photon/Prefabs/RemoteWindow", remote);
             // The room object that links a spawned networked object to its id (PhotonSyncService's spawns).
             var syncObject = Child(holder, "SyncObject");
             syncObject.AddComponent<PhotonView>();
@@ -147,6 +92,75 @@ namespace Player
             Resources.Load<GameObject>("Prefabs/Config/LanraTixLayoutConfiguration").GetComponent<LanraTixLayoutConfiguration>().ConfigurationOptions.Add(layout.gameObject);
         }
 
+        // The window prefab, its content containers (image, PDF, video, 3D model) and the networked window, as the headset's
+        // sign-in scene and the AR base scene hold them; the headset's window is moved by the XR manipulation (its mediator,
+        // lock and layout slot connection), which the AR front end has not.
+        private static (GameObject, AssetReferencesScriptable) WindowPrefabs(BaseInstaller baseInstaller, bool manipulated = true)
+        {
+            var holder = new GameObject("WindowPrefabs");
+            holder.SetActive(false);
+            var assets = baseInstaller.Scriptables.scriptableObjects.OfType<AssetReferencesScriptable>().Single();
+            var windowGo = Child(holder, "HoloWindow");
+            windowGo.AddComponent<ZenAutoInjecter>();
+            var window = windowGo.AddComponent<HoloWindow>();
+            var mediator = manipulated ? windowGo.AddComponent<ManipulationMediator>() : null;
+            window.gameObject.AddComponent<PhotonLocalTransform>();
+            window.gameObject.AddComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
+            if (manipulated)
+            {
+                var locking = window.gameObject.AddComponent<LockSelectableHandler>();
+                Set(locking, "m_manipulationMediator", mediator);
+                locking.ToggleButton = Child(window.gameObject, "Lock").AddComponent<Button>();
+                locking.LockedIcon = Child(locking.ToggleButton.gameObject, "Locked");
+                locking.UnlockedIcon = Child(locking.ToggleButton.gameObject, "Unlocked");
+            }
+            window.gameObject.AddComponent<AttachSelectableHandler>();
+            window.gameObject.AddComponent<WindowReconnectHandler>();
+            Set(window.gameObject.AddComponent<WindowVisibilityHandler>(), "m_window", window);
+            Set(window, "m_contentParent", Child(window.gameObject, "Content"));
+            window.Title = Child(window.gameObject, "Title").AddComponent<TextMeshProUGUI>();
+            if (manipulated)
+            {
+                var connection = Child(window.gameObject, "LayoutConnection").AddComponent<LayoutConnection>();
+                connection.Parent = window.transform;
+                Set(connection, "m_manipulationMediator", mediator);
+            }
+            assets.HoloWindowPrefab = window;
+            var image = Child(holder, "Image2D").AddComponent<Image2DContainer>();
+            image.MainImage = Child(image.gameObject, "MainImage").AddComponent<Image>();
+            Set(image, "m_background", Child(image.gameObject, "Background").GetComponent<RectTransform>());
+            assets.Image2DContainerPrefab = image;
+            var pdf = Child(holder, "PDF").AddComponent<PDFContainer>();
+            pdf.PDFViewer = pdf.gameObject.AddComponent<PDFViewer>();
+            var pdfControls = pdf.gameObject.AddComponent<PDFControlHandler>();
+            pdfControls.PDFViewer = pdf.PDFViewer;
+            pdfControls.PageContainer = Child(pdf.gameObject, "Pages").GetComponent<RectTransform>();
+            assets.PDFContainerPrefab = pdf;
+            var video = Child(holder, "Video2D").AddComponent<Video2DContainer>();
+            var unityPlayer = Child(video.gameObject, "UnityVideo");
+            Set(unityPlayer.AddComponent<UnityVideoController>(), "m_videoPlayer", unityPlayer.AddComponent<UnityEngine.Video.VideoPlayer>());
+            Set(unityPlayer.GetComponent<UnityVideoController>(), "m_rawImage", unityPlayer.AddComponent<RawImage>());
+            var avpro = Child(video.gameObject, "AVProVideo");
+            avpro.AddComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
+            Set(video, "m_unityVideoPlayer", unityPlayer.GetComponent<UnityVideoController>());
+            Set(video, "m_avproVideoPlayer", avpro.AddComponent<AVPRoVideoController>());
+            var videoHandler = Child(video.gameObject, "Controls").AddComponent<VideoPlayerHandler>();
+            Set(videoHandler, "m_container", video);
+            Set(video, "m_videoPlayerHandler", videoHandler);
+            assets.Video2DContainerPrefab = video;
+            foreach (var container in new Component[] { image, pdf, video })
+                container.gameObject.AddComponent<ZenAutoInjecter>();
+            assets.Model3DContainerPrefab = Child(holder, "Model3D").AddComponent<Model3DContainer>();
+            var remote = Child(holder, "RemoteWindow");
+            // Its controls take the view over before they send (PhotonViewControlsManager.TakeAndWaitForOwnership).
+            remote.AddComponent<PhotonView>().OwnershipTransfer = OwnershipOption.Takeover;
+            remote.AddComponent<HoloWindowInitializer>();
+            remote.AddComponent<PhotonIdMapper>();
+            remote.AddComponent<Talneto.LanraTix.Platform.Unity.Photon.PhotonSyncTransform>();
+            Resources.Register("Photon/Prefabs/RemoteWindow", remote);
+            return (holder, assets);
+        }
+
         // A window's context menu, with the toggle that shows or hides the window.
         private static T WindowMenu<T>(GameObject holder, string name) where T : ContextMenuHead_HoloWindow
         {
@@ -180,10 +194,12 @@ namespace Player
             return toggle;
         }
 
+        // The room's content filler on its Space3D, with the parent of the 3D content (the headset room's and AR viewer's).
+        private static void AddRoomFiller(GameObject space) => space.AddComponent<RoomFiller>().Content3DParent = Child(space, ProjectSettings.Content3DName);
+
         private static void BuildWindowsRoom()
         {
-            var space = GameObject.Find(ProjectSettings.Space3DName) ?? new GameObject(ProjectSettings.Space3DName);
-            space.AddComponent<RoomFiller>().Content3DParent = Child(space, ProjectSettings.Content3DName);
+            AddRoomFiller(GameObject.Find(ProjectSettings.Space3DName) ?? new GameObject(ProjectSettings.Space3DName));
             var camera = new GameObject("CameraPanel", typeof(RectTransform));
             var panel = camera.AddComponent<CameraPanel>();
             Set(panel, "m_camera", Child(camera, "PictureCamera").AddComponent<Camera>());

@@ -73,7 +73,7 @@ namespace Tests.Collab
         {
             var project = CloudProject(name);
             SceneManager.LoadSceneAsync(Startup.RoomScene, LoadSceneMode.Additive);
-            Assert.True(Pump(() => SceneManager.GetSceneByName(Startup.RoomScene).isLoaded));
+            Assert.True(Pump(() => SceneManager.GetSceneByName(Startup.RoomScene).isLoaded) && ProjectListsLoaded());
             var projects = Resolve<IProjectService>();
             Resolve<IProjectOpenAndCloseService>().OpenProject(project);
             Assert.True(Settled(() => projects.Loaded && Resolve<IPlayerService>().ActivePlayers.Count == 1));

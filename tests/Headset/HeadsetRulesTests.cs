@@ -76,8 +76,8 @@ namespace Tests.Headset
                 Start();
                 OpenModel();
                 var buttons = Find("HandButtons").transform.Cast<Transform>().ToArray();
-                Until(() => Math.Abs(buttons[2].localEulerAngles.z - 240f) < 0.01f);
-                Assert.Equal(new[] { 300f, 270f, 240f }, buttons.Select(b => (float)Math.Round(b.localEulerAngles.z, 2)));
+                Until(() => Math.Abs(buttons[4].localEulerAngles.z - 225f) < 0.01f);
+                Assert.Equal(new[] { 315f, 285f, 255f, 0f, 225f }, buttons.Select(b => (float)Math.Round(b.localEulerAngles.z, 2)));
 
                 var panels = Resolve<IMenuPanelsService>();
                 Assert.Equal(MenuPanelState.NotAvailable, panels.GetPanelState(MenuPanelType.Camera));

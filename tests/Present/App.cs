@@ -50,7 +50,7 @@ namespace Tests.Present
             var model = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
             // The cloud announces the new project and the room's list reloads the cloud's projects (emptied while it loads):
             // wait until that reload holds it; then (had the announcement been missed) load until the projects hold it.
-            var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>();
+            var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>(true);
             Until(() => !list.IsLoading && list.ProjectModels.Any(p => p.Id == model.Id));
             Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Projects.Any(p => p.Id == model.Id); });
             return Open(cloud.Projects.Projects.First(p => p.Id == model.Id), true, made);

@@ -17,6 +17,7 @@ using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTixPlatform.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -36,7 +37,10 @@ namespace Tests.Projects
         // Started on the main thread as the UI starts it (so the hub it opens calls back there, as Best.SignalR's does).
         static T OnMain<T>(Func<Task<T>> action) => AppHarness.Await(action());
 
-        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, params string[] projectNames)
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, params string[] projectNames) => InRoom(job, null, projectNames);
+
+        // `made` adds to the user's cloud what the room should find when it loads.
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, Func<OpenApiRestClient, Task> made, params string[] projectNames)
         {
             var url = Tests.WindowInput.StreamTests.FreeUrl();
             var server = new CloudHost(User);
@@ -50,6 +54,7 @@ namespace Tests.Projects
                     await connection.PasswordLogin(User, "x");
                     foreach (var name in projectNames.DefaultIfEmpty("Outcrop"))
                         await connection.Api.Projects.PutProjects(new CreateProjectModel { Name = name });
+                    if (made != null) await made(connection.Api);
                     return 0;
                 });
                 AppHarness.StartApp(url, AppHarness.DataFolder("projects"));
@@ -102,7 +107,6 @@ namespace Tests.Projects
                 openAndClose.ProjectSavedByThisOrOtherUser += () => saved = true;
                 var popup = UnityEngine.Object.FindObjectOfType<GenericPopupController>(true);
                 var texts = container.Resolve<SaveAndCloseSettings>();
-                UnityEngine.UI.Button Accept() => popup.gameObject.activeSelf ? popup.GetComponentsInChildren<GenericPopupButton>().FirstOrDefault()?.GetComponent<UnityEngine.UI.Button>() : null;
                 var close = typeof(CloseProjectButton).GetField("m_closeProjectButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
                 ((UnityEngine.UI.Button)close.GetValue(UnityEngine.Object.FindObjectOfType<CloseProjectButton>(true))).onClick.Invoke();
                 Pump(() => Accept() != null);
@@ -124,8 +128,83 @@ namespace Tests.Projects
             });
         }
 
-        // Job 1 (and job 3's entry): refresh lists the user's cloud projects as thumbnails, the search bar filters them,
-        // clicking a thumbnail and the open button opens that project.
+        // The details page's open button, once the page is shown.
+        internal static void ClickStart()
+        {
+            var start = UnityEngine.Object.FindObjectOfType<StartProjectButton>(true);
+            Pump(() => start.isActiveAndEnabled);
+            start.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+        }
+
+        // The shown popup's accept button (null while no popup shows).
+        static UnityEngine.UI.Button Accept()
+        {
+            var popup = UnityEngine.Object.FindObjectOfType<GenericPopupController>(true);
+            return popup.gameObject.activeSelf ? popup.GetComponentsInChildren<GenericPopupButton>().FirstOrDefault()?.GetComponent<UnityEngine.UI.Button>() : null;
+        }
+
+        // Opens the room's cloud project as the open button does, and adds a modelled geo target to it.
+        static void OpenWithATarget(DiContainer container, ILanraTixCloudService cloud)
+        {
+            var projects = container.Resolve<IProjectService>();
+            var openAndClose = container.Resolve<IProjectOpenAndCloseService>();
+            openAndClose.OpenProject(cloud.Projects.Projects.Single());
+            Pump(() => projects.Loaded && openAndClose.CanSaveProject);
+            projects.Project.Add(new GeoTarget(ItemId.NewItemId()) { Name = "Target A", IsModelled = true, Location = new Vector3(1, 2, 3), Shape = new GeoTargetPoint() });
+        }
+
+        // Job 15 and 16 from the hand menu: once the project can be saved its save button shows and saves it; the exit
+        // button closes it through the close prompts.
+        [Fact]
+        public void SavesAndExitsAProjectFromTheHandMenu()
+        {
+            InRoom((container, cloud, _) =>
+            {
+                var save = UnityEngine.Object.FindObjectOfType<HandMenuSaveButton>(true);
+                Assert.False(save.GetComponent<HandMenuButton>().IsActive);
+                OpenWithATarget(container, cloud);
+                Pump(() => save.GetComponent<HandMenuButton>().IsActive);
+                var openAndClose = container.Resolve<IProjectOpenAndCloseService>();
+                var saves = 0;
+                openAndClose.ProjectSavedByThisOrOtherUser += () => saves++;
+                save.GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+                Pump(() => saves == 1);
+                Assert.Null(Accept());
+
+                UnityEngine.Object.FindObjectOfType<HandMenuExitButton>(true).GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+                Pump(() => Accept() != null);
+                Accept().onClick.Invoke();
+                Pump(() => saves == 2 && Accept()?.interactable == true);
+                Accept().onClick.Invoke();
+                var projects = container.Resolve<IProjectService>();
+                Pump(() => projects.SelectedProject == null);
+                Assert.Null(projects.SelectedProject);
+            });
+        }
+
+        // Job 2, content: a saved project's details count its 3D content by type.
+        [Fact]
+        public void CountsASavedProjectsContentInItsDetails()
+        {
+            InRoom((container, cloud, _) =>
+            {
+                OpenWithATarget(container, cloud);
+                var openAndClose = container.Resolve<IProjectOpenAndCloseService>();
+                var saved = false;
+                openAndClose.ProjectSavedByThisOrOtherUser += () => saved = true;
+                openAndClose.SaveProject();
+                Pump(() => saved);
+                UnityEngine.Object.FindObjectOfType<RefreshProjectsButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var content = UnityEngine.Object.FindObjectOfType<ProjectContentInfoSection>(true);
+                ProjectThumbnail Thumbnail() => UnityEngine.Object.FindObjectOfType<CloudProjectsList>()?.GetComponentInChildren<ProjectThumbnail>();
+                Pump(() => { Thumbnail()?.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return content.gameObject.activeInHierarchy; });
+                var rows = content.transform.parent.Find("ContentTable").GetComponentsInChildren<ProjectInfoItem>();
+                Assert.Contains("geo-target: 1", rows.Select(r => string.Join(" ", r.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text))));
+            });
+        }
+
+        // Job 1 (and job 3's entry): the projects panel lists the user's cloud projects as thumbnails once the room is
+        // entered, the search bar filters them, clicking a thumbnail and the open button opens that project.
         [Fact]
         public void ListsSearchesAndOpensACloudProjectFromItsThumbnail()
         {
@@ -133,7 +212,6 @@ namespace Tests.Projects
             {
                 var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>();
                 string[] Titles() => list.GetComponentsInChildren<ProjectThumbnail>().Select(t => t.GetComponentInChildren<TMPro.TMP_Text>().text).OrderBy(t => t).ToArray();
-                UnityEngine.Object.FindObjectOfType<RefreshProjectsButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 Pump(() => Titles().Length == 2);
                 Assert.Equal(new[] { "Outcrop", "Quarry" }, Titles());
 
@@ -144,9 +222,8 @@ namespace Tests.Projects
                 var thumbnail = list.GetComponentInChildren<ProjectThumbnail>();
                 Pump(() => thumbnail.ProjectThumbnailInfo != null);
                 thumbnail.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                var start = UnityEngine.Object.FindObjectOfType<StartProjectButton>(true);
                 var projects = container.Resolve<IProjectService>();
-                start.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+                ClickStart();
                 Pump(() => projects.Loaded);
                 Assert.Equal("Quarry", projects.SelectedProject.Name);
                 Assert.Equal("Quarry", projects.ProjectCollection.name);
@@ -177,31 +254,38 @@ namespace Tests.Projects
                 ProjectThumbnail Thumbnail() => UnityEngine.Object.FindObjectOfType<CloudProjectsList>().GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "Cliff");
                 var description = UnityEngine.Object.FindObjectOfType<ProjectDescriptionSection>(true);
                 // The list refreshes when the hub reports the project changed, so the click goes to the thumbnail shown now.
-                Pump(() => { Thumbnail()?.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return description.gameObject.activeSelf; });
-                Assert.True(description.gameObject.activeSelf);
+                Pump(() => { Thumbnail()?.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return description.gameObject.activeInHierarchy; });
+                Assert.True(description.gameObject.activeInHierarchy);
                 Assert.Equal("Sandstone cliff", description.transform.parent.Find("DescriptionText").GetComponent<TMPro.TMP_Text>().text);
                 var row = Assert.Single(description.transform.parent.Find("FilesTable").GetComponentsInChildren<ProjectInfoItem>());
                 Assert.Equal(new[] { "Images:", "1" }, row.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
             });
         }
 
-        // Job 3 for a local demo: the demo list shows the shipped demos; opening "1. Simple Geology" imports its geology
+        // Clicks the category tab of the list (shown once the panel found it has content); the list is shown in its place.
+        internal static T ChooseCategory<T>() where T : ProjectsList
+        {
+            var tab = UnityEngine.Object.FindObjectsOfType<ProjectCategoryToggle>(true).Single(t => t.name == UnityEngine.Object.FindObjectOfType<T>(true).name);
+            Pump(() => tab.isActiveAndEnabled);
+            tab.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(new[] { tab.name }, UnityEngine.Object.FindObjectsOfType<ProjectsList>().Select(l => l.name));
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        // Job 3 for a local demo: choosing the local demos category lists the shipped demos; opening "1. Simple Geology" imports its geology
         // items from StreamingAssets (demos whose files are missing import nothing).
         [Fact]
         public void OpensTheShippedLocalDemo()
         {
             InRoom((container, cloud, _) =>
             {
-                var demos = UnityEngine.Object.FindObjectOfType<LocalDemoProjectsList>();
                 UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "simple";
-                var listed = demos.TryPopulateProjects();
-                Pump(() => listed.IsCompleted);
-                Assert.True(listed.Result);
+                var demos = ChooseCategory<LocalDemoProjectsList>();
                 ProjectThumbnail Thumbnail() => demos.GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "1. Simple Geology");
                 Pump(() => Thumbnail() != null);
                 Thumbnail().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 var projects = container.Resolve<IProjectService>();
-                UnityEngine.Object.FindObjectOfType<StartProjectButton>(true).GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+                ClickStart();
                 Pump(() => projects.Loaded);
 
                 Assert.Equal(IMPORTTYPE.LOCAL, projects.ImportType);

@@ -32,22 +32,20 @@ namespace Tests.Projects
 
         static void Click(UnityEngine.Component button) => button.GetComponent<Button>().onClick.Invoke();
 
-        // Job 1, cloud demos: the demos list's refresh lists the cloud's demos (not the user's projects) as cloud demos.
+        // Job 1, cloud demos: the cloud demos category, chosen, and its refresh list the cloud's demos (not the user's projects) as cloud demos.
         [Fact]
         public void ListsTheCloudDemos()
         {
             InRoom((container, cloud, server) =>
             {
-                Cloud(server.Url, api => api.RestClient.Put("/api/v2/Projects", new ProjectModel { Name = "Volcano", Description = "Lava flows", IsDemo = true }));
-                var demos = Object.FindObjectOfType<CloudDemoProjectList>();
-                Assert.True(Run(demos.IsListSuitable));
+                var demos = ChooseCategory<CloudDemoProjectList>();
                 Click(demos.GetComponentInChildren<RefreshProjectsButton>());
                 Pump(() => demos.GetComponentInChildren<ProjectThumbnail>()?.ProjectThumbnailInfo != null, 4000);
 
                 Assert.Equal(new[] { "Volcano" }, Titles(demos));
                 var demo = demos.GetComponentInChildren<ProjectThumbnail>().ProjectThumbnailInfo.Project;
                 Assert.Equal((ProjectType.CloudDemo, "Lava flows"), (demo.ProjectType, demo.Description));
-            });
+            }, api => api.RestClient.Put("/api/v2/Projects", new ProjectModel { Name = "Volcano", Description = "Lava flows", IsDemo = true }));
         }
 
         // Job 1, filters: a filter button narrows the list and shows a chip, the chip removes it; the state options exclude

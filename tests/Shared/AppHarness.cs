@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using CloudServer;
 using Photon.Pun;
 using Player;
+using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -57,6 +58,12 @@ namespace Tests.Shared
 
         // Frames until the command handlers the app queued on the thread pool have run (no queued work for ten frames).
         public static bool Settled() { var idle = 0; return Until(() => (idle = ThreadPool.PendingWorkItemCount == 0 ? idle + 1 : 0) >= 10); }
+
+        // Frames until the room's projects panel has checked its category tabs (the local demos' tab, checked last, shown)
+        // and its lists have loaded: a list's load reloads the cloud's projects, which a project opened meanwhile looks up.
+        public static bool ProjectListsLoaded() => Until(() =>
+            UnityEngine.Object.FindObjectsOfType<ProjectCategoryToggle>().Any(t => t.name == "LocalDemos") &&
+            UnityEngine.Object.FindObjectsOfType<ProjectsList>(true).All(list => !list.IsLoading));
 
         // Runs an async call of the app on the frame loop, pumping frames until it ends.
         public static void Await(Task task)

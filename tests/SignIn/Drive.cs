@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Tests.Shared;
 using Player;
 using Talneto.LanraTix.Platform.Core.Cloud;
+using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Unity.FirstTimeUser;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
@@ -75,6 +76,13 @@ namespace Tests.SignIn
             });
             Resolve<ISignInService>().StoreSignInWithPincode(Pin);
             return cloud.Account.Current.Id;
+        }
+
+        // A project of the signed-in user on the cloud; returns its id.
+        public string Project(string name)
+        {
+            var cloud = Resolve<ILanraTixCloudService>();
+            return AppHarness.Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name })).Id;
         }
     }
 }

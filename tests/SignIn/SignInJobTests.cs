@@ -145,38 +145,43 @@ namespace Tests.SignIn
             using var app = new Drive();
             AtWelcome(app);
             var id = app.SignedInBefore();
+            var project = app.Project("Outcrop");
             Resolve<IUserDefinedLoginServerCollection>().StoreServer(new UserDefinedServer { Alias = "Mine", Url = app.Cloud.Url });
-            PlayerPrefs.SetString("BzUserSession", JsonConvert.SerializeObject(new UserSessionDetails { Server = app.Cloud.Url, User = id, Project = "p1" }));
+            PlayerPrefs.SetString("BzUserSession", JsonConvert.SerializeObject(new UserSessionDetails { Server = app.Cloud.Url, User = id, Project = project }));
             AtWelcome(app);
             Until(() => Active("Resume"));
             Click("Resume");
             Until(() => Shown("Pincode"));
-            Assert.Equal("p1", Resolve<IStartUpService>().LastStartUpDetails.ProjectId);
+            Assert.Equal(project, Resolve<IStartUpService>().LastStartUpDetails.ProjectId);
             TypePin(Pin);
             Until(() => InRoom);
             Assert.Equal(id, Resolve<ILanraTixCloudService>().Account.Current.Id);
+            Until(() => Resolve<IProjectService>().SelectedProject?.Id == project);
         }
 
-        // The user opens a bz:// link in the browser: the app loses focus, the link arrives, the app asks for the PIN.
+        // The user opens a bz:// link in the browser: the app loses focus, the link arrives, the app asks for the PIN, then opens
+        // the linked project.
         [Fact]
         public void ADeepLinkAsksThePinOfItsServersAccount()
         {
             using var app = new Drive();
             AtWelcome(app);
             app.SignedInBefore();
+            var project = app.Project("Outcrop");
             Resolve<IUserDefinedLoginServerCollection>().StoreServer(new UserDefinedServer { Alias = "Mine", Url = app.Cloud.Url });
             var menu = Find<MenuStackControllerWithFade>();
             var pinPage = Find<PincodeController>().GetComponent<RectTransform>();
             Application.SetFocus(false);
-            Application.OpenDeepLink("bz://127.0.0.1/projects/p2");
+            Application.OpenDeepLink("bz://127.0.0.1/projects/" + project);
             for (var i = 0; i < 400 && !menu.IsPageActive(pinPage); i++) Thread.Sleep(20);
             Application.SetFocus(true);
             Until(() => Shown("Pincode"));
             var details = Resolve<IStartUpService>().LastStartUpDetails;
             Assert.True(details.IsDeeplink);
-            Assert.Equal("p2", details.ProjectId);
+            Assert.Equal(project, details.ProjectId);
             TypePin(Pin);
             Until(() => InRoom);
+            Until(() => Resolve<IProjectService>().SelectedProject?.Id == project);
         }
 
         // A short pause keeps the session (and it reconnects); a pause longer than the limit signs out to a fresh sign-in scene.

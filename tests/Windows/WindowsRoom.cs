@@ -11,6 +11,7 @@ using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Tests.Collab;
+using Tests.Shared;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -31,6 +32,7 @@ namespace Tests.Windows
             App.JoinRoom(Project);
             SceneManager.LoadScene(Startup.RoomScene, LoadSceneMode.Additive);
             EngineLoop.Run(3);
+            Assert.True(AppHarness.ProjectListsLoaded());
             var prefab = new GameObject("ProjectCollection");
             prefab.SetActive(false);
             prefab.AddComponent<ProjectCollection>();

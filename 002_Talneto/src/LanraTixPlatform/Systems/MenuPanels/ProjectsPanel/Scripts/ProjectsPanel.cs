@@ -117,6 +117,16 @@ namespace Talneto.LanraTixPlatform.Systems.MenuPanels.ProjectsPanel.Scripts
             {
                 m_menuPanelService.RequestPanelStateChange(MenuPanelType.Projects, MenuPanelState.Open);
             }
+
+            // The category tabs start hidden: each shows when its list has content and loads it, the first one selected;
+            // selecting one hides the others' lists.
+            var toggles = GetComponentsInChildren<ProjectCategoryToggle>(true);
+            var isFirstValidToggle = true;
+            foreach (var toggle in toggles)
+            {
+                toggle.ListEnabled += enabled => { foreach (var other in toggles) if (other != enabled) other.ToggleList(false); };
+                if (await toggle.GetToggleValidity(isFirstValidToggle)) isFirstValidToggle = false;
+            }
         }
 
         private void OnDestroy()
