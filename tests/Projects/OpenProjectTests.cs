@@ -128,11 +128,12 @@ namespace Tests.Projects
             });
         }
 
-        // The details page's open button, once the page is shown.
-        internal static void ClickStart()
+        // Clicks the thumbnail until the details page shows (a list refiltered meanwhile replaces its cells), then the page's
+        // open button.
+        internal static void OpenFrom(Func<ProjectThumbnail> thumbnail)
         {
             var start = UnityEngine.Object.FindObjectOfType<StartProjectButton>(true);
-            Pump(() => start.isActiveAndEnabled);
+            Pump(() => { thumbnail()?.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); return start.isActiveAndEnabled; });
             start.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
         }
 
@@ -219,11 +220,8 @@ namespace Tests.Projects
                 Pump(() => Titles().Length == 1);
                 Assert.Equal(new[] { "Quarry" }, Titles());
 
-                var thumbnail = list.GetComponentInChildren<ProjectThumbnail>();
-                Pump(() => thumbnail.ProjectThumbnailInfo != null);
-                thumbnail.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 var projects = container.Resolve<IProjectService>();
-                ClickStart();
+                OpenFrom(() => list.GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo != null));
                 Pump(() => projects.Loaded);
                 Assert.Equal("Quarry", projects.SelectedProject.Name);
                 Assert.Equal("Quarry", projects.ProjectCollection.name);
@@ -272,20 +270,18 @@ namespace Tests.Projects
             return UnityEngine.Object.FindObjectOfType<T>();
         }
 
-        // Job 3 for a local demo: choosing the local demos category lists the shipped demos; opening "1. Simple Geology" imports its geology
-        // items from StreamingAssets (demos whose files are missing import nothing).
+        // Job 3 for a local demo: choosing the local demos category lists the shipped demos; opening "1. Simple Geology"
+        // imports its geology items from StreamingAssets (demos whose files are missing import nothing).
         [Fact]
         public void OpensTheShippedLocalDemo()
         {
             InRoom((container, cloud, _) =>
             {
-                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "simple";
                 var demos = ChooseCategory<LocalDemoProjectsList>();
+                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "simple";
                 ProjectThumbnail Thumbnail() => demos.GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "1. Simple Geology");
-                Pump(() => Thumbnail() != null);
-                Thumbnail().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 var projects = container.Resolve<IProjectService>();
-                ClickStart();
+                OpenFrom(Thumbnail);
                 Pump(() => projects.Loaded);
 
                 Assert.Equal(IMPORTTYPE.LOCAL, projects.ImportType);
