@@ -33,6 +33,7 @@ using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.Screen
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.Scripts;
 using Talneto.LanraTixHead.Systems.XR.Scripts;
 using Talneto.LanraTixPlatform.PC;
+using Talneto.LanraTix.Systems.Tooltip;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
 using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
 using Talneto.LanraTixPlatform.Systems.MenuPanels;
@@ -163,6 +164,13 @@ namespace Player
             }
             HandToolButtons(collection);
             HeadsetToolMenus(canvas, collection);
+            var save = HandMenuEntry(collection, "SaveButton").gameObject.AddComponent<HandMenuSaveButton>();
+            var exit = HandMenuEntry(collection, "ExitButton");
+            var exitAction = exit.gameObject.AddComponent<HandMenuExitButton>();
+            foreach (var action in new MonoBehaviour[] { save, exitAction })
+                Set(action, "m_button", Child(action.gameObject, "Toggle").AddComponent<Button>());
+            Set(exitAction, "m_tooltip", Child(exit.gameObject, "Tooltip").AddComponent<TooltipOnObject>());
+            Set(exit, "m_isActive", true); // always shown (its own code never toggles it)
             var screenMenu = Child(canvas, "ScreenMainMenu");
             var screenButtons = Child(screenMenu, "ScreenButtons").AddComponent<ScreenMainMenuButtonCollection>();
             Set(screenButtons, "m_buttonCollection", screenButtons.transform);

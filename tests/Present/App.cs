@@ -51,7 +51,7 @@ namespace Tests.Present
             var model = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
             // The cloud announces the new project and the room's list reloads the cloud's projects (emptied while it loads):
             // wait until that reload holds it; then (had the announcement been missed) load until the projects hold it.
-            var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>();
+            var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>(true);
             Until(() => !list.IsLoading && list.ProjectModels.Any(p => p.Id == model.Id));
             Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Projects.Any(p => p.Id == model.Id); });
             return Open(cloud.Projects.Projects.First(p => p.Id == model.Id), true, made);
@@ -62,7 +62,10 @@ namespace Tests.Present
         {
             var cloud = Get<ILanraTixCloudService>();
             var model = Run(() => cloud.Api.RestClient.Put<ProjectModel>("/api/v2/Projects", new ProjectModel { Name = name, IsDemo = true }, default));
-            Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Demos.Any(d => d.Id == model.Id); });
+            // The cloud announces it as a project (of which the user is no member): once the room's lists have reloaded,
+            // load until the demos hold it and the projects don't.
+            Xunit.Assert.True(ProjectListsLoaded() && Settled());
+            Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Demos.Any(d => d.Id == model.Id) && cloud.Projects.Projects.All(p => p.Id != model.Id); });
             return Open(new ProjectModel { Id = model.Id, Name = name, IsDemo = true, ProjectType = ProjectType.CloudDemo, Participants = Array.Empty<ProjectMemberModel>() }, true);
         }
 
