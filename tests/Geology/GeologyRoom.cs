@@ -60,18 +60,6 @@ namespace Tests.Geology
             return items;
         }
 
-        // The item selected as the user's click selects it (once its menu requester has started), and the context menu its
-        // selection opens.
-        public T SelectMenu<T>(Talneto.LanraTix.Platform.Unity.Selection.Selectable item) where T : Talneto.LanraTix.Platform.Systems.ContextMenus.ContextMenuBase
-        {
-            Assert.True(Until(() => item.ContextRequester != null));
-            Frames(1);
-            Resolve<Talneto.LanraTix.Platform.Unity.Selection.ISelectHoverService>().SetSelection(item);
-            T menu = null;
-            Assert.True(Until(() => (menu = item.ContextRequester?.ContextMenu as T) != null));
-            return menu;
-        }
-
         private static void Tasks(IProcessor processor, ProcessorContext context, List<ImportTask> tasks)
         {
             foreach (var child in context.Tree.Children)

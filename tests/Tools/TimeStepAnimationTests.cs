@@ -9,6 +9,8 @@ using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Core.Objects.Accessors;
 using Talneto.LanraTix.Platform.Systems.TimeAnimations;
 using Talneto.LanraTix.Platform.Unity.Selection;
+using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
+using Talneto.LanraTixHead.Systems.ContextMenus;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixHead.Systems.TimeStepAnimation;
 using TMPro;
@@ -16,21 +18,21 @@ using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Selectable = Talneto.LanraTix.Platform.Unity.Selection.Selectable;
 
 namespace Tests.Tools
 {
     public class TimeStepAnimationTests
     {
-        // A grid with a pressure series of three years in an open project, its tool opened and the grid chosen as the
-        // player through the panel's select button and a click on the grid.
+        // A grid with a pressure series of three years in an open project, selected as the user's click selects it, and the
+        // time-step animation toggle of its menu clicked: the tool opens on that grid.
         static (TimeStepAnimationTool, Grid3DViewModelConnection, TimeStepAnimationPanel) PlayerOnGrid(ToolScene scene)
         {
-            scene.Collection(Vector3.one);
             var tool = scene.TimeStepTool();
             var projects = scene.Resolve<IProjectService>();
             projects.SelectedProject = new ProjectModel { Id = "P1", Name = "Field" };
-            projects.CreateProject();
-            projects.Loaded = true;
+            scene.Collection(Vector3.one);
+            Assert.True(ToolScene.Until(() => projects.Loaded));
 
             var grid = new Grid3D(new ItemId("G1"), new int3(2, 2, 2)) { Name = "Grid" };
             for (var year = 0; year < 3; year++)
@@ -39,14 +41,10 @@ namespace Tests.Tools
             projects.Project.Add(grid);
             Grid3DViewModelConnection connection = null;
             Assert.True(ToolScene.Until(() => (connection = UnityEngine.Object.FindObjectOfType<Grid3DViewModelConnection>()) != null));
-            EngineLoop.Run(3);
-
-            tool.ToggleTool(true);
+            var menu = scene.SelectMenu<ContextMenuHead_Grid3D>(connection.GetComponent<Grid3DGameComponent>().FullVolume.GetComponent<Selectable>());
+            menu.transform.Find("TimeStepAnimation").GetComponent<Button>().onClick.Invoke();
             var panel = tool.Tool.GetComponent<TimeStepAnimationPanel>();
-            EngineLoop.Run(2);
-            Control<Button>(panel, "m_btnSelect").onClick.Invoke();
-            scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(null, connection.gameObject, Vector3.zero, null));
-            Assert.True(ToolScene.Until(() => tool.ActivePlayer != null) && ToolScene.Settled());
+            Assert.True(ToolScene.Until(() => tool.ActivePlayer?.Id == "G1" && tool.Tool.activeSelf) && ToolScene.Settled());
             return (tool, connection, panel);
         }
 

@@ -54,13 +54,14 @@ namespace Tests.Tools
         // The player's button on (or under) the object carrying T, clicked as the user clicks it.
         public static void Click<T>() where T : Component => Find<T>().GetComponentInChildren<Button>(true).onClick.Invoke();
 
-        // The project's collection of items in an offline room, placed under the project service as a loaded project has it.
+        // The project's collection of items in an offline room, the player's prefab instantiated as the room instantiates it,
+        // placed under the project service as a loaded project has it.
         public ProjectCollection Collection(Vector3 scale)
         {
             var projects = Resolve<IProjectService>();
             var joined = projects.JoinOrCreateRoomAsync(false, "");
             Until(() => joined.IsCompleted);
-            var collection = Container.InstantiateComponent<ProjectCollection>(new GameObject("ProjectCollection"));
+            var collection = Resolve<BZProjectFactory>().Create(Resources.Load("Photon/Prefabs/ProjectCollection")).GetComponent<ProjectCollection>();
             collection.transform.localScale = scale;
             projects.ProjectCollection = collection;
             return collection;
