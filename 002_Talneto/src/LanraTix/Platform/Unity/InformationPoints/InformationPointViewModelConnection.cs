@@ -248,7 +248,9 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
           this.SetColor(viewModel.Color);
           break;
         case "String_FileReferences":
-          this.SetContentFromString(viewModel.String_FileReferences);
+          // The command handler sets this on a pool thread; the content list is refilled on the main thread, where its
+          // own changes raise their events.
+          this.m_threadHelperService.EnsureMainThread((Action) (() => this.SetContentFromString(viewModel.String_FileReferences)));
           break;
       }
     }
