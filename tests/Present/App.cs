@@ -8,7 +8,6 @@ using Tests.Shared;
 using Player;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Projects;
-using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Build;
 using UnityEngine;
@@ -49,10 +48,9 @@ namespace Tests.Present
         {
             var cloud = Get<ILanraTixCloudService>();
             var model = Run(() => cloud.Api.Projects.PutProjects(new CreateProjectModel { Name = name }));
-            // The cloud announces the new project and the room's list reloads the cloud's projects (emptied while it loads):
-            // wait until that reload holds it; then (had the announcement been missed) load until the projects hold it.
-            var list = UnityEngine.Object.FindObjectOfType<CloudProjectsList>(true);
-            Until(() => !list.IsLoading && list.ProjectModels.Any(p => p.Id == model.Id));
+            // The room's lists have loaded (the cloud projects' list, its tab hidden while the user had no projects, never
+            // wakes to reload on the cloud's announcement); then load until the projects hold it.
+            Xunit.Assert.True(ProjectListsLoaded() && Settled());
             Until(() => { Run(() => cloud.Projects.LoadAsync()); return cloud.Projects.Projects.Any(p => p.Id == model.Id); });
             return Open(cloud.Projects.Projects.First(p => p.Id == model.Id), true, made);
         }
