@@ -1,6 +1,6 @@
-// The sign-in scene's start menu pages (welcome, account picker with server choice, web and device-code sign-in, PIN,
-// add server), the profile panel and the pause sign-out, with their references set as the scene holds them; and the
-// login and licence settings' entries (a message per result, one licence configuration per licence type).
+// The sign-in scene's start menu pages (welcome, account picker with server choice, web and device-code sign-in, PIN with
+// its keypad, add server), the profile panel and the pause sign-out, with their references set as the scene holds them;
+// and the login and licence settings' entries (a message per result, one licence configuration per licence type).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,6 +59,19 @@ namespace Player
             Set(pincode, "m_menuStackController", menu);
             Set(pincode, "m_changeAccountButton", Child(pinPage, "ChangeAccount").AddComponent<Button>());
             Set(pincode, "m_avatarSelectionScreen", avatarPage.GetComponent<RectTransform>());
+            // The keypad: a key per digit, its label the digit it types, and the backspace key.
+            var keypad = Child(pinPage, "Keypad");
+            foreach (var label in "1234567890".Select(digit => digit.ToString()).Append("Backspace"))
+            {
+                var keyGo = Child(keypad, label == "Backspace" ? label : "Key" + label);
+                var pincodeButton = keyGo.AddComponent<PincodeButton>();
+                Set(pincodeButton, "m_pincodeController", pincode);
+                Set(pincodeButton, "m_button", keyGo.AddComponent<Button>());
+                var labelText = Child(keyGo, "Label").AddComponent<TextMeshProUGUI>();
+                labelText.text = label;
+                Set(pincodeButton, "m_numberText", labelText);
+                Set(pincodeButton, "m_isBackspace", label == "Backspace");
+            }
 
             var webSignIn = webPage.AddComponent<WebViewSignIn>();
             var webView = Child(webPage, "WebView");

@@ -31,6 +31,7 @@ using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.Platform.MRTK.UIControl.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.UIControl.CanvasUtils;
 using TMPro;
+using UnityEditor.Events;
 using Zenject;
 using UnityEngine;
 using UnityEngine.UI;
@@ -90,6 +91,8 @@ namespace Player
             var contents = panelGo.AddComponent<InformationPointPanelContentControllerMRTK>();
             (contents.contentBehaviour, contents.panel, contents.ContentParent) = (behaviour, panel, Child(ui, "Contents").transform);
             Set(panel, "m_contentParent", contents.ContentParent.gameObject);
+            // The panel's button that opens the timeline files panel for the point.
+            UnityEventTools.AddPersistentListener(Child(ui, "TimelineFiles").AddComponent<Button>().onClick, panel.ShowTimelineItemsPanel);
             assets.InformationPointPrefab = point;
             // The item a point's attachment or a timeline file shows as in the point's panels: its name, thumbnail and button.
             var item = Child(holder, "InfoPointContentItem").AddComponent<InfoPointContentItemPanel>();
@@ -253,13 +256,14 @@ namespace Player
             Set(panel, "m_flashImage", Child(camera, "Flash").AddComponent<RawImage>());
             Set(panel, "m_flashAudio", camera.AddComponent<AudioSource>());
             new GameObject("PhotonObjectUpdater").AddComponent<PhotonObjectUpdater>();
-            // The information point placement tool (its tool object off until toggled) and the timeline files panel the point's panel opens.
+            // The information point placement tool (its tool object off until its button toggles it) and the timeline files panel the point's panel opens.
             var placement = new GameObject("InformationPointPlacement");
             placement.SetActive(false);
             var tool = placement.AddComponent<InformationPointPlacementTool>();
             tool.Tool = Child(placement, "Tool");
             tool.Tool.SetActive(false);
             Set(tool, "m_placementTargetVisuals", Child(placement, "PlacementTarget"));
+            UnityEventTools.AddPersistentListener(Child(placement, "PlacementButton").AddComponent<Button>().onClick, tool.OnValueButtonChanged);
             placement.SetActive(true);
             new GameObject("InformationPointTimelineFiles").AddComponent<InformationPointTimelineFilesPanel>().gameObject.SetActive(false);
             var fill = new GameObject("LayoutFillSlots");

@@ -13,7 +13,6 @@ using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Unity.FirstTimeUser;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixPlatform.Platform.Core.Cloud.Infrastructure;
-using Talneto.LanraTixPlatform.Systems.Login.Pincode;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -64,9 +63,10 @@ namespace Tests.SignIn
         public static new T Resolve<T>() => SignInContext.Container.Resolve<T>();
         public static bool InRoom => SceneManager.GetActiveScene().name == Startup.RoomScene;
 
+        // The PIN typed on the PIN page's keypad.
         public static void TypePin(string pin)
         {
-            foreach (var digit in pin) Find<PincodeController>().AddNumberToPincode(digit.ToString());
+            foreach (var digit in pin) Click("Key" + digit);
         }
 
         // From the welcome screen: the remembered account's tile, then its PIN page.

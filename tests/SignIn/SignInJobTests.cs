@@ -156,7 +156,8 @@ namespace Tests.SignIn
             Assert.False(Shown("Pincode"));
         }
 
-        // A remembered account on a fresh start: its tile, a wrong PIN refused, then the right one.
+        // A remembered account on a fresh start: its tile, a wrong PIN refused, then the right one typed on the keypad, a
+        // mistyped digit taken back with its backspace key.
         [Fact]
         public void QuickSignInWithARememberedAccountAndItsPin()
         {
@@ -168,7 +169,9 @@ namespace Tests.SignIn
             TypePin("000000");
             Until(() => Named<TMP_Text>("Information").text == nameof(SignInResult.InvalidPincode));
             Assert.False(Resolve<ISignInService>().IsSignedIn);
-            TypePin(Pin);
+            TypePin(Pin.Substring(0, 3) + "9");
+            Click("Backspace");
+            TypePin(Pin.Substring(3));
             Until(() => InRoom);
             Assert.Equal(id, Resolve<ILanraTixCloudService>().Account.Current.Id);
         }

@@ -1,6 +1,5 @@
 using System.Linq;
 using Talneto.LanraTix.Geology.Core.Objects;
-using Talneto.LanraTix.Geology.MRTK.Tools;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.MRTK.UIControl.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.InformationPoints;
@@ -10,6 +9,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.LowLevel;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Windows
@@ -55,7 +55,7 @@ namespace Tests.Windows
             using var room = new WindowsRoom(("outcrop.png", "image/png", System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAYAAAD0In+KAAAAEUlEQVR4nGP4z8DwHwSBJAMAPfQF+zr9uSgAAAAASUVORK5CYII=")));
             var attachment = room.Resolve<IProjectContentService>().GetCloudItemList().Values.Single();
             var target = Target(room);
-            Object.FindObjectOfType<InformationPointPlacementTool>().ToggleTool();
+            CollabApp.Find<Button>("PlacementButton").onClick.Invoke();
             Click();
             InformationPointViewModelConnection point = null;
             Assert.True(CollabApp.Pump(() => (point = Object.FindObjectsOfType<InformationPointViewModelConnection>(true).FirstOrDefault())?.ViewModel != null));
@@ -68,7 +68,7 @@ namespace Tests.Windows
             Assert.True(CollabApp.Pump(() => panel.IsTextOwner()));
             panel.GetComponentInChildren<TMP_InputField>(true).text = "Fault contact";
             Assert.True(CollabApp.Pump(() => point.ViewModel.TextContent == "Fault contact"));
-            panel.ShowTimelineItemsPanel();
+            panel.transform.Find("UIPanel/TimelineFiles").GetComponent<Button>().onClick.Invoke();
             var files = Object.FindObjectOfType<InformationPointTimelineFilesPanel>();
             Assert.Same(point, files.Target);
             // The files panel's button of the attachment links it to the point, whose panel lists it.
@@ -91,7 +91,7 @@ namespace Tests.Windows
             using var room = new WindowsRoom(("outcrop.png", "image/png", System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAYAAAD0In+KAAAAEUlEQVR4nGP4z8DwHwSBJAMAPfQF+zr9uSgAAAAASUVORK5CYII=")));
             var attachment = room.Resolve<IProjectContentService>().GetCloudItemList().Values.Single();
             var points = Talneto.LanraTix.Platform.Core.Services.ServiceContainer.Instance.GetService<Talneto.LanraTix.Platform.Core.Services.IInformationPointService>();
-            Object.FindObjectOfType<InformationPointPlacementTool>().ToggleTool();
+            CollabApp.Find<Button>("PlacementButton").onClick.Invoke();
             Click();
             Target(room);
             Click();

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Events.UnityEventBase (Unity engine): the runtime listener list (no persistent listeners).
+// Stand-in for UnityEngine.Events.UnityEventBase (Unity engine): the runtime listener list and the persistent
+// listeners (saved with the event, called first).
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +9,9 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> m_Listeners = new List<Delegate>();
+        [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(PersistentCall call) => m_PersistentCalls.Add(call);
 
         protected void AddDelegate(Delegate d) { if (d != null) m_Listeners.Add(d); }
 
@@ -21,6 +25,7 @@ namespace UnityEngine.Events
 
         protected void InvokeAll(Action<Delegate> call)
         {
+            foreach (var persistent in m_PersistentCalls) persistent.Invoke();
             foreach (var d in m_Listeners.ToArray()) call(d);
         }
     }
