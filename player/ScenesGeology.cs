@@ -31,6 +31,9 @@ using Talneto.LanraTixHead.Systems.UIAura.Scripts;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.GeoModelSettingsPanel;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector;
+using Talneto.LanraTixPlatform.Systems.InputSystem;
+using Talneto.LanraTixPlatform.Systems.InputSystem.ColorPicker;
+using Talneto.LanraTixPlatform.Systems.InputSystem.CustomDropdown;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -222,7 +225,7 @@ namespace Player
 
             var panel = canvas.transform.Find("ProjectExplorer/ProjectExplorerPanel").gameObject;
             BuildExplorer(panel, holder, baseInstaller.GetComponent<FactoryInstaller>());
-            BuildInspector(Child(panel, "Inspector"));
+            BuildInspector(Child(panel, "Inspector"), canvas, holder);
             // The geomodel settings: vertical exaggeration (a dropdown, +/- 0.5 buttons and reset), the model's reset
             // buttons, and the lock and free-rotation toggles.
             var settings = Child(panel, "GeoModelSettingsPanel");
@@ -328,19 +331,31 @@ namespace Player
             Set(factories, "m_cloudItemCollection", files);
         }
 
-        // The inspector's widgets for the item selected in the explorer: its property, the property's colour set, contours
-        // and contour steps, and a seismic cube's inline, crossline and time slices (a toggle, and the slider in a row of its own).
-        private static void BuildInspector(GameObject inspector)
+        // The inspector's widgets for the item selected in the explorer: its colour (a swatch and the button that opens the
+        // colour picker on it), its property, the colour set of the property or of a log set (each with the button that opens
+        // the colour-set dropdown on its row), contours and contour steps, a seismic cube's inline, crossline and time slices
+        // and a grid's I, J and K slices (a toggle, and the slider in a row of its own); and the floating colour picker and
+        // dropdown panels those buttons open, on the canvas.
+        private static void BuildInspector(GameObject inspector, GameObject canvas, GameObject holder)
         {
+            var color = Child(inspector, "Color").AddComponent<InspectorColor>();
+            var swatch = Child(color.gameObject, "ColorImage").AddComponent<Image>();
+            Set(color, "m_colorImage", swatch);
+            var picker = color.gameObject.AddComponent<ColorPickerRequester>();
+            Set(picker, "m_button", Child(color.gameObject, "ColorButton").AddComponent<Button>());
+            Set(picker, "m_colorImage", swatch);
             Set(Child(inspector, "Property").AddComponent<InspectorProperty>(), "m_dropdown", Child(inspector, "PropertyDropdown").AddComponent<TMP_Dropdown>());
-            Set(Child(inspector, "ColorSet").AddComponent<InspectorColorSet>(), "m_colorSetImage", Child(inspector, "ColorSetImage").AddComponent<Image>());
+            ColorSetDropdown(Child(inspector, "ColorSet").AddComponent<InspectorColorSet>(), Child(inspector, "ColorSetImage").AddComponent<Image>());
+            var setsColorSet = Child(inspector, "SetsColorSet").AddComponent<InspectorSetsColorSet>();
+            ColorSetDropdown(setsColorSet, Child(inspector, "SetsColorSetImage").AddComponent<Image>());
             var contours = Child(inspector, "Contours").AddComponent<InspectorPropertyToggle>();
             Set(contours, "m_propertyName", "Contours");
             Set(contours, "m_toggleButtonHelper", ToggleButton(inspector, "ContoursToggle"));
             Set(Child(inspector, "ContouringSteps").AddComponent<InspectorContouringSteps>(), "m_tmpInputField", Child(inspector, "StepsInput").AddComponent<TMP_InputField>());
-            foreach (var (name, axis) in new[] { ("Inline", "I"), ("Crossline", "J"), ("Timeslice", "K") })
+            foreach (var (type, name, axis) in new[] { (typeof(SeismicValueWithToggle), "Inline", "I"), (typeof(SeismicValueWithToggle), "Crossline", "J"), (typeof(SeismicValueWithToggle), "Timeslice", "K"),
+                         (typeof(GridSliderWithToggle), "GridI", "I"), (typeof(GridSliderWithToggle), "GridJ", "J"), (typeof(GridSliderWithToggle), "GridK", "K") })
             {
-                var row = Child(inspector, name).AddComponent<SeismicValueWithToggle>();
+                var row = Child(inspector, name).AddComponent(type);
                 Set(row, "m_sliderPropertyName", axis);
                 Set(row, "m_togglePropertyName", "Show" + axis);
                 Set(row, "m_toggleButtonHelper", ToggleButton(row.gameObject, "Toggle"));
@@ -348,6 +363,36 @@ namespace Player
                 Set(row, "m_sliderMinText", Child(row.gameObject, "Min").AddComponent<TextMeshProUGUI>());
                 Set(row, "m_sliderMaxText", Child(row.gameObject, "Max").AddComponent<TextMeshProUGUI>());
             }
+
+            var colorPicker = FloatingPanel<ColorPickerPanel>(canvas, "ColorPickerPanel");
+            Set(colorPicker, "m_colorPicker", Child(colorPicker.gameObject, "Picker").AddComponent<HSVPicker.ColorPicker>());
+            var dropdown = FloatingPanel<DropdownInputPanel>(canvas, "DropdownInputPanel");
+            Set(dropdown, "m_parent", Child(dropdown.gameObject, "Options").transform);
+            var option = Child(holder, "CustomDropdownButton").AddComponent<CustomDropdownButton>();
+            Set(option, "m_image", Child(option.gameObject, "Image").AddComponent<Image>());
+            Set(option, "m_title", Child(option.gameObject, "Title").AddComponent<TextMeshProUGUI>());
+            Set(option, "m_toggleButtonHelper", ToggleButton(option.gameObject, "Toggle"));
+            Set(dropdown, "m_buttonPrefab", option);
+        }
+
+        // A colour-set row's preview image and the button that opens the colour-set dropdown, the row its options' source.
+        private static void ColorSetDropdown(MonoBehaviour row, Image image)
+        {
+            Set(row, "m_colorSetImage", image);
+            var requester = row.gameObject.AddComponent<ButtonFloatingPanelRequester>();
+            Set(requester, "m_panelType", FloatingPanelType.CustomDropdown);
+            Set(requester, "m_button", Child(row.gameObject, "ColorSetButton").AddComponent<Button>());
+            Set(requester, "m_transformToActOn", row.GetComponent<RectTransform>());
+        }
+
+        // A floating input panel, hidden until requested: its size follows its requester's, its panel hangs from it.
+        private static T FloatingPanel<T>(GameObject canvas, string name) where T : FloatingInputPanel
+        {
+            var panel = Child(canvas, name).AddComponent<T>();
+            Set(panel, "m_canvas", panel.GetComponent<RectTransform>());
+            Set(panel, "m_panelCanvas", Child(panel.gameObject, "Panel").GetComponent<RectTransform>());
+            Set(panel, "m_closeButton", Child(panel.gameObject, "Close").AddComponent<Button>());
+            return panel;
         }
 
         private static T Part<T>(Component parent, string name) where T : Component

@@ -7,9 +7,11 @@ using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector;
+using Talneto.LanraTixPlatform.Systems.InputSystem.CustomDropdown;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Tests.Geology
@@ -38,21 +40,54 @@ namespace Tests.Geology
             // The widgets take the selected property when its change comes back to the main thread.
             var colorSet = Find<InspectorColorSet>("ColorSet");
             Assert.True(GeologyRoom.Until(() => typeof(InspectorColorSet).GetProperty("CurrentPropertyViewModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(colorSet) != null));
-            colorSet.SetValue("(P) Rainbow");
+            // The row's button opens the colour-set dropdown, one option a colour set; the user picks the rainbow.
+            colorSet.transform.Find("ColorSetButton").GetComponent<Button>().onClick.Invoke();
+            var options = FloatingPanel("DropdownInputPanel").Find("Options").GetComponentsInChildren<CustomDropdownButton>();
+            options.First(o => o.GetComponentInChildren<TMP_Text>().text == "(P) Rainbow").transform.Find("Toggle").GetComponent<Button>().onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => depth.ColorSet == "(P) Rainbow"));
             var rainbow = room.Resolve<IColorSetService>().GetTextureFromColorSet("(P) Rainbow");
             Assert.True(GeologyRoom.Until(() => Find<Image>("ColorSetImage").sprite?.texture == rainbow));
+            var block = new MaterialPropertyBlock();
+            Assert.True(GeologyRoom.Until(() => { surface.GetComponent<Renderer>().GetPropertyBlock(block); return block.GetTexture("_MainTex") == rainbow; }));
             Assert.Equal(Color.blue, rainbow.GetPixel(0, 0));
             Assert.Equal(Color.red, rainbow.GetPixel(rainbow.width - 1, 0));
 
             Find<Button>("ContoursToggle").onClick.Invoke();
-            var block = new MaterialPropertyBlock();
             float Lines() { surface.GetComponent<Renderer>().GetPropertyBlock(block); return block.GetFloat("_ContourLines"); }
             Assert.True(GeologyRoom.Until(() => depth.Contours && Lines() > 0));
             Find<TMP_InputField>("StepsInput").onSubmit.Invoke("25");
             Assert.True(GeologyRoom.Until(() => depth.NrOfContourLines == 25));
             Assert.True(GeologyRoom.Until(() => Find<TMP_InputField>("StepsInput").text == "25"));
             Assert.True(GeologyRoom.Until(() => Lines() == 25));
+        }
+
+        // A floating input panel, shown once a row's button requested it.
+        static Transform FloatingPanel(string name)
+        {
+            var panel = Object.FindObjectsOfType<Transform>(true).First(t => t.name == name);
+            Assert.True(panel.gameObject.activeSelf);
+            return panel;
+        }
+
+        [Fact]
+        public void TheInspectorsColourPickerRecoloursTheItem()
+        {
+            using var room = new GeologyRoom();
+            var items = room.Import(GeologyRoom.Folder("Horizons", GeologyRoom.Horizon("h-top", "Top Reservoir", -1000)));
+            var horizon = (HorizonViewModel)room.ViewModel.GetViewModel(items[0]);
+            var surface = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(horizon);
+            var row = GeologyRoom.OpenExplorer().Find("Inspector/Color");
+            room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = surface.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>() });
+            Assert.True(GeologyRoom.Until(() => row.Find("ColorImage").GetComponent<Image>().color == new Color(1, 0.5f, 0)));
+
+            // The swatch's button opens the colour picker on it; the user picks green.
+            row.Find("ColorButton").GetComponent<Button>().onClick.Invoke();
+            FloatingPanel("ColorPickerPanel").GetComponentInChildren<HSVPicker.ColorPicker>().CurrentColor = Color.green;
+            var block = new MaterialPropertyBlock();
+            Assert.True(GeologyRoom.Until(() => horizon.Color == Color.green));
+            surface.GetComponent<Renderer>().GetPropertyBlock(block);
+            var drawn = block.GetColor("_LanraTixColor");
+            Assert.Equal(Color.green, new Color(drawn.r, drawn.g, drawn.b));
         }
     }
 }

@@ -9,6 +9,8 @@ using Selectable = Talneto.LanraTix.Platform.Unity.Selection.Selectable;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTix.Systems.ContextMenus;
 using Talneto.LanraTix.Systems.Tooltip;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector;
 using Talneto.LanraTixHead.Systems.ContextMenus;
 using Talneto.LanraTixHead.Systems.UIAura.Scripts;
 using TMPro;
@@ -107,6 +109,31 @@ namespace Tests.Geology
             Assert.False(grid.GridFilter.IsGridFilterActive);
             Assert.Equal(new[] { 2 }, grid.GridFilter.GridFilters["Facies"]);
             Assert.False(menu.GetComponentInChildren<Grid3DFilteringButton>().ToggledIcon.activeSelf);
+        }
+
+        // The inspector's K row: its toggle shows the grid's K slice (a mesh of the layer's cells), its slider moves it from the middle layer (the lower) to the upper one.
+        [Fact]
+        public void TheInspectorsKRowShowsTheKSliceAndItsSliderMovesIt()
+        {
+            using var room = new GeologyRoom();
+            var items = room.Import(GeologyRoom.Folder("Grids", GeologyRoom.Grid("g-1", "Reservoir", new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } })));
+            var grid = (Grid3DViewModel)room.ViewModel.GetViewModel(items.Single());
+            var parts = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(grid).GetComponent<Grid3DGameComponent>();
+            Assert.True(GeologyRoom.Until(() => parts.FullVolume.GetComponent<MeshFilter>().sharedMesh?.vertexCount > 0));
+            var row = GeologyRoom.OpenExplorer().Find("Inspector/GridK");
+            room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = parts.FullVolume.GetComponent<Selectable>() });
+            Assert.True(row.gameObject.activeSelf);
+            var slider = row.Find("SliderRow/Slider").GetComponent<Slider>();
+            Mesh Slice() => parts.KSlice.GetComponent<MeshFilter>().sharedMesh;
+
+            Click(row.Find("Toggle"));
+            Assert.True(GeologyRoom.Until(() => grid.ShowK && !grid.ShowFull && Slice()?.vertexCount > 0 && parts.KSlice.activeSelf));
+            Assert.True(slider.transform.parent.gameObject.activeSelf);
+            Assert.Equal((0f, 1f, 1f), (slider.minValue, slider.maxValue, slider.value));
+            var lower = Slice().vertices.Select(v => v.z).Distinct().ToArray();
+
+            slider.value = 0;
+            Assert.True(GeologyRoom.Until(() => grid.K == 0 && Slice() is { vertexCount: > 0 } mesh && !mesh.vertices.Select(v => v.z).Distinct().SequenceEqual(lower)));
         }
     }
 }

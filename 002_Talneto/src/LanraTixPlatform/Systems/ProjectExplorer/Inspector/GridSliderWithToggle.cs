@@ -47,6 +47,8 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 			// actual range.
 			m_sliderMinText.text = m_slider.minValue.ToString();
 			m_sliderMaxText.text = m_slider.maxValue.ToString();
+			// The base set the value while the slider still had its former limits; set it again within the grid's limits.
+			OnPropertyChanged(SliderPropertyName);
 		}
 
 		// =============================================================================================================
