@@ -55,7 +55,8 @@ namespace Player
                 Resources.Register(Path.ChangeExtension(Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "Resources"), file), null),
                     new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) });
             new GameObject("ImportColorSets").AddComponent<ImportColorSets>().ImportedColorsetNames = new List<string> { "Depth", "Property" };
-            // The geology prefabs, blank but for the mesh parts the item views fill; kept under an inactive holder as assets are.
+            // The geology prefabs, blank but for the mesh parts the item views fill (the mesh, its renderer and the collider the
+            // user's ray picks the item by); kept under an inactive holder as assets are.
             var holder = new GameObject("GeologyPrefabs");
             holder.SetActive(false);
             var prefabs = scriptables.scriptableObjects.OfType<GeologyPrefabsConfiguration>().Single();
@@ -65,9 +66,10 @@ namespace Player
                 prefab.transform.SetParent(holder.transform, false);
                 prefab.AddComponent<MeshFilter>();
                 prefab.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+                prefab.AddComponent<MeshCollider>();
                 f.SetValue(prefabs, f.FieldType == typeof(GameObject) ? prefab : prefab.AddComponent(f.FieldType));
             }
-            // The 3D grid: its full volume, slices, fences and faults, each a mesh of its own.
+            // The 3D grid: its full volume, slices, fences and faults, each a mesh and collider of its own.
             var grid = prefabs.Grid3DPrefab.AddComponent<Grid3DGameComponent>();
             foreach (var f in typeof(Grid3DGameComponent).GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
@@ -75,8 +77,11 @@ namespace Player
                 part.transform.SetParent(grid.transform, false);
                 part.AddComponent<MeshFilter>();
                 part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+                part.AddComponent<MeshCollider>();
                 f.SetValue(grid, part);
             }
+            // The well's derrick keeps the scale its updater hands it.
+            prefabs.DerrickPrefab.AddComponent<FixedScale>();
             // The grid's time-step animation player, injected on waking as the grid's factory instantiates it plainly.
             prefabs.Grid3DPrefab.AddComponent<ZenAutoInjecter>();
             prefabs.Grid3DPrefab.AddComponent<Talneto.LanraTix.Platform.Systems.TimeAnimations.Grid3DPropertyTimeStepAnimationProvider>();
@@ -130,13 +135,16 @@ namespace Player
                 Set(photoHelper, "m_returnCoreButton", Part<UnityEngine.UI.Button>(photoHelper, "Return"));
                 return new WellCoreAsset { WellCoreImageFormat = format, PopUpWellCoreAsset = photo };
             }).ToList();
-            // The well bore, injected on waking as its factory instantiates it plainly: its line and mesh, the folders of its
-            // logs, cores and targets, and its drilling animation with a drill bit (a spinning child) and a clipping sphere.
+            // The well bore, injected on waking as its factory instantiates it plainly: its line and mesh, its name label, the
+            // folders of its logs, cores and targets, and its drilling animation with a drill bit (a spinning child) and a
+            // clipping sphere.
             var well = prefabs.WellBorePrefab;
             well.AddComponent<ZenAutoInjecter>();
             var wellParts = well.AddComponent<WellBoreBehaviour>();
             wellParts.lineRend = new GameObject("Line").AddComponent<LineRenderer>();
             wellParts.lineRend.transform.SetParent(well.transform, false);
+            var wellName = Part<Talneto.LanraTixPlatform.Platform.Unity.UIControl.UIText.WellNameController>(well.transform, "Name");
+            Set(wellName, "m_nameText", wellName.gameObject.AddComponent<TextMeshPro>());
             wellParts.meshRend = well.GetComponent<MeshRenderer>();
             foreach (var folder in new[] { "Cores", "Logs", "Targets" })
             {

@@ -27,7 +27,6 @@ using Talneto.LanraTix.Systems.ContextMenus;
 using Talneto.LanraTixHead.Systems.ContextMenus;
 using Talneto.LanraTixHead.Systems.UIAura.Scripts;
 using Talneto.LanraTix.Geology.MRTK.Tools;
-using Talneto.LanraTix.Geology.Unity.Configurations;
 using Talneto.LanraTix.Platform.MRTK.UIControl.InformationPoints;
 using Talneto.LanraTix.Platform.Unity.UIControl.CanvasUtils;
 using TMPro;
@@ -74,9 +73,6 @@ namespace Player
             Set(behaviour, "m_visuals", Child(point, "Visuals"));
             Set(behaviour, "m_labelText", Child(point, "Label").AddComponent<TextMeshProUGUI>());
             Set(behaviour, "m_pointer", Child(point, "Pointer"));
-            // Points are placed on a geo target's model, which its updater gives a mesh collider.
-            var geoTarget = baseInstaller.Scriptables.scriptableObjects.OfType<GeologyPrefabsConfiguration>().Single().GeoTargetPrefab;
-            if (geoTarget.GetComponent<MeshCollider>() == null) geoTarget.AddComponent<MeshCollider>();
             // The point's panel (head front end): its title, depth, label and editable text, and the list of its attachments.
             var panelGo = Child(point, "Panel");
             var panel = panelGo.AddComponent<InformationPointPanelMRTK>();

@@ -69,6 +69,15 @@ namespace Tests.AR
             Until(() => connection.ViewModel.Transparent, "the horizon is transparent");
         }
 
+        [Fact]
+        public void TheViewersHorizonGetsItsColliderAndOutlineMeshes()
+        {
+            using var app = new ARApp();
+            var (_, _, horizon) = ViewerWithHorizon(app);
+            Until(() => horizon.GetComponentsInChildren<Talneto.LanraTix.Platform.Unity.Meshes.MeshHandler>().Any(h => h.MeshForRendering != null
+                && h.MeshForCollider == h.MeshForRendering && h.MeshForOutline == h.MeshForRendering), "the horizon's collider and outline meshes");
+        }
+
         // Pan is an on/off switch; a project without seismic disables moving it; vertical exaggeration above 100 is thrown
         // away; the bar's reset view returns the collection to its defaults.
         [Fact]

@@ -15,6 +15,19 @@ namespace Tests.Geology
     public class WellAnimationTests
     {
         [Fact]
+        public void ALoadedWellShowsItsNameAndItsLineDownItsStationsInItsColour()
+        {
+            using var room = new GeologyRoom();
+            var items = room.Import(GeologyRoom.Folder("Wells", GeologyRoom.Well("w-a", "Well A", 1000)));
+            var wellObject = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(room.ViewModel.GetViewModel(items[0]));
+            var line = wellObject.GetComponent<Talneto.LanraTix.Geology.Unity.Viewer.Connections.WellBoreBehaviour>().lineRend;
+            // Its stations every 100 m down to 1000 m, and the drilled depth's point at the bottom.
+            Assert.True(GeologyRoom.Until(() => line.positionCount == 12));
+            Assert.Equal(new Color(1, 0.5f, 0, 1), line.startColor);
+            Assert.Equal("Well A", wellObject.transform.Find("Name").GetComponent<TextMeshPro>().text);
+        }
+
+        [Fact]
         public void TheControlBarPlaysTheDrillingDownTheWellAtTheChosenSpeedAndSeeksByMeasuredDepth()
         {
             using var room = new GeologyRoom();

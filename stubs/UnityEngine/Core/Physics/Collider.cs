@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Collider (Unity engine): no physics engine; bounds and Raycast against the collider's own
-// shape are computed for real where the shape is a box (or a mesh, by its bounds).
+// shape are computed for real where the shape is a box or a mesh.
 namespace UnityEngine
 {
     public class Collider : Component
