@@ -42,6 +42,7 @@ using Talneto.LanraTix.Geology.AR.Controls;
 using Talneto.LanraTix.Geology.AR.Controls.UI;
 using Talneto.LanraTix.Geology.Unity.Viewer.Controls;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels;
+using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels.ConfigHelpers;
 using Talneto.LanraTix.Platform.AR.UIControl;
 using Talneto.LanraTix.Platform.AR.UIControl.CloudItemPanel;
 using Talneto.LanraTix.Platform.Unity.UIControl.CloudItems;
@@ -110,6 +111,7 @@ namespace Player
             context.Installers = new MonoInstaller[] { baseInstaller, contextGo.AddComponent<ARInstaller>(), factoryInstaller, geologyInstaller };
             new GameObject("ARGeologyInitialize").AddComponent<ARGeologyInitialize>();
             ARRoomAssets();
+            PlayerPrefabs();
             WindowPrefabs(baseInstaller, false);
         }
 
@@ -251,13 +253,39 @@ namespace Player
             bar.ProjectName.AddComponent<TMPro.TextMeshProUGUI>();
             bar.OnlineStatusDotLandscape = Parts(Child(bar.gameObject, "OnlineLandscape").AddComponent<UIOnlineStatusDot>());
             bar.OnlineStatusDotPortrait = Parts(Child(bar.gameObject, "OnlinePortrait").AddComponent<UIOnlineStatusDot>());
+            var explorer = Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>());
+            var back = explorer.BackButton.AddComponent<Button>();
+            Label(back);
+            back.onClick.AddListener(explorer.OnBackButton);
             bar.Panels = new List<ARPanelBase> { Parts(Child(bar.gameObject, "Tools").AddComponent<ARToolsPanel>()), Parts(Child(bar.gameObject, "ViewControlsPanel").AddComponent<ARViewControlsPanel>()),
-                Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>()), Parts(CloudItemTabs(Child(bar.gameObject, "CloudItems").AddComponent<ARCloudItemsPanel>())),
+                explorer, Parts(Child(bar.gameObject, "Inspector").AddComponent<ARInspectorManager>()), Parts(CloudItemTabs(Child(bar.gameObject, "CloudItems").AddComponent<ARCloudItemsPanel>())),
                 Parts(Child(bar.gameObject, "Collaboration").AddComponent<ARCollaborationPanel>()), Parts(Child(bar.gameObject, "Profile").AddComponent<ARProfilePanel>()) };
             bar.PanelButtons = bar.Panels.Select(panel => Child(bar.gameObject, panel.name + "Button").AddComponent<Button>()).ToList();
             CollaborationToggles(bar.GetComponentInChildren<ARCollaborationPanel>(true));
             ARViewerRoom(bar);
             ARViewerTools();
+            ARInspectorRows();
+        }
+
+        // The inspector's rows as the build's Resources hold them, one per asset its row factories load: a blank row with
+        // the part its factory reads, that part's controls filled (the range row also has its range input).
+        private static void ARInspectorRows()
+        {
+            GameObject Row(string asset, Type part)
+            {
+                var row = new GameObject("ARInspector" + asset + "Asset", typeof(RectTransform));
+                Parts(row.AddComponent(part));
+                Resources.Register(@"Prefabs\UIControls\" + row.name, row);
+                return row;
+            }
+            foreach (var (asset, part) in new[] { ("Toggle", typeof(ARModelConnectionBool)), ("Label", typeof(ARInspectorLabelItemConfigHelper)),
+                ("String", typeof(ARInspectorStringItemConfigHelper)), ("Dropdown", typeof(ARInspectorDropdownItemConfigHelper)),
+                ("DropdownWithImage", typeof(ARInspectorDropdownItemConfigHelper)), ("IntLabel", typeof(ARInspectorIntLabelConfigHelper)),
+                ("FloatLabel", typeof(ARInspectorFloatLabelConfigHelper)), ("Slider", typeof(ARInspectorSliderConfigHelper)),
+                ("VisibleSlider", typeof(ARInspectorVisibleSliderConfigHelper)), ("DiscreteVisibleSlider", typeof(ARInspectorDiscreteVisibleSliderConfigHelper)),
+                ("Color", typeof(Talneto.LanraTix.Platform.AR.UiControls.ARInspectorColorItemConfigHelper)) })
+                Row(asset, part);
+            PropertyRange(Row("PropertyRange", typeof(Talneto.LanraTix.Platform.MRTK.UIControl.ProjectPanels.Helpers.MRTKModelConnectionVector2ColorSet)));
         }
 
         // The collaboration panel's toggles, each joined to the panel's method that flips its setting.

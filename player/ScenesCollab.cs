@@ -34,10 +34,7 @@ namespace Player
         private static void BuildCollab(GameObject canvas, FactoryInstaller factoryInstaller)
         {
             Set(factoryInstaller, "m_participantPrefab", ParticipantPrefab().GetComponent<Participant>());
-            Resources.Register(@"Prefabs\AvatarGenerator", AvatarGeneratorPrefab());
-            Resources.Register(AvatarGeneratorService.MaleAvatarLocation, AvatarPrefab("MaleAvatar"));
-            Resources.Register(AvatarGeneratorService.FemaleAvatarLocation, AvatarPrefab("FemaleAvatar"));
-            Resources.Register(Asset<Talneto.LanraTixPlatform.Platform.Unity.Settings.AvatarSettings>().PhotonUserPrefabLocation, PhotonUserPrefab());
+            PlayerPrefabs();
 
             var menu = Child(canvas, "CollabMenu");
             var session = Child(menu, "SessionPanel").AddComponent<SessionPanel>();
@@ -89,13 +86,7 @@ namespace Player
         // The sticky-note list with its add button, the list entry prefab, and the modal dialog that asks for a name.
         private static void BuildAnnotations(GameObject canvas)
         {
-            var entry = new GameObject("ItemToggleWithEditAndDelete", typeof(RectTransform));
-            entry.AddComponent<Toggle>();
-            var item = entry.AddComponent<ItemToggle>();
-            item.TheButton = Child(entry, "Button");
-            item.TheButton.AddComponent<Button>();
-            Child(item.TheButton, "Label").AddComponent<Text>();
-            item.SelectionIndicator = Child(entry, "Selected");
+            var entry = ItemToggleEntry("ItemToggleWithEditAndDelete");
             entry.AddComponent<ItemEdit>();
             Resources.Register("Prefabs/ItemToggleWithEditAndDelete", entry);
             Object.FindObjectOfType<LanraTixPrefabsConfiguration>().ItemToggleWithEditAndDelete = entry;
@@ -116,6 +107,28 @@ namespace Player
             foreach (var (field, name) in new[] { ("OkButton", "Ok"), ("CancelButton", "Cancel"), ("YesButton", "Yes"), ("NoButton", "No"), ("ApplyButton", "Apply") })
                 Set(modal, field, Child(modal.ModalPanelObject, name).AddComponent<Button>());
             modal.ModalPanelObject.SetActive(false);
+        }
+
+        // The networked user the room spawns for each player (PlayerService), the avatar generator and the avatar bodies.
+        private static void PlayerPrefabs()
+        {
+            Resources.Register(@"Prefabs\AvatarGenerator", AvatarGeneratorPrefab());
+            Resources.Register(AvatarGeneratorService.MaleAvatarLocation, AvatarPrefab("MaleAvatar"));
+            Resources.Register(AvatarGeneratorService.FemaleAvatarLocation, AvatarPrefab("FemaleAvatar"));
+            Resources.Register(Asset<Talneto.LanraTixPlatform.Platform.Unity.Settings.AvatarSettings>().PhotonUserPrefabLocation, PhotonUserPrefab());
+        }
+
+        // A list entry of one item: its visibility toggle, the button with the item's name and the selection indicator.
+        private static GameObject ItemToggleEntry(string name)
+        {
+            var entry = new GameObject(name, typeof(RectTransform));
+            entry.AddComponent<Toggle>();
+            var item = entry.AddComponent<ItemToggle>();
+            item.TheButton = Child(entry, "Button");
+            item.TheButton.AddComponent<Button>();
+            Child(item.TheButton, "Label").AddComponent<Text>();
+            item.SelectionIndicator = Child(entry, "Selected");
+            return entry;
         }
 
         // The room's spectator spots, their portals fading in while a user holds them.

@@ -125,7 +125,21 @@ namespace Player
             filterPanel.TypesFilterContainer = Child(filters, "Types").AddComponent<GridLayoutGroup>();
             filterPanel.DepthFilterContainer = Child(filters, "Depth").transform;
             filterPanel.PinPanel = Child(filters, "PinPanel");
-            var range = filterPanel.DepthFilterContainer.gameObject.AddComponent<ARPropertyRangeUIHandler>();
+            var depth = PropertyRange(filterPanel.DepthFilterContainer.gameObject).gameObject.AddComponent<CoreTableFilterControl>();
+            depth.FilterManager = filterPanel;
+            depth.SettingToggle = ToggleButton(depth.gameObject, "DepthToggle");
+            Set(filterPanel, "m_depthUIHandler", depth);
+            var toggle = ToggleButton(filters, "FilterToggle");
+            Resources.MakeAsset(toggle.gameObject);
+            filterPanel.GenericButtonPrefab = toggle.gameObject.AddComponent<CoreTableFilterToggle>();
+            Set(filterPanel.GenericButtonPrefab, "m_label", Child(toggle.gameObject, "Label").AddComponent<TextMeshPro>());
+            Set(filterPanel.GenericButtonPrefab, "m_toggleButton", toggle);
+        }
+
+        // A range input (ARPropertyRangeUIHandler): its label, reset buttons, min and max fields and sliders, colour set image.
+        private static ARPropertyRangeUIHandler PropertyRange(GameObject go)
+        {
+            var range = go.AddComponent<ARPropertyRangeUIHandler>();
             range.Label = Child(range.gameObject, "Label").AddComponent<TextMeshProUGUI>();
             range.ResetMin = Child(range.gameObject, "ResetMin").AddComponent<Button>();
             range.ResetMax = Child(range.gameObject, "ResetMax").AddComponent<Button>();
@@ -135,15 +149,7 @@ namespace Player
             (range.SliderMinHelper = Child(range.gameObject, "SliderMin").AddComponent<CanvasSliderHelper>()).gameObject.AddComponent<Slider>();
             (range.SliderMaxHelper = Child(range.gameObject, "SliderMax").AddComponent<CanvasSliderHelper>()).gameObject.AddComponent<Slider>();
             range.ColorSetTexture = Child(range.gameObject, "ColorSet").AddComponent<RawImage>();
-            var depth = range.gameObject.AddComponent<CoreTableFilterControl>();
-            depth.FilterManager = filterPanel;
-            depth.SettingToggle = ToggleButton(depth.gameObject, "DepthToggle");
-            Set(filterPanel, "m_depthUIHandler", depth);
-            var toggle = ToggleButton(filters, "FilterToggle");
-            Resources.MakeAsset(toggle.gameObject);
-            filterPanel.GenericButtonPrefab = toggle.gameObject.AddComponent<CoreTableFilterToggle>();
-            Set(filterPanel.GenericButtonPrefab, "m_label", Child(toggle.gameObject, "Label").AddComponent<TextMeshPro>());
-            Set(filterPanel.GenericButtonPrefab, "m_toggleButton", toggle);
+            return range;
         }
 
         // The AR viewer's tool objects, which its tools panel's toggles (tooltip, measure, legend, clipping shape and side)

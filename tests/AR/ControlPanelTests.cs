@@ -1,4 +1,12 @@
 using System.Linq;
+using Talneto.LanraTix.Data.Domain;
+using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
+using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
+using Talneto.LanraTix.Platform.AR.Controls;
+using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels;
+using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels.ConfigHelpers;
+using Talneto.LanraTix.Platform.Unity.Controllers;
+using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Geology.AR.Controls;
 using Talneto.LanraTix.Geology.MRTK;
 using Talneto.LanraTix.Geology.MRTK.Tools;
@@ -12,6 +20,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.AR.ARApp;
+using GeologyRoom = Tests.Geology.GeologyRoom;
 
 namespace Tests.AR
 {
@@ -24,7 +33,7 @@ namespace Tests.AR
             app.OpenInViewer("Outcrop");
             var bar = Find<ARControlPanel>();
             // The view controls panel needs the placed, loaded project (ViewControlsTests).
-            foreach (var i in new[] { 0, 2, 3, 4, 5 })
+            foreach (var i in new[] { 0, 2, 3, 4, 5, 6 })
             {
                 bar.PanelButtons[i].onClick.Invoke();
                 Assert.Equal(new[] { bar.Panels[i].name }, bar.Panels.Where(p => p.gameObject.activeSelf).Select(p => p.name));
@@ -34,7 +43,7 @@ namespace Tests.AR
             Assert.DoesNotContain(bar.Panels, p => p.gameObject.activeSelf);
 
             // The collaboration panel's toggles flip the session's settings.
-            bar.PanelButtons[4].onClick.Invoke();
+            bar.PanelButtons[bar.Panels.FindIndex(p => p is ARCollaborationPanel)].onClick.Invoke();
             var panel = Find<ARCollaborationPanel>();
             var collaboration = ServiceContainer.Instance.GetService<ICollaborationService>();
             bool[] Settings() => new[] { collaboration.VoiceEnabled, collaboration.LaserEnabled, collaboration.BodyEnabled, collaboration.FacesEnabled, collaboration.NamesEnabled };
@@ -70,6 +79,71 @@ namespace Tests.AR
             tools.ClippingSideToggle.isOn = true;
             var clipping = ServiceContainer.Instance.GetService<IClippingToolService>();
             Until(() => Find<ClippingToolHelper>().GetComponentInChildren<ClippingBox>(true).gameObject.activeSelf && clipping.ClippingSide, "the clipping box");
+        }
+
+        // Opens the explorer from the control bar and chooses the category's row, then the item's row, as a user taps them.
+        private static ItemToggle ChooseInExplorer(string category, string item)
+        {
+            var bar = Find<ARControlPanel>();
+            bar.PanelButtons[bar.Panels.FindIndex(p => p is ARExplorerPanel)].onClick.Invoke();
+            var explorer = Find<ARExplorerPanel>();
+            ItemToggle Row(string name) => explorer.ItemsViewContent.GetComponentsInChildren<ItemToggle>().Single(r => r.TheButton.GetComponentInChildren<Text>().text == name);
+            Row(category).TheButton.GetComponent<Button>().onClick.Invoke();
+            var row = Row(item);
+            row.TheButton.GetComponent<Button>().onClick.Invoke();
+            return row;
+        }
+
+        [Fact]
+        public void TheExplorersRowSelectsItsItemAndItsToggleHidesIt()
+        {
+            using var app = new ARApp();
+            var (_, _, horizon) = ViewControlsTests.ViewerWithHorizon(app);
+            var row = ChooseInExplorer("Horizons", "Top Reservoir");
+            var selection = ServiceContainer.Instance.GetService<ISelectHoverService>();
+            Assert.True(selection.CurrentSelection.TryGetViewModel(out IGameObjectViewModel chosen) && chosen == horizon.GetComponent<HorizonViewModelConnection>().ViewModel);
+            Assert.True(row.SelectionIndicator.activeSelf);
+
+            row.GetComponent<Toggle>().isOn = false;
+            Until(() => !chosen.ActiveSelf, "the horizon is hidden");
+        }
+
+        [Fact]
+        public void TheViewerHasTheOwnPlayerWhoseLaserTheLaserSwitchShows()
+        {
+            using var app = new ARApp();
+            app.OpenInViewer("Outcrop");
+            PlaceOnFloor(new Vector3(0, -1, 1));
+            Until(() => Find<PhotonUser>() != null, "the own player");
+            var laser = Find<PhotonUser>().GetComponentInChildren<LineRenderer>(true);
+            Assert.True(Find<PhotonUser>().photonView.IsMine);
+            Assert.False(laser.enabled);
+
+            var bar = Find<ARControlPanel>();
+            bar.PanelButtons[bar.Panels.FindIndex(p => p is ARCollaborationPanel)].onClick.Invoke();
+            Find<ARCollaborationPanel>().LaserToggle.GetComponent<Toggle>().isOn = true;
+            Until(() => laser.enabled, "the laser is shown");
+        }
+
+        [Fact]
+        public void TheInspectorShowsTheChosenGridsRowsAndItsPropertyRowChoosesTheFacies()
+        {
+            using var app = new ARApp();
+            var (projects, _, _) = ViewControlsTests.ViewerWithHorizon(app);
+            var grid = ViewControlsTests.Import(projects, GeologyRoom.Folder("Grids", GeologyRoom.Grid("g-1", "Reservoir",
+                new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } },
+                new PropertyClassT { Name = "Shale", Value = 2, Color = new ColorT { G = 1, A = 1 } }))).Single();
+            var viewModel = (Grid3DViewModel)projects.ProjectViewModel.GetViewModel(grid);
+            Until(() => projects.GameObjectLookUp.GetGameObjectWithViewModel(viewModel) != null, "the grid is shown");
+            ChooseInExplorer("3D Grids", "Reservoir");
+
+            var bar = Find<ARControlPanel>();
+            bar.PanelButtons[bar.Panels.FindIndex(p => p is ARInspectorManager)].onClick.Invoke();
+            var inspector = Find<ARInspectorManager>();
+            Assert.True(inspector.Content.transform.childCount > 0 && !inspector.NothingSelectedText.activeSelf);
+            var property = inspector.Content.GetComponentsInChildren<ARInspectorDropdownItemConfigHelper>().Single(d => d.Dropdown.options.Any(o => o.text == "Facies"));
+            property.Dropdown.value = property.Dropdown.options.FindIndex(o => o.text == "Facies");
+            Until(() => viewModel.SelectedPropertyName == "Facies", "the grid shows the facies");
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Tests.AR
             return (projects, Find<ARViewControlsPanel>(), Shown());
         }
 
-        private static IItem[] Import(IProjectService projects, params IRepositoryObject[] folders)
+        internal static IItem[] Import(IProjectService projects, params IRepositoryObject[] folders)
         {
             var context = new ProcessorContext(projects.Project, RepositoryTree.Create("", folders, new JsonSerializer()));
             var tasks = new List<ImportTask>();
