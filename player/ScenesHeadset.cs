@@ -1,7 +1,8 @@
 // The headset and desktop parts of the sign-in scene (the XR rig with its desktop, Brareno and Igloo players, the hand and
-// screen menus, a menu panel, the worlds, black fade, passthrough, colocation menu, compass) and of the room scene (the
-// room placement), as the scenes hold them; and the Oculus front end's sign-in scene. Input actions bind to the
-// system mouse and keyboard, as the project's input asset does (its composites, WASD and up/down, stay unbound).
+// screen menus, a menu panel, the worlds and their floor grid, black fade, passthrough, colocation menu, compass) and of
+// the room scene (the room placement, the model's grab handle on the project's root), as the scenes hold them; and the
+// Oculus front end's sign-in scene. Input actions bind to the system mouse and keyboard, as the project's input asset
+// does (its composites, WASD and up/down, stay unbound).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +13,7 @@ using Talneto.LanraTix.HEAD.Systems.ControllerInput;
 using Talneto.LanraTix.HEAD.Systems.HoloPlacement.Scripts;
 using Talneto.LanraTix.HEAD.UIControls;
 using Talneto.LanraTix.HEAD.WorldTransition;
+using Talneto.LanraTix.Platform.Unity.Controls;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
 using Talneto.LanraTix.Platform.Systems.MenuPanels.ProfilePanel;
 using Talneto.LanraTix.Platform.Unity.Networking;
@@ -31,6 +33,7 @@ using Talneto.LanraTixHead.Systems.UIAura.Scripts;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.ScreenMainMenu;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.Scripts;
+using Talneto.LanraTixHead.Systems.WorldTransition.Scripts;
 using Talneto.LanraTixHead.Systems.XR.Scripts;
 using Talneto.LanraTixPlatform.PC;
 using Talneto.LanraTix.Systems.Tooltip;
@@ -138,7 +141,13 @@ namespace Player
                 Set(container, "m_uiWorldName", uiName);
                 Set(container, "m_isUserSelectable", id != "LoadingSpace");
                 Set(container, "m_isVisibleAtStart", atStart);
+                Set(container, "m_hasFloor", id != "World2"); // the open space has no floor of its own: the grid shows there
             }
+            // The floor grid under the user, its image faded with the grid setting and the world.
+            var grid = Child(worlds, "WorldGrid").AddComponent<WorldGrid>();
+            var gridImage = Child(grid.gameObject, "GridImage").AddComponent<Image>();
+            gridImage.material = new Material(Shader.Find("Unlit/Transparent"));
+            Set(grid, "m_gridImage", gridImage);
             var panelCanvas = MenuPanel(canvas, "ProjectExplorer", MenuPanelType.ProjectExplorer);
             Set(Child(panelCanvas, "Environment").AddComponent<EnvironmentDropdown>(), "m_dropdown", Child(panelCanvas, "EnvironmentDropdown").AddComponent<TMP_Dropdown>());
             ClippingControls(panelCanvas);
@@ -312,6 +321,18 @@ namespace Player
             var hostSession = hostPage.gameObject.AddComponent<ColocationHostSessionPage>();
             foreach (var (field, value) in new (string, object)[] { ("m_menuController", menuController), ("m_colocationHostManager", host), ("m_createAnchorMenu", createAnchor), ("m_sessionFailedMenu", failed) })
                 Set(hostSession, field, value);
+        }
+
+        // The model's grab handle on the project's root: its manipulation mediator with the rotation lock transformer, and
+        // the handler that joins them to the geomodel settings' lock and free-rotate toggles.
+        private static void ModelGrab(GameObject projectRoot)
+        {
+            var rotationLock = projectRoot.AddComponent<GrabRotationLockTransformer>();
+            var mediator = projectRoot.AddComponent<ManipulationMediator>();
+            Set(mediator, "m_transformers", new List<CustomTransformer> { rotationLock });
+            var lockHandler = projectRoot.AddComponent<LockGeoModelHandler>();
+            Set(lockHandler, "m_manipulationMediator", mediator);
+            Set(lockHandler, "m_grabRotationLockTransformer", rotationLock);
         }
 
         // The room's placement: the shared space the placement service anchors, and the handler that places it.

@@ -146,7 +146,7 @@ namespace Player
 
         private static void BuildProjectsRoom()
         {
-            ProjectRoot();
+            ModelGrab(ProjectRoot());
             var canvas = new GameObject("RoomCanvas");
             canvas.AddComponent<Canvas>();
             Set(Child(canvas, "CloseProject").AddComponent<CloseProjectButton>(), "m_closeProjectButton", Child(canvas, "CloseProjectButton").AddComponent<Button>());
@@ -173,7 +173,7 @@ namespace Player
         }
 
         // The Photon room that spawns the project's root (its prefabs registered) and the space controller.
-        private static void ProjectRoot()
+        private static GameObject ProjectRoot()
         {
             var collection = new GameObject("ProjectCollection");
             collection.AddComponent<ProjectCollection>();
@@ -186,6 +186,7 @@ namespace Player
             room.AddComponent<PhotonView>();
             room.AddComponent<PhotonRoom>();
             new GameObject("SpaceController").AddComponent<SpaceController>();
+            return collection;
         }
     }
 }

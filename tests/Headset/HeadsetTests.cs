@@ -30,6 +30,9 @@ using Talneto.LanraTixPlatform.PC;
 using Talneto.LanraTixPlatform.Systems.Colocation;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.Teleportation;
 using Tests.Shared;
+using Talneto.LanraTix.Geology.Core.Objects;
+using Talneto.LanraTix.Platform.Core.Objects;
+using Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel;
 using Xunit;
 using Zenject;
 
@@ -91,9 +94,9 @@ namespace Tests.Headset
             Frames(2);
         }
 
-        internal static void Mouse(Vector2 position, int buttons = 0)
+        internal static void Mouse(Vector2 position, int buttons = 0, Vector2 delta = default)
         {
-            InputSystem.QueueStateEvent(InputSystem.devices.OfType<Mouse>().First(d => d.GetType() == typeof(Mouse)), new MouseState { position = position, buttons = (ushort)buttons });
+            InputSystem.QueueStateEvent(InputSystem.devices.OfType<Mouse>().First(d => d.GetType() == typeof(Mouse)), new MouseState { position = position, buttons = (ushort)buttons, delta = delta });
             EngineLoop.RunFrame();
         }
 
@@ -124,7 +127,7 @@ namespace Tests.Headset
         }
     
         [Fact]
-        public void TheEnvironmentDropdownFadesToAnotherWorldATeleportMovesTheRigAndTheGridButtonTogglesTheGrid()
+        public void TheEnvironmentDropdownFadesToAnotherWorldATeleportMovesTheRigAndTheGridButtonHidesAndShowsTheFloorGrid()
         {
             try
             {
@@ -146,10 +149,15 @@ namespace Tests.Headset
                 Assert.Equal("World2", worlds.CurrentWorld.WorldName);
 
                 Assert.True(worlds.IsGridActive);
+                var grid = Find("GridImage").GetComponent<Image>().material; // the open space has no floor: its grid shows
+                Until(() => grid.color.a == 0.5f);
                 Click("GridButton");
                 Assert.False(worlds.IsGridActive);
                 Assert.False(Find("GridButton").GetComponentInChildren<ToggleButtonHelper>().IsToggledOn);
                 Assert.Equal(0, PlayerPrefs.GetInt("GridEnabled"));
+                Until(() => grid.color.a == 0f);
+                Click("GridButton");
+                Until(() => grid.color.a == 0.5f);
             }
             finally { EngineLoop.Reset(); }
         }
@@ -303,6 +311,46 @@ namespace Tests.Headset
             finally { EngineLoop.Reset(); }
         }
     
+        // A cloud project opened from the projects panel, a geo target added to it: a left drag on the target moves the
+        // model; with the geomodel settings' lock on, a right drag neither turns nor moves it.
+        [Fact]
+        public void TheMouseDragsTheOpenedModelAndTheLockHoldsIt()
+        {
+            Tests.Projects.OpenProjectTests.InRoom((container, cloud, _) =>
+            {
+                var projects = container.Resolve<IProjectService>();
+                Tests.Projects.OpenProjectTests.OpenFrom(() => UnityEngine.Object.FindObjectOfType<CloudProjectsList>()?.GetComponentInChildren<ProjectThumbnail>());
+                Until(() => projects.Loaded);
+                var target = new GeoTarget(ItemId.NewItemId()) { Name = "Target", IsModelled = true, Location = Vector3.zero, Shape = new GeoTargetPoint() };
+                projects.Project.Add(target);
+                GameObject Target() => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target));
+                Until(() => Target()?.GetComponentInChildren<MeshCollider>()?.sharedMesh != null);
+                var model = projects.ProjectCollection.transform;
+                Camera.main.transform.position = Target().transform.position - new Vector3(0, 0, 25); // the user faces the target from afar
+                var point = new Vector2(Screen.width / 2f, Screen.height / 2f);
+
+                var start = model.position;
+                Mouse(point);
+                Mouse(point, 1);
+                Frames(2);
+                Mouse(point + new Vector2(100, 0), 1);
+                Until(() => Vector3.Distance(model.position, start) > 0.01f);
+                Mouse(point + new Vector2(100, 0));
+
+                AppHarness.OpenExplorer().GetComponentsInChildren<Transform>(true).First(t => t.name == "LockToggle").GetComponent<Button>().onClick.Invoke();
+                Click("ProjectExplorerPanel/Close");
+                Until(() => !Find("ProjectExplorerPanel").activeSelf);
+                var (position, rotation) = (model.position, model.rotation);
+                Mouse(point);
+                Mouse(point, 2);
+                Frames(2);
+                Mouse(point, 2, new Vector2(30, 30));
+                Frames(5);
+                Assert.Equal((position, rotation), (model.position, model.rotation));
+                Mouse(point);
+            });
+        }
+
         // A model in front of the camera, grabbable on the desktop as the code's model objects are.
         internal static PCGrabInteractableCustom Model()
         {
