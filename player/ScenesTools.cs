@@ -365,7 +365,9 @@ namespace Player
             Set(legend, "m_closeButton", Child(panel, "Close").AddComponent<Button>());
             Set(legend, "m_legendCanvasGroup", panel.AddComponent<CanvasGroup>());
             Set(legend, "m_legendLayoutElement", panel.AddComponent<LayoutElement>());
+            // Both legends hidden until the legend shows one.
             var bar = Child(panel, "NonDiscreteLegend").AddComponent<NonDiscreteLegend>();
+            bar.gameObject.SetActive(false);
             bar.RectTransform = bar.GetComponent<RectTransform>();
             Set(bar, "m_rawImage", Child(bar.gameObject, "ColorBar").AddComponent<RawImage>());
             Set(bar, "m_floatingTick", Tick(bar.gameObject));
@@ -377,6 +379,7 @@ namespace Player
             Set(bar, "m_tickCollection", ticks.GetComponent<RectTransform>());
             Set(legend, "m_nonDiscreteLegend", bar);
             var classes = Child(panel, "DiscreteLegend").AddComponent<DiscreteLegend>();
+            classes.gameObject.SetActive(false);
             classes.RectTransform = classes.GetComponent<RectTransform>();
             Set(classes, "m_verticalLayoutGroup", classes.gameObject.AddComponent<VerticalLayoutGroup>());
             var entry = new GameObject("Entry", typeof(RectTransform)).AddComponent<DiscreteLegendEntry>();

@@ -48,7 +48,7 @@ namespace DG.Tweening
                 if (i.tween == null)
                 {
                     if (easedTime < i.start) i.fired = false;
-                    else if (!i.fired) { i.fired = true; i.callback?.Invoke(); }
+                    else if (!i.fired) { i.fired = true; OnTweenCallback(i.callback); }
                     continue;
                 }
                 var t = Math.Min(easedTime - i.start - i.tween.delay, i.tween.FullDuration);

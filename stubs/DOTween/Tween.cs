@@ -52,7 +52,7 @@ namespace DG.Tweening
         internal void Goto(float to)
         {
             if (!active) return;
-            if (!started) { started = true; Startup(); onStart?.Invoke(); }
+            if (!started) { started = true; Startup(); OnTweenCallback(onStart); }
             var end = loops >= 0 && to >= FullDuration;
             fullPosition = Math.Max(0f, end ? FullDuration : to);
             int loop; float local;
@@ -63,15 +63,22 @@ namespace DG.Tweening
             if (loopType == LoopType.Yoyo && loop % 2 == 1) local = duration - local;
             var t = duration > 0f ? local / duration : 1f;
             Apply(EaseCurve.Evaluate(easeType, t, EaseOvershoot) * duration, loop);
-            onUpdate?.Invoke();
+            OnTweenCallback(onUpdate);
             if (end && !isComplete)
             {
                 isComplete = true;
                 if (sequenceParent == null) isPlaying = false;
-                onComplete?.Invoke();
+                OnTweenCallback(onComplete);
                 if (autoKill && sequenceParent == null) this.Kill();
             }
             else if (!end) isComplete = false;
+        }
+
+        // As DOTween's safe mode does, an error inside a callback is logged and the tween goes on.
+        internal static void OnTweenCallback(TweenCallback callback)
+        {
+            try { callback?.Invoke(); }
+            catch (Exception e) { UnityEngine.Debug.LogWarning("DOTween safe mode: an error inside a tween callback was taken care of: " + e.Message); }
         }
 
         internal virtual void Deactivate()

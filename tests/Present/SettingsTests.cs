@@ -47,7 +47,7 @@ namespace Tests.Present
         }
 
         // With two microphones the settings menu offers the choice: the one chosen is the recorder's and kept as the
-        // SelectedMic preference.
+        // SelectedMic preference; a microphone plugged in meanwhile joins the list.
         [Fact]
         public void TheMicrophoneChosenInTheSettingsIsTheRecordersAndKept()
         {
@@ -61,6 +61,10 @@ namespace Tests.Present
             dropdown.value = 1;
             Assert.Equal("Desk", PlayerPrefs.GetString("SelectedMic"));
             Assert.Equal(1, app.Get<IMicrophoneService>().GetRecorder.PhotonMicrophoneDeviceId);
+
+            Microphone.Plug("Webcam");
+            Assert.True(app.Until(() => dropdown.options.Count == 3));
+            Assert.Equal(new[] { "Headset", "Desk", "Webcam" }, dropdown.options.Select(o => o.text));
         }
     }
 }

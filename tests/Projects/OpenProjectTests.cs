@@ -289,6 +289,10 @@ namespace Tests.Projects
                 Assert.Equal(new[] { "Target North", "Target South" }, targets.Select(t => t.Name));
                 Assert.Equal(new Vector3(100, 200, -1500), targets[0].Location);
                 Assert.Equal(80f, ((GeoTargetRectangular)targets[0].Shape).HalfLength);
+                // Each target gets its object.
+                var items = (Talneto.LanraTix.Platform.Unity.Controllers.ProjectViewModel)projects.ProjectViewModel;
+                Pump(() => targets.All(t => items.GetViewModel(t) is { } vm && projects.GameObjectLookUp.GetGameObjectWithViewModel(vm) != null));
+                Assert.All(targets, t => Assert.NotNull(projects.GameObjectLookUp.GetGameObjectWithViewModel(items.GetViewModel(t))));
                 var closed = false;
                 container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
                 Pump(() => closed);

@@ -75,6 +75,8 @@ namespace Tests.Tools
             Clickable(Field<ToggleButtonHelper>(targets, "m_toggleButtonHelper")).onClick.Invoke();
             room.Resolve<IPointerService>().PointerClicked(pointer);
             Assert.True(GeologyRoom.Until(() => room.Project.Items.OfType<GeoTarget>().Count() == 1));
+            // The panel shows the new target (its shape unchanged) before the user undoes.
+            Assert.True(GeologyRoom.Until(() => Field<object>(targets, "m_selectedViewModel") != null) && GeologyRoom.Settled());
 
             var undo = Clickable(ToolScene.Find<UndoButton>());
             undo.onClick.Invoke();

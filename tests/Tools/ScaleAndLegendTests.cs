@@ -13,6 +13,13 @@ using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
 using Talneto.LanraTixPlatform.Geology.Unity.Tools.ColorsetLegend;
 using TMPro;
 using UnityEngine;
+using Talneto.LanraTix.Data.Domain;
+using Talneto.LanraTix.Platform.Unity.Controllers;
+using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
+using Talneto.LanraTix.Platform.Unity.Selection;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
+using Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector;
+using Tests.Geology;
 using Xunit;
 
 namespace Tests.Tools
@@ -60,6 +67,39 @@ namespace Tests.Tools
             Assert.Equal(6, values.Count);
             Assert.Equal(units.ToDisplayString(300f, "Depth"), values[0]);
             Assert.Equal(units.ToDisplayString(100f, "Depth"), values[5]);
+        }
+
+        [Fact]
+        public void TheLegendTurnsFromTheGridsClassesToTheHorizonsDepthScale()
+        {
+            using var room = new GeologyRoom();
+            var items = room.Import(GeologyRoom.Horizon("h-1", "Top", -1000), GeologyRoom.Grid("g-1", "Reservoir",
+                new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } },
+                new PropertyClassT { Name = "Shale", Value = 2, Color = new ColorT { G = 1, A = 1 } }));
+            var horizon = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(room.ViewModel.GetViewModel(items.OfType<Horizon>().Single()));
+            var grid = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(room.ViewModel.GetViewModel(items.OfType<Grid3D>().Single())).GetComponent<Grid3DGameComponent>().FullVolume;
+            ToolScene.Click<LegendToolButton>();
+            var legend = ToolScene.Find<ColorsetLegend>();
+            var inspector = GeologyRoom.OpenExplorer().Find("Inspector");
+
+            // The property chosen in the inspector for the item, then the item clicked.
+            void Show(GameObject item, string property)
+            {
+                var selectable = item.GetComponent<Selectable>();
+                room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = selectable });
+                var dropdown = inspector.Find("PropertyDropdown").GetComponent<TMP_Dropdown>();
+                dropdown.value = dropdown.options.FindIndex(o => o.text == property);
+                Assert.True(GeologyRoom.Until(() => selectable.TryGetViewModel(out IGameObjectViewModel vm) && ((IPropertyItemViewModel)vm).SelectedPropertyName == property));
+                room.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(selectable, item, item.transform.position, null));
+            }
+            bool Shown(string part, string other) => GeologyRoom.Until(() => legend.GetComponent<CanvasGroup>().alpha == 1 && legend.transform.Find(part).gameObject.activeSelf && !legend.transform.Find(other).gameObject.activeSelf);
+
+            Show(grid, "Facies");
+            Assert.True(Shown("DiscreteLegend", "NonDiscreteLegend"));
+            Assert.Equal(new[] { "SAND", "SHALE" }, legend.GetComponentsInChildren<DiscreteLegendEntry>().Select(e => e.transform.Find("Text").GetComponent<TMP_Text>().text));
+            Show(horizon, "Depth");
+            Assert.True(Shown("NonDiscreteLegend", "DiscreteLegend"));
+            Assert.Equal("Depth", legend.transform.Find("PropertyName").GetComponent<TMP_Text>().text);
         }
     }
 }

@@ -97,5 +97,29 @@ namespace Tests.Tools
             Control<Button>(panel, "m_btnBack").onClick.Invoke();
             Assert.True(Shows("Pressure 2022", 2));
         }
+
+        // The grid clicked with the panel's select toggle on keeps its one player; two forwards in a row leave the grid
+        // on the panel's step (the grid's time steps are set by commands handled in the order they were given).
+        [Fact]
+        public void ForwardMovesTheClickedGridsShownStepWithThePanels()
+        {
+            using var scene = new ToolScene();
+            var (tool, connection, panel) = PlayerOnGrid(scene);
+            var volume = connection.GetComponent<Grid3DGameComponent>().FullVolume;
+            var first = tool.ActivePlayer;
+            Control<Button>(panel, "m_btnSelect").onClick.Invoke();
+            scene.Resolve<ISelectHoverService>().UserClickedObject(new HitEventData(volume.GetComponent<Selectable>(), volume, volume.transform.position, null));
+            Control<TMP_Dropdown>(panel, "m_dropDownAnims").value = 1;
+            Assert.True(ToolScene.Settled());
+            Assert.Same(first, tool.ActivePlayer);
+
+            var forward = Control<Button>(panel, "m_btnForward");
+            forward.onClick.Invoke();
+            forward.onClick.Invoke();
+            Assert.True(ToolScene.Settled());
+            Assert.Equal(1f, tool.PlayBackTime);
+            Assert.Equal("Pressure 2022", tool.GetActiveStep()?.Id);
+            Assert.Equal(1f, connection.ViewModel.PropertyTimeStep);
+        }
     }
 }

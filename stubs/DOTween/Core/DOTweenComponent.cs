@@ -1,6 +1,6 @@
 // Stand-in for DG.Tweening.Core.DOTweenComponent (DOTween): the hidden object, created with the first tween and
 // kept across scenes, that steps the running tweens each frame with the engine's time. As DOTween's safe mode does, a
-// tween that throws (its target destroyed, say) is killed with a warning and the others still step.
+// tween whose value can't be set (its target destroyed, say) is killed with a warning and the others still step.
 using System.Collections.Generic;
 using UnityEngine;
 

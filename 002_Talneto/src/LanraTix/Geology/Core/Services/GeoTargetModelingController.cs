@@ -42,7 +42,10 @@ namespace Talneto.LanraTix.Geology.Core.Services
 
         public async Task<string> ChangeGeoTarget(string id, GeoTargetShapeBase shape)
         {
-            await m_commandBus.DispatchAsync(new GeoTargetChangeCommandDto { ItemId = id, ShapeJson = JsonConvert.SerializeObject(shape), ShapeType = shape.GetType().FullName });
+            var shapeJson = JsonConvert.SerializeObject(shape);
+            // An unchanged shape is no change, so nothing goes on the undo stack.
+            if (JsonConvert.SerializeObject(m_projectService.Project.FindById<GeoTarget>(id)?.Shape) == shapeJson) return id;
+            await m_commandBus.DispatchAsync(new GeoTargetChangeCommandDto { ItemId = id, ShapeJson = shapeJson, ShapeType = shape.GetType().FullName });
             return id;
         }
 

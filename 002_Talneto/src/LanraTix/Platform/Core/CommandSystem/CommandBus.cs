@@ -32,6 +32,8 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
             this.m_types[commandDtoType] = handler;
         }
 
+        private Task m_lastDispatch = Task.CompletedTask;
+
         public async Task DispatchAsync(ICommandDto commandDto)
         {
             if (!this.m_types.ContainsKey(commandDto.GetType()))
@@ -47,10 +49,12 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
             var handlerImplementation = (ICommandHandler) this.m_gameObjectFactoryService
                 .CreateAndInjectNonMono(handler);
 
-            // The handler runs on a thread-pool thread. Its exceptions are logged and swallowed,
-            // and the completion event is raised even when Execute threw, so listeners cannot tell
-            // success from failure.
-            await Task.Run(() =>
+            // The handler runs on a thread-pool thread, after the handlers dispatched before it (so
+            // an earlier value of a property never lands after a later one). Its exceptions are
+            // logged and swallowed, and the completion event is raised even when Execute threw, so
+            // listeners cannot tell success from failure.
+            Task dispatch;
+            lock (m_types) dispatch = m_lastDispatch = m_lastDispatch.ContinueWith(_ =>
             {
                 try
                 {
@@ -63,7 +67,8 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
                 }
 
                 this.OnDispatchCompleted(new DispatchCompletedEventHandlerArgs(commandDto, handlerImplementation));
-            });
+            }, TaskScheduler.Default);
+            await dispatch;
         }
 
         public event DispatchCompletedEventHandler DispatchAsyncCompleted;

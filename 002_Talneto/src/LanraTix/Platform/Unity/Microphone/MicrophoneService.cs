@@ -7,6 +7,7 @@ using Photon.Voice.PUN;
 using Photon.Voice.Unity;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using Zenject;
 
 namespace Talneto.LanraTix.Platform.Unity.Microphone
 {
@@ -14,7 +15,7 @@ namespace Talneto.LanraTix.Platform.Unity.Microphone
     /// Owns the voice recorder setup, starts recording once permissions allow, and reports when the
     /// number of microphone devices changes.
     /// </summary>
-    public class MicrophoneService : IMicrophoneService, IDisposable
+    public class MicrophoneService : IMicrophoneService, ITickable, IDisposable
     {
         private readonly bool isPhotonEnumeratorSupported;
 

@@ -71,7 +71,8 @@ namespace Talneto.LanraTixPlatform.Geology.Unity.Tools.ColorsetLegend
         {
             foreach (Transform tick in m_tickCollection)
             {
-                var tickText = tick.GetComponentInChildren<ColorsetLegendTick>();
+                // Values are set while the legend is hidden, so inactive ticks are included.
+                var tickText = tick.GetComponentInChildren<ColorsetLegendTick>(true);
 
                 // The first sibling gets lerp 1 (Max) and the last gets 0 (Min), so values fall
                 // going down. With 5 ticks the lerps are 1, 0.75, 0.5, 0.25 and 0. A collection
