@@ -6,6 +6,7 @@ using Talneto.LanraTix.HEAD.WorldTransition;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
+using Talneto.LanraTix.Platform.Unity.Factories;
 using Talneto.LanraTix.Platform.Unity.Project;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
@@ -55,14 +56,14 @@ namespace Tests.Headset
         internal static DiContainer Container => UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.HasInstalled).Container;
         internal static T Resolve<T>() => Container.Resolve<T>();
 
-        // A project model in place, as opening a project leaves it: its view model made and its collection (not spawned in
-        // a network room, so kept inactive).
+        // A project model in place, as opening a project leaves it: the room entered, the player's project root instantiated
+        // as the room instantiates it (not in a network room, so kept inactive) and its view model made.
         internal static void OpenModel()
         {
+            EnterRoom();
             var projects = Resolve<IProjectService>();
-            var collection = new GameObject("ProjectCollection");
-            collection.SetActive(false);
-            projects.ProjectCollection = collection.AddComponent<ProjectCollection>();
+            projects.ProjectCollection = Resolve<BZProjectFactory>().Create(Resources.Load("Photon/Prefabs/ProjectCollection")).GetComponent<ProjectCollection>();
+            projects.ProjectCollection.gameObject.SetActive(false);
             projects.SelectedProject = new ProjectModel { Id = "demo", Name = "Demo" };
             projects.CreateProject();
             Frames(2);
@@ -98,6 +99,23 @@ namespace Tests.Headset
         {
             InputSystem.QueueStateEvent(InputSystem.devices.OfType<Mouse>().First(d => d.GetType() == typeof(Mouse)), new MouseState { position = position, buttons = (ushort)buttons, delta = delta });
             EngineLoop.RunFrame();
+        }
+
+        static Vector2 Center => new Vector2(Screen.width / 2f, Screen.height / 2f);
+
+        // A cloud project opened from the projects panel, a geo target added to it and loaded, the user facing the target
+        // from afar (the screen's centre aims at it): the project's root, the model with its grab handle.
+        internal static Transform FacedModel(DiContainer container)
+        {
+            var projects = container.Resolve<IProjectService>();
+            Tests.Projects.OpenProjectTests.OpenFrom(() => UnityEngine.Object.FindObjectOfType<CloudProjectsList>()?.GetComponentInChildren<ProjectThumbnail>());
+            Until(() => projects.Loaded);
+            var target = new GeoTarget(ItemId.NewItemId()) { Name = "Target", IsModelled = true, Location = Vector3.zero, Shape = new GeoTargetPoint() };
+            projects.Project.Add(target);
+            GameObject Target() => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target));
+            Until(() => Target()?.GetComponentInChildren<MeshCollider>()?.sharedMesh != null);
+            Camera.main.transform.position = Target().transform.position - new Vector3(0, 0, 25);
+            return projects.ProjectCollection.transform;
         }
 
         [Fact]
@@ -311,23 +329,15 @@ namespace Tests.Headset
             finally { EngineLoop.Reset(); }
         }
     
-        // A cloud project opened from the projects panel, a geo target added to it: a left drag on the target moves the
-        // model; with the geomodel settings' lock on, a right drag neither turns nor moves it.
+        // A left drag on the opened model's target moves the model; with the geomodel settings' lock on, a right drag
+        // neither turns nor moves it.
         [Fact]
         public void TheMouseDragsTheOpenedModelAndTheLockHoldsIt()
         {
             Tests.Projects.OpenProjectTests.InRoom((container, cloud, _) =>
             {
-                var projects = container.Resolve<IProjectService>();
-                Tests.Projects.OpenProjectTests.OpenFrom(() => UnityEngine.Object.FindObjectOfType<CloudProjectsList>()?.GetComponentInChildren<ProjectThumbnail>());
-                Until(() => projects.Loaded);
-                var target = new GeoTarget(ItemId.NewItemId()) { Name = "Target", IsModelled = true, Location = Vector3.zero, Shape = new GeoTargetPoint() };
-                projects.Project.Add(target);
-                GameObject Target() => projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(target));
-                Until(() => Target()?.GetComponentInChildren<MeshCollider>()?.sharedMesh != null);
-                var model = projects.ProjectCollection.transform;
-                Camera.main.transform.position = Target().transform.position - new Vector3(0, 0, 25); // the user faces the target from afar
-                var point = new Vector2(Screen.width / 2f, Screen.height / 2f);
+                var model = FacedModel(container);
+                var point = Center;
 
                 var start = model.position;
                 Mouse(point);
@@ -363,40 +373,32 @@ namespace Tests.Headset
             return grab;
         }
 
-        sealed class HoldOnModel : IClickAndHoldUser
-        {
-            public bool IsGameObjectSuitable(GameObject gameObject) => gameObject.name == "Model";
-        }
-
+        // With the probe on, the probe takes a click and hold on the model's item: a still hold is achieved, a drag then
+        // moves the model and the release ends the grab.
         [Fact]
         public void TheMouseGrabsAndDragsTheModelAndAStillHoldOnItIsAchieved()
         {
-            try
+            Tests.Projects.OpenProjectTests.InRoom((container, cloud, _) =>
             {
-                Start();
-                EnterRoom();
-                var grab = Model();
+                var model = FacedModel(container);
+                Click("ProbeButton");
                 var holds = new System.Collections.Generic.List<ClickAndHoldType>();
-                var input = Resolve<IControllerInputService>();
-                input.ClickAndHoldTypeChanged += (_, e) => { if (e.ClickAndHoldType != ClickAndHoldType.progressed) holds.Add(e.ClickAndHoldType); };
-                input.AddPointerRequirement(new HoldOnModel());
+                container.Resolve<IControllerInputService>().ClickAndHoldTypeChanged += (_, e) => { if (e.ClickAndHoldType != ClickAndHoldType.progressed) holds.Add(e.ClickAndHoldType); };
                 var ended = false;
-                grab.ObjectManipulationEnded += () => ended = true;
-                var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+                model.GetComponent<ManipulationMediator>().ObjectManipulationEnded += () => ended = true;
+                var start = model.position;
 
-                Mouse(center);
-                Mouse(center, 1);
+                Mouse(Center);
+                Mouse(Center, 1);
                 Frames(40);
                 Assert.Equal(new[] { ClickAndHoldType.started, ClickAndHoldType.achieved }, holds);
 
-                Mouse(center + new Vector2(300, 0), 1);
-                Frames(1);
-                Assert.True(grab.transform.position.x > 0.1f);
-                Mouse(center + new Vector2(300, 0));
+                Mouse(Center + new Vector2(300, 0), 1);
+                Until(() => model.position.x > start.x + 0.1f);
+                Mouse(Center + new Vector2(300, 0));
                 Assert.True(ended);
                 Assert.Equal(ClickAndHoldType.releaseAfterAchieved, holds.Last());
-            }
-            finally { EngineLoop.Reset(); }
+            });
         }
     
         static string Frame(int seq, double u, int buttons) => "{\"payloadType\":\"WindowInputFrame\",\"payload\":{\"seq\":" + seq + ",\"timestampNs\":" + seq +
@@ -410,34 +412,33 @@ namespace Tests.Headset
             System.Threading.Tasks.Task.Run(() => server.StartAsync(url)).GetAwaiter().GetResult();
             try
             {
-                Start();
-                var receiver = Find("Brareno").GetComponent<WindowInputReceiver>();
-                Scenes.Set(receiver, "serverUrl", url);
-                Resolve<IPCXRService>().ActiveXRMode = XRMode.Brareno;
-                Assert.True(Find("Brareno").activeSelf);
-                Until(() => receiver.IsConnected);
-                var grab = Model();
-                var (started, ended) = (false, false);
-                grab.ObjectManipulationStarted += () => started = true;
-                grab.ObjectManipulationEnded += () => ended = true;
-                void Publish(int seq, double u, int buttons) =>
-                    System.Threading.Tasks.Task.Run(() => server.PublishAsync(WindowInputContract.StreamNameForIndex(0), Frame(seq, u, buttons))).GetAwaiter().GetResult();
+                Tests.Projects.OpenProjectTests.InRoom((container, cloud, _) =>
+                {
+                    var model = FacedModel(container);
+                    var receiver = Find("Brareno").GetComponent<WindowInputReceiver>();
+                    Scenes.Set(receiver, "serverUrl", url);
+                    container.Resolve<IPCXRService>().ActiveXRMode = XRMode.Brareno;
+                    Assert.True(Find("Brareno").activeSelf);
+                    Until(() => receiver.IsConnected && server.SubscriberCount(WindowInputContract.StreamNameForIndex(0)) == 1); // the stream has the receiver
+                    var grab = model.GetComponent<ManipulationMediator>();
+                    var (started, ended, start) = (false, false, model.position);
+                    grab.ObjectManipulationStarted += () => started = true;
+                    grab.ObjectManipulationEnded += () => ended = true;
+                    void Publish(int seq, double u, int buttons) =>
+                        System.Threading.Tasks.Task.Run(() => server.PublishAsync(WindowInputContract.StreamNameForIndex(0), Frame(seq, u, buttons))).GetAwaiter().GetResult();
 
-                Publish(1, 0.5, 0);
-                Until(() => receiver.RoutedMouse.position.ReadValue() != Vector2.zero);
-                Frames(1);
-                Publish(2, 0.5, 1);
-                Until(() => started);
-                Publish(3, 0.7, 1);
-                Until(() => grab.transform.position.x > 0.1f);
-                Publish(4, 0.7, 0);
-                Until(() => ended);
+                    Publish(1, 0.5, 0);
+                    Until(() => receiver.RoutedMouse.position.ReadValue() != Vector2.zero);
+                    Frames(1);
+                    Publish(2, 0.5, 1);
+                    Until(() => started);
+                    Publish(3, 0.7, 1);
+                    Until(() => model.position.x > start.x + 0.1f);
+                    Publish(4, 0.7, 0);
+                    Until(() => ended);
+                });
             }
-            finally
-            {
-                EngineLoop.Reset();
-                System.Threading.Tasks.Task.Run(() => server.StopAsync()).GetAwaiter().GetResult();
-            }
+            finally { System.Threading.Tasks.Task.Run(() => server.StopAsync()).GetAwaiter().GetResult(); }
         }
     
         [Fact]
