@@ -6,6 +6,8 @@ using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
+using Talneto.LanraTix.Platform.Unity.Controllers;
+using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
@@ -75,8 +77,10 @@ namespace Tests.Tools
             Clickable(Field<ToggleButtonHelper>(targets, "m_toggleButtonHelper")).onClick.Invoke();
             room.Resolve<IPointerService>().PointerClicked(pointer);
             Assert.True(GeologyRoom.Until(() => room.Project.Items.OfType<GeoTarget>().Count() == 1));
-            // The panel shows the new target (its shape unchanged) before the user undoes.
-            Assert.True(GeologyRoom.Until(() => Field<object>(targets, "m_selectedViewModel") != null) && GeologyRoom.Settled());
+            // The panel selects and shows the new target (its shape unchanged) before the user undoes.
+            var made = room.ViewModel.GetViewModel(room.Project.Items.OfType<GeoTarget>().Single());
+            var selection = room.Resolve<ISelectHoverService>();
+            Assert.True(GeologyRoom.Until(() => selection.CurrentSelection != null && selection.CurrentSelection.TryGetViewModel(out IGameObjectViewModel shown) && shown == made) && GeologyRoom.Settled());
 
             var undo = Clickable(ToolScene.Find<UndoButton>());
             undo.onClick.Invoke();
