@@ -1,5 +1,4 @@
 using System.Linq;
-using Talneto.LanraTix.Data.Domain;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.AR.Controls;
@@ -43,8 +42,7 @@ namespace Tests.AR
             Assert.DoesNotContain(bar.Panels, p => p.gameObject.activeSelf);
 
             // The collaboration panel's toggles flip the session's settings.
-            bar.PanelButtons[bar.Panels.FindIndex(p => p is ARCollaborationPanel)].onClick.Invoke();
-            var panel = Find<ARCollaborationPanel>();
+            var panel = OpenPanel<ARCollaborationPanel>();
             var collaboration = ServiceContainer.Instance.GetService<ICollaborationService>();
             bool[] Settings() => new[] { collaboration.VoiceEnabled, collaboration.LaserEnabled, collaboration.BodyEnabled, collaboration.FacesEnabled, collaboration.NamesEnabled };
             var before = Settings();
@@ -58,9 +56,7 @@ namespace Tests.AR
         {
             using var app = new ARApp();
             var (_, _, horizon) = ViewControlsTests.ViewerWithHorizon(app);
-            var bar = Find<ARControlPanel>();
-            bar.PanelButtons[bar.Panels.FindIndex(p => p is ARToolsPanel)].onClick.Invoke();
-            var tools = Find<ARToolsPanel>();
+            var tools = OpenPanel<ARToolsPanel>();
 
             // Two taps on the horizon measure between them.
             tools.MeasurementToggle.isOn = true;
@@ -81,12 +77,18 @@ namespace Tests.AR
             Until(() => Find<ClippingToolHelper>().GetComponentInChildren<ClippingBox>(true).gameObject.activeSelf && clipping.ClippingSide, "the clipping box");
         }
 
+        // Opens the control bar's panel of type T with its button.
+        private static T OpenPanel<T>() where T : ARPanelBase
+        {
+            var bar = Find<ARControlPanel>();
+            bar.PanelButtons[bar.Panels.FindIndex(p => p is T)].onClick.Invoke();
+            return Find<T>();
+        }
+
         // Opens the explorer from the control bar and chooses the category's row, then the item's row, as a user taps them.
         private static ItemToggle ChooseInExplorer(string category, string item)
         {
-            var bar = Find<ARControlPanel>();
-            bar.PanelButtons[bar.Panels.FindIndex(p => p is ARExplorerPanel)].onClick.Invoke();
-            var explorer = Find<ARExplorerPanel>();
+            var explorer = OpenPanel<ARExplorerPanel>();
             ItemToggle Row(string name) => explorer.ItemsViewContent.GetComponentsInChildren<ItemToggle>().Single(r => r.TheButton.GetComponentInChildren<Text>().text == name);
             Row(category).TheButton.GetComponent<Button>().onClick.Invoke();
             var row = Row(item);
@@ -119,9 +121,7 @@ namespace Tests.AR
             Assert.True(Find<PhotonUser>().photonView.IsMine);
             Assert.False(laser.enabled);
 
-            var bar = Find<ARControlPanel>();
-            bar.PanelButtons[bar.Panels.FindIndex(p => p is ARCollaborationPanel)].onClick.Invoke();
-            Find<ARCollaborationPanel>().LaserToggle.GetComponent<Toggle>().isOn = true;
+            OpenPanel<ARCollaborationPanel>().LaserToggle.GetComponent<Toggle>().isOn = true;
             Until(() => laser.enabled, "the laser is shown");
         }
 
@@ -130,16 +130,12 @@ namespace Tests.AR
         {
             using var app = new ARApp();
             var (projects, _, _) = ViewControlsTests.ViewerWithHorizon(app);
-            var grid = ViewControlsTests.Import(projects, GeologyRoom.Folder("Grids", GeologyRoom.Grid("g-1", "Reservoir",
-                new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } },
-                new PropertyClassT { Name = "Shale", Value = 2, Color = new ColorT { G = 1, A = 1 } }))).Single();
+            var grid = ViewControlsTests.Import(projects, GeologyRoom.Folder("Grids", GeologyRoom.Grid("g-1", "Reservoir", GeologyRoom.SandAndShale()))).Single();
             var viewModel = (Grid3DViewModel)projects.ProjectViewModel.GetViewModel(grid);
             Until(() => projects.GameObjectLookUp.GetGameObjectWithViewModel(viewModel) != null, "the grid is shown");
             ChooseInExplorer("3D Grids", "Reservoir");
 
-            var bar = Find<ARControlPanel>();
-            bar.PanelButtons[bar.Panels.FindIndex(p => p is ARInspectorManager)].onClick.Invoke();
-            var inspector = Find<ARInspectorManager>();
+            var inspector = OpenPanel<ARInspectorManager>();
             Assert.True(inspector.Content.transform.childCount > 0 && !inspector.NothingSelectedText.activeSelf);
             var property = inspector.Content.GetComponentsInChildren<ARInspectorDropdownItemConfigHelper>().Single(d => d.Dropdown.options.Any(o => o.text == "Facies"));
             property.Dropdown.value = property.Dropdown.options.FindIndex(o => o.text == "Facies");

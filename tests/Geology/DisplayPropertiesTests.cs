@@ -18,19 +18,22 @@ namespace Tests.Geology
 {
     public class DisplayPropertiesTests
     {
+        // A horizon imported, the explorer opened and its inspector showing the horizon selected in it.
+        static (HorizonViewModel horizon, GameObject surface, Transform inspector) InspectedHorizon(GeologyRoom room)
+        {
+            var horizon = (HorizonViewModel)room.ViewModel.GetViewModel(room.Import(GeologyRoom.Folder("Horizons", GeologyRoom.Horizon("h-top", "Top Reservoir", -1000)))[0]);
+            var surface = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(horizon);
+            var inspector = GeologyRoom.OpenExplorer().Find("Inspector");
+            room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = surface.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>() });
+            return (horizon, surface, inspector);
+        }
+
         [Fact]
         public void TheInspectorShowsTheDepthPropertyWithAColourSetContoursAndContourSteps()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Folder("Horizons", GeologyRoom.Horizon("h-top", "Top Reservoir", -1000)));
-            var horizon = (HorizonViewModel)room.ViewModel.GetViewModel(items[0]);
-            var surface = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(horizon);
-
-            // The explorer opened, its inspector shows the horizon selected in it.
-            var inspector = GeologyRoom.OpenExplorer().Find("Inspector");
+            var (horizon, surface, inspector) = InspectedHorizon(room);
             T Find<T>(string name) => inspector.Find(name).GetComponent<T>();
-
-            room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = surface.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>() });
             var dropdown = Find<TMP_Dropdown>("PropertyDropdown");
             Assert.Contains("Depth", dropdown.options.Select(o => o.text));
             dropdown.value = dropdown.options.FindIndex(o => o.text == "Depth");
@@ -73,11 +76,8 @@ namespace Tests.Geology
         public void TheInspectorsColourPickerRecoloursTheItem()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Folder("Horizons", GeologyRoom.Horizon("h-top", "Top Reservoir", -1000)));
-            var horizon = (HorizonViewModel)room.ViewModel.GetViewModel(items[0]);
-            var surface = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(horizon);
-            var row = GeologyRoom.OpenExplorer().Find("Inspector/Color");
-            room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = surface.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>() });
+            var (horizon, surface, inspector) = InspectedHorizon(room);
+            var row = inspector.Find("Color");
             Assert.True(GeologyRoom.Until(() => row.Find("ColorImage").GetComponent<Image>().color == new Color(1, 0.5f, 0)));
 
             // The swatch's button opens the colour picker on it; the user picks green.

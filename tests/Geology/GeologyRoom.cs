@@ -99,6 +99,10 @@ namespace Tests.Geology
                 })
             }));
 
+        // The two facies classes of the grids' tests: Sand (red) and Shale (green).
+        public static PropertyClassT[] SandAndShale() => new[] { new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } },
+            new PropertyClassT { Name = "Shale", Value = 2, Color = new ColorT { G = 1, A = 1 } } };
+
         // A 2x2x2 corner-point grid (version 2: a pillar at every corner of a 100 m lattice, layers 10 m thick from a depth of 1000)
         // with a discrete property whose classes alternate cell by cell.
         public static IRepositoryObject Grid(string id, string name, params PropertyClassT[] classes)

@@ -31,16 +31,20 @@ namespace Tests.Geology
             void OnEnable() => Count++;
         }
 
+        // The grid imported with these classes: its view model, and its parts once its full volume has its mesh.
+        static (Grid3DViewModel grid, Grid3DGameComponent parts) LoadedGrid(GeologyRoom room, params PropertyClassT[] classes)
+        {
+            var grid = (Grid3DViewModel)room.ViewModel.GetViewModel(room.Import(GeologyRoom.Folder("Grids", GeologyRoom.Grid("g-1", "Reservoir", classes))).Single());
+            var parts = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(grid).GetComponent<Grid3DGameComponent>();
+            Assert.True(GeologyRoom.Until(() => parts.FullVolume.GetComponent<MeshFilter>().sharedMesh?.vertexCount > 0));
+            return (grid, parts);
+        }
+
         [Fact]
         public void TheGridMenuFiltersTheCellsByAClassAndHidesASlice()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Folder("Grids", GeologyRoom.Grid("g-1", "Reservoir",
-                new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } },
-                new PropertyClassT { Name = "Shale", Value = 2, Color = new ColorT { G = 1, A = 1 } })));
-            var grid = (Grid3DViewModel)room.ViewModel.GetViewModel(items.Single());
-            var parts = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(grid).GetComponent<Grid3DGameComponent>();
-            Assert.True(GeologyRoom.Until(() => parts.FullVolume.GetComponent<MeshFilter>().sharedMesh?.vertexCount > 0));
+            var (grid, parts) = LoadedGrid(room, GeologyRoom.SandAndShale());
             var cells = grid.Item.Mesh.FullMeshResult.Indexes.Distinct().Count();
 
             var menu = room.SelectMenu<ContextMenuHead_Grid3D>(parts.FullVolume.GetComponent<Selectable>());
@@ -84,12 +88,7 @@ namespace Tests.Geology
         public void TheSameFilterIsNotReappliedAndTheSwitchTurnsItOff()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Folder("Grids", GeologyRoom.Grid("g-1", "Reservoir",
-                new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } },
-                new PropertyClassT { Name = "Shale", Value = 2, Color = new ColorT { G = 1, A = 1 } })));
-            var grid = (Grid3DViewModel)room.ViewModel.GetViewModel(items.Single());
-            var parts = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(grid).GetComponent<Grid3DGameComponent>();
-            Assert.True(GeologyRoom.Until(() => parts.FullVolume.GetComponent<MeshFilter>().sharedMesh?.vertexCount > 0));
+            var (grid, parts) = LoadedGrid(room, GeologyRoom.SandAndShale());
             var menu = room.SelectMenu<ContextMenuHead_Grid3D>(parts.FullVolume.GetComponent<Selectable>());
             Click(menu.GetComponentInChildren<Grid3DFilteringButton>());
             var panel = menu.transform.Find("FilterPanel");
@@ -116,10 +115,7 @@ namespace Tests.Geology
         public void TheInspectorsKRowShowsTheKSliceAndItsSliderMovesIt()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Folder("Grids", GeologyRoom.Grid("g-1", "Reservoir", new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } })));
-            var grid = (Grid3DViewModel)room.ViewModel.GetViewModel(items.Single());
-            var parts = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(grid).GetComponent<Grid3DGameComponent>();
-            Assert.True(GeologyRoom.Until(() => parts.FullVolume.GetComponent<MeshFilter>().sharedMesh?.vertexCount > 0));
+            var (grid, parts) = LoadedGrid(room, GeologyRoom.SandAndShale()[0]);
             var row = GeologyRoom.OpenExplorer().Find("Inspector/GridK");
             room.Resolve<IExplorerService>().SelectInInspector(new InspectorSelectable { Selectable = parts.FullVolume.GetComponent<Selectable>() });
             Assert.True(row.gameObject.activeSelf);

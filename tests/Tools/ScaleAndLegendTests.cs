@@ -13,7 +13,6 @@ using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
 using Talneto.LanraTixPlatform.Geology.Unity.Tools.ColorsetLegend;
 using TMPro;
 using UnityEngine;
-using Talneto.LanraTix.Data.Domain;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.GameObjectComponents;
 using Talneto.LanraTix.Platform.Unity.Selection;
@@ -73,9 +72,7 @@ namespace Tests.Tools
         public void TheLegendTurnsFromTheGridsClassesToTheHorizonsDepthScale()
         {
             using var room = new GeologyRoom();
-            var items = room.Import(GeologyRoom.Horizon("h-1", "Top", -1000), GeologyRoom.Grid("g-1", "Reservoir",
-                new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } },
-                new PropertyClassT { Name = "Shale", Value = 2, Color = new ColorT { G = 1, A = 1 } }));
+            var items = room.Import(GeologyRoom.Horizon("h-1", "Top", -1000), GeologyRoom.Grid("g-1", "Reservoir", GeologyRoom.SandAndShale()));
             var horizon = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(room.ViewModel.GetViewModel(items.OfType<Horizon>().Single()));
             var grid = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(room.ViewModel.GetViewModel(items.OfType<Grid3D>().Single())).GetComponent<Grid3DGameComponent>().FullVolume;
             ToolScene.Click<LegendToolButton>();
