@@ -72,7 +72,8 @@ namespace Player
                 prefab.AddComponent<MeshCollider>();
                 f.SetValue(prefabs, f.FieldType == typeof(GameObject) ? prefab : prefab.AddComponent(f.FieldType));
             }
-            // The 3D grid: its full volume, slices, fences and faults, each a mesh and collider of its own.
+            // The 3D grid: its full volume, slices, fences and faults, each a mesh and collider of its own, shown and hidden by
+            // its transitioner as the grid's visibility flags say.
             var grid = prefabs.Grid3DPrefab.AddComponent<Grid3DGameComponent>();
             foreach (var f in typeof(Grid3DGameComponent).GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
@@ -81,6 +82,7 @@ namespace Player
                 part.AddComponent<MeshFilter>();
                 part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
                 part.AddComponent<MeshCollider>();
+                part.AddComponent<GameObjectTransitioner>();
                 f.SetValue(grid, part);
             }
             // The well's derrick keeps the scale its updater hands it.

@@ -110,6 +110,36 @@ namespace Tests.Geology
             Assert.False(menu.GetComponentInChildren<Grid3DFilteringButton>().ToggledIcon.activeSelf);
         }
 
+        // The grid clicked with the mouse opens its menu, whose visibility toggle hides the full volume (no longer drawn nor
+        // hit by the ray); the inspector's K toggle shows the K slice, hidden until then, and hides it again.
+        [Fact]
+        public void TheGridsTogglesHideItsFullVolumeAndShowThenHideItsKSlice()
+        {
+            using var room = new GeologyRoom();
+            var (grid, parts) = LoadedGrid(room, GeologyRoom.SandAndShale());
+            Assert.True(GeologyRoom.Until(() => !room.Resolve<Talneto.LanraTix.HEAD.WorldTransition.IWorldTransitionService>().IsTransitioning));
+            Assert.False(parts.KSlice.activeSelf);
+            var top = parts.FullVolume.GetComponent<MeshRenderer>().bounds.center;
+            Camera.main.transform.SetPositionAndRotation(top + new Vector3(0, 0.5f, -0.5f), Quaternion.LookRotation(new Vector3(0, -0.5f, 0.5f)));
+            var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            bool Hit() => Physics.RaycastAll(Camera.main.ScreenPointToRay(center)).Any(h => h.collider.gameObject == parts.FullVolume);
+            Tests.Headset.HeadsetTests.Mouse(center);
+            Tests.Headset.HeadsetTests.Mouse(center, 1);
+            Tests.Headset.HeadsetTests.Mouse(center);
+            ContextMenuHead_Grid3D menu = null;
+            Assert.True(GeologyRoom.Until(() => (menu = parts.FullVolume.GetComponent<Selectable>().ContextRequester?.ContextMenu as ContextMenuHead_Grid3D) != null));
+
+            Click(menu.GetComponentInChildren<Grid3DSliceVisibilityToggle>());
+            Assert.True(GeologyRoom.Until(() => !grid.ShowFull && !parts.FullVolume.activeInHierarchy));
+            Assert.False(Hit());
+
+            var toggle = GeologyRoom.OpenExplorer().Find("Inspector/GridK/Toggle");
+            Click(toggle);
+            Assert.True(GeologyRoom.Until(() => grid.ShowK && parts.KSlice.activeInHierarchy));
+            Click(toggle);
+            Assert.True(GeologyRoom.Until(() => !grid.ShowK && !parts.KSlice.activeInHierarchy));
+        }
+
         // The inspector's K row: its toggle shows the grid's K slice (a mesh of the layer's cells), its slider moves it from the middle layer (the lower) to the upper one.
         [Fact]
         public void TheInspectorsKRowShowsTheKSliceAndItsSliderMovesIt()
