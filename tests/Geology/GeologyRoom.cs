@@ -88,8 +88,9 @@ namespace Tests.Geology
                 Tris = new List<int> { 0, 1, 2, 2, 1, 3 }
             }));
 
-        // A vertical well: its head at the origin, a station every 100 m of measured depth down to the given depth.
-        public static IRepositoryObject Well(string id, string name, float depth) => Folder(name, Entity(id, name, "wellbore"),
+        // A vertical well: its head at the origin, a station every 100 m of measured depth down to the given depth (its logs'
+        // folders beside).
+        public static IRepositoryObject Well(string id, string name, float depth, params IRepositoryObject[] logs) => Folder(name, logs.Prepend(Entity(id, name, "wellbore")).Append(
             Blob("wellbore", new WellboreT
             {
                 Wellhead = new float3T(),
@@ -97,7 +98,7 @@ namespace Tests.Geology
                 {
                     Stations = Enumerable.Range(0, (int)(depth / 100) + 1).Select(i => new StationT { Md = i * 100, Location = new float3T { Z = -i * 100 } }).ToList()
                 })
-            }));
+            })).ToArray());
 
         // The two facies classes of the grids' tests: Sand (red) and Shale (green).
         public static PropertyClassT[] SandAndShale() => new[] { new PropertyClassT { Name = "Sand", Value = 1, Color = new ColorT { R = 1, A = 1 } },

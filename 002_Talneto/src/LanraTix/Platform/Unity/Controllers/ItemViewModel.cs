@@ -92,7 +92,9 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 		private void TakeItemState()
 		{
 			Name = Item.Name;
-			Location = m_scalingService != null ? m_scalingService.GetLocation(Item.Location) : Item.Location;
+			// A property (a well's log) has no location of its own: it is drawn along its parent.
+			if (Item is not IProperty)
+				Location = m_scalingService != null ? m_scalingService.GetLocation(Item.Location) : Item.Location;
 			Information = GetInformation();
 			InformationItems = GetInformationItems();
 		}
