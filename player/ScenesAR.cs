@@ -207,6 +207,18 @@ namespace Player
             var origin = session.AddComponent<XROrigin>();
             origin.Camera = new GameObject("ARCamera") { tag = "MainCamera" }.AddComponent<Camera>();
             origin.Camera.transform.SetParent(session.transform, false);
+            // The camera's screen ray, turned through the touch (the mouse on a desktop, which has a keyboard too, as the
+            // headset's scene adds them); its pointer handler makes a tap a click on what the ray hits.
+            if (!UnityEngine.InputSystem.InputSystem.devices.Any(d => d.GetType() == typeof(UnityEngine.InputSystem.Mouse)))
+            { UnityEngine.InputSystem.InputSystem.AddDevice<UnityEngine.InputSystem.Mouse>("Mouse"); UnityEngine.InputSystem.InputSystem.AddDevice<UnityEngine.InputSystem.Keyboard>("Keyboard"); }
+            var touch = ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionAsset>().AddActionMap("Touch");
+            var ray = Child(origin.Camera.gameObject, "ScreenSpaceRay").AddComponent<Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable.XRRayInteractorCustom>();
+            Set(ray, "m_lanraTixHandedness", Talneto.LanraTix.Platform.Unity.Services.LanraTixHandedness.Middle);
+            var aim = ray.gameObject.AddComponent<UnityEngine.XR.Interaction.Toolkit.XRScreenSpaceController>();
+            (aim.controllerCamera, aim.dragCurrentPositionAction) = (origin.Camera, new UnityEngine.InputSystem.InputActionProperty(touch.AddAction("Position", binding: "<Mouse>/position")));
+            Set(ray.gameObject.AddComponent<Talneto.LanraTixPlatform.Systems.ObjectManipulation.PointerHandler>(), "m_inputActionReference",
+                UnityEngine.InputSystem.InputActionReference.Create(touch.AddAction("Tap", binding: "<Mouse>/leftButton")));
+            touch.Enable();
             session.AddComponent<ARRaycastManager>();
             session.AddComponent<ARPlaneManager>();
             var placement = session.AddComponent<ARPlacementHandler>();

@@ -61,10 +61,10 @@ namespace Tests.AR
             // Two taps on the horizon measure between them.
             tools.MeasurementToggle.isOn = true;
             var measure = Find<MeasurementTool>();
-            foreach (var at in new[] { Vector3.zero, new Vector3(0.3f, 0, 0.4f) })
+            foreach (var triangle in new[] { 0, 1 })
             {
                 EngineLoop.Run(40);
-                ServiceContainer.Instance.GetService<ISelectHoverService>().UserClickedObject(new HitEventData(null, horizon, horizon.transform.TransformPoint(at), null));
+                Tap(OnMesh(horizon, triangle));
             }
             Until(() => measure.StartPointSet && measure.EndPointSet && measure.DistanceCanvas.activeSelf, "a measured distance");
 
@@ -75,6 +75,42 @@ namespace Tests.AR
             tools.ClippingSideToggle.isOn = true;
             var clipping = ServiceContainer.Instance.GetService<IClippingToolService>();
             Until(() => Find<ClippingToolHelper>().GetComponentInChildren<ClippingBox>(true).gameObject.activeSelf && clipping.ClippingSide, "the clipping box");
+        }
+
+        [Fact]
+        public void ATapOnAnItemSelectsItForTheInspectorAndATapOnNothingClears()
+        {
+            using var app = new ARApp();
+            var (_, _, horizon) = ViewControlsTests.ViewerWithHorizon(app);
+            var inspector = OpenPanel<ARInspectorManager>();
+            var selection = ServiceContainer.Instance.GetService<ISelectHoverService>();
+            Tap(OnMesh(horizon, 0));
+            Until(() => selection.CurrentSelection != null && selection.CurrentSelection.TryGetViewModel(out IGameObjectViewModel chosen)
+                && chosen == horizon.GetComponent<HorizonViewModelConnection>().ViewModel, "the tapped horizon is selected");
+            Assert.True(inspector.Content.transform.childCount > 0 && !inspector.NothingSelectedText.activeSelf);
+
+            // A spot in the empty air.
+            Tap(Vector3.up * 100);
+            Until(() => selection.CurrentSelection == null && inspector.NothingSelectedText.activeSelf, "nothing is selected");
+        }
+
+        // The user holds the phone half a metre from the spot (the model stands at full scale) and taps it on the screen,
+        // as a finger does (the engine stand-in's mouse): there, down, up.
+        private static void Tap(Vector3 world)
+        {
+            var eye = world + new Vector3(0, 0.5f, -0.5f);
+            Camera.main.transform.SetPositionAndRotation(eye, Quaternion.LookRotation(world - eye));
+            var at = (Vector2)Camera.main.WorldToScreenPoint(world);
+            foreach (var buttons in new[] { 0, 1, 0 }) Tests.Headset.HeadsetTests.Mouse(at, buttons);
+        }
+
+        // The middle of the item's collider triangle, in the world.
+        private static Vector3 OnMesh(GameObject item, int triangle)
+        {
+            MeshCollider part = null;
+            Until(() => (part = item.GetComponentsInChildren<MeshCollider>().FirstOrDefault(c => c.sharedMesh != null)) != null, "the item's collider");
+            var (vertices, corners) = (part.sharedMesh.vertices, part.sharedMesh.triangles.Skip(3 * triangle).Take(3));
+            return part.transform.TransformPoint(corners.Aggregate(Vector3.zero, (sum, i) => sum + vertices[i]) / 3);
         }
 
         // Opens the control bar's panel of type T with its button.
