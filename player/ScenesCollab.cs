@@ -22,7 +22,9 @@ using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts.Screen
 using Talneto.LanraTixPlatform.Platform.Unity.Networking.Avatar;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.SessionPanel;
 using Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts;
+using Talneto.LanraTix.Platform.Unity.Utils;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -83,13 +85,18 @@ namespace Player
             Set(microphone, "photonVoiceNetwork", voice.AddComponent<PhotonVoiceNetwork>());
         }
 
-        // The sticky-note list with its add button, the list entry prefab, and the modal dialog that asks for a name.
+        // The sticky-note list with its add button, the list entry prefab (with its edit and delete buttons), the note's pin
+        // prefab, and the modal dialog that asks for a name.
         private static void BuildAnnotations(GameObject canvas)
         {
             var entry = ItemToggleEntry("ItemToggleWithEditAndDelete");
-            entry.AddComponent<ItemEdit>();
+            UnityEventTools.AddPersistentListener(Child(entry, "Edit").AddComponent<Button>().onClick, entry.AddComponent<ItemEdit>().Edit);
+            UnityEventTools.AddPersistentListener(Child(entry, "Delete").AddComponent<Button>().onClick, entry.AddComponent<ItemDelete>().DeleteClicked);
             Resources.Register("Prefabs/ItemToggleWithEditAndDelete", entry);
-            Object.FindObjectOfType<LanraTixPrefabsConfiguration>().ItemToggleWithEditAndDelete = entry;
+            var prefabs = Object.FindObjectOfType<LanraTixPrefabsConfiguration>();
+            prefabs.ItemToggleWithEditAndDelete = entry;
+            Resources.MakeAsset(prefabs.Pin = new GameObject("Pin"));
+            prefabs.Pin.AddComponent<FixedScale>();
 
             var panel = Child(canvas, "Annotations").AddComponent<ARAnnotationsPanel>();
             panel.AddButton = Child(panel.gameObject, "AddAnnotation");

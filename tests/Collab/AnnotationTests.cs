@@ -2,9 +2,11 @@ using System.Linq;
 using Talneto.LanraTix.Platform.AR.Controls;
 using Talneto.LanraTix.Platform.AR.Dialogs;
 using Talneto.LanraTix.Platform.Core.Objects;
+using Talneto.LanraTix.Platform.Unity.Connections;
 using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Unity.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -24,26 +26,67 @@ namespace Tests.Collab
             Assert.False(modal.ModalPanelObject.activeSelf);
         }
 
+        // The user selects an object, switches the add mode on, clicks the object where the note goes and OKs the dialog.
+        static (Annotation, Transform) AddNote(IProjectService projects, System.Action click, string title)
+        {
+            click();
+            Find<Button>("AddAnnotation").onClick.Invoke();
+            click();
+            Assert.Equal(title, ModalPanel.Instance().Answer.text);
+            Answer(null);
+            Annotation note = null;
+            var list = Find<Transform>("AnnotationList");
+            Assert.True(Pump(() => (note = projects.Project.Items.OfType<Annotation>().SingleOrDefault()) != null && list.childCount == 1));
+            return (note, list.GetChild(0));
+        }
+
+        // A note added with the mouse on a geo target, and the pin object the room shows for it.
+        static (Annotation, Transform, GameObject) NoteOnTarget(CollabApp app, IProjectService projects)
+        {
+            Tests.Windows.InfoPointTests.Target(app);
+            var (note, entry) = AddNote(projects, Tests.Windows.InfoPointTests.Click, "Note  on Target");
+            GameObject pin = null;
+            Assert.True(Pump(() => (pin = projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(note))) != null));
+            return (note, entry, pin);
+        }
+
+        [Fact]
+        public void ANoteOnASelectedTargetPutsItsPinInTheRoom()
+        {
+            using var app = new CollabApp();
+            var projects = app.OpenProject("Outcrop");
+            var (note, _, pin) = NoteOnTarget(app, projects);
+            var viewModel = projects.ProjectViewModel.GetViewModel(note);
+            Assert.Same(viewModel, pin.GetComponent<AnnotationViewModelConnection>().ViewModel);
+            Assert.Equal(Vector3.one, pin.GetComponent<FixedScale>().FixScale);
+            // Placed in the project's room, at the note's location.
+            Assert.True(Pump(() => pin.activeInHierarchy && pin.transform.IsChildOf(projects.ProjectCollection.transform)));
+            Assert.Equal(viewModel.Location, pin.transform.localPosition);
+        }
+
+        [Fact]
+        public void ANoteRowsEditButtonRenamesTheNoteAndItsDeleteButtonDeletesIt()
+        {
+            using var app = new CollabApp();
+            var projects = app.OpenProject("Outcrop");
+            var (note, entry, pin) = NoteOnTarget(app, projects);
+            entry.Find("Edit").GetComponent<Button>().onClick.Invoke();
+            Answer("Fault contact");
+            Assert.True(Pump(() => note.Name == "Fault contact" && entry.GetComponentInChildren<Text>().text == "Fault contact"));
+            entry.Find("Delete").GetComponent<Button>().onClick.Invoke();
+            Assert.True(Pump(() => entry == null && pin == null && !projects.Project.Items.OfType<Annotation>().Any()));
+        }
+
         [Fact]
         public void AStickyNoteIsCreatedOnAClickedSpotListedRenamedAndToggled()
         {
             using var app = new CollabApp();
             var projects = app.OpenProject("Outcrop");
-            // The user selects an object, switches the add mode on and taps the object where the note goes.
             var wall = new GameObject("Wall").AddComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
             var tap = new HitEventData(wall, wall.gameObject, new Vector3(1, 2, 3), null);
-            app.Resolve<ISelectHoverService>().UserClickedObject(tap);
-            Find<Button>("AddAnnotation").onClick.Invoke();
-            app.Resolve<ISelectHoverService>().UserClickedObject(tap);
-            Assert.Equal("Note ", ModalPanel.Instance().Answer.text);
-            Answer(null);
-
-            Annotation note = null;
-            var list = Find<Transform>("AnnotationList");
-            Assert.True(Pump(() => (note = projects.Project.Items.OfType<Annotation>().SingleOrDefault()) != null && list.childCount == 1));
+            var (note, entry) = AddNote(projects, () => app.Resolve<ISelectHoverService>().UserClickedObject(tap), "Note ");
             Assert.Equal("Note ", note.Name);
             Assert.Equal(new Vector3(1, 2, 3).ConvertToTalneto(), note.Location);
-            var entry = list.GetChild(0);
 
             entry.GetComponent<ItemEdit>().Edit();
             Assert.Equal("Note ", ModalPanel.Instance().Answer.text);

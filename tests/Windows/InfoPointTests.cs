@@ -17,9 +17,9 @@ namespace Tests.Windows
     public class InfoPointTests
     {
         // A geo target of the project, its model 2 m ahead of the user's view with a collider the view ray meets.
-        static GameObject Target(WindowsRoom room)
+        internal static GameObject Target(CollabApp app)
         {
-            var projects = room.Resolve<IProjectService>();
+            var projects = app.Resolve<IProjectService>();
             var item = new GeoTarget(new ItemId("target")) { Name = "Target", Shape = new GeoTargetPoint() };
             projects.Project.Add(item);
             GameObject go = null;
@@ -32,7 +32,7 @@ namespace Tests.Windows
         }
 
         // A left click of the mouse, pressed for one frame and released.
-        static void Click()
+        internal static void Click()
         {
             var mouse = InputSystem.devices.OfType<Mouse>().First(d => d.GetType() == typeof(Mouse));
             InputSystem.QueueStateEvent(mouse, new MouseState { buttons = 1 });
@@ -54,7 +54,7 @@ namespace Tests.Windows
         {
             using var room = new WindowsRoom(("outcrop.png", "image/png", System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAYAAAD0In+KAAAAEUlEQVR4nGP4z8DwHwSBJAMAPfQF+zr9uSgAAAAASUVORK5CYII=")));
             var attachment = room.Resolve<IProjectContentService>().GetCloudItemList().Values.Single();
-            var target = Target(room);
+            var target = Target(room.App);
             CollabApp.Find<Button>("PlacementButton").onClick.Invoke();
             Click();
             InformationPointViewModelConnection point = null;
@@ -93,7 +93,7 @@ namespace Tests.Windows
             var points = Talneto.LanraTix.Platform.Core.Services.ServiceContainer.Instance.GetService<Talneto.LanraTix.Platform.Core.Services.IInformationPointService>();
             CollabApp.Find<Button>("PlacementButton").onClick.Invoke();
             Click();
-            Target(room);
+            Target(room.App);
             Click();
             InformationPointViewModelConnection point = null;
             Assert.True(CollabApp.Pump(() => (point = Object.FindObjectsOfType<InformationPointViewModelConnection>(true).FirstOrDefault())?.ViewModel != null));

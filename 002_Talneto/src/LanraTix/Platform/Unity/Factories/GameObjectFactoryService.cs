@@ -20,9 +20,11 @@ namespace Talneto.LanraTix.Platform.Unity.Factories
         {
             m_diContainer = diContainer;
 
-            // This factory is built with new rather than by the container, so its Construct method
-            // is not called here.
-            Register(new AnnotationGameObjectFactory());
+            // Built with new, as its services (the project service among them) need this one; the
+            // container injects it once the install is done.
+            var annotationFactory = new AnnotationGameObjectFactory();
+            diContainer.QueueForInject(annotationFactory);
+            Register(annotationFactory);
         }
 
         public IGameObjectFactory GetFactory(IItemViewModel viewModel)
