@@ -112,6 +112,11 @@ namespace Player
             new GameObject("ARGeologyInitialize").AddComponent<ARGeologyInitialize>();
             ARRoomAssets();
             PlayerPrefabs();
+            // The base scene's avatar generator (its context injects it; the start and the player service find it), whose
+            // prefab is also the avatar settings' one.
+            var generator = Resources.Load<Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar.Generating.AvatarGeneratorService>(@"Prefabs\AvatarGenerator");
+            UnityEngine.Object.Instantiate(generator).name = "AvatarGenerator";
+            Set(assets.OfType<AvatarSettings>().First(), "m_avatarGeneratorPrefab", generator);
             WindowPrefabs(baseInstaller, false);
         }
 
@@ -251,6 +256,8 @@ namespace Player
             var bar = Parts(Child(canvas, "ControlBar").AddComponent<ARControlPanel>());
             Set(bar, "m_viewControls", Child(bar.gameObject, "ViewControls").AddComponent<ViewControls>());
             bar.ProjectName.AddComponent<TMPro.TextMeshProUGUI>();
+            // The colour picker the inspector's colour row opens, hidden until then.
+            bar.ColorPickerPanel.AddComponent<HSVPicker.ColorPicker>().gameObject.SetActive(false);
             bar.OnlineStatusDotLandscape = Parts(Child(bar.gameObject, "OnlineLandscape").AddComponent<UIOnlineStatusDot>());
             bar.OnlineStatusDotPortrait = Parts(Child(bar.gameObject, "OnlinePortrait").AddComponent<UIOnlineStatusDot>());
             var explorer = Parts(Child(bar.gameObject, "Explorer").AddComponent<ARExplorerPanel>());

@@ -5,6 +5,9 @@ using Talneto.LanraTix.Platform.AR.Controls;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels;
 using Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels.ConfigHelpers;
 using Talneto.LanraTix.Platform.Unity.Controllers;
+using Talneto.LanraTix.Platform.AR.UiControls;
+using Talneto.LanraTix.Platform.Core.Cloud;
+using Assets.Talneto.LanraTix.Platform.Unity.ARRooms.Avatar;
 using Talneto.LanraTix.Platform.Unity.Networking;
 using Talneto.LanraTix.Geology.AR.Controls;
 using Talneto.LanraTix.Geology.MRTK;
@@ -111,6 +114,29 @@ namespace Tests.AR
         }
 
         [Fact]
+        public void TheInspectorsColourRowOpensThePickerThatRecoloursTheItem()
+        {
+            using var app = new ARApp();
+            var (_, _, horizon) = ViewControlsTests.ViewerWithHorizon(app);
+            ChooseInExplorer("Horizons", "Top Reservoir");
+            var row = OpenPanel<ARInspectorManager>().Content.GetComponentInChildren<ARInspectorColorItemConfigHelper>();
+            var picker = Find<ARControlPanel>().ColorPickerPanel.GetComponent<HSVPicker.ColorPicker>();
+            row.LabelInteractable.onClick.Invoke();
+            Assert.True(picker.gameObject.activeInHierarchy);
+            picker.CurrentColor = Color.green;
+            Until(() => horizon.GetComponent<HorizonViewModelConnection>().ViewModel.Color == Color.green, "the horizon is green");
+
+            // Switching panels hides the picker without an exception.
+            var exceptions = 0;
+            Application.LogCallback log = (_, _, type) => exceptions += type == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += log;
+            OpenPanel<ARExplorerPanel>();
+            Application.logMessageReceived -= log;
+            Assert.Equal(0, exceptions);
+            Assert.False(picker.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void TheViewerHasTheOwnPlayerWhoseLaserTheLaserSwitchShows()
         {
             using var app = new ARApp();
@@ -123,6 +149,20 @@ namespace Tests.AR
 
             OpenPanel<ARCollaborationPanel>().LaserToggle.GetComponent<Toggle>().isOn = true;
             Until(() => laser.enabled, "the laser is shown");
+        }
+
+        [Fact]
+        public void TheOwnPlayerInTheViewerCarriesTheUsersAvatar()
+        {
+            using var app = new ARApp();
+            app.OpenInViewer("Outcrop");
+            var account = ServiceContainer.Instance.GetService<ILanraTixCloudService>().Account;
+            Run(async () => { await account.SetAvatarCode("abc123"); await account.SetAvatarBodyType("Female"); });
+            PlaceOnFloor(new Vector3(0, -1, 1));
+            Until(() => Find<PhotonUser>()?.AvatarContainer.childCount == 1, "the own player's avatar");
+            var avatar = Find<PhotonUser>().AvatarContainer.GetChild(0).GetComponent<AvatarReferences>();
+            Assert.True(avatar.IsUniqueAvatar);
+            Assert.StartsWith("abc123", avatar.FaceMesh.name);
         }
 
         [Fact]
