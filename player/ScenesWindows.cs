@@ -147,6 +147,7 @@ namespace Player
             var mediator = manipulated ? windowGo.AddComponent<ManipulationMediator>() : null;
             window.gameObject.AddComponent<PhotonLocalTransform>();
             window.gameObject.AddComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
+            windowGo.AddComponent<BoxCollider>(); // the window's body, which the user's ray hits and grabs
             if (manipulated)
             {
                 var locking = window.gameObject.AddComponent<LockSelectableHandler>();

@@ -135,6 +135,9 @@ namespace Zenject
 
         public GameObject InstantiatePrefab(Object prefab) => InstantiatePrefab(prefab, null, null, out _);
 
+        // The parent of the objects this container instantiates (its context's, when the context parents new objects).
+        public Transform DefaultParent { get; set; }
+
         public GameObject CreateEmptyGameObject(string name) => new GameObject(name);
 
         // Copies the prefab with the copy inactive, injects every MonoBehaviour in it (the one of componentType with
@@ -145,7 +148,7 @@ namespace Zenject
             var wasActive = source.activeSelf;
             if (wasActive) source.SetActive(false);
             GameObject copy;
-            try { copy = Object.Instantiate(source); }
+            try { copy = Object.Instantiate(source, DefaultParent); }
             finally { if (wasActive) source.SetActive(true); }
             target = componentType == null ? null : copy.GetComponentInChildren(componentType, true);
             if (componentType != null && target == null) throw new ZenjectException($"Prefab '{source.name}' has no component '{componentType}'.");

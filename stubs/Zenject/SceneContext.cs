@@ -1,6 +1,7 @@
 // Stand-in for Zenject.SceneContext (Zenject): the context of a scene. On Awake it builds its container (parented to
 // the scene contexts named by ParentContractNames, else to the ProjectContext), queues the scene's MonoBehaviours for
-// injection, runs its installers, injects, and makes the NonLazy bindings.
+// injection, runs its installers, injects, and makes the NonLazy bindings. With _parentNewObjectsUnderSceneContext its
+// container instantiates new objects under it.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -13,6 +14,7 @@ namespace Zenject
         [SerializeField] private bool _autoRun = true;
         [SerializeField] private List<string> _contractNames = new List<string>();
         [SerializeField] private List<string> _parentContractNames = new List<string>();
+        [SerializeField] private bool _parentNewObjectsUnderSceneContext;
         private DiContainer m_Container;
 
         public override DiContainer Container => m_Container;
@@ -45,7 +47,7 @@ namespace Zenject
                     .Select(c => c.Container).ToArray();
             if (_parentContractNames.Count > 0 && parents.Length == 0)
                 throw new ZenjectException($"SceneContext found no parent with contract names {string.Join(", ", _parentContractNames)}.");
-            m_Container = new DiContainer(parents);
+            m_Container = new DiContainer(parents) { DefaultParent = _parentNewObjectsUnderSceneContext ? transform : null };
             m_Container.Bind<SceneContext>().FromInstance(this);
             InstallAndResolve(gameObject.scene.GetRootGameObjects());
         }

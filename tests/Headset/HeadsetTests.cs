@@ -347,9 +347,7 @@ namespace Tests.Headset
                 Until(() => Vector3.Distance(model.position, start) > 0.01f);
                 Mouse(point + new Vector2(100, 0));
 
-                AppHarness.OpenExplorer().GetComponentsInChildren<Transform>(true).First(t => t.name == "LockToggle").GetComponent<Button>().onClick.Invoke();
-                Click("ProjectExplorerPanel/Close");
-                Until(() => !Find("ProjectExplorerPanel").activeSelf);
+                ToggleLock();
                 var (position, rotation) = (model.position, model.rotation);
                 Mouse(point);
                 Mouse(point, 2);
@@ -358,6 +356,39 @@ namespace Tests.Headset
                 Frames(5);
                 Assert.Equal((position, rotation), (model.position, model.rotation));
                 Mouse(point);
+            });
+        }
+
+        // The geomodel settings' lock toggled in the project explorer panel, closed again.
+        static void ToggleLock()
+        {
+            AppHarness.OpenExplorer().GetComponentsInChildren<Transform>(true).First(t => t.name == "LockToggle").GetComponent<Button>().onClick.Invoke();
+            Click("ProjectExplorerPanel/Close");
+            Until(() => !Find("ProjectExplorerPanel").activeSelf);
+        }
+
+        // The lock set before a project opens holds the opened model against a left drag, and opening it logs no exception.
+        [Fact]
+        public void ALockSetBeforeTheProjectOpensHoldsTheOpenedModel()
+        {
+            Tests.Projects.OpenProjectTests.InRoom((container, cloud, _) =>
+            {
+                container.Resolve<Talneto.LanraTix.Platform.Unity.Utils.DebugSettings>().EnableExternalLogging = Debug.unityLogger.logEnabled = true;
+                var exceptions = new System.Collections.Generic.List<string>();
+                Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
+                Application.logMessageReceived += log;
+                ToggleLock();
+                var model = FacedModel(container);
+                Application.logMessageReceived -= log;
+                Assert.DoesNotContain(exceptions, e => e.Contains("ToggleInteraction"));
+                var (position, rotation) = (model.position, model.rotation);
+                Mouse(Center);
+                Mouse(Center, 1);
+                Frames(2);
+                Mouse(Center + new Vector2(100, 0), 1);
+                Frames(5);
+                Mouse(Center);
+                Assert.Equal((position, rotation), (model.position, model.rotation));
             });
         }
 

@@ -81,6 +81,23 @@ namespace Tests.Windows
         }
     
         [Fact]
+        public void AWindowClickedWithTheMouseOpensItsMenu()
+        {
+            var builder = new PdfDocumentBuilder();
+            builder.AddPage(595, 842);
+            using var room = new WindowsRoom(("report.pdf", "application/pdf", builder.Build()));
+            var window = Open(room, "report.pdf").transform;
+            // The user looks at the window from 2 m to its right (clear of the core table in front of it) and clicks it.
+            var eye = window.position + new UnityEngine.Vector3(2, 0, 0);
+            UnityEngine.Camera.main.transform.SetPositionAndRotation(eye, UnityEngine.Quaternion.LookRotation(window.position - eye));
+            var center = new UnityEngine.Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            Tests.Headset.HeadsetTests.Mouse(center);
+            Tests.Headset.HeadsetTests.Mouse(center, 1);
+            Tests.Headset.HeadsetTests.Mouse(center);
+            Assert.True(CollabApp.Pump(() => UnityEngine.Object.FindObjectOfType<ContextMenuHead_PDF>()?.ControlBar.PageText.text == "1"));
+        }
+
+        [Fact]
         public void FillingTheLayoutsSlotsMovesTheWindowsIntoThem()
         {
             using var room = new WindowsRoom(("a.png", "image/png", Png), ("b.png", "image/png", Png));
@@ -141,6 +158,7 @@ namespace Tests.Windows
             Assert.True(window.Is3D);
             var mesh = Assert.Single(window.ContentContainer.GetComponentsInChildren<UnityEngine.MeshFilter>(true)).sharedMesh;
             Assert.Equal(3, mesh.vertexCount);
+            Assert.Same(mesh, window.ContentContainer.GetComponentInChildren<UnityEngine.MeshCollider>(true).sharedMesh); // TriLib's colliders
         }
     
         [Fact]

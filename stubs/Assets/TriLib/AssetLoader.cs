@@ -14,7 +14,7 @@ namespace TriLibCore
         public static AssetLoaderContext LoadModelFromFile(string path, Action<AssetLoaderContext> onLoad, Action<AssetLoaderContext> onMaterialsLoad,
             Action<AssetLoaderContext, float> onProgress, Action<IContextualizedError> onError, GameObject wrapperGameObject, AssetLoaderOptions assetLoaderOptions)
         {
-            var context = new AssetLoaderContext { Filename = path, WrapperGameObject = wrapperGameObject };
+            var context = new AssetLoaderContext { Filename = path, WrapperGameObject = wrapperGameObject, Options = assetLoaderOptions };
             Run(() => Load(context, path, onLoad, onMaterialsLoad, onProgress), onError);
             return context;
         }
@@ -37,7 +37,7 @@ namespace TriLibCore
             var extension = Path.GetExtension(modelPath);
             if (!string.Equals(extension, ".glb", StringComparison.OrdinalIgnoreCase) && !string.Equals(extension, ".gltf", StringComparison.OrdinalIgnoreCase))
                 throw new NotSupportedException($"TriLib stand-in: '{extension}' models are not supported; only glTF 2.0 (.gltf/.glb) is loaded.");
-            context.RootGameObject = GltfModelBuilder.Build(modelPath);
+            context.RootGameObject = GltfModelBuilder.Build(modelPath, context.Options?.GenerateColliders == true);
             if (context.WrapperGameObject != null) context.RootGameObject.transform.SetParent(context.WrapperGameObject.transform, false);
             context.RootGameObject.AddComponent<AssetUnloader>();
             onProgress?.Invoke(context, 1f);

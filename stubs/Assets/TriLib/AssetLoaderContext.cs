@@ -9,6 +9,7 @@ namespace TriLibCore
         public string Filename;
         public GameObject WrapperGameObject;
         public GameObject RootGameObject;
+        public AssetLoaderOptions Options;
         public List<Texture> UsedTextures = new List<Texture>();
     }
 }

@@ -13,7 +13,7 @@ namespace TriLibCore
         public static AssetLoaderContext LoadModelFromZipFile(string path, Action<AssetLoaderContext> onLoad, Action<AssetLoaderContext> onMaterialsLoad,
             Action<AssetLoaderContext, float> onProgress, Action<IContextualizedError> onError, GameObject wrapperGameObject, AssetLoaderOptions assetLoaderOptions)
         {
-            var context = new AssetLoaderContext { Filename = path, WrapperGameObject = wrapperGameObject };
+            var context = new AssetLoaderContext { Filename = path, WrapperGameObject = wrapperGameObject, Options = assetLoaderOptions };
             AssetLoader.Run(() =>
             {
                 var folder = Path.Combine(Path.GetTempPath(), "trilib-" + Guid.NewGuid().ToString("N"));

@@ -1,5 +1,6 @@
 // Builds GameObjects from a glTF 2.0 file read by the SharpGLTF package, for the TriLib stand-in: one object per node, one child
-// per mesh primitive with its positions, normals, first UVs and triangles (glTF's right-handed axes mirrored on X for Unity).
+// per mesh primitive with its positions, normals, first UVs and triangles (glTF's right-handed axes mirrored on X for Unity),
+// and its mesh collider when the options generate colliders.
 using System.Linq;
 using SharpGLTF.Schema2;
 using UnityEngine;
@@ -10,15 +11,15 @@ namespace TriLibCore
 {
     internal static class GltfModelBuilder
     {
-        internal static GameObject Build(string path)
+        internal static GameObject Build(string path, bool colliders)
         {
             var model = ModelRoot.Load(path);
             var root = new GameObject(System.IO.Path.GetFileNameWithoutExtension(path));
-            foreach (var node in (model.DefaultScene ?? model.LogicalScenes.First()).VisualChildren) AddNode(node, root.transform);
+            foreach (var node in (model.DefaultScene ?? model.LogicalScenes.First()).VisualChildren) AddNode(node, root.transform, colliders);
             return root;
         }
 
-        private static void AddNode(Node node, Transform parent)
+        private static void AddNode(Node node, Transform parent, bool colliders)
         {
             var go = new GameObject(string.IsNullOrEmpty(node.Name) ? "Node" + node.LogicalIndex : node.Name);
             go.transform.SetParent(parent, false);
@@ -44,9 +45,10 @@ namespace TriLibCore
                     part.transform.SetParent(go.transform, false);
                     part.AddComponent<MeshFilter>().sharedMesh = mesh;
                     part.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = primitive.Material?.Name ?? "Default" };
+                    if (colliders) part.AddComponent<MeshCollider>().sharedMesh = mesh;
                 }
             }
-            foreach (var child in node.VisualChildren) AddNode(child, go.transform);
+            foreach (var child in node.VisualChildren) AddNode(child, go.transform, colliders);
         }
     }
 }
