@@ -91,7 +91,8 @@ namespace Player
             });
             Set(tool, "m_tableManipulationMediator", panel.AddComponent<ManipulationMediator>());
             Set(tool, "m_coreCollectionManipulationMediator", cores.AddComponent<ManipulationMediator>());
-            Set(tool, "m_wellCoreTableRotator", panel.AddComponent<WellCoreTableRotator>());
+            var rotator = panel.AddComponent<WellCoreTableRotator>();
+            Set(tool, "m_wellCoreTableRotator", rotator);
             Set(tool, "m_scrollCollection", cores.transform);
             Set(tool.Table, "m_sizeHandler", new ScrollingCollectionSizeCalculator());
             Set(installer, "wellCoreTableTool", tool);
@@ -113,7 +114,7 @@ namespace Player
             Set(ruler.AddComponent<WellCoreTableRulerBehaviour>(), "m_manipulationMediator", ruler.AddComponent<ManipulationMediator>());
             Set(ui, "m_wellCoreTableRulerBehaviour", ruler.GetComponent<WellCoreTableRulerBehaviour>());
             Set(ui, "m_rulerMonobehaviourMessages", ruler.AddComponent<MonoBehaviourMessages>());
-            var filters = Child(panel, "FilterPanel");
+            var filters = Child(Child(panel, "FilterPanelParent"), "FilterPanel");
             filters.SetActive(false);
             var filterPanel = filters.AddComponent<CoreTableFilterPanel>();
             Set(ui, "m_coreTableFilterManager", filterPanel);
@@ -134,6 +135,18 @@ namespace Player
             filterPanel.GenericButtonPrefab = toggle.gameObject.AddComponent<CoreTableFilterToggle>();
             Set(filterPanel.GenericButtonPrefab, "m_label", Child(toggle.gameObject, "Label").AddComponent<TextMeshPro>());
             Set(filterPanel.GenericButtonPrefab, "m_toggleButton", toggle);
+            // The rotator's legs, header bar and filter panel, posed by the table's tilt presets (looked up by index; the
+            // view model starts at the third, the table resting flat on its legs).
+            Set(rotator, "m_legs", Child(panel, "Legs"));
+            Set(rotator, "m_uiBar", ui.transform);
+            Set(rotator, "m_uiPanelParent", filters.transform.parent);
+            Set(rotator, "m_uiPanel", filters.transform);
+            Set(rotator, "m_rotations", new[] { (0f, 45f, true), (45f, 90f, false), (90f, 0f, true) }.Select(r =>
+            {
+                var rotation = new TableRotation { NewTableAngle = r.Item2, ShowLegs = r.Item3 };
+                Set(rotation, "m_originalTableAngle", r.Item1);
+                return rotation;
+            }).ToList());
         }
 
         // A range input (ARPropertyRangeUIHandler): its label, reset buttons, min and max fields and sliders, colour set image.
