@@ -298,5 +298,41 @@ namespace Tests.Projects
                 Pump(() => closed);
             });
         }
+
+        // The other shipped local demos, each opened from its thumbnail in the local demos list: each imports the items
+        // its name says (demo 2's cores have no local reader: its well), each gets its object, and no thumbnail throws.
+        [Fact]
+        public void OpensTheOtherShippedLocalDemos()
+        {
+            InRoom((container, cloud, _) =>
+            {
+                container.Resolve<Talneto.LanraTix.Platform.Unity.Utils.DebugSettings>().EnableExternalLogging = Debug.unityLogger.logEnabled = true;
+                var exceptions = new System.Collections.Generic.List<string>();
+                Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception && stack.Contains("ProjectThumbnail")) exceptions.Add(message + stack); };
+                Application.logMessageReceived += log;
+                var demos = ChooseCategory<LocalDemoProjectsList>();
+                var projects = container.Resolve<IProjectService>();
+                foreach (var (demo, search, kinds) in new[] { ("2. Core Data", "core", new[] { typeof(WellBore) }),
+                    ("3. Gulfaks NorthSea", "north", new[] { typeof(Horizon), typeof(Horizon), typeof(WellBore), typeof(WellBore) }),
+                    ("4. Seismic Model", "seismic", new[] { typeof(Seismic) }), ("5. 3D Grid 80x60x60 (384k)", "grid", new[] { typeof(Grid3D) }) })
+                {
+                    Pump(() => UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>() != null); // the list page is back after a close
+                    UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = search;
+                    OpenFrom(() => demos.GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == demo));
+                    Pump(() => projects.Loaded);
+                    Assert.Equal((demo, IMPORTTYPE.LOCAL), (projects.SelectedProject.Name, projects.ImportType));
+                    var items = projects.Project.Items.Where(i => i is WellBore or Surface or Seismic or Grid3D).ToArray();
+                    Assert.Equal(kinds.Select(k => k.Name), items.Select(i => i.GetType().Name).OrderBy(n => n));
+                    var views = (Talneto.LanraTix.Platform.Unity.Controllers.ProjectViewModel)projects.ProjectViewModel;
+                    Pump(() => items.All(i => views.GetViewModel(i) is { } vm && projects.GameObjectLookUp.GetGameObjectWithViewModel(vm) != null));
+                    Assert.All(items, i => Assert.NotNull(projects.GameObjectLookUp.GetGameObjectWithViewModel(views.GetViewModel(i))));
+                    var closed = false;
+                    container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
+                    Pump(() => closed);
+                }
+                Application.logMessageReceived -= log;
+                Assert.Empty(exceptions);
+            });
+        }
     }
 }
