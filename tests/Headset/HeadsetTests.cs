@@ -380,7 +380,7 @@ namespace Tests.Headset
                 ToggleLock();
                 var model = FacedModel(container);
                 Application.logMessageReceived -= log;
-                Assert.Empty(exceptions.Where(e => !e.Contains("ProjectThumbnail.SetThumbnail"))); // the list's local demos registered without their data aside
+                Assert.Empty(exceptions);
                 var (position, rotation) = (model.position, model.rotation);
                 Mouse(Center);
                 Mouse(Center, 1);

@@ -271,7 +271,7 @@ namespace Tests.Projects
         }
 
         // Job 3 for a local demo: choosing the local demos category lists the shipped demos; opening "1. Simple Geology"
-        // imports its geology items from StreamingAssets (demos whose files are missing import nothing).
+        // imports its geology items from StreamingAssets.
         [Fact]
         public void OpensTheShippedLocalDemo()
         {
@@ -300,7 +300,7 @@ namespace Tests.Projects
         }
 
         // The other shipped local demos, each opened from its thumbnail in the local demos list: each imports the items
-        // its name says (demo 2's cores have no local reader: its well), each gets its object, and no thumbnail throws.
+        // its name says (demo 2's well with its cores), each gets its object, and no thumbnail throws.
         [Fact]
         public void OpensTheOtherShippedLocalDemos()
         {
@@ -326,6 +326,7 @@ namespace Tests.Projects
                     var views = (Talneto.LanraTix.Platform.Unity.Controllers.ProjectViewModel)projects.ProjectViewModel;
                     Pump(() => items.All(i => views.GetViewModel(i) is { } vm && projects.GameObjectLookUp.GetGameObjectWithViewModel(vm) != null));
                     Assert.All(items, i => Assert.NotNull(projects.GameObjectLookUp.GetGameObjectWithViewModel(views.GetViewModel(i))));
+                    if (demo == "2. Core Data") Assert.Equal(new[] { "Core-1", "Core-2" }, ((Talneto.LanraTix.Geology.Unity.Viewer.ViewModels.WellBoreViewModel)views.GetViewModel(items[0])).Cores.Select(c => c.Name));
                     var closed = false;
                     container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
                     Pump(() => closed);
