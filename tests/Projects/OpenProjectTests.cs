@@ -326,6 +326,9 @@ namespace Tests.Projects
                     var views = (Talneto.LanraTix.Platform.Unity.Controllers.ProjectViewModel)projects.ProjectViewModel;
                     Pump(() => items.All(i => views.GetViewModel(i) is { } vm && projects.GameObjectLookUp.GetGameObjectWithViewModel(vm) != null));
                     Assert.All(items, i => Assert.NotNull(projects.GameObjectLookUp.GetGameObjectWithViewModel(views.GetViewModel(i))));
+                    // Demo 4's cube (its samples beside its index.json, in the demo's folder): the inline slice shows them, opaque greys that differ.
+                    if (demo == "4. Seismic Model") Assert.True(AppHarness.Until(() => projects.GameObjectLookUp.GetGameObjectWithViewModel(views.GetViewModel(items[0])).transform.Find("Volume/Inline")
+                        .GetComponent<MeshRenderer>().material.mainTexture is Texture2D t && t.GetPixels32() is var p && p.All(c => c.a == 255) && p.Select(c => c.r).Distinct().Count() > 1));
                     if (demo == "2. Core Data") Assert.Equal(new[] { "Core-1", "Core-2" }, ((Talneto.LanraTix.Geology.Unity.Viewer.ViewModels.WellBoreViewModel)views.GetViewModel(items[0])).Cores.Select(c => c.Name));
                     var closed = false;
                     container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
