@@ -34,6 +34,9 @@ namespace Tests.Collab
             Assert.True(Await(projects.JoinOrCreateRoomAsync(projects.IsCollaboration(), projects.GetWorkSpace())));
             Assert.True(PhotonNetwork.OfflineMode);
             Assert.DoesNotContain("p42", PhotonNetwork.CurrentRoom.Name);
+            // The unregistered user's own player is listed online in the session panel.
+            app.Resolve<IPlayerService>().CreateOwnedPlayer();
+            Assert.True(Pump(() => Find<UnityEngine.Transform>("Online").childCount == 1));
         }
     }
 }

@@ -367,19 +367,19 @@ namespace Tests.Headset
             Until(() => !Find("ProjectExplorerPanel").activeSelf);
         }
 
-        // The lock set before a project opens holds the opened model against a left drag, and opening it logs no exception.
+        // The lock set before a project opens holds the opened model against a left drag; opening it and the room's end (its
+        // explorer, opened, destroyed) log no exception.
         [Fact]
         public void ALockSetBeforeTheProjectOpensHoldsTheOpenedModel()
         {
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
             Tests.Projects.OpenProjectTests.InRoom((container, cloud, _) =>
             {
                 container.Resolve<Talneto.LanraTix.Platform.Unity.Utils.DebugSettings>().EnableExternalLogging = Debug.unityLogger.logEnabled = true;
-                var exceptions = new System.Collections.Generic.List<string>();
-                Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
                 Application.logMessageReceived += log;
                 ToggleLock();
                 var model = FacedModel(container);
-                Application.logMessageReceived -= log;
                 Assert.Empty(exceptions.Where(e => !e.Contains("ProjectThumbnail.SetThumbnail"))); // the list's local demos registered without their data aside
                 var (position, rotation) = (model.position, model.rotation);
                 Mouse(Center);
@@ -390,6 +390,8 @@ namespace Tests.Headset
                 Mouse(Center);
                 Assert.Equal((position, rotation), (model.position, model.rotation));
             });
+            Application.logMessageReceived -= log;
+            Assert.Empty(exceptions.Where(e => !e.Contains("ProjectThumbnail.SetThumbnail")));
         }
 
         // A model in front of the camera, grabbable on the desktop as the code's model objects are.

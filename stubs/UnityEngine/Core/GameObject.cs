@@ -71,8 +71,8 @@ namespace UnityEngine
         {
             if (m_Destroyed) return;
             if (activeInHierarchy) Deactivate();
+            foreach (var c in m_Components.ToArray()) if (!(c is Transform)) c.DestroyNow(); // as Unity's, a parent's OnDestroy before its children's
             foreach (var child in transform.Children) child.gameObject.DestroyNow();
-            foreach (var c in m_Components.ToArray()) if (!(c is Transform)) c.DestroyNow();
             transform.SetParentRaw(null);
             transform.m_Destroyed = true;
             s_All.Remove(this);

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine): JSON of an object's serialized fields (public fields and
-// [SerializeField] ones, no properties), through System.Text.Json; as Unity's, it writes no null arrays, lists or serializable classes.
+// [SerializeField] ones, no properties), through System.Text.Json; as Unity's, it writes no null strings, arrays, lists or serializable classes.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -37,9 +37,10 @@ namespace UnityEngine
                 }
         }
 
-        // Unity's serializer has no null for arrays, lists and [Serializable] classes: it writes them empty or with defaults.
+        // Unity's serializer has no null for strings, arrays, lists and [Serializable] classes: it writes them empty or with defaults.
         private static object NotNull(Type type, Type owner)
         {
+            if (type == typeof(string)) return "";
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) return Activator.CreateInstance(type);
             var plain = type.IsClass && type.IsSerializable && type != owner && type != typeof(string) && !typeof(Object).IsAssignableFrom(type)
