@@ -74,7 +74,7 @@ namespace Tests.Present
         // project's room on the local Photon stand-in, the project selected, made the cloud's active one and marked loaded.
         private ProjectModel Open(ProjectModel model, bool cloudProject, Func<CloudProject, Task> made = null)
         {
-            PhotonNetwork.CreateRoom(model.Name);
+            Until(() => PhotonNetwork.CreateRoom(model.Name)); // refused while Photon still joins its lobby
             Get<IProjectService>().SelectedProject = model;
             if (cloudProject) Get<ILanraTixCloudService>().SetActiveProject(new Project(new ItemId(model.Id)) { Name = model.Name });
             if (made != null)
