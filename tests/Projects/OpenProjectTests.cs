@@ -308,7 +308,7 @@ namespace Tests.Projects
             {
                 container.Resolve<Talneto.LanraTix.Platform.Unity.Utils.DebugSettings>().EnableExternalLogging = Debug.unityLogger.logEnabled = true;
                 var exceptions = new System.Collections.Generic.List<string>();
-                Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception && stack.Contains("ProjectThumbnail")) exceptions.Add(message + stack); };
+                Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
                 Application.logMessageReceived += log;
                 var demos = ChooseCategory<LocalDemoProjectsList>();
                 var projects = container.Resolve<IProjectService>();
@@ -330,6 +330,7 @@ namespace Tests.Projects
                     if (demo == "4. Seismic Model") Assert.True(AppHarness.Until(() => projects.GameObjectLookUp.GetGameObjectWithViewModel(views.GetViewModel(items[0])).transform.Find("Volume/Inline")
                         .GetComponent<MeshRenderer>().material.mainTexture is Texture2D t && t.GetPixels32() is var p && p.All(c => c.a == 255) && p.Select(c => c.r).Distinct().Count() > 1));
                     if (demo == "2. Core Data") Assert.Equal(new[] { "Core-1", "Core-2" }, ((Talneto.LanraTix.Geology.Unity.Viewer.ViewModels.WellBoreViewModel)views.GetViewModel(items[0])).Cores.Select(c => c.Name));
+                    AppHarness.Settled(); // closed once the load settled, while its end (the loading transition) still runs: no stale end in the next open
                     var closed = false;
                     container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
                     Pump(() => closed);

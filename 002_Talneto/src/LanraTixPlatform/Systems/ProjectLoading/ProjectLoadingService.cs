@@ -15,7 +15,7 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectLoading
     /// Tracks whether a project is still loading; loading ends only once the project is imported,
     /// the presentation is ready, and this client is master or the master has finished loading.
     /// </summary>
-    public class ProjectLoadingService : IProjectLoadHandler, IProjectLoadingService
+    public class ProjectLoadingService : IProjectLoadHandler, IProjectCloseHandler, IProjectLoadingService
     {
         /// <summary>
         /// Awaited together in PrepareForLoading before loading starts; a failure in one is logged
