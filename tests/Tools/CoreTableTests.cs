@@ -74,7 +74,8 @@ namespace Tests.Tools
         // The table's filter panel, opened by its filter button.
         static (UIWellCoreTable, CoreTableFilterPanel) OpenFilters(WellCoreTableTool tool)
         {
-            var ui = tool.ToolObject.GetComponentInChildren<UIWellCoreTable>();
+            UIWellCoreTable ui = null;
+            Assert.True(GeologyRoom.Until(() => (ui = tool.ToolObject.GetComponentInChildren<UIWellCoreTable>()) != null));
             EngineLoop.Run(2);
             Field<ToggleButtonHelper>(ui, "m_filterPanelButton").GetComponent<Button>().onClick.Invoke();
             var panel = Field<CoreTableFilterPanel>(ui, "m_coreTableFilterManager");
