@@ -212,10 +212,9 @@ namespace Player
             var origin = session.AddComponent<XROrigin>();
             origin.Camera = new GameObject("ARCamera") { tag = "MainCamera" }.AddComponent<Camera>();
             origin.Camera.transform.SetParent(session.transform, false);
-            // The camera's screen ray, turned through the touch (the mouse on a desktop, which has a keyboard too, as the
-            // headset's scene adds them); its pointer handler makes a tap a click on what the ray hits.
-            if (!UnityEngine.InputSystem.InputSystem.devices.Any(d => d.GetType() == typeof(UnityEngine.InputSystem.Mouse)))
-            { UnityEngine.InputSystem.InputSystem.AddDevice<UnityEngine.InputSystem.Mouse>("Mouse"); UnityEngine.InputSystem.InputSystem.AddDevice<UnityEngine.InputSystem.Keyboard>("Keyboard"); }
+            // The camera's screen ray, turned through the touch (the mouse on a desktop); its pointer handler makes a tap a
+            // click on what the ray hits.
+            DesktopDevices();
             var touch = ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionAsset>().AddActionMap("Touch");
             var ray = Child(origin.Camera.gameObject, "ScreenSpaceRay").AddComponent<Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable.XRRayInteractorCustom>();
             Set(ray, "m_lanraTixHandedness", Talneto.LanraTix.Platform.Unity.Services.LanraTixHandedness.Middle);

@@ -61,9 +61,15 @@ namespace Player
         // The Oculus front end: its sign-in scene holds the same parts, with the Oculus AppManager.
         private static void BuildVRSignIn(List<LanraTixServer> servers) => BuildSignIn(servers, typeof(Talneto.LanraTix.Apps.GeologyApp.Oculus.Scripts.AppManager));
 
-        private static void BuildHeadset(GameObject canvas)
+        // The desktop's mouse and keyboard, added once (the devices stay while the app runs).
+        private static void DesktopDevices()
         {
             if (!InputSystem.devices.Any(d => d.GetType() == typeof(Mouse))) { InputSystem.AddDevice<Mouse>("Mouse"); InputSystem.AddDevice<Keyboard>("Keyboard"); }
+        }
+
+        private static void BuildHeadset(GameObject canvas)
+        {
+            DesktopDevices();
             var map = ScriptableObject.CreateInstance<InputActionAsset>().AddActionMap("PC");
             InputActionReference Act(string name, string binding) => InputActionReference.Create(map.AddAction(name, binding: binding));
 

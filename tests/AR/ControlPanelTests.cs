@@ -67,7 +67,7 @@ namespace Tests.AR
             foreach (var triangle in new[] { 0, 1 })
             {
                 EngineLoop.Run(40);
-                Tap(OnMesh(horizon, triangle));
+                Tap(Tests.Headset.HeadsetTests.OnMesh(horizon, triangle));
             }
             Until(() => measure.StartPointSet && measure.EndPointSet && measure.DistanceCanvas.activeSelf, "a measured distance");
 
@@ -87,7 +87,7 @@ namespace Tests.AR
             var (_, _, horizon) = ViewControlsTests.ViewerWithHorizon(app);
             var inspector = OpenPanel<ARInspectorManager>();
             var selection = ServiceContainer.Instance.GetService<ISelectHoverService>();
-            Tap(OnMesh(horizon, 0));
+            Tap(Tests.Headset.HeadsetTests.OnMesh(horizon, 0));
             Until(() => selection.CurrentSelection != null && selection.CurrentSelection.TryGetViewModel(out IGameObjectViewModel chosen)
                 && chosen == horizon.GetComponent<HorizonViewModelConnection>().ViewModel, "the tapped horizon is selected");
             Assert.True(inspector.Content.transform.childCount > 0 && !inspector.NothingSelectedText.activeSelf);
@@ -98,23 +98,8 @@ namespace Tests.AR
         }
 
         // The user holds the phone half a metre from the spot (the model stands at full scale) and taps it on the screen,
-        // as a finger does (the engine stand-in's mouse): there, down, up.
-        private static void Tap(Vector3 world)
-        {
-            var eye = world + new Vector3(0, 0.5f, -0.5f);
-            Camera.main.transform.SetPositionAndRotation(eye, Quaternion.LookRotation(world - eye));
-            var at = (Vector2)Camera.main.WorldToScreenPoint(world);
-            foreach (var buttons in new[] { 0, 1, 0 }) Tests.Headset.HeadsetTests.Mouse(at, buttons);
-        }
-
-        // The middle of the item's collider triangle, in the world.
-        private static Vector3 OnMesh(GameObject item, int triangle)
-        {
-            MeshCollider part = null;
-            Until(() => (part = item.GetComponentsInChildren<MeshCollider>().FirstOrDefault(c => c.sharedMesh != null)) != null, "the item's collider");
-            var (vertices, corners) = (part.sharedMesh.vertices, part.sharedMesh.triangles.Skip(3 * triangle).Take(3));
-            return part.transform.TransformPoint(corners.Aggregate(Vector3.zero, (sum, i) => sum + vertices[i]) / 3);
-        }
+        // as a finger does (the engine stand-in's mouse).
+        private static void Tap(Vector3 world) => Tests.Headset.HeadsetTests.ClickAt(world);
 
         // Opens the control bar's panel of type T with its button.
         private static T OpenPanel<T>() where T : ARPanelBase
@@ -163,12 +148,11 @@ namespace Tests.AR
             Until(() => horizon.GetComponent<HorizonViewModelConnection>().ViewModel.Color == Color.green, "the horizon is green");
 
             // Switching panels hides the picker without an exception.
-            var exceptions = 0;
-            Application.LogCallback log = (_, _, type) => exceptions += type == LogType.Exception ? 1 : 0;
-            Application.logMessageReceived += log;
-            OpenPanel<ARExplorerPanel>();
-            Application.logMessageReceived -= log;
-            Assert.Equal(0, exceptions);
+            using (var exceptions = new Tests.Shared.AppHarness.LoggedExceptions())
+            {
+                OpenPanel<ARExplorerPanel>();
+                Assert.Empty(exceptions.Logged);
+            }
             Assert.False(picker.gameObject.activeSelf);
         }
 

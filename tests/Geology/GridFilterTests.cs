@@ -119,13 +119,8 @@ namespace Tests.Geology
             var (grid, parts) = LoadedGrid(room, GeologyRoom.SandAndShale());
             Assert.True(GeologyRoom.Until(() => !room.Resolve<Talneto.LanraTix.HEAD.WorldTransition.IWorldTransitionService>().IsTransitioning));
             Assert.False(parts.KSlice.activeSelf);
-            var top = parts.FullVolume.GetComponent<MeshRenderer>().bounds.center;
-            Camera.main.transform.SetPositionAndRotation(top + new Vector3(0, 0.5f, -0.5f), Quaternion.LookRotation(new Vector3(0, -0.5f, 0.5f)));
-            var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
-            bool Hit() => Physics.RaycastAll(Camera.main.ScreenPointToRay(center)).Any(h => h.collider.gameObject == parts.FullVolume);
-            Tests.Headset.HeadsetTests.Mouse(center);
-            Tests.Headset.HeadsetTests.Mouse(center, 1);
-            Tests.Headset.HeadsetTests.Mouse(center);
+            Tests.Headset.HeadsetTests.ClickAt(parts.FullVolume.GetComponent<MeshRenderer>().bounds.center);
+            bool Hit() => Physics.RaycastAll(Camera.main.ScreenPointToRay(Tests.Headset.HeadsetTests.Center)).Any(h => h.collider.gameObject == parts.FullVolume);
             ContextMenuHead_Grid3D menu = null;
             Assert.True(GeologyRoom.Until(() => (menu = parts.FullVolume.GetComponent<Selectable>().ContextRequester?.ContextMenu as ContextMenuHead_Grid3D) != null));
 

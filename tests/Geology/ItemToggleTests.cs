@@ -47,19 +47,11 @@ namespace Tests.Geology
             var items = room.Import(GeologyRoom.Folder("Horizons", GeologyRoom.Horizon("h-top", "Top Reservoir", -1000)));
             var horizon = room.ViewModel.GetViewModel(items[0]);
             var target = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(horizon).GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>();
-            MeshCollider part = null;
-            Assert.True(GeologyRoom.Until(() => (part = target.GetComponentsInChildren<MeshCollider>().FirstOrDefault(c => c.sharedMesh != null)) != null
-                && !room.Resolve<Talneto.LanraTix.HEAD.WorldTransition.IWorldTransitionService>().IsTransitioning));
+            var point = Tests.Headset.HeadsetTests.OnMesh(target.gameObject);
+            Assert.True(GeologyRoom.Until(() => !room.Resolve<Talneto.LanraTix.HEAD.WorldTransition.IWorldTransitionService>().IsTransitioning));
 
             // The user looks down at the middle of the horizon's first triangle and clicks it there.
-            var (vertices, triangles) = (part.sharedMesh.vertices, part.sharedMesh.triangles);
-            var point = part.transform.TransformPoint((vertices[triangles[0]] + vertices[triangles[1]] + vertices[triangles[2]]) / 3);
-            var eye = point + new Vector3(0, 0.5f, -0.5f);
-            Camera.main.transform.SetPositionAndRotation(eye, Quaternion.LookRotation(point - eye));
-            var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
-            Tests.Headset.HeadsetTests.Mouse(center);
-            Tests.Headset.HeadsetTests.Mouse(center, 1);
-            Tests.Headset.HeadsetTests.Mouse(center);
+            Tests.Headset.HeadsetTests.ClickAt(point);
             Assert.True(GeologyRoom.Until(() => target.ContextRequester?.ContextMenu is ContextMenuHead_GeoModelItem menu && menu.ViewModel == horizon));
         }
     }

@@ -101,7 +101,27 @@ namespace Tests.Headset
             EngineLoop.RunFrame();
         }
 
-        static Vector2 Center => new Vector2(Screen.width / 2f, Screen.height / 2f);
+        internal static Vector2 Center => new Vector2(Screen.width / 2f, Screen.height / 2f);
+
+        // A left click at the screen's centre: there, pressed, released.
+        internal static void ClickCenter() { foreach (var buttons in new[] { 0, 1, 0 }) Mouse(Center, buttons); }
+
+        // The user looks down at a point in the world from half a metre above and before it and clicks it there.
+        internal static void ClickAt(Vector3 point)
+        {
+            var eye = point + new Vector3(0, 0.5f, -0.5f);
+            Camera.main.transform.SetPositionAndRotation(eye, Quaternion.LookRotation(point - eye));
+            ClickCenter();
+        }
+
+        // The middle of a triangle of the item's mesh collider, in the world.
+        internal static Vector3 OnMesh(GameObject item, int triangle = 0)
+        {
+            MeshCollider part = null;
+            Assert.True(AppHarness.Until(() => (part = item.GetComponentsInChildren<MeshCollider>().FirstOrDefault(c => c.sharedMesh != null)) != null), "the item's collider");
+            var (vertices, corners) = (part.sharedMesh.vertices, part.sharedMesh.triangles.Skip(3 * triangle).Take(3));
+            return part.transform.TransformPoint(corners.Aggregate(Vector3.zero, (sum, i) => sum + vertices[i]) / 3);
+        }
 
         // A cloud project opened from the projects panel, a geo target added to it and loaded, the user facing the target
         // from afar (the screen's centre aims at it): the project's root, the model with its grab handle.
@@ -372,15 +392,14 @@ namespace Tests.Headset
         [Fact]
         public void ALockSetBeforeTheProjectOpensHoldsTheOpenedModel()
         {
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
+            AppHarness.LoggedExceptions exceptions = null;
             Tests.Projects.OpenProjectTests.InRoom((container, cloud, _) =>
             {
                 container.Resolve<Talneto.LanraTix.Platform.Unity.Utils.DebugSettings>().EnableExternalLogging = Debug.unityLogger.logEnabled = true;
-                Application.logMessageReceived += log;
+                exceptions = new AppHarness.LoggedExceptions();
                 ToggleLock();
                 var model = FacedModel(container);
-                Assert.Empty(exceptions);
+                Assert.Empty(exceptions.Logged);
                 var (position, rotation) = (model.position, model.rotation);
                 Mouse(Center);
                 Mouse(Center, 1);
@@ -390,8 +409,8 @@ namespace Tests.Headset
                 Mouse(Center);
                 Assert.Equal((position, rotation), (model.position, model.rotation));
             });
-            Application.logMessageReceived -= log;
-            Assert.Empty(exceptions);
+            exceptions.Dispose();
+            Assert.Empty(exceptions.Logged);
         }
 
         // A model in front of the camera, grabbable on the desktop as the code's model objects are.

@@ -307,9 +307,7 @@ namespace Tests.Projects
             InRoom((container, cloud, _) =>
             {
                 container.Resolve<Talneto.LanraTix.Platform.Unity.Utils.DebugSettings>().EnableExternalLogging = Debug.unityLogger.logEnabled = true;
-                var exceptions = new System.Collections.Generic.List<string>();
-                Application.LogCallback log = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
-                Application.logMessageReceived += log;
+                using var exceptions = new AppHarness.LoggedExceptions();
                 var demos = ChooseCategory<LocalDemoProjectsList>();
                 var projects = container.Resolve<IProjectService>();
                 foreach (var (demo, search, kinds) in new[] { ("2. Core Data", "core", new[] { typeof(WellBore) }),
@@ -335,8 +333,7 @@ namespace Tests.Projects
                     container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
                     Pump(() => closed);
                 }
-                Application.logMessageReceived -= log;
-                Assert.Empty(exceptions);
+                Assert.Empty(exceptions.Logged);
             });
         }
     }

@@ -44,6 +44,15 @@ namespace Tests.Shared
 
         public static void Frames(int n) { for (var i = 0; i < n; i++) EngineLoop.RunFrame(); }
 
+        // The exceptions the app logs from its making to its disposal.
+        public sealed class LoggedExceptions : IDisposable
+        {
+            public readonly System.Collections.Generic.List<string> Logged = new();
+            public LoggedExceptions() => Application.logMessageReceived += Log;
+            private void Log(string message, string stack, LogType type) { if (type == LogType.Exception) lock (Logged) Logged.Add(message + stack); }
+            public void Dispose() => Application.logMessageReceived -= Log;
+        }
+
         // Frames, a millisecond apart (the app awaits real delays and runs command handlers on the thread pool), until the
         // condition holds or the time limit has passed.
         public static bool Until(Func<bool> condition, double seconds = Seconds)

@@ -90,10 +90,7 @@ namespace Tests.Windows
             // The user looks at the window from 2 m to its right (clear of the core table in front of it) and clicks it.
             var eye = window.position + new UnityEngine.Vector3(2, 0, 0);
             UnityEngine.Camera.main.transform.SetPositionAndRotation(eye, UnityEngine.Quaternion.LookRotation(window.position - eye));
-            var center = new UnityEngine.Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
-            Tests.Headset.HeadsetTests.Mouse(center);
-            Tests.Headset.HeadsetTests.Mouse(center, 1);
-            Tests.Headset.HeadsetTests.Mouse(center);
+            Tests.Headset.HeadsetTests.ClickCenter();
             Assert.True(CollabApp.Pump(() => UnityEngine.Object.FindObjectOfType<ContextMenuHead_PDF>()?.ControlBar.PageText.text == "1"));
         }
 

@@ -43,7 +43,7 @@ namespace UnityEngine
             if (type == typeof(string)) return "";
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) return Activator.CreateInstance(type);
-            var plain = type.IsClass && type.IsSerializable && type != owner && type != typeof(string) && !typeof(Object).IsAssignableFrom(type)
+            var plain = type.IsClass && type.IsSerializable && type != owner && !typeof(Object).IsAssignableFrom(type)
                         && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
             return plain ? Activator.CreateInstance(type) : null;
         }
