@@ -3,7 +3,6 @@ using Talneto.LanraTix.Platform.AR.Controls;
 using Talneto.LanraTix.Platform.AR.Dialogs;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Connections;
-using Talneto.LanraTix.Platform.Unity.Extensions;
 using Talneto.LanraTix.Platform.Unity.Selection;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Utils;
@@ -40,14 +39,16 @@ namespace Tests.Collab
             return (note, list.GetChild(0));
         }
 
-        // A note added with the mouse on a geo target, and the pin object the room shows for it.
-        static (Annotation, Transform, GameObject) NoteOnTarget(CollabApp app, IProjectService projects)
+        // A note added with the mouse on a geo target, the pin object the room shows for it and the point that the click hit.
+        static (Annotation, Transform, GameObject, Vector3) NoteOnTarget(CollabApp app, IProjectService projects)
         {
             Tests.Windows.InfoPointTests.Target(app);
+            var hit = Vector3.zero;
+            app.Resolve<ISelectHoverService>().OnObjectClicked += h => hit = h.Position;
             var (note, entry) = AddNote(projects, Tests.Windows.InfoPointTests.Click, "Note  on Target");
             GameObject pin = null;
             Assert.True(Pump(() => (pin = projects.GameObjectLookUp.GetGameObjectWithViewModel(projects.ProjectViewModel.GetViewModel(note))) != null));
-            return (note, entry, pin);
+            return (note, entry, pin, hit);
         }
 
         [Fact]
@@ -55,13 +56,14 @@ namespace Tests.Collab
         {
             using var app = new CollabApp();
             var projects = app.OpenProject("Outcrop");
-            var (note, _, pin) = NoteOnTarget(app, projects);
+            var (note, _, pin, hit) = NoteOnTarget(app, projects);
             var viewModel = projects.ProjectViewModel.GetViewModel(note);
             Assert.Same(viewModel, pin.GetComponent<AnnotationViewModelConnection>().ViewModel);
             Assert.Equal(Vector3.one, pin.GetComponent<FixedScale>().FixScale);
             // Placed in the project's room, at the note's location.
             Assert.True(Pump(() => pin.activeInHierarchy && pin.transform.IsChildOf(projects.ProjectCollection.transform)));
             Assert.Equal(viewModel.Location, pin.transform.localPosition);
+            Assert.True(Vector3.Distance(hit, pin.transform.position) < 1e-3f, $"pin at {pin.transform.position}, click hit {hit}");
         }
 
         [Fact]
@@ -69,7 +71,7 @@ namespace Tests.Collab
         {
             using var app = new CollabApp();
             var projects = app.OpenProject("Outcrop");
-            var (note, entry, pin) = NoteOnTarget(app, projects);
+            var (note, entry, pin, _) = NoteOnTarget(app, projects);
             entry.Find("Edit").GetComponent<Button>().onClick.Invoke();
             Answer("Fault contact");
             Assert.True(Pump(() => note.Name == "Fault contact" && entry.GetComponentInChildren<Text>().text == "Fault contact"));
@@ -86,7 +88,6 @@ namespace Tests.Collab
             var tap = new HitEventData(wall, wall.gameObject, new Vector3(1, 2, 3), null);
             var (note, entry) = AddNote(projects, () => app.Resolve<ISelectHoverService>().UserClickedObject(tap), "Note ");
             Assert.Equal("Note ", note.Name);
-            Assert.Equal(new Vector3(1, 2, 3).ConvertToTalneto(), note.Location);
 
             entry.GetComponent<ItemEdit>().Edit();
             Assert.Equal("Note ", ModalPanel.Instance().Answer.text);

@@ -207,7 +207,7 @@ namespace Talneto.LanraTix.Geology.AR.Controls
                 title += " on " + selectedItemViewModel.Name;
             }
 
-            var dialog = new AnnotationCreateDialog(title, hitData.Position.ConvertToTalneto());
+            var dialog = new AnnotationCreateDialog(title, ServiceContainer.Instance.GetService<IScalingService>().ConvertToDomain(hitData.Position));
             dialog.ShowDialog();
         }
 
