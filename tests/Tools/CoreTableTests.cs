@@ -97,10 +97,12 @@ namespace Tests.Tools
             using var room = new GeologyRoom();
             var (tool, toggle) = TableOfTwoCores(room);
             var button = Helper(toggle).GetComponent<Button>();
+            // Each click also sends the table's shown state as a command its handler applies again on the thread pool; the
+            // user clicks again once it has (an earlier click's command landing after the next click hides the table again).
             button.onClick.Invoke();
-            Assert.True(GeologyRoom.Until(() => !tool.ToolObject.activeSelf && !Helper(toggle).IsToggledOn));
+            Assert.True(GeologyRoom.Until(() => !tool.ToolObject.activeSelf && !Helper(toggle).IsToggledOn) && GeologyRoom.Settled());
             button.onClick.Invoke();
-            Assert.True(GeologyRoom.Until(() => tool.ToolObject.activeSelf && Helper(toggle).IsToggledOn));
+            Assert.True(GeologyRoom.Until(() => tool.ToolObject.activeSelf && Helper(toggle).IsToggledOn) && GeologyRoom.Settled());
 
             var (ui, panel) = OpenFilters(tool);
             Assert.Equal("W-1| 2 Cores", Label(Assert.Single(Toggles(panel.WellBoresContainer))));
