@@ -5,6 +5,7 @@ using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
+using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Selection;
@@ -67,20 +68,22 @@ namespace Tests.Tools
             var horizon = room.Import(GeologyRoom.Horizon("h-1", "Top", 1000)).Single();
             var target = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(room.ViewModel.GetViewModel(horizon));
             var pointer = new Pointer { Target = target, Point = target.transform.position };
+            var selection = room.Resolve<ISelectHoverService>();
+            bool Selected(IItem item) => selection.CurrentSelection != null && selection.CurrentSelection.TryGetViewModel(out IGameObjectViewModel shown) && shown == room.ViewModel.GetViewModel(item);
             var wells = OpenPanel<ModelPanelWells>(room.Resolve<IMenuPanelsService>());
 
-            // Each part's create toggle, then a click on the horizon.
+            // Each part's create toggle, then a click on the horizon; the user goes on once the panel has selected the
+            // new well, which it does when the well's view model is made, after the project holds the well (the well
+            // selected late resets the geo-target panel to its create tab, dropping the new target's selection).
             Clickable(Field<ToggleButtonHelper>(wells, "m_toggleButtonHelper")).onClick.Invoke();
             room.Resolve<IPointerService>().PointerClicked(pointer);
-            Assert.True(GeologyRoom.Until(() => room.Project.Items.OfType<WellBore>().Count() == 1));
+            Assert.True(GeologyRoom.Until(() => room.Project.Items.OfType<WellBore>().Count() == 1 && Selected(room.Project.Items.OfType<WellBore>().Single())));
             var targets = ToolScene.Find<ModelPanelGeoTarget>();
             Clickable(Field<ToggleButtonHelper>(targets, "m_toggleButtonHelper")).onClick.Invoke();
             room.Resolve<IPointerService>().PointerClicked(pointer);
             Assert.True(GeologyRoom.Until(() => room.Project.Items.OfType<GeoTarget>().Count() == 1));
             // The panel selects and shows the new target (its shape unchanged) before the user undoes.
-            var made = room.ViewModel.GetViewModel(room.Project.Items.OfType<GeoTarget>().Single());
-            var selection = room.Resolve<ISelectHoverService>();
-            Assert.True(GeologyRoom.Until(() => selection.CurrentSelection != null && selection.CurrentSelection.TryGetViewModel(out IGameObjectViewModel shown) && shown == made) && GeologyRoom.Settled());
+            Assert.True(GeologyRoom.Until(() => Selected(room.Project.Items.OfType<GeoTarget>().Single())) && GeologyRoom.Settled());
 
             var undo = Clickable(ToolScene.Find<UndoButton>());
             undo.onClick.Invoke();
