@@ -262,7 +262,7 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools
 
             // create and update the legend based on the item types and properties
             ColorsetLegendValues legend = m_colorsetLegendFactory.Create(selectedItemViewModel);
-            m_colorSetLegend.UpdateLegend(m_property, legend, colorSet, selectedItemViewModel.Color,
+            m_colorSetLegend.UpdateLegend(property, legend, colorSet, selectedItemViewModel.Color,
                 legend.UseColor, invert);
         }
 
