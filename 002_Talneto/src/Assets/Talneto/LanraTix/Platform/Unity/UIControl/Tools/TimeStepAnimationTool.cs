@@ -200,7 +200,7 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools
                 }
                 else
                 {
-                    SetPlaying(false, false);
+                    SetPlaying(false, true);
                 }
             }
 
@@ -214,7 +214,7 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools
                 }
                 else
                 {
-                    SetPlaying(false, false);
+                    SetPlaying(false, true);
                 }
             }
         }
@@ -416,26 +416,25 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools
                 DebugTools.Log($" no player, cannot set step!");
             }
 
-            // Indices past the end wrap around. With 5 steps (LastStepIndex 4), index 5 gives 5 %
-            // 4 = 1, then 1 - 1 = 0, the first step.
+            // Indices past the end wrap around. With 5 steps, index 5 gives 5 % 5 = 0, the first
+            // step.
             if (stepIndex >= GetStepCount)
             {
-                stepIndex = stepIndex % LastStepIndex;
-                stepIndex -= 1;
+                stepIndex = stepIndex % GetStepCount;
             }
 
-            // Negative indices count back from the end. Index -1 gives 0, then 0 % 4 = 0, then 4 -
+            // Negative indices count back from the end. Index -1 gives 0, then 0 % 5 = 0, then 4 -
             // 0 = 4, the last step of 5.
             if (stepIndex < 0)
             {
                 stepIndex += 1;
-                stepIndex = Math.Abs(stepIndex) % LastStepIndex;
+                stepIndex = Math.Abs(stepIndex) % GetStepCount;
                 stepIndex = LastStepIndex - stepIndex;
             }
 
             // Steps are spread evenly over 0..1, with the last step at 1. With 5 steps, step 2
             // maps to 2 / 4 = 0.5.
-            var normalisedTime = (float)stepIndex / LastStepIndex;
+            var normalisedTime = LastStepIndex != 0 ? (float)stepIndex / LastStepIndex : 0f;
             
             SetPlayTime(normalisedTime, setForCollab);
         }
@@ -471,6 +470,10 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools
 
         public void PreviousStep()
         {
+            if (m_activePlayer == null){
+                DebugTools.Log($" no player, cannot set step!");
+                return;
+            }
             var unfloor = TimeAnimationUtil.GetStepIndexUnfloored(m_activePlayer.AnimationTime, GetStepCount);
             var floor = GetActiveStepIndex();
             // When the time sits on a step boundary, previous goes one step back. When it is
