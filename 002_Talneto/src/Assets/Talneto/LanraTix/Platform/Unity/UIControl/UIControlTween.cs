@@ -67,10 +67,9 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl
 
         public IEnumerator FadeIn(float delay)
         {
-            // yield return null only waits one frame; it does not leave the coroutine, so the fade
-            // still goes ahead.
+            // yield break leaves the coroutine, so the fade does not go ahead.
             if (TweenState == TweenState.FadingIn || TweenState == TweenState.Active || m_waiting == true)
-                yield return null;
+                yield break;
             m_waiting = true;
             yield return new WaitForSeconds(delay);
             enabled = true;
@@ -84,7 +83,7 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl
         public IEnumerator FadeOut(float delay)
         {
             if (TweenState == TweenState.FadingOut || TweenState == TweenState.Inactive || m_waiting == true)
-                yield return null;
+                yield break;
             m_waiting = true;
             yield return new WaitForSeconds(delay);
             enabled = true;
