@@ -69,7 +69,7 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl
         public IEnumerator FadeIn()
         {
             if (TweenState == TweenState.FadingIn || TweenState == TweenState.Active)
-                yield return null;
+                yield break;
             enabled = true;
             TweenState = TweenState.FadingIn;
             // Control i starts after i * TweenInterval, e.g. the third control waits 0.4 s at the
@@ -82,7 +82,7 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl
         public IEnumerator FadeOut()
         {
             if (TweenState == TweenState.FadingOut || TweenState == TweenState.Inactive)
-                yield return null;
+                yield break;
             enabled = true;
             TweenState = TweenState.FadingOut;
             for (int i = 0; i < Controls.Count; ++i)
