@@ -51,6 +51,7 @@ namespace Assets.Talneto.LanraTixHead.Systems.SignIn.Scripts
             // Disabling the screen stops any attempt that is still running.
             m_cancellationToken?.Cancel();
             m_cancellationToken?.Dispose();
+            m_cancellationToken = null;
         }
 
         public async void TryStartLogin(LanraTixServer server, Action onLogin)
