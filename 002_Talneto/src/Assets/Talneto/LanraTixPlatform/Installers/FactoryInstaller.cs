@@ -97,7 +97,7 @@ namespace Assets.Talneto.LanraTixPlatform.Installers
                 .FromComponentInNewPrefab(m_viewModelCollection);
 
             Container.BindFactory<ViewModelExplorerItem, ViewModelExplorerItem.Factory>()
-                .FromComponentInNewPrefab(m_viewModelCollection);
+                .FromComponentInNewPrefab(m_viewModelItem);
 
 
             Container.BindFactory<ExpandableDivider, ExpandableDivider.Factory>()
