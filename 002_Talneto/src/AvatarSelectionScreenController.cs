@@ -198,10 +198,12 @@ public class AvatarSelectionScreenController : MonoBehaviour
             if (result == ConnectResult.Success && m_selectedAccount != null)
             {
                 m_pincodeController.ShowAccountInfo(m_selectedAccount);
-                // These handlers are added on every selection and never removed, so each earlier
-                // selection adds another handler.
-                m_pincodeController.OnPincodeCancelled += (() => m_lanraTixCloudService.SignOut());
-                m_pincodeController.OnPincodeTyped += (pincode => CheckPincode(pincode, signIn.AccountName));
+                // These handlers are removed before being added, so only one of each stays
+                // subscribed across selections.
+                m_pincodeController.OnPincodeCancelled -= SignOutOnPincodeCancelled;
+                m_pincodeController.OnPincodeCancelled += SignOutOnPincodeCancelled;
+                m_pincodeController.OnPincodeTyped -= CheckPincodeForSelectedAccount;
+                m_pincodeController.OnPincodeTyped += CheckPincodeForSelectedAccount;
                 
                 m_menuController.PushMenuPage(m_pincodeControllerRectTransfom);
             }
@@ -222,6 +224,16 @@ public class AvatarSelectionScreenController : MonoBehaviour
             m_serverInfoText.SetText(serverPingCase.Message, serverPingCase.MessageColor);
 
             return serverPingResult;
+        }
+
+        private void SignOutOnPincodeCancelled()
+        {
+            m_lanraTixCloudService.SignOut();
+        }
+
+        private void CheckPincodeForSelectedAccount(string pincode)
+        {
+            CheckPincode(pincode, m_selectedAccount.AccountName);
         }
 
         private async void CheckPincode(string pincode, string user)
