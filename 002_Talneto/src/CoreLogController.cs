@@ -27,7 +27,7 @@ public class CoreLogController : MonoBehaviour
         var localPosition = transform.localPosition;
         // Shifts the plane by half its mesh width so one edge sits on the parent origin; m_flip
         // picks the side.
-        localPosition.x = m_flip ? extents :  -extents;
+        localPosition.x = (m_flip ? extents :  -extents) * transform.localScale.x;
         transform.localPosition = localPosition;
     }
 }
