@@ -36,9 +36,8 @@ public class CrossSectionUpdateService : MonoBehaviour, ICrossSectionUpdateServi
             return;
         }
 
-        // While busy, only a repeat of the section now updating may start, and it overlaps the
-        // running update.
-        if (m_busy && m_updateQueue.Peek() != m_quadCrossSection)
+        // While busy, nothing else starts, including a repeat of the section now updating.
+        if (m_busy)
         {
             return;
         }
