@@ -25,6 +25,11 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR
             OnSwipe               += OnSwipeSuccess;
         }
 
+        private void OnDestroy()
+        {
+            SwipeDetector.OnSwipe -= OnDetectSwipe;
+        }
+
         /// <summary>
         /// Starting with an empty handler means Invoke never finds a null delegate.
         /// </summary>
