@@ -88,14 +88,21 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.UI
         void EvaluateScreen()
         {
             var r = GetRatio();
-            // This controller only sets the lock and never clears it, so the signals stay locked
-            // after the screen widens again.
+            // This controller sets the lock below the threshold and clears it when the screen
+            // widens again.
             if (r < AspectRatioThreshold)
             {
                 foreach (var item in signals)
                 {
                     item.LockLayout        = true;
                     item.LockedLayoutState = lockOrientation;
+                }
+            }
+            else
+            {
+                foreach (var item in signals)
+                {
+                    item.LockLayout = false;
                 }
             }
         }
