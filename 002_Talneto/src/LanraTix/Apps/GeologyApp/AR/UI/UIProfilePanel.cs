@@ -229,7 +229,7 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.UI
         private void EndImageLoading()
         {
             LoadingImage.SetOnBoth((x) => x.gameObject.SetActive(false));
-            LoadingImage.SetOnBoth((x) => x.DOKill());
+            LoadingImage.SetOnBoth((x) => x.transform.DOKill());
         }
 
         /// <summary>
