@@ -22,7 +22,7 @@ namespace Talneto.LanraTix.Apps.GeologyApp
 
         private static void SetupPrefabs()
         {
-            EnsurePrefab("AvatarGenerator", @"Prefabs\AvatarGenerator");
+            EnsurePrefab("AvatarGenerator", "Prefabs/AvatarGenerator");
         }
 
         /// <summary>
