@@ -57,7 +57,7 @@ namespace Talneto.LanraTix.Geology.AR.Controls
             ScaleUpButton.onClick.AddListener(ScaleVerticalUp);
             ScaleDownButton.onClick.AddListener(ScaleVerticalDown);
             TransparencyButton.onClick.AddListener(ToggleTransparancy);
-            // PropertyChanged is not unsubscribed in OnDestroy, unlike the button listeners.
+            // PropertyChanged is unsubscribed in OnDestroy, like the button listeners.
             m_movementService.PropertyChanged += OnMovementServiceChange;
         }
 
@@ -76,6 +76,7 @@ namespace Talneto.LanraTix.Geology.AR.Controls
             ScaleUpButton.onClick.RemoveAllListeners();
             ScaleDownButton.onClick.RemoveAllListeners();
             TransparencyButton.onClick.RemoveAllListeners();
+            m_movementService.PropertyChanged -= OnMovementServiceChange;
 		}
 
         /// <summary>
