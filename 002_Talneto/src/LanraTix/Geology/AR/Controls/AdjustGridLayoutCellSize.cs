@@ -110,6 +110,8 @@ namespace Talneto.LanraTix.Geology.AR.Controls
             if ((availableHeightInner - (nrOfRows - 1) * m_gridLayoutGroup.spacing.y) / nrOfRows < MinCellHeight)
                 --nrOfRows;
 
+            nrOfRows = Mathf.Max(1, nrOfRows);
+
             return nrOfRows;
         }
 
