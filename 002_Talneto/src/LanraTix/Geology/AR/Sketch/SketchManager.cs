@@ -596,6 +596,7 @@ namespace Talneto.LanraTix.Geology.AR.Sketch
 
             // empty the sketch items dictionary
             m_items = new Dictionary<GameObject, SketchItem>();
+            m_lastLines.Clear();
 
             // empty the sketch model
             SketchModelClear();
