@@ -225,6 +225,10 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
         /// </summary>
         void AddLastImportedLog(LogSet logSet, WellBore wellBore, List<IItem> wellBores, LogImportDto logDto)
         {
+            if (wellBore == null)
+            {
+                return;
+            }
             var log = new Log(ItemId.NewItemId(), new ValuesPropertyAccessor(logDto.logValues), logDto.PropertyTemplate) {
                 Name = logDto.Name,
                 Start = logDto.Start,
