@@ -81,6 +81,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
 						var grid3DName = GetName(lineComponents, 2);
 						grid = Project.FindByName<Grid3D>(grid3DName, true);
 						isGrid = grid != null;
+						isHorizon = false;
 
 						if (isGrid)
 						{
@@ -119,7 +120,10 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
 							}
 						}
 					}
-					property.Name = GetName(lineComponents, 1);
+					if (property != null)
+					{
+						property.Name = GetName(lineComponents, 1);
+					}
 				}
                 else if (lineComponents[0].Contains("TEMPLATE"))
                 {
@@ -127,7 +131,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
                     JewelPropertyTemplateMapper mapper = new JewelPropertyTemplateMapper();
                     IPropertyTemplate propertyTemplate = mapper.FindPropertyTemplate(rawTemplateString);
 
-                    if (propertyTemplate != null)
+                    if (property != null && propertyTemplate != null)
                     {
 						property.PropertyTemplate = propertyTemplate;
                     }
