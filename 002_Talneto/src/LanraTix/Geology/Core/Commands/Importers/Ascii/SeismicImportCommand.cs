@@ -139,8 +139,8 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
 				}
                 else if (lineComponents[0].Contains("DISPLAYRANGE"))
                 {
-                    seismicPropertyMinValue = Convert.ToInt32(lineComponents[1], CultureInfo.InvariantCulture);
-                    seismicPropertyMaxValue = Convert.ToInt32(lineComponents[2], CultureInfo.InvariantCulture);
+                    seismicPropertyMinValue = (float)Convert.ToDouble(lineComponents[1], CultureInfo.InvariantCulture);
+                    seismicPropertyMaxValue = (float)Convert.ToDouble(lineComponents[2], CultureInfo.InvariantCulture);
                 }
 				else if (lineComponents[0].Contains("PATH"))
                 {
