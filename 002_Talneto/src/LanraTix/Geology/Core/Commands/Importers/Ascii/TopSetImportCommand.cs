@@ -49,10 +49,10 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
                     // duplicate.
                     if (values[1].Contains("MARKERSET"))
                     {
-                        if (topSet != null)
+                        if (topSet != null && !topSets.Contains(topSet))
                         {
-                            // Adds the current set to the list each time a new MARKERSET starts. A
-                            // set that is reused can end up in the list more than once.
+                            // Adds the current set to the list when a new MARKERSET starts, unless
+                            // the set is already in the list.
                             topSets.Add(topSet);
                         }
 
@@ -102,7 +102,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
                     }
                 }
             }
-            if (topSet != null)
+            if (topSet != null && !topSets.Contains(topSet))
             {
                 topSets.Add(topSet);
             }
