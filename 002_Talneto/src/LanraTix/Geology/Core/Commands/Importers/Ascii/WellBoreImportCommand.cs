@@ -127,9 +127,9 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
                         var ti_z = (float)Convert.ToDouble(values[6], CultureInfo.InvariantCulture) * zUnitFactor;
                         if (firstStation)
                         {
-                            // Unlike the COORDINATES and XYZ data-row cases, the TIEIN location is
-                            // stored with z not negated.
-                            wellbore.Location = new Vector3(ti_x, ti_y, ti_z);
+                            // As in the COORDINATES and XYZ data-row cases, the TIEIN location is
+                            // stored with z negated.
+                            wellbore.Location = new Vector3(ti_x, ti_y, -ti_z);
                             firstStation = false;
                         }
 
