@@ -42,8 +42,8 @@ namespace Talneto.LanraTix.Geology.Core.Logic
       List<float> distances = new List<float>();
 
       // Float accumulation may drop or keep the last sample, so the station count is 20 or 21. A
-      // zero range never advances, so this loop never ends.
-      for (double firstStationMD = firstWellBoreMin; firstStationMD <= firstWellBoreMax; firstStationMD += firstSpacing)
+      // zero range never advances, so the step count also caps the loop at 21 stations.
+      for (double firstStationMD = firstWellBoreMin; firstStationMD <= firstWellBoreMax && stationsTotal <= stations; firstStationMD += firstSpacing)
       {
         double secondStationMD = secondWellBoreMin + stationsTotal * secondSpacing;
 
