@@ -69,9 +69,9 @@ namespace Talneto.LanraTix.Geology.Core.Logic
 
             var values = new List<float>();
 
-            // Central difference over i-1 and i+1; the loop stops two short, so the final station
-            // is never a centre. Example: 5 stations give centres 1 and 2 only.
-            for (var i = 1; i < stations.Count - 2; i++)
+            // Central difference over i-1 and i+1; the loop stops one short, so the final station
+            // is never a centre. Example: 5 stations give centres 1, 2 and 3.
+            for (var i = 1; i < stations.Count - 1; i++)
             {
                 var prev = stations[i - 1];
                 var next = stations[i + 1];
@@ -87,7 +87,7 @@ namespace Talneto.LanraTix.Geology.Core.Logic
             log.UpdateValues(values);
             // First value sits one step past firstMd because index 0 has no previous station.
             log.Start = firstMd + step;
-            log.End = firstMd + (values.Count - 1) * step;
+            log.End = firstMd + values.Count * step;
             log.Step = step;
         }
 
