@@ -363,8 +363,6 @@ namespace Talneto.LanraTix.Geology.Core.Logic
                 var dl = Math.Sqrt(dx * dx + dy * dy + dz * dz);
 
                 var azimuth = VectorCalculations.CalculateAzimuth(prevPoint, point);
-                // Adds a growing azimuth offset of i/500, up to 0.2 at the last sample.
-                azimuth += i / 500.0;
                 var inclination = VectorCalculations.CalculateInclination(prevPoint, point);
 
                 // MD is the running length of chords between spline samples. It starts at the
