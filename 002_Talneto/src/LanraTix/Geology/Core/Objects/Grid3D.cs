@@ -342,10 +342,13 @@ public class Grid3D : ItemWithProperties, IGrid3D
                         if ((Math.Abs(p.Depths[k] - pp.Depths[k]) > 0.001f) ||
                             (Math.Abs(q.Depths[k] - qp.Depths[k]) > 0.001f))
                         {
-                            // Neighbouring iterations can OR into the same stack at the same time,
-                            // since this stack is also another column's neighbour.
-                            stack.FaultSide |= Grid3DFaultSide.IEND;
-                            stackAtIp1.FaultSide |= Grid3DFaultSide.ISTART;
+                            // Neighbouring iterations can OR into the same stack, since this stack
+                            // is also another column's neighbour, so the updates are serialised.
+                            lock (Stacks)
+                            {
+                                stack.FaultSide |= Grid3DFaultSide.IEND;
+                                stackAtIp1.FaultSide |= Grid3DFaultSide.ISTART;
+                            }
                             HasFaults = true;
                             break;
                         }
@@ -366,8 +369,11 @@ public class Grid3D : ItemWithProperties, IGrid3D
                         if ((Math.Abs(p.Depths[k] - pp.Depths[k]) > 0.001f) ||
                             (Math.Abs(q.Depths[k] - qp.Depths[k]) > 0.001f))
                         {
-                            stack.FaultSide |= Grid3DFaultSide.JEND;
-                            stackAtJp1.FaultSide |= Grid3DFaultSide.JSTART;
+                            lock (Stacks)
+                            {
+                                stack.FaultSide |= Grid3DFaultSide.JEND;
+                                stackAtJp1.FaultSide |= Grid3DFaultSide.JSTART;
+                            }
                             HasFaults = true;
                             break;
                         }
