@@ -65,7 +65,7 @@ namespace Talneto.LanraTix.Geology.Core.Objects
 						{
 							// Discrete logs and null-marker values are held flat rather than
 							// blended, so a null value never mixes with a real one.
-							if (isDiscrete || value == -999.25 || value == -999f)
+							if (isDiscrete || value == -999.25 || value == -999f || nextValue == -999.25 || nextValue == -999f)
 							{
 								m_logValues.Add(new LogValue() { MD=((float)station.MD), Value = value });
 							}
@@ -110,6 +110,8 @@ namespace Talneto.LanraTix.Geology.Core.Objects
 				for (int j = currentStatingIndex; j < stationCount; j++)
 				{
 					var station = stations[j];
+					if (station.MD <= lastMd)
+						continue;
 					m_logValues.Add(new LogValue() { MD=((float)station.MD), Value = lastValue });
 				}
 			}
