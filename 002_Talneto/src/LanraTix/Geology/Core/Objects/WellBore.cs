@@ -552,15 +552,19 @@ namespace Talneto.LanraTix.Geology.Core.Objects
                 IStation station1 = Stations[Math.Max(0, index - 1)];
                 IStation station2 = Stations[Math.Min(Stations.Count - 1, index + 1)];
 
-                return GetNearestInterpolationStation(inputLocation, station1, station2);
+                return GetNearestInterpolationStation(inputLocation, station1, station2) ?? nearestStation;
             }
 
-            // Only reached with an empty station list, where indexing Stations[0] throws.
+            // Only reached with an empty station list, where there is no station to return.
             return GetNearestInterpolationStation(inputLocation);
         }
 
         private IStation GetNearestInterpolationStation(Vector3 inputLocation)
         {
+            if (Stations.Count == 0)
+            {
+                return null;
+            }
             return GetNearestInterpolationStation(inputLocation, Stations[0], Stations[Stations.Count - 1]);
         }
 
