@@ -107,12 +107,12 @@ namespace Talneto.LanraTix.Geology.Core.Objects
 
         /// <summary>
         /// Returns the first target lying deeper along the well than the location; when none does
-        /// it returns 0, so a location past every target goes to the front, not the end.
+        /// it returns the target count, so a location past every target goes to the end.
         /// </summary>
         public int FindInsertIndex(Vector3 location)
         {
             IStation station = WellBore.GetNearestStation(location);
-            int returnIndex = 0;
+            int returnIndex = Targets.Count;
 
             for (int index = 0; index < Targets.Count; index++)
             {
