@@ -78,11 +78,12 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Export
 
                 // Every element is counted. No value is skipped as invalid.
                 validNumbers++;
+                var delta = realValue - mean;
+                mean += delta / validNumbers;
+                variance += delta * (realValue - mean);
             }
 
-            mean = (max - min) / 2;
-            
-            variance = Math.Abs((mean - min) / 2);
+            variance = validNumbers > 0 ? variance / validNumbers : 0.0;
 
             var result = new PropertyStatisticsT
             {
