@@ -71,10 +71,12 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
                 // Texture2D.
                 if (!textures.TryGetValue(textureHash, out var texture))
                 {
-                    // With no parent, or when the hash does not resolve to a blob, the accessor
-                    // passed on is null.
+                    // With no parent, or when the hash does not resolve to a blob, the part is
+                    // left without a texture.
                     var textureObject = blob.Parent?.Find(textureHash);
                     var textureAccessor = textureObject is IRepositoryBlob textureBlob ? new RepositoryObjectAccessor(textureBlob) : null;
+                    if (textureAccessor is null)
+                        continue;
                     texture = await CreateTexture2D(textureAccessor);
                     textures[textureHash] = texture;
                 }
