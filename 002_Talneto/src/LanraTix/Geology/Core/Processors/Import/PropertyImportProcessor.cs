@@ -227,9 +227,9 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
                 var pair = entity.Metadata(metaIndex);
                 if (pair != null && pair.Value.Key == key)
                 {
-                    // This uses the current culture's number format and throws on text that is not
+                    // This uses the invariant number format and throws on text that is not
                     // numeric.
-                    return (true, (float)Convert.ToDouble(pair.Value.Value));
+                    return (true, (float)Convert.ToDouble(pair.Value.Value, CultureInfo.InvariantCulture));
                 }
             }
 

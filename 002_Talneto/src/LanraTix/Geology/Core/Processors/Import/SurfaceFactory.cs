@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Talneto.LanraTix.Client.Data.Repository;
 using Talneto.LanraTix.Data.Domain;
@@ -41,11 +42,10 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
                         // Texture range defaults to 0..1; it is replaced only when both ZMin and
                         // ZMax are present and parse, so a lone ZMin is ignored.
                         double2 range = new double2(0d, 1d);
-                        // double.TryParse uses the current culture, so the decimal separator in
-                        // the metadata has to match it.
-                        if (DomainTransformations.TryGetMetadata(entity, key: "ZMin", out string zMin) && double.TryParse(zMin, out double z))
+                        // The metadata is parsed with the invariant number format.
+                        if (DomainTransformations.TryGetMetadata(entity, key: "ZMin", out string zMin) && double.TryParse(zMin, NumberStyles.Float, CultureInfo.InvariantCulture, out double z))
                         {
-                            if (DomainTransformations.TryGetMetadata(entity, key: "ZMax", out string zMax1) && double.TryParse(zMax1, out double z2))
+                            if (DomainTransformations.TryGetMetadata(entity, key: "ZMax", out string zMax1) && double.TryParse(zMax1, NumberStyles.Float, CultureInfo.InvariantCulture, out double z2))
                             {
                                 range = new double2(z, z2);
                             }
