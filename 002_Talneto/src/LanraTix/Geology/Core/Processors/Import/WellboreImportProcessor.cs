@@ -89,8 +89,9 @@ namespace Talneto.LanraTix.Geology.Core.Processors.Import
 
                 return items;
             }
-            catch
+            catch (System.Exception e)
             {
+                Debug.LogException(e);
                 return System.Array.Empty<IItem>();
             }
         }
