@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Talneto.LanraTix.Geology.AR.Sketch;
 using Talneto.LanraTix.Geology.Core.Objects;
@@ -134,9 +135,37 @@ namespace Talneto.LanraTix.Geology.Core.Sketch
             Initialize();
         }
 
+        private sealed class Vector3Surrogate : ISerializationSurrogate
+        {
+            public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
+            {
+                var v = (Vector3)obj;
+                info.AddValue("x", v.x);
+                info.AddValue("y", v.y);
+                info.AddValue("z", v.z);
+            }
+
+            public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
+            {
+                var v = (Vector3)obj;
+                v.x = info.GetSingle("x");
+                v.y = info.GetSingle("y");
+                v.z = info.GetSingle("z");
+                obj = v;
+                return obj;
+            }
+        }
+
+        private static BinaryFormatter CreateFormatter()
+        {
+            var selector = new SurrogateSelector();
+            selector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), new Vector3Surrogate());
+            return new BinaryFormatter { SurrogateSelector = selector };
+        }
+
         public void OnSave()
         {
-            var formatter = new BinaryFormatter();
+            var formatter = CreateFormatter();
 
             var fs = File.Create(Path.Combine(Application.persistentDataPath, "sketch.bin"));
 
@@ -153,7 +182,7 @@ namespace Talneto.LanraTix.Geology.Core.Sketch
         /// </summary>
         public void OnLoad()
         {
-            var formatter = new BinaryFormatter();
+            var formatter = CreateFormatter();
 
             var path = Path.Combine(Application.persistentDataPath, "sketch.bin");
 
