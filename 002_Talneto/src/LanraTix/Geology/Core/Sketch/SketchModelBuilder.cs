@@ -91,10 +91,10 @@ namespace Talneto.LanraTix.Geology.Core.Sketch
                             }
                             else
                             {
-                                // Keeping the head: with rangeCount = i the node at index i is
-                                // dropped as well, then the hit is appended.
+                                // Keeping the head: nodes up to and including index i are kept,
+                                // then the hit is appended.
                                 startIndex = 0;
-                                rangeCount = i;
+                                rangeCount = i + 1;
                             }
                         }
                         else
@@ -111,7 +111,7 @@ namespace Talneto.LanraTix.Geology.Core.Sketch
                             else
                             {
                                 startIndex = 0;
-                                rangeCount = i;
+                                rangeCount = i + 1;
                             }
                         }
 
@@ -237,7 +237,7 @@ namespace Talneto.LanraTix.Geology.Core.Sketch
                 p1 = nodes[nodes.Count - 2];
                 p2 = nodes[nodes.Count - 1];
 
-                snappedLocation = Snap(model, p1, p2);
+                snappedLocation = Snap(model, p2, p1);
                 if (snappedLocation != Vector3.zero)
                 {
                     if (p2.x > p1.x && snappedLocation.x > p2.x)
