@@ -387,6 +387,10 @@ namespace Talneto.LanraTix.Geology.Core.WellCores
 
             Labels.SetLoading(false);
             m_loading = false;
+
+            // Releases the result if the core was hidden or destroyed while the load was pending.
+            if (!m_visible || this == null)
+                UnloadImageItemTexture();
         }
 
         private string GetMaterialName()
