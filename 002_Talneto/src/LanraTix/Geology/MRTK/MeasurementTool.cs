@@ -419,15 +419,15 @@ namespace Talneto.LanraTix.Geology.MRTK
 
             DistanceTextPosition = mid;
 
-            // Below 10 two decimals are shown, below 100 one, e.g. 3.456 shows "3.46" and 42.31
-            // shows "42.3"; larger values use the unit system's formatting.
+            // Every range uses the unit system's formatting; below 10 at most two decimals are
+            // shown, below 100 at most one, e.g. 3.456 m shows "3.46 m" and 42.31 m "42.3 m".
             if (dist < 10)
             {
-                DistanceLabel.text = $"{dist:F2}";
+                DistanceLabel.text = m_unitSystemService.ToDisplayString(dist, "Distance", 2);
             }
             else if (dist < 100)
             {
-                DistanceLabel.text = $"{dist:F1}";
+                DistanceLabel.text = m_unitSystemService.ToDisplayString(dist, "Distance", 1);
             }
             else
             {
