@@ -128,7 +128,7 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
         /// </summary>
         private void ShowLegend(LegendBase newLegend, LegendBase oldLegend, Vector2 size, bool doAnimate, System.Action setLegendValuesAction)
         {
-            if(doAnimate)
+            if(doAnimate || m_activeLegend != newLegend || m_legendCanvasGroup.alpha < 1f)
             {
                 m_sequence?.Kill();
                 m_sequence = DOTween.Sequence();
