@@ -223,11 +223,16 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
         }
 
         /// <summary>
-        /// Uses the smallest and largest measured depth over all stations; Min and Max throw if the
-        /// well bore has no stations.
+        /// Uses the smallest and largest measured depth over all stations; a well bore with no
+        /// stations keeps the current min and max values.
         /// </summary>
         private Tuple<float, float> GetMinMax(IWellBore wellBore)
         {
+            if (!wellBore.Stations.Any())
+            {
+                return new Tuple<float, float>(m_minValue, m_maxValue);
+            }
+
             var minProperty = (float)wellBore.Stations.Min(station => station.MD);
             var maxProperty = (float)wellBore.Stations.Max(station => station.MD);
             return new Tuple<float, float>(minProperty, maxProperty);
