@@ -49,6 +49,7 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
         {
             var target = (TimeStepAnimationToolViewModel)sender;
 
+            if (TimeStepTool != null)
             switch (propertyChangedEventArgs.PropertyName)
             {
                 case "PlayBackTime":
