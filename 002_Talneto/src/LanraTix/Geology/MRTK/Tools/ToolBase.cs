@@ -46,10 +46,10 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
 
         public virtual void OnDestroy()
         {
-            // Any destroyed tool clears the whole shared list, not just its own entry.
+            // A destroyed tool removes only its own entry from the shared list.
             if (Tools.Count > 0)
             {
-                Tools.Clear();
+                Tools.Remove(this);
             }
 
             if (m_unitSystemService != null)
