@@ -134,7 +134,7 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
 			m_tableBusy = true;
 			var newFilteredItems = new List<WellCoreItem>();
 			m_itemsDirty = false;
-			allUnfilteredItems.Clear();
+			var unfilteredItems = new List<WellCoreItem>();
 
 			DebugTools.Log("[TABLE] Active items updated.");
 
@@ -154,14 +154,14 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
 
 					// Different view models can yield equal items, so duplicates are skipped by
 					// IsEqualTo and each core image appears once in the unfiltered list.
-					var item = allUnfilteredItems.FirstOrDefault(x => x.IsEqualTo(c));
+					var item = unfilteredItems.FirstOrDefault(x => x.IsEqualTo(c));
 					if (item != null)
 						continue;
 
 					// Added before the user filters run, so allUnfilteredItems holds every
 					// silently valid item; GetUnfilteredValidCores and GetFilteredValidCores count
 					// against it.
-					allUnfilteredItems.Add(c);
+					unfilteredItems.Add(c);
 
 					// With ShowCoresIfNoFiltersSelected false and no type filter active, nothing
 					// reaches the table, though items are still recorded as unfiltered.
@@ -178,8 +178,10 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
 				}
 			}
 
-			// Iterates over a copy because RemoveCoreObject removes from activeCoreObjects
-			// straight away.
+			allUnfilteredItems = unfilteredItems;
+
+			// Iterates over a copy because RemoveCoreObject can remove from activeCoreObjects
+			// before the loop ends.
 			var copyTable = activeCoreObjects.ToArray();
 			for (var i = 0; i < copyTable.Length; i++)
 				if (newFilteredItems.FirstOrDefault(x => x.IsEqualTo(copyTable[i].ItemBehaviour.Item)) == null)
@@ -251,9 +253,10 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
 					UpdateCoreContainer();
 				}
 
-				// PopulateWellCore returns null for an existing item or a failed model, which
-				// would throw here.
-				activeItem.name = $"Core_{i}";
+				// PopulateWellCore returns null for an existing item or a failed model, so the
+				// name is set only when an object was returned.
+				if (activeItem != null)
+					activeItem.name = $"Core_{i}";
 			}
 
 			for (var i = 0; i < activeCoreObjects.Count; i++)
@@ -688,15 +691,13 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
 		}
 
 		/// <summary>
-		/// Removal from the list happens at once on any thread; unsubscribing and destroying wait
-		/// for the main thread.
+		/// Removal from the list, unsubscribing and destroying all wait for the main thread.
 		/// </summary>
 		private void RemoveCoreObject(WellCoreTableItemBehaviour behaviour)
 		{
-			activeCoreObjects.Remove(behaviour);
-
 			ThreadHelper.EnsureMainThread(() =>
 			{
+				activeCoreObjects.Remove(behaviour);
 				RemoveListeners(behaviour);
 				Destroy(behaviour.gameObject);
 			});
