@@ -227,11 +227,12 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
         /// </summary>
         private void UpdateScrollingBehaviour()
         {
-            // Without a scroll collection the item is hidden at once. Execution continues, so the
-            // next line still needs tableScrollingCollection.
+            // Without a scroll collection the item is hidden at once and no scrolling state is
+            // computed.
             if (tableScrollingCollection == null)
             {
                 this.AnimateBehaviour(false, true, 0f);
+                return;
             }
 
             Vector3 localDist = this.transform.position - this.TableCollider.transform.position;
