@@ -280,8 +280,8 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
         }
 
         /// <summary>
-        /// The project holds at most one table item. When one already exists, this returns before
-        /// ActiveConnection is created.
+        /// The project holds at most one table item. When one already exists, ActiveConnection is
+        /// connected to it and no new item is added.
         /// </summary>
         private void AddViewModels()
         {
@@ -299,8 +299,10 @@ namespace Talneto.LanraTix.Geology.MRTK.Tools
             if (tableViewModel != null)
             {
                 DebugTools.Log($"[TABLE] viewmodel found: {tableViewModel.Name}");
-                // On this path ActiveConnection is not assigned here. Members that dereference
-                // ActiveConnection.ViewModel rely on the connection having been set up elsewhere.
+                // On this path ActiveConnection is connected to the existing view model.
+                ActiveConnection = m_projectFactory.AddComponent<WellCoreTableViewModelConnection>(this.gameObject);
+                ActiveConnection.ViewModel = tableViewModel;
+                ActiveConnection.SetTableTool(this);
                 return; //table already exists for this project
             }
 
