@@ -63,10 +63,11 @@ namespace Talneto.LanraTix.Geology.Unity.Factories
             catch (Exception e)
             {
                 Debug.LogError(e.ToString());
+                return null;
             }
             
-            // Polls every 100 ms until the callback runs. If the spawn throws and the callback
-            // never fires, this wait does not end.
+            // Polls every 100 ms until the callback runs. If the spawn throws, null is returned
+            // above instead of waiting here.
             while (!called)
             {
                 await Task.Delay(100);
