@@ -56,14 +56,14 @@ namespace Talneto.LanraTix.Geology.Unity.Factories
 
             try
             {
-                // A failed spawn is only logged, and the wait below still depends on the callback
-                // firing.
+                // A failed spawn is logged and returns null instead of waiting for the callback.
                 await PhotonRoom.room.PhotonSyncService.SpawnAndRegister(args, GetId(image), spawnCallback);
                
             }
             catch (Exception e)
             {
                 Debug.LogError(e.ToString());
+                return null;
             }
 
             // Polls every 100 ms with no timeout; the callback is the only way out.
