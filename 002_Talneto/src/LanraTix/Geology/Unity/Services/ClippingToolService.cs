@@ -180,6 +180,7 @@ namespace Talneto.LanraTix.Geology.Unity.Services
             // The shape is restored without syncing. The side call that follows still dispatches
             // and rewrites the session, both carrying the restored shape.
             SetAndSyncClippingShape((ClippingShapeType)volumeDto.ClippingShape, doSync: false);
+            TransformValues = volumeDto.TransformValues;
             SetAndSyncClippingSide(volumeDto.ClippingSide);
             // This runs last, so the transform is applied after the shape and side listeners have
             // already reacted.
