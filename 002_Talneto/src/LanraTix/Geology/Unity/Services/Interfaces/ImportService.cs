@@ -57,11 +57,13 @@ namespace Talneto.LanraTix.Geology.Unity.Services.Interfaces
             // A view model that is not a ProjectViewModel becomes null here and is passed on to
             // the importers as null.
             var projectViewModel = viewModel as ProjectViewModel;
-            // Wraps a progress-reporting importer: starts the loading indicator and stops it only
-            // when a progress report with Done set arrives.
+            // Wraps a progress-reporting importer: starts the loading indicator and stops it
+            // when a progress report with Done set arrives or when the importer throws.
             async Task<bool> AsyncImportDelegate(ImportDelegate ImportAsync)
             {
                 monitorService.StartLoading();
+                try
+                {
                 var result = await ImportAsync(projectViewModel, x =>
                 {
                     // If the importer never reports Done, the loading indicator is not stopped by
@@ -75,6 +77,12 @@ namespace Talneto.LanraTix.Geology.Unity.Services.Interfaces
                     monitorService.ProgressUpdate(x.Progress);
                 }, token);
                 return result;
+                }
+                catch
+                {
+                    monitorService.StopLoading();
+                    throw;
+                }
             }
 
             try
