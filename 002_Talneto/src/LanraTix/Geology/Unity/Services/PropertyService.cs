@@ -207,7 +207,7 @@ namespace Talneto.LanraTix.Geology.Unity.Services
                     SetPropertyState(goRenderer, true);
                     SetDiscreteProperty(goRenderer, property.IsDiscrete);
                     var values = await GetPropertyValues(property, item, read);
-                    if (token.IsCancellationRequested)
+                    if (token.IsCancellationRequested || values == null)
                         return;
 
                     if (setAsTexture)
@@ -279,8 +279,9 @@ namespace Talneto.LanraTix.Geology.Unity.Services
         {
             var item = GetItemWithProperty(go, propertyName);
             var property = item?.GetProperty(propertyName);
-            // A missing item or property gives a null property here, passed on into
-            // GetPropertyValues unchanged.
+            // A missing item or property gives a null property here, so there is no texture.
+            if (item == null || property == null)
+                return null;
             var uv2s = await GetPropertyValues(property, item, read, token);
             if (token.IsCancellationRequested || uv2s == null)
                 return null;
