@@ -86,7 +86,11 @@ namespace Talneto.LanraTix.Geology.Unity.Services
             m_timeStepPropertyTextures.Clear();
 
             if (token.IsCancellationRequested)
+            {
+                m_loadedProperty = null;
+                m_preparedPropertyCount = -1;
                 return;
+            }
 
             // The mesh stays out of property mode while timesteps load, so half-loaded steps are
             // not drawn.
@@ -132,8 +136,9 @@ namespace Talneto.LanraTix.Geology.Unity.Services
 
             int index = global::Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools.TimeAnimationUtil.GetStepIndex(value, steps);
             float normalizedStep = global::Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools.TimeAnimationUtil.GetNormalizedTimeInStep(value, steps);
-            // The blend factor is written even when the index is out of range or lerping is off.
-            m_propertyService.SetTimeTextureLerp(props.Renderer, normalizedStep);
+            // The blend factor is written only while lerping is on, even when the index is out of range.
+            if (m_changeTextureWithLerp)
+                m_propertyService.SetTimeTextureLerp(props.Renderer, normalizedStep);
             m_lastNormalizedTime = value;
 
             if (index >= steps || index < 0)
@@ -191,6 +196,7 @@ namespace Talneto.LanraTix.Geology.Unity.Services
                 if (texture != null)
                     TextureService.Destroy(texture);
 
+                m_loadedProperty = null;
                 return;
             }
 
