@@ -66,7 +66,7 @@ namespace Talneto.LanraTix.Geology.Unity.Services
             // The slice's property display is turned off while channels are rewritten and only
             // turned back on if the push was not cancelled.
             SetMeshPropertyState(goSlice, false);
-            await PushUVs(mesh, uvs, startIndex, token);
+            await PushUVs(mesh, uvs, 0, token);
             if (token.IsCancellationRequested) return;
             SetMeshPropertyState(goSlice, true);
         }
@@ -112,9 +112,10 @@ namespace Talneto.LanraTix.Geology.Unity.Services
         private Vector4[] PackValues(List<float[]> values, int start)
         {
             // Every step array is assumed to hold one value per vertex, matching the length of the
-            // first array in the group.
-            var data = new Vector4[values[start].Length];
-            for (int v = 0; v < values[start].Length; v++)
+            // first non-null array in the group.
+            var length = values.Skip(start).Take(4).FirstOrDefault(a => a != null)?.Length ?? 0;
+            var data = new Vector4[length];
+            for (int v = 0; v < length; v++)
             {
                 var uv = new Vector4();
                 for (int d = 0; d < 4; d++)
