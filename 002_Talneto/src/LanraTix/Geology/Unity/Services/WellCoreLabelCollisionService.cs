@@ -220,6 +220,7 @@ namespace Talneto.LanraTix.Geology.Unity.Services
                     {
                         // Each pass seeds a new group from the first remaining core and returns
                         // the cores not yet grouped, so the loop ends when all are assigned.
+                        if (cancellationTokenSource.IsCancellationRequested) return;
                         wellCoreLabelList = GroupLabel(groupNumber, activeWellCores, wellCoreLabelList[0]);
                     });
                     groupNumber++;
