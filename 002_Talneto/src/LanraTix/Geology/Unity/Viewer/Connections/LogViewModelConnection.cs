@@ -147,6 +147,7 @@ public class LogViewModelConnection : ViewModelConnection<LogViewModel>
 
         // A hidden log is not rebuilt here; the dirty flag keeps the rebuild until ActiveSelf
         // turns true.
+        m_isDirty = true;
         if (ViewModel.ActiveSelf)
         {
             UpdateRenderer();
