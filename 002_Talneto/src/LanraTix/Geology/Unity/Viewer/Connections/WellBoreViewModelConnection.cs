@@ -252,8 +252,8 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
 					break;
 				case NotifyCollectionChangedAction.Replace:
 					break;
-				// Only targets are cleared on Reset; logs and cores ignore Reset, as Move and
-				// Replace are ignored for all three.
+				// Reset destroys every child object of the matching kind; Move and Replace are
+				// ignored for all three.
 				case NotifyCollectionChangedAction.Reset:
 					ClearTargets();
 					break;
@@ -278,6 +278,8 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
 				case NotifyCollectionChangedAction.Replace:
 					break;
 				case NotifyCollectionChangedAction.Reset:
+					foreach (var connection in gameObject.GetComponentsInChildren<LogViewModelConnection>())
+						Destroy(connection.gameObject);
 					break;
 				default:
 					throw new ArgumentOutOfRangeException();
@@ -299,6 +301,8 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Connections
 				case NotifyCollectionChangedAction.Replace:
 					break;
 				case NotifyCollectionChangedAction.Reset:
+					foreach (var connection in gameObject.GetComponentsInChildren<CoreViewModelConnection>())
+						Destroy(connection.gameObject);
 					break;
 				default:
 					throw new ArgumentOutOfRangeException();
