@@ -415,7 +415,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Tools
 							rValue = lValue;
 							argument = uArgument;
 						}
-						else if (k == 2 && isNextUndef && !isUndef && !prevUndef)
+						else if (k == 2 && isNextUndef && !isUndef)
 						{
 							rValue = rMin / 100;
 							argument = uArgument;
