@@ -19,6 +19,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
         private IUnitSystemService m_unitSystemService;
         private GameObject m_areaGO;
         private AreaViewModel m_viewModel;
+        private readonly HashSet<Mesh> m_bakedMeshes = new HashSet<Mesh>();
 
         public AreaGameObjectUpdater()
         {
@@ -103,6 +104,15 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
             for (var i = gameObject.transform.childCount - 1; i >= 0; i--)
             {
                 var childGO = gameObject.transform.GetChild(i);
+                foreach (var childCollider in childGO.GetComponents<MeshCollider>())
+                {
+                    var bakedMesh = childCollider.sharedMesh;
+                    if (bakedMesh != null && m_bakedMeshes.Remove(bakedMesh))
+                    {
+                        childCollider.sharedMesh = null;
+                        UnityEngine.Object.DestroyImmediate(bakedMesh);
+                    }
+                }
                 childGO.parent = null;
                 childGO.gameObject.SetActive(false);
                 UnityEngine.Object.DestroyImmediate(childGO.gameObject);
@@ -176,6 +186,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
             // the collider on the same object.
             lineRenderer.BakeMesh(mesh, Camera.main, false);
             meshCollider.sharedMesh = mesh;
+            m_bakedMeshes.Add(mesh);
         }
 
         private void AddGridLines(GameObject gameObject, List<AreaGridLine> areaGridLines, AreaViewModel viewModel, string unitName)
@@ -213,6 +224,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
                 lineRenderer.useWorldSpace = false;
                 lineRenderer.BakeMesh(mesh, Camera.main, false);
                 meshCollider.sharedMesh = mesh;
+                m_bakedMeshes.Add(mesh);
 
                 // The label is parented to the grid line object so it goes away with the line when
                 // the area is rebuilt.
