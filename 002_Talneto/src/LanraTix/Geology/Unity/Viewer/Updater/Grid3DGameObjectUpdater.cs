@@ -99,14 +99,14 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
             if (mesh == null)
                 return;
 
-            // forgoing if cancelled, garbage collection going to get that mesh
+            // forgoing if cancelled, the mesh is already on the filter so it is registered for release
             if (token.IsCancellationRequested)
             {
                 DebugTools.Log($" Cancel lazy fill for grid mesh: {meshType}");
 
-                // destroy this mesh we just createad if we aint gonna use'r
-                if (ReplaceMesh == false)
-                    GameObject.Destroy(mesh);
+                // register this mesh we just createad so it is released with the game object
+                if (ReplaceMesh == true)
+                    AddResource(sliceObj, mesh);
 
                 return;
             }
@@ -248,7 +248,10 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
             }
 
             var mf = slice.GetComponent<MeshFilter>();
+            var oldMesh = mf.sharedMesh;
             mf.sharedMesh = mesh;
+            if (ReplaceMesh == true && oldMesh != null && oldMesh != mesh)
+                GameObject.Destroy(oldMesh);
             m_scalingService.PositionAndScale(slice);
             sw.Stop();
             return mesh;
