@@ -51,6 +51,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
         string m_textureNamePostFix3 = "[Outcrop]";
         CancellationTokenSource m_updateCancellationTokenSource;
         CancellationTokenSource m_updateTextureCancellationTokenSource;
+        List<GameObject> m_partObjects = new();
         protected ShaderConfig m_shaders;
         ManipulationMediator m_manipulationMediator;
 
@@ -100,18 +101,18 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
             m_updateCancellationTokenSource?.Cancel();
             m_updateCancellationTokenSource?.Dispose();
             m_updateCancellationTokenSource = new();
+            var cancellationToken = m_updateCancellationTokenSource.Token;
 
             try
             {
                 m_threadHelperService.EnqueueLightAction(new Action(async () =>
                 {
-                    // The token is read from the field when the queued action runs, not when
-                    // Generate is called, so a rebuild queued in between hands its newer token to
-                    // this run.
+                    // The token is taken when Generate is called, so a rebuild queued in between
+                    // cancels this run rather than handing it a newer token.
                     await DoUpdate(
                                 gameObject,
                                 viewModel,
-                                m_updateCancellationTokenSource.Token);
+                                cancellationToken);
 
                     // Runs after DoUpdate returns even when that run was cancelled or logged an
                     // error.
@@ -312,6 +313,18 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
         {
             var parts = viewModel.Item.TrimeshParts;
 
+            // Part objects from the previous build are removed before new ones are created.
+            foreach (var oldPart in m_partObjects)
+            {
+                if (oldPart == null)
+                    continue;
+                m_manipulationMediator.RemoveColliders(oldPart.GetComponents<MeshCollider>());
+                oldPart.transform.parent = null;
+                oldPart.SetActive(false);
+                UnityEngine.Object.DestroyImmediate(oldPart);
+            }
+            m_partObjects.Clear();
+
             foreach (var part in parts.Values)
             {
                 // The part's TextureId doubles as its key in m_activeMesh, m_rend and Texture2Ds.
@@ -324,6 +337,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
                 }
 
                 var childGameObject = UnityEngine.Object.Instantiate(m_grs.Prefabs.HorizonPrefab);
+                m_partObjects.Add(childGameObject);
                 childGameObject.name = viewModel.Name;
                 childGameObject.transform.localPosition = Vector3.zero;
                 childGameObject.transform.localRotation = Quaternion.identity;
@@ -413,7 +427,9 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
             if (viewModel.Item.Representation == Representation.POINTSET)
                 return;
             
-            if (viewModel.Item.Trimesh.Vertices.Any())
+            // A plain trimesh is already built by the trimesh step; the main mesh is built here
+            // only for surfaces with trimesh parts.
+            if (viewModel.Item.HasTrimeshParts && viewModel.Item.Trimesh != null && viewModel.Item.Trimesh.Vertices.Any())
             {
                 var mesh = await DoCreateTrimeshAsync(gameObject, viewModel, viewModel.Item.Trimesh, 0, cancellationToken);
                 if(cancellationToken.IsCancellationRequested)
@@ -793,11 +809,11 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updater
             else if (m_textureReference.ReferenceType == TextureReferenceType.SECTION)
             {
                 // SECTION expects vertices in top/bottom pairs along the section. For 6 vertices
-                // totalPoints is 3 and u is 0, 0.25 and 0.5 (i / 4), each with v=1 then v=0.
+                // totalPoints is 3 and u is 0, 0.5 and 1 (i / 2), each with v=1 then v=0.
                 var totalPoints = viewModel.Item.Trimesh.Vertices.Count() / 2;
                 for (int i = 0; i < totalPoints; i++)
                 {
-                    var pointRatio = (float)i / (float)(totalPoints + 1);
+                    var pointRatio = totalPoints > 1 ? (float)i / (float)(totalPoints - 1) : 0f;
                     uvs.Add(new Vector2(pointRatio, 1));
                     uvs.Add(new Vector2(pointRatio, 0));
                 }
