@@ -26,6 +26,7 @@ public class WellBoreGameObjectUpdater
     private Mesh? m_coneMesh;
     private Mesh? m_coneMeshCollider;
     private WellBoreViewModel? m_activeViewModel;
+    private int m_geometryVersion;
     private LineRenderer? m_lineRend;
 
     protected IDisplayService m_displayService;
@@ -137,10 +138,11 @@ public class WellBoreGameObjectUpdater
         m_displayService.SetColor(mainRenderer, wellBoreViewModel.Color);
         m_displayService.SetColor(m_lineRend, wellBoreViewModel.Color);
 
-        var derrick = GetDerrickGameObject(gameObject);
+        var derrick = gameObject.transform.Find("Derrick")?.gameObject;
 
-        // The derrick prefab is created here if absent, even for wells where CreateDerrick returns
-        // null.
+        // Only an existing derrick is coloured; wells without one are left without.
+        if (!derrick)
+            return;
         mainRenderer = derrick.GetComponentInChildren<MeshRenderer>();
         m_displayService.SetColor(mainRenderer, wellBoreViewModel.Color);
     }
@@ -236,6 +238,7 @@ public class WellBoreGameObjectUpdater
     private async void CreateGeometry(GameObject gameObject, WellBoreViewModel wellBoreViewModel)
     {
         WellBore wellBore = wellBoreViewModel.Item;
+        var version = ++m_geometryVersion;
 
         var scalingFactor = m_scalingService.GetScalingFactor();
         // Tube radius follows the same rule as the derrick: scaling factor divided by 20 times the
@@ -274,6 +277,13 @@ public class WellBoreGameObjectUpdater
                 nSegments, true, false, false,
                 0, true, m_control3DService.GetGeomodelVerticalScale());
 
+        if (version != m_geometryVersion)
+        {
+            if (result != null)
+                UnityEngine.Object.Destroy(result);
+            return;
+        }
+
         AssignUniqueConeMesh(result);
         meshFilter.sharedMesh = result;
 
@@ -298,6 +308,13 @@ public class WellBoreGameObjectUpdater
             pMax, rMin * colliderScaler,
             rMax * colliderScaler, nSegments, true, false, false,
             0, true, m_control3DService.GetGeomodelVerticalScale());
+
+        if (version != m_geometryVersion)
+        {
+            if (mesh != null)
+                UnityEngine.Object.Destroy(mesh);
+            return;
+        }
 
         AssignUniqueColliderConeMesh(mesh);
         collider.sharedMesh = mesh;
