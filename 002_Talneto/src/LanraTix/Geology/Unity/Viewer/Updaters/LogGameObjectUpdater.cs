@@ -104,9 +104,6 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
                 m_activeMesh = meshFilter.sharedMesh;
 
             Mesh mesh = await CreateConeMeshAsync(viewModel);
-            // The collider is rebuilt before the old render mesh goes, because DoUpdateCollider
-            // copies collider bounds onto the filter's current mesh.
-            await UpdateCollider(gameObject, viewModel);
 
             // Destroyed only after the new mesh is ready, so the object never shows an empty
             // filter while the build is awaited.
@@ -114,6 +111,10 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
 
             m_activeMesh = mesh;
             meshFilter.sharedMesh = mesh;
+
+            // The collider is rebuilt after the new render mesh is set, because DoUpdateCollider
+            // copies collider bounds onto the filter's current mesh.
+            await UpdateCollider(gameObject, viewModel);
 
             // Fire-and-forget: SetTexture is async void, so the rendering setup below does not
             // wait for it and its exceptions are not seen here.
@@ -144,7 +145,16 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
                 // Create a task to indicate an update has been enqueued
                 m_colliderUpdateSource = new System.Threading.Tasks.TaskCompletionSource<bool>();
 
-                await DoUpdateCollider(gameObject, viewModel);
+                try
+                {
+                    await DoUpdateCollider(gameObject, viewModel);
+                }
+                catch (Exception e)
+                {
+                    m_colliderUpdateSource.SetException(e);
+                    m_colliderUpdateSource = null;
+                    throw;
+                }
 
                 // Mark task as the complete
                 m_colliderUpdateSource.SetResult(true);
@@ -330,7 +340,10 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
             if (log.IsDiscrete)
             {
                 var renderer = logGo.GetComponent<Renderer>();
-                viewModel.Texture = CreateFaciesTexture(log, log.LogSet.Name);
+                var texture = CreateFaciesTexture(log, log.LogSet.Name);
+                if (texture == null)
+                    return;
+                viewModel.Texture = texture;
                 propertyService.SetTexture(renderer, viewModel.Texture);
             }
         }
@@ -340,12 +353,15 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
             var pt = log.LogSet.PropertyTemplate;
             ColorSet colorSet;
             // The property template's colour set is tried first and the log set name only if that
-            // lookup fails; if both fail, colorSet is null and the Entries read below throws.
+            // lookup fails; if both fail, no texture is made and null is returned.
             if (!m_colorSetService.TryFindColorSet(pt.ColorSetName, out colorSet))
             {
                 if (!string.IsNullOrEmpty(colorSetName))
                     m_colorSetService.TryFindColorSet(colorSetName, out colorSet);
             }
+
+            if (colorSet == null)
+                return null;
 
             // Only one facies texture is kept per updater; the old one is destroyed before a new
             // one is made.
