@@ -118,8 +118,11 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
             gameObject.transform.localScale = Vector3.one;
             gameObject.transform.localRotation = Quaternion.identity;
 
+            var oldMesh = meshFilter.sharedMesh;
             Mesh mesh = await CreateTargetMesh(viewModel, firstPoint, lastPoint);
             meshFilter.sharedMesh = mesh;
+            if (oldMesh != null && oldMesh != mesh && oldMesh.name.EndsWith("_SeismicLine2DMesh"))
+                Object.Destroy(oldMesh);
             SetMaterial(gameObject, viewModel);
             SetTexture(gameObject, viewModel, firstPoint, lastPoint);
             SetClippable(gameObject);
@@ -176,13 +179,23 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
             // starts with it and the shared material also keeps the change.
             mat.SetTexture("_LookupTex", tex);
 
-            meshRenderer.material = new Material(mat);
+            var oldMaterial = meshRenderer.sharedMaterial;
+            meshRenderer.material = new Material(mat) { name = mat.name + "_SeismicLine2DMaterial" };
+            if (oldMaterial != null && oldMaterial.name.EndsWith("_SeismicLine2DMaterial"))
+            {
+                var oldTexture = oldMaterial.mainTexture;
+                if (oldTexture != null && oldTexture.name.EndsWith("_SeismicLine2DTexture"))
+                    Object.Destroy(oldTexture);
+                Object.Destroy(oldMaterial);
+            }
         }
 
         private void SetTexture(GameObject gameObject, SeismicLine2DViewModel viewModel, int firstPoint, int lastPoint)
         {
             var seismicLine2D = viewModel.Item;
-            var property = seismicLine2D.Properties.First();
+            // With no property selected (the empty placeholder) the first property is shown.
+            var selectedProperty = viewModel.GetSelectedProperty();
+            var property = selectedProperty.IsValidProperty() ? selectedProperty.Property : seismicLine2D.Properties.First();
             // Blocks on the accessor's task on the calling thread until the values are loaded.
             var values = property.Accessor.GetValues().Result;
 
@@ -239,6 +252,7 @@ namespace Talneto.LanraTix.Geology.Unity.Viewer.Updaters
             // Its size has to match textureData: width end minus start traces, height J.
             var texture = new Texture2D(lastTrace - firstTrace, seismicLine2D.J, TextureFormat.RGBA32, true, TextureService.UseLinearTextures)
             {
+                name = viewModel.Name + "_SeismicLine2DTexture",
                 filterMode = smoothingMode,
                 wrapMode = TextureWrapMode.Clamp,
                 anisoLevel = 16
