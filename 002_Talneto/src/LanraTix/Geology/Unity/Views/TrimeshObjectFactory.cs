@@ -282,9 +282,9 @@ namespace Talneto.LanraTix.Geology.Unity.Views
                 trimesh.AddVertex(new Vector3(p.x, p.y, zmax));
             }
 
-            // The loop starts at 1, so the quad between the first two points is not built; with n
-            // points the wall has n - 2 quads.
-            for (int i = 1; i < segments - 1; i++)
+            // The loop starts at 0, so every pair of neighbouring points is joined; with n
+            // points the wall has n - 1 quads.
+            for (int i = 0; i < segments - 1; i++)
             {
 
                 int a = i * 2;
