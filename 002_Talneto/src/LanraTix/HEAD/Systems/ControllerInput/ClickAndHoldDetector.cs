@@ -34,6 +34,7 @@ namespace Talneto.LanraTix.HEAD.Systems.ControllerInput
         
         private float m_holdStillTimeElapsed;
         private bool m_waitForHoldStill;
+        private bool m_holdAbortedByMovement;
         private Vector3 m_startPosition;
         private Quaternion m_startRotation;
 
@@ -77,6 +78,7 @@ namespace Talneto.LanraTix.HEAD.Systems.ControllerInput
                     rotatedAngle > m_holdStillMaxRotationAngle)
                 {
                     StopHoldDetection();
+                    m_holdAbortedByMovement = true;
                     return;
                 }
             }
@@ -145,6 +147,7 @@ namespace Talneto.LanraTix.HEAD.Systems.ControllerInput
             // Timer reset and start pose captured each time a new hold begins.
             m_holdStillTimeElapsed = 0.0f;
             m_waitForHoldStill = true;
+            m_holdAbortedByMovement = false;
             m_controllerInputService.ChangeClickAndHoldType(m_currentInteractor, ClickAndHoldType.started);
 
             m_startPosition = m_currentInteractor.GlobalPosition;
@@ -153,12 +156,17 @@ namespace Talneto.LanraTix.HEAD.Systems.ControllerInput
 
         private void StopHoldDetection()
         {
-            // Still waiting means the hold was cut short (aborted); otherwise the hold was already
-            // achieved or never started, and releaseAfterAchieved is sent.
+            // Still waiting means the hold was cut short (aborted); a release after a movement abort
+            // sends nothing; otherwise the hold was already achieved or never started, and
+            // releaseAfterAchieved is sent.
             if (m_waitForHoldStill)
             {
                 m_waitForHoldStill = false;
                 m_controllerInputService.ChangeClickAndHoldType(m_currentInteractor, ClickAndHoldType.aborted);
+            }
+            else if (m_holdAbortedByMovement)
+            {
+                m_holdAbortedByMovement = false;
             }
             else
             {
