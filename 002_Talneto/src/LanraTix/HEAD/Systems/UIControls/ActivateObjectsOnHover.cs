@@ -47,12 +47,12 @@ namespace Talneto.LanraTix.HEAD.Systems.UIControls
         {
             for (int i = 0; i < m_targetObjects.Count; i++)
             {
-                // Only one tween handle is kept, so with several targets each new fade kills the
-                // one started before it.
-                m_tween?.Kill();
+                // Each target's own running fade is killed before a new one starts on its canvas
+                // group.
                 m_targetObjects[i].SetActive(true);
                 if (m_fadeGameObject)
                 {
+                    m_canvasGroups[i].DOKill();
                     m_tween = m_canvasGroups[i].DOFade(1f, m_fadeDuration);
                 }
             }
@@ -66,7 +66,7 @@ namespace Talneto.LanraTix.HEAD.Systems.UIControls
                 // enable.
                 if (m_fadeGameObject)
                 {
-                    m_tween?.Kill();
+                    m_canvasGroups[i].DOKill();
                     GameObject o = m_targetObjects[i];
                     // Captured per iteration so the callback deactivates the object that belonged
                     // to this fade.
