@@ -78,6 +78,12 @@ namespace Talneto.LanraTix.HEAD.WorldTransition
                 return;
             }
 
+            // Re-entering the same world skips the restore, as it skips the save.
+            if (parameters.ContainerFrom == parameters.ContainerTo)
+            {
+                return;
+            }
+
             MoveScaleRotateGeoModel(parameters.ContainerTo);
         }
 
