@@ -294,9 +294,12 @@ namespace Talneto.LanraTix.HEAD.WorldTransition
 
         private async Task DoTransition(TransitionParameters parameters, CancellationToken token)
         {
-            // A new completion source per transition; a cancelled run never completes its source,
-            // so callers waiting in ToggleLoadingSpace keep waiting on that task.
-            m_activeTransitionTaskSource = new TaskCompletionSource<bool>();
+            // A pending completion source is carried over to the next transition, so callers
+            // waiting in ToggleLoadingSpace are released when the newest run completes it.
+            if (m_activeTransitionTaskSource == null || m_activeTransitionTaskSource.Task.IsCompleted)
+            {
+                m_activeTransitionTaskSource = new TaskCompletionSource<bool>();
+            }
 
             IsTransitioning = true;
             OnStartTransition?.Invoke(parameters);
