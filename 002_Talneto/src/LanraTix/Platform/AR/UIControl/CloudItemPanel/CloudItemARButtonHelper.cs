@@ -74,6 +74,7 @@ namespace Talneto.LanraTix.Platform.AR.UIControl.CloudItemPanel
             if (string.IsNullOrEmpty(m_thumbnailPath)) return;
             var sprite = await LoadTexture(m_thumbnailPath);
             if (sprite == null) return;
+            m_texture2D = sprite.texture;
             Thumbnail.transform.localScale = AdaptSizeThumbnail(sprite, Thumbnail.transform.localScale);
             Thumbnail.sprite = sprite;
             Thumbnail.gameObject.GetComponent<RectTransform>().localPosition = Vector3.zero;
