@@ -17,7 +17,7 @@ namespace Talneto.LanraTix.Platform.AR.UIControl.DisplaySettings
     {
         public GameObject Create(IDisplayService itemViewModel, UiDropDownItemFactoryDto inspectorItemFactoryDto)
         {
-            var uiTemplate = Resources.Load(@"Prefabs\UIControls\ARInspectorDropdownAsset") as GameObject;
+            var uiTemplate = Resources.Load(@"Prefabs/UIControls/ARInspectorDropdownAsset") as GameObject;
             var element = Object.Instantiate(uiTemplate);
             var commandBus = ServiceContainer.Instance.GetService<ICommandBusWithSync>();
             var idService = ServiceContainer.Instance.GetService<IIdService>();
