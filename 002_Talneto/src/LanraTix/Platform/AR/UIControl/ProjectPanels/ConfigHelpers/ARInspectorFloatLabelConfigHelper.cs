@@ -41,7 +41,10 @@ namespace Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels.ConfigHelpers
                 if (m_isUpdating)
                     return;
                 
-                UiConnection.SetValue((float)Convert.ToDouble(x, CultureInfo.InvariantCulture));
+                if (double.TryParse(x, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var parsed))
+                    UiConnection.SetValue((float)parsed);
+                else
+                    UpdateUI();
             });
         }
 

@@ -39,8 +39,11 @@ namespace Talneto.LanraTix.Platform.AR.UIControl.ProjectPanels.ConfigHelpers
                     return;
 
                 // Parsed as a double and then cast, so "2.9" stores 2 and "-2.9" stores -2 because
-                // the cast truncates toward zero. Non-numeric text throws.
-                UiConnection.SetValue((int)Convert.ToDouble(x, CultureInfo.InvariantCulture));
+                // the cast truncates toward zero. Non-numeric text restores the model's value.
+                if (double.TryParse(x, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var parsed))
+                    UiConnection.SetValue((int)parsed);
+                else
+                    UpdateUI();
             });
         }
 
