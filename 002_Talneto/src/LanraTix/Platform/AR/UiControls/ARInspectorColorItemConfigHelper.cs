@@ -35,6 +35,7 @@ namespace Talneto.LanraTix.Platform.AR.UiControls
         private ICommandBus m_commandBus;
         private IDisplayService m_displayService;
         private IIdService m_idService;
+        private static ARInspectorColorItemConfigHelper s_pickerOwner;
 
         public Action<Color> SetColorFuncOverride;
 
@@ -107,6 +108,12 @@ namespace Talneto.LanraTix.Platform.AR.UiControls
             LabelInteractable.onClick.AddListener(() =>
             {
                 m_colorPicker.gameObject.SetActive(true);
+                if (s_pickerOwner != null)
+                {
+                    m_colorPicker.onValueChanged.RemoveListener(s_pickerOwner.OnColorPickerValueChanged);
+                }
+                m_colorPicker.onValueChanged.RemoveListener(OnColorPickerValueChanged);
+                s_pickerOwner = this;
                 // The current colour is set before subscribing so initialising the picker does not
                 // send a command.
                 m_colorPicker.CurrentColor = UiConnection.GetValue();
