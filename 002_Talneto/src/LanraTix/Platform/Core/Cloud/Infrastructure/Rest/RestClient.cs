@@ -211,7 +211,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Infrastructure.Rest
             try
             {
                 
-                return await HttpClientFactory.Create().SendAsync(request, completionOption, token);
+                return await HttpClientFactory.Create().SendAsync(request, completionOption, linkedCts.Token);
             }
             catch (TaskCanceledException e)
             {
