@@ -107,9 +107,9 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Projects
                 // Cleared before joining so LeaveProject can tell a finished load from one still
                 // running.
                 m_loader = null;
-                // Runs even when loading failed or was cancelled, so the hub subscription exists
-                // after every load attempt.
-                JoinProject();
+                // Runs even when loading failed or was cancelled by the caller, so the hub
+                // subscription exists after every load attempt unless the project was disposed.
+                if (!loader.IsCancellationRequested) JoinProject();
             }
         }
 
