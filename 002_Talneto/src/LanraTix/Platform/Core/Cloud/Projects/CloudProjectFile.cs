@@ -18,7 +18,8 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Projects
         {
             // The group is the name of the file's immediate parent directory, e.g.
             // "docs/specs/a.pdf" gives "specs".
-            GroupName = new DirectoryInfo(System.IO.Path.GetDirectoryName(file.Path)).Name;
+            var directory = System.IO.Path.GetDirectoryName(file.Path);
+            GroupName = string.IsNullOrEmpty(directory) ? string.Empty : new DirectoryInfo(directory).Name;
         }
 
         /// <inheritdoc />
