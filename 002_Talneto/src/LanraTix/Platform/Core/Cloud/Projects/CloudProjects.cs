@@ -326,8 +326,14 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Projects
             // Marks the presentation as busy so that server echoes of its own writes do not reload
             // the steps while they are being loaded.
             m_isSaving = true;
-            await Task.WhenAll(Steps.Select(x => x.LoadOrCreateRoomState()));
-            m_isSaving = false;
+            try
+            {
+                await Task.WhenAll(Steps.Select(x => x.LoadOrCreateRoomState()));
+            }
+            finally
+            {
+                m_isSaving = false;
+            }
         }
         
         private bool m_isSaving;
@@ -340,41 +346,45 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Projects
             
             m_isSaving = true;
             
-            // Save presentation and then all steps to the server. Assign all the ids to the steps.
-            await m_api.RoomPresentations.PostById(m_project.Id, m_model.Id, m_model);
-            // Step order is sent as the list position, not the stored Index, so reordering Steps
-            // before saving changes the order on the server.
-            var result = await m_api.RoomPresentations.PutSteps(m_project.Id, m_model.Id, Steps.Select((x, index) => new PresentationStepModel
+            try
             {
-                Index = index,
-                Id = x.Model.Id,
-                Title = x.Model.Title,
-                Description = x.Model.Description,
-                IsChapter = x.Model.IsChapter
-            }).ToArray());
-
-            // Server steps are matched to local ones by id. New steps have a null id, so any step
-            // whose id is still null locally gets a fresh RoomPresentationStep, and the unsaved
-            // local object stays in the list alongside it.
-            for (var index = 0; index < result.Steps.Length; index++)
-            {
-                var s = result.Steps[index];
-                var step = Steps.FirstOrDefault(st => st.Model.Id == s.Id);
-                if (step == null)
+                // Save presentation and then all steps to the server. Assign all the ids to the steps.
+                await m_api.RoomPresentations.PostById(m_project.Id, m_model.Id, m_model);
+                // Step order is sent as the list position, not the stored Index, so reordering Steps
+                // before saving changes the order on the server.
+                var result = await m_api.RoomPresentations.PutSteps(m_project.Id, m_model.Id, Steps.Select((x, index) => new PresentationStepModel
                 {
-                    step = new RoomPresentationStep(m_api, m_project, this, s, m_states);
-                    Steps.Add(step);
+                    Index = index,
+                    Id = x.Model.Id,
+                    Title = x.Model.Title,
+                    Description = x.Model.Description,
+                    IsChapter = x.Model.IsChapter
+                }).ToArray());
+
+                // Server steps are matched to local ones by id. A server step with no match is
+                // paired with the next local step that has no id yet, in list order.
+                for (var index = 0; index < result.Steps.Length; index++)
+                {
+                    var s = result.Steps[index];
+                    var step = Steps.FirstOrDefault(st => st.Model.Id == s.Id) ??
+                               Steps.FirstOrDefault(st => string.IsNullOrWhiteSpace(st.Model.Id));
+                    if (step == null)
+                    {
+                        step = new RoomPresentationStep(m_api, m_project, this, s, m_states);
+                        Steps.Add(step);
+                    }
+                    step.Model = s;
                 }
-                step.Model = s;
+               
+                // Save all states connected to this presentation.
+                if (saveStates)
+                    await Task.WhenAll(Steps.Select(x => x.State).Where(x => x != null).Select(x => x.SaveAsync()));
             }
-           
-            // Save all states connected to this presentation.
-            if (saveStates)
-                await Task.WhenAll(Steps.Select(x => x.State).Where(x => x != null).Select(x => x.SaveAsync()));
-            
-            // If any request throws, this line is skipped and m_isSaving stays true, which blocks
-            // every later PresentationUpdated reload.
-            m_isSaving = false;
+            finally
+            {
+                // Cleared even when a request throws, so later PresentationUpdated reloads still run.
+                m_isSaving = false;
+            }
         }
 
         public async Task DeleteAsync()
