@@ -104,7 +104,7 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
         }
         /// <summary>
         /// Each IOException waits 500 ms and starts over; after 10 attempts null is returned. Other
-        /// exceptions are swallowed and return the buffer as filled so far.
+        /// exceptions are rethrown to the caller.
         /// </summary>
         private static async Task<byte[]> ReadAllBytesRetry(this IRepositoryBlob @object, Action<float> progress=null, int retryCount = 0)
         {
@@ -124,16 +124,29 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
                 {
                     using (var stream = await @object.ReadAsync())
                     {
-                        await stream.ReadAsync(bytes, 0, bytes.Length);
+                        int offset = 0;
+                        while (offset < bytes.Length)
+                        {
+                            int read = await stream.ReadAsync(bytes, offset, bytes.Length - offset);
+                            if (read == 0)
+                            {
+                                throw new EndOfStreamException();
+                            }
+                            offset += read;
+                        }
                     }
                 }
                 catch (Exception e)
                 {
-                    if(e.GetType() == typeof(IOException))
+                    if(e is IOException)
                     {
                         DebugTools.LogError($"retry - {e}");
                         await Task.Delay(500);
                         retry = true;
+                    }
+                    else
+                    {
+                        throw;
                     }
                 }
             });
