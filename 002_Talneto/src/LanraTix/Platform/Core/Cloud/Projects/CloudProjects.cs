@@ -198,17 +198,17 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Projects
             try
             {
                 var projectId = ActiveProject.Id;
+                // The repository cache is cleared first, so it is gone even if the projects folder
+                // does not exist.
+                m_repository.ClearProjectCache(projectId);
                 var folder = new DirectoryInfo(m_folder);
                 // Matches the folder by exact, case-sensitive name, while OpenProjectAsync
-                // compares ids ignoring case. If the projects folder does not exist, the exception
-                // is logged and the repository cache is not cleared.
+                // compares ids ignoring case.
                 var projectFolder = folder.GetFileSystemInfos().FirstOrDefault(fi => fi.Name == projectId);
                 if (projectFolder != null)
                 {
                     Directory.Delete(projectFolder.FullName, true);
                 }
-                
-                m_repository.ClearProjectCache(projectId);
             }
             catch (Exception ex)
             {

@@ -75,7 +75,10 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
         {
             // Recreating the folder leaves an empty directory; Directory.Delete throws if the
             // folder does not exist.
-            Directory.Delete(folder, true);
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
             Directory.CreateDirectory(folder);
         }
 
