@@ -110,6 +110,8 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
             var context = new ProcessorContext(project, tree);
             var processors = m_processorService.Get().ToArray();
             pm.StartLoading();
+            try
+            {
             WellLogImportProcessor.Reset();
             // Tasks are listed up front so the total size is known before any import starts and
             // progress can be a percentage.
@@ -148,10 +150,14 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
             }
             
             DebugTools.LogError($"Import project: {sw.Elapsed.TotalSeconds:0.00}s");
+            }
+            finally
+            {
             // Progress is forced to 100 and loading stopped even after cancellation, so the
             // monitor is always closed.
             pm.ProgressUpdate(100);
             pm.StopLoading();
+            }
             sw.Restart();
             return true;
         }
