@@ -162,7 +162,9 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
             var count = (int) data[startIndex++];
             for (int i = 1; i <= count; i++)
             {
-                var item = Get<T>(data, ref startIndex);
+                var item = typeof(T) == typeof(Color)
+                    ? (T) (object) GetColor(data, ref startIndex)
+                    : Get<T>(data, ref startIndex);
                 items.Add(item);
             }
 
