@@ -19,13 +19,14 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
 
         /// <summary>
         /// The local undo or redo runs first, then the notice goes out. The network task is not
-        /// awaited, so its failures are not seen here. Only the opposite flag is raised, and the
+        /// awaited, so its failures are not seen here. Both flags are raised, and the
         /// inner service's PropertyChanged is not passed on.
         /// </summary>
         public void Undo()
         {
             this.m_commandStackService.Undo();
             this.m_commandSerializationService.SyncUndoOverNetworkAsync();
+            this.OnNotifyPropertyChanged("CanUndo");
             this.OnNotifyPropertyChanged("CanRedo");
         }
 
@@ -34,6 +35,7 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
             this.m_commandStackService.Redo();
             this.m_commandSerializationService.SyncRedoOverNetworkAsync();
             this.OnNotifyPropertyChanged("CanUndo");
+            this.OnNotifyPropertyChanged("CanRedo");
         }
 
         #region INotifyPropertyChanged
