@@ -67,12 +67,12 @@ namespace Talneto.LanraTix.Platform.Core.Geometry
             // Check first and last point. If are the same the closed flag is true
             if (IsClosed)
             {
-                if (Points[0] != Points[Points.Count - 1])
+                if (Points[0] == Points[Points.Count - 1])
                 {
-                    return false;
+                    return true;
                 }
-                // When IsClosed is already set and the endpoints match, the first point is
-                // appended again. Each such call adds one more point.
+                // When IsClosed is already set and the endpoints differ, the first point is
+                // appended once so that the endpoints match.
                 Points.Add(Points[0]);
                 return true;
             }
