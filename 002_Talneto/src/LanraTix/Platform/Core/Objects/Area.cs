@@ -49,10 +49,10 @@ namespace Talneto.LanraTix.Platform.Core.Objects
             OY = 0;
             NX = 10;
             NY = 10;
-            NY = 10;
+            NZ = 10;
             DX = 0.1;
             DY = 0.1;
-            DY = 0.1;
+            DZ = 0.1;
             SCALINGZ = 1;
             IsLocal = false;
             LocalWorld = new Vector3();
