@@ -42,12 +42,12 @@ namespace Talneto.LanraTix.Platform.Core.Objects
         {
             get
             {
-                // This returns the live inner list, not a copy, so enumerating it later happens
-                // outside the lock.
+                // This returns a copy of the inner list taken under the lock, so enumerating it
+                // later does not touch the live list.
                 IEnumerable<IItem> tmp;
                 lock (this.m_lock)
                 {
-                    tmp = m_items;
+                    tmp = m_items.ToList();
                 }
                 return tmp;
             }
