@@ -184,7 +184,7 @@ namespace Talneto.LanraTix.Platform.HEAD.Systems.Presentation.Scripts
         {
             // Destroy is deferred to the end of the frame, so the old widgets still exist for the
             // rest of it.
-            foreach (OverviewStepWidget stepWidget in StepsParent.GetComponentsInChildren<OverviewStepWidget>())
+            foreach (OverviewStepWidget stepWidget in StepsParent.GetComponentsInChildren<OverviewStepWidget>(true))
             {
                 Destroy(stepWidget.gameObject);
             }
