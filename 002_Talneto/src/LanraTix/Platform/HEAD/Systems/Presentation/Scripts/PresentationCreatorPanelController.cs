@@ -315,9 +315,9 @@ namespace Talneto.LanraTix.Platform.HEAD.Systems.Presentation.Scripts
 
         private void DestroyAllWidgets()
         {
-            // GetComponentsInChildren also finds nested and active-only components, so inactive
-            // widgets are left in place.
-            var stepWidgets = StepsParent.GetComponentsInChildren<PresentationStepWidget>();
+            // GetComponentsInChildren with includeInactive also finds nested and inactive
+            // components, so inactive widgets are removed too.
+            var stepWidgets = StepsParent.GetComponentsInChildren<PresentationStepWidget>(true);
             foreach (var stepWidget in stepWidgets)
             {
                 Destroy(stepWidget.gameObject);
