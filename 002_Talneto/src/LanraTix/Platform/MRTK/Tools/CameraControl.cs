@@ -12,6 +12,7 @@ namespace Talneto.LanraTix.Platform.MRTK.Tools
             var tex = CreateImageTexture(camera, width, height);
             byte[] bytes = tex.EncodeToPNG();
             RenderTexture.active = null;
+            Object.Destroy(tex);
 
             return bytes;
         }
@@ -19,7 +20,7 @@ namespace Talneto.LanraTix.Platform.MRTK.Tools
         public static Texture2D CreateImageTexture(Camera camera, int width, int height)
         {
             var old = camera.targetTexture;
-            // Uses a 24-bit depth buffer and 8x MSAA; the render texture is not released here.
+            // Uses a 24-bit depth buffer and 8x MSAA; the render texture is released once read.
             var rt = new RenderTexture(width, height, 24, RenderTextureFormat.ARGB32) { antiAliasing = 8 };
             camera.targetTexture = rt;
             camera.Render();
@@ -34,6 +35,9 @@ namespace Talneto.LanraTix.Platform.MRTK.Tools
             camera.targetTexture = old;
             rt.DiscardContents();
             tex.Apply();
+            RenderTexture.active = null;
+            rt.Release();
+            Object.Destroy(rt);
 
             return tex;
         }
@@ -48,6 +52,7 @@ namespace Talneto.LanraTix.Platform.MRTK.Tools
 
             var backgroundPixels = tex.GetPixels();
             var uiPixels = uiTex.GetPixels();
+            Object.Destroy(uiTex);
 
             Color[] finalPixels = new Color[backgroundPixels.Length];
 
@@ -59,6 +64,7 @@ namespace Talneto.LanraTix.Platform.MRTK.Tools
             }
 
             Texture2D finalTexture = new Texture2D(tex.width, tex.height);
+            Object.Destroy(tex);
             finalTexture.SetPixels(finalPixels);
             finalTexture.Apply();
 
