@@ -182,8 +182,9 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.ScreenshotTools
                         if (!m_mainMenuHandController.TryGetHandPositionAndRotation(m_handedness, out var pos,
                                 out var rot))
                         {
-                            transform.SetPositionAndRotation(m_camera.transform.position + m_camera.transform.forward * m_spawnDistance,
-                                Quaternion.LookRotation(new Vector3(transform.position.x, 0, transform.position.z) -
+                            var spawnPosition = m_camera.transform.position + m_camera.transform.forward * m_spawnDistance;
+                            transform.SetPositionAndRotation(spawnPosition,
+                                Quaternion.LookRotation(new Vector3(spawnPosition.x, 0, spawnPosition.z) -
                                                         new Vector3(m_camera.transform.position.x, 0, m_camera.transform.position.z)));
                             m_canvasGroup.transform.localPosition = Vector3.zero;
                             m_parent.localScale = Vector3.one;
