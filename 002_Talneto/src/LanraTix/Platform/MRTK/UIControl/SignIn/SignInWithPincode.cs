@@ -57,17 +57,25 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.SignIn
 
             // Cancelling removes the login at index 0 of the last-logins list, so that list must
             // not be empty when the pincode is cancelled.
-            m_pincodeController.OnPincodeCancelled += () =>{
-                m_lanraTixCloudService.RemoveSpecificLogin(m_lanraTixCloudService.GetLastLogins ()[0]);
-                m_pincodeController.ShowText(string.Empty);
-            };
-            m_pincodeController.OnPincodeTyped += pincode => {
-                StorePincode(pincode);
-                m_pincodeController.ShowText(string.Empty);
-            };
+            m_pincodeController.OnPincodeCancelled -= HandlePincodeCancelled;
+            m_pincodeController.OnPincodeCancelled += HandlePincodeCancelled;
+            m_pincodeController.OnPincodeTyped -= HandlePincodeTyped;
+            m_pincodeController.OnPincodeTyped += HandlePincodeTyped;
             
             m_menuStackController.PushMenuPage(m_pincodePage);
             m_pincodeController.ShowText(m_chooseNewPincodeText);
+        }
+
+        private void HandlePincodeCancelled()
+        {
+            m_lanraTixCloudService.RemoveSpecificLogin(m_lanraTixCloudService.GetLastLogins ()[0]);
+            m_pincodeController.ShowText(string.Empty);
+        }
+
+        private void HandlePincodeTyped(string pincode)
+        {
+            StorePincode(pincode);
+            m_pincodeController.ShowText(string.Empty);
         }
 
         /// <summary>
