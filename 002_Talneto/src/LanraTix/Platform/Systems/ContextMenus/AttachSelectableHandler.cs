@@ -211,7 +211,7 @@ namespace Talneto.LanraTix.Platform.Systems.ContextMenus
             
             Selectable.OnSelectableInitialized -= OnSelectableSpawned;
             m_isListeningTo_OnSelectableInitialized = false;
-            AttachParent = selectable;
+            AttachParent = RedirectSelectable(selectable);
         }
         #endregion
     }
