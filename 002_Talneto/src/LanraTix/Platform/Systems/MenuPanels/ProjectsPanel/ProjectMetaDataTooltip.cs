@@ -83,7 +83,7 @@ namespace Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel
         {
             m_tooltip.SetDescription(m_project.Description);
 
-            RepositoryMetadata[]? projectMetaData = await m_repositoryService.GetMetadata(m_project.Id, token);
+            RepositoryMetadata[]? projectMetaData = await m_repositoryService.GetMetadata(m_project.Id, token) ?? Array.Empty<RepositoryMetadata>();
             // Stops before touching the tooltip if a newer request has cancelled this one.
             if (token.IsCancellationRequested) return; //Don't continue this function if it's cancelled
             // Groups by item type so each type gets one count. The first entry's Description is
