@@ -195,9 +195,9 @@ namespace Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel
             if (token.IsCancellationRequested)
                 return;
 
-            // Called with the default token, so the thumbnail pass itself cannot be cancelled by
-            // this populate's token.
-            PopulateThumbnails();
+            // Takes a fresh thumbnail token, which cancels any earlier thumbnail pass still
+            // running.
+            PopulateThumbnails(CancellationTokenSourceThumbnails.Token);
         }
 
         private async void PopulateThumbnails(CancellationToken token = default)
@@ -213,7 +213,7 @@ namespace Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel
             }
 
             var suitableProjectModels = new List<ProjectModel>();
-            foreach (var model in ProjectModels!)
+            foreach (var model in new List<ProjectModel>(ProjectModels!))
             {
                 var isSuitable = true;
                 // A model passes only if every filter accepts it; all filters are still awaited
