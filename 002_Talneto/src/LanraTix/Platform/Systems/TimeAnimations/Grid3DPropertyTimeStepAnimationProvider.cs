@@ -299,11 +299,12 @@ namespace Talneto.LanraTix.Platform.Systems.TimeAnimations
         /// </summary>
         public void SetAnimationAsController(ITimeAnimation animation)
         {
-            SetAnimation(animation);
-            if (animation == null)
+            if (animation == null || ReferenceEquals(animation, m_anims.FirstOrDefault()))
             {
+                m_activeAnimation = animation;
                 return;
             }
+            SetAnimation(animation);
             m_connection.SetPropertyAsController(animation?.Id);
         }
 
