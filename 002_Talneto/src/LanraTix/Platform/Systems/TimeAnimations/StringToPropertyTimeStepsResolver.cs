@@ -34,9 +34,9 @@ namespace Talneto.LanraTix.Platform.Systems.TimeAnimations
             // The "[U]" marker is removed first so it is not taken as the start of the time part.
             var cleanedPropertyName = property.Name.Replace("[U]", string.Empty);
             var propertyNameHalves = cleanedPropertyName.Split("[");
-            // This is a prefix match, so other properties whose names start with this base name
-            // (for example "Temp2") are included as well.
-            var propertiesWithTime = viewModel.Properties.Where(x => x.Name.StartsWith(propertyNameHalves[0])).Select(x => x.Name).ToArray();
+            // Only properties with exactly this base name are included; names such as "Temp2"
+            // are not.
+            var propertiesWithTime = viewModel.Properties.Where(x => GetNameWithoutTime(x.Name.Replace("[U]", string.Empty)) == propertyNameHalves[0]).Select(x => x.Name).ToArray();
             var ordered = ExtractAndOrderByDate(propertiesWithTime);
 
             if (ordered == null)
