@@ -70,7 +70,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Domain
                 {
                     onProgress?.Invoke(progress);
                 },
-                    OnErrorInternal, null, assetLoaderOptions);
+                    OnErrorInternal, root, assetLoaderOptions);
             }
             else
             {
@@ -79,7 +79,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Domain
                 {
                     onProgress?.Invoke(progress);
                 },
-                    OnErrorInternal, null, assetLoaderOptions);
+                    OnErrorInternal, root, assetLoaderOptions);
             }
         }
 
