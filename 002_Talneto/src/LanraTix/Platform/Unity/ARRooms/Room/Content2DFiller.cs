@@ -234,9 +234,9 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.Room
 
             if (item.ContentSource == ContentSource.FromResources)
             {
-                // A resources URL must have exactly a folder and a file name split by the platform
-                // directory separator; with no separator, split[1] is out of range.
-                var split = item.DownloadModel.Url.Split(System.IO.Path.DirectorySeparatorChar);
+                // A resources URL must have exactly a folder and a file name split by a forward
+                // slash or a backslash; with no separator, split[1] is out of range.
+                var split = item.DownloadModel.Url.Split('/', '\\');
                 pdfViewer.LoadDocumentFromResources(split[0], split[1]);
             }
 
