@@ -91,14 +91,16 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem
         /// <param name="holoWindow"></param>
         public async void SetupVideoContainer(Content2DFiller content2DFiller, ContentItem item, HoloWindow holoWindow)
         {
-            // IsLoading is cleared only at the end of the queued operation, so if a download
-            // throws, the window stays in the loading state.
+            // IsLoading is cleared at the end of the queued operation, and also when a download
+            // throws.
             holoWindow.IsLoading = true; 
             
             // The work runs through the heavy-operation queue, and the 100 is passed to that queue
             // unchanged.
             await m_unityThreadHelperService.QueueHeavyOperationsAwaitable( async () =>
             {
+                try
+                {
                 if (item.ContentSource == ContentSource.FromRepositoryStream
                     || item.ContentSource == ContentSource.FromFile)
                 {
@@ -136,8 +138,16 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem
                     m_activeController.SetupPlayer((VideoClip)Resources.Load(item.DownloadModel.Url));
                 }
 
-                //Loaded
-                holoWindow.IsLoading = false;
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+                finally
+                {
+                    //Loaded
+                    holoWindow.IsLoading = false;
+                }
             }, 100);
         }
 
