@@ -140,8 +140,8 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem
             var initTransform = Window.transform.rotation.eulerAngles;
             var newRotation = Quaternion.Euler(rotationEndValue, initTransform.y, 0);
 
-            // m_tween is kept but never killed here, so a second request during the tween starts
-            // an overlapping one.
+            // Any running tween is killed first, so a second request during the tween replaces it.
+            if (m_tween != null && m_tween.IsActive()) m_tween.Kill();
             m_tween = Window.transform.DORotateQuaternion(newRotation, AnimDuration);
             m_tween.OnComplete(()=>
             {
@@ -163,6 +163,11 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem
 
         private void SetToFreeRotate()
         {
+            if (m_tween != null && m_tween.IsActive())
+            {
+                m_tween.Kill();
+                EnableSync(true);
+            }
             RotationMode = WindowRotationMode.FreeRotate;
             // Free rotate clears all axis limits and applies them at once, with no tween and
             // without pausing sync.
