@@ -62,11 +62,15 @@ namespace Talneto.LanraTix.Platform.Unity.Application
 
         /// <summary>
         /// Awaiting an AsyncOperation relies on the awaiter from AsyncExtensions. The scene at build
-        /// index 1 is unloaded before index 0 loads.
+        /// index 1, when it can be unloaded, is unloaded before index 0 loads.
         /// </summary>
         public static async Task OnSignOutAsync()
         {
-            await SceneManager.UnloadSceneAsync(1);
+            var unloadOperation = SceneManager.UnloadSceneAsync(1);
+            if (unloadOperation != null)
+            {
+                await unloadOperation;
+            }
             await SceneManager.LoadSceneAsync(0);
         }
 
