@@ -69,7 +69,7 @@ namespace Talneto.LanraTix.Platform.Unity.Application
             // OnDestroy removes the same container again, so these two calls must stay paired.
             ServiceContainer.Instance.AddContainer(Container);
 
-            // Unassigned slots are skipped, whether in the Scriptables list or a null production
+            // Unassigned slots are skipped, whether in the Scriptables list or a null application
             // configuration, so an empty slot never reaches FromInstance.
             var scriptableObjects = GetScriptableObjects().Where(s => s != null);
 
@@ -342,9 +342,15 @@ namespace Talneto.LanraTix.Platform.Unity.Application
         /// </summary>
         private IEnumerable<ScriptableObject> GetScriptableObjects()
         {
-            // The production configuration is always the one bound as the application
-            // configuration. The editor and dev fields are not read here.
+            // The editor configuration is bound in the editor, the dev configuration in development
+            // builds, and the production configuration otherwise.
+#if UNITY_EDITOR
+            var appConfig = appConfigEditor;
+#elif DEVELOPMENT_BUILD
+            var appConfig = appConfigDev;
+#else
             var appConfig = appConfigProd;
+#endif
             // ToList copies the serialized list, so adding the configuration does not change the
             // list stored on the ApplicationScriptables asset.
             var scriptableObjects = Scriptables.scriptableObjects.ToList();
