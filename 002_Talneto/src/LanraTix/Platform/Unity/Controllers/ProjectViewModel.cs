@@ -116,12 +116,11 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
 						SetAreas(new List<IItem>() { itemsItem });
 					}
 					
-					// A duplicate ends the whole batch, not just this item: later items get no
-					// view model and Synched is not raised.
+					// A duplicate skips only this item; later items still get their view models.
 					if (GetViewModel(itemsItem) != null)
 					{
 						Debug.LogWarning("ViewModel already exists for Item: " + itemsItem.Name);
-						return;
+						continue;
 					}
 
 					// Throws if the factory returns null, which also stops the rest of the batch.
