@@ -180,9 +180,9 @@ namespace Talneto.LanraTix.Platform.Unity.Controllers
             // Spans of 10 or less get the MinFigures extra decimals. Wider spans fall back to the
             // floor of 1.
             if (log10 >= -1) log10 += PropertyRangeResolver.MinFigures;
-            // A zero span makes Log10 return -infinity, so log10 becomes +infinity and the int
-            // cast has no defined result.
-            var figures = (int)Mathf.Max(1, log10);
+            // A zero span makes Log10 return -infinity, so log10 becomes +infinity and MinFigures
+            // is used instead.
+            var figures = float.IsInfinity(log10) ? PropertyRangeResolver.MinFigures : (int)Mathf.Max(1, log10);
 
             return $"F{figures}";
         }
