@@ -108,7 +108,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controls
             if (LayerMask.LayerToName(hitGameObject.layer) == "UI")
                 return;
 
-            Selectable.GetSelectable(hitGameObject);
+            m_selectionService.SetSelection(Selectable.GetSelectable(hitGameObject));
         }
 
         private void OnLongTap()
