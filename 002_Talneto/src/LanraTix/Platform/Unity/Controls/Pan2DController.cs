@@ -44,7 +44,7 @@ namespace Talneto.LanraTix.Platform.Unity.Controls
         {
             // Mouse panning is ignored while any finger is down, so touch and mouse never pan
             // together.
-            if (Input.touchCount != 0 || !Event.current.isMouse)
+            if (m_sketchManager.SketchMode != SKETCHMODE.NONE || Input.touchCount != 0 || !Event.current.isMouse)
                 return;
     
             if (Input.GetKeyDown(KeyCode.Mouse1) && !m_panning)
