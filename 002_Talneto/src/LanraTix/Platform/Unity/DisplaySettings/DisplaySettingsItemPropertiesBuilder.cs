@@ -63,7 +63,7 @@ namespace Talneto.LanraTix.Platform.Unity.DisplaySettings
         {
             // The prefab is loaded from Resources by this path, so moving or renaming it makes
             // this return null.
-            return Object.Instantiate(Resources.Load(@"Prefabs\UIControls\EmptyInspectorSpace")) as GameObject;
+            return Object.Instantiate(Resources.Load("Prefabs/UIControls/EmptyInspectorSpace")) as GameObject;
         }
     }
 }

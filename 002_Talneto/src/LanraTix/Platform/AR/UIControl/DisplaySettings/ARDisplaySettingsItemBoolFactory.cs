@@ -21,7 +21,7 @@ namespace Talneto.LanraTix.Platform.AR.UIControl.DisplaySettings
             var idService = ServiceContainer.Instance.GetService<IIdService>();
             // The template is loaded from Resources on every call; the returned object has no
             // parent, so the caller must place it.
-            var uiTemplate = Resources.Load(@"Prefabs\UIControls\ARInspectorToggleAsset") as GameObject;
+            var uiTemplate = Resources.Load("Prefabs/UIControls/ARInspectorToggleAsset") as GameObject;
             var element = Object.Instantiate(uiTemplate);
             var uiComponent = element.GetComponent<ARModelConnectionBool>();
             // The connection carries the label and property name from the DTO, so the toggle reads

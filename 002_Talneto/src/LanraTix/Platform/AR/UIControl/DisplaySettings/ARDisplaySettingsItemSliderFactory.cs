@@ -16,7 +16,7 @@ namespace Talneto.LanraTix.Platform.AR.UIControl.DisplaySettings
     {
         public GameObject Create(IDisplayService model, UiSliderItemFactoryDto inspectorItemFactoryDto)
         {
-            var uiTemplate = Resources.Load(@"Prefabs\UIControls\ARInspectorSliderAsset") as GameObject;
+            var uiTemplate = Resources.Load("Prefabs/UIControls/ARInspectorSliderAsset") as GameObject;
             var element = Object.Instantiate(uiTemplate);
             var uiComponent = element.GetComponent<ARInspectorSliderConfigHelper>();
             var commandBus = ServiceContainer.Instance.GetService<ICommandBusWithSync>();

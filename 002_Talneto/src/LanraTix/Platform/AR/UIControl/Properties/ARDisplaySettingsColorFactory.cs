@@ -20,7 +20,7 @@ namespace Talneto.LanraTix.Platform.AR.UIControl.Properties
     {
         public GameObject Create(IDisplayService model, UiItemFactoryDto dto)
         {
-            var go = Object.Instantiate(Resources.Load(@"Prefabs\UIControls\ARInspectorColorAsset")) as GameObject;
+            var go = Object.Instantiate(Resources.Load("Prefabs/UIControls/ARInspectorColorAsset")) as GameObject;
             var inspectorItem = go.GetComponent<Talneto.LanraTix.Platform.AR.UiControls.ARInspectorColorItemConfigHelper>();
             
             var bus = ServiceContainer.Instance.GetService<ICommandBusWithSync>();
