@@ -34,8 +34,13 @@ namespace Talneto.LanraTix.Platform.Unity.Factories
 
         public Func<IGameObjectViewModel, GameObject, GameObject> GetSpawnFunction(IItemViewModel viewModel, GameObject parent)
         {
-            // Throws NullReferenceException when no factory is registered for the view model type.
-            return m_factoryService.GetFactory(viewModel).Create;
+            // Returns null when no factory is registered for the view model type.
+            var factory = m_factoryService.GetFactory(viewModel);
+            if (factory == null)
+            {
+                return null;
+            }
+            return factory.Create;
         }
 
         /// <summary>
