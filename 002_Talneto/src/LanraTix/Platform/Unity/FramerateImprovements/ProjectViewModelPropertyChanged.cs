@@ -37,7 +37,7 @@ namespace Talneto.LanraTix.Platform.Unity.FramerateImprovements
                 return;
             }
 
-            // Items are taken from the whole list without a type filter, matching the load path,
+            // Items are taken from the whole list without a type filter,
             // so every item subscribed on load is unsubscribed here.
             foreach (var vm in m_projectService.ProjectViewModel.ItemViewModels.Where(i => i != null)) // There's some threading issue in Synch Node, for the moment just check null
             {
@@ -56,9 +56,9 @@ namespace Talneto.LanraTix.Platform.Unity.FramerateImprovements
                 return;
             }
 
-            // Subscribes every non-null item on load, whatever its type; later additions are
+            // Subscribes every non-null item of type TItemViewModel on load; later additions are
             // filtered by TItemViewModel.
-            foreach (var vm in m_projectService.ProjectViewModel.ItemViewModels.Where(i => i != null)) // There's some threading issue in Synch Node, for the moment just check null
+            foreach (var vm in m_projectService.ProjectViewModel.ItemViewModels.Where(i => i != null).OfType<TItemViewModel>()) // There's some threading issue in Synch Node, for the moment just check null
             {
                 vm.PropertyChanged += ViewModel_PropertyChanged;
             }
