@@ -42,7 +42,7 @@ namespace Talneto.LanraTix.Platform.Unity.IO
                     // Progress is reported while the download is below 1, then the loop below
                     // waits for the request to finish, since the download can reach 1 before
                     // isDone is set.
-                    while (request.downloadProgress < 1)
+                    while (request.downloadProgress < 1 && !request.isDone)
                     {
                         await Task.Delay(10);
                         progress?.Invoke(request.downloadProgress);
