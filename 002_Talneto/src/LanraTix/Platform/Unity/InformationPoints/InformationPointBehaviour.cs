@@ -90,6 +90,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
 
         public bool IsLabel => !m_notLabel;
         bool m_notLabel = false;
+        bool m_hiddenByModelCore = false;
 
         [Inject]
         void Construct(IInformationPointService informationPointService,
@@ -190,8 +191,12 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
             var lbl = m_parent.GetComponentInChildren<WellCoreLabelHelper>();
             // Only a core label that is a grandchild of the parent counts. A deeper label does not
             // hide the point.
-            if (lbl != null && lbl.transform.parent.parent == m_parent.transform)
+            bool onCore = lbl != null && lbl.transform.parent.parent == m_parent.transform;
+            if (onCore)
                 AlwaysHidePoint = true;
+            else if (m_hiddenByModelCore)
+                AlwaysHidePoint = false;
+            m_hiddenByModelCore = onCore;
         }
 
         /// <summary>
@@ -295,7 +300,7 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
 
             var cleanText = CleanText(text);
             // The point shows as a plain label only when nothing is left outside the <label> tag
-            // and it has no content references. Otherwise the label UI is left as it was.
+            // and it has no content references. Otherwise the label is hidden and the pointer shown.
             m_notLabel = string.IsNullOrWhiteSpace(cleanText) == false || m_contentReferences.Count > 0;
 
 
@@ -317,9 +322,10 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
 
                 m_labelText.text = labelToShow;
 
-                m_labelText.gameObject.SetActive(m_notLabel == false);
-                m_pointer.SetActive(m_notLabel);
             }
+
+            m_labelText.gameObject.SetActive(m_notLabel == false);
+            m_pointer.SetActive(m_notLabel);
         }
 
         public bool IsTextOwner()
