@@ -178,8 +178,9 @@ namespace Talneto.LanraTix.Platform.Unity.InformationPoints
             // A point without a parent item leaves OwnerItemId null.
             OwnerItemId = Item.Parent?.ItemId;
 
-            // Collections are only appended to, never cleared, so each further reconcile adds the
-            // file contents again after those already loaded.
+            // Collections are cleared first, so each reconcile holds only the current file contents.
+            FileContent.Clear();
+            m_repoContent.Clear();
             foreach (var file in Item.Files)
             {
                 // Each file is registered with the project repository first, and the path it
