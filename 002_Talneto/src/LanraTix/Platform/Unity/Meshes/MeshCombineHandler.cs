@@ -42,7 +42,7 @@ namespace Talneto.LanraTix.Platform.Unity.Meshes
             var mfs = gameObject.GetComponentsInChildren<MeshFilter>();
             foreach (var mf in mfs)
             {
-                if (mf.sharedMesh != null)
+                if (mf.sharedMesh != null && (MeshCombiner == null || mf.gameObject != MeshCombiner.gameObject))
                 {
                     CombineObjects.Add(mf.gameObject);
                 }
