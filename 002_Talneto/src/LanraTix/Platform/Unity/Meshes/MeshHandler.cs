@@ -178,6 +178,7 @@ namespace Talneto.LanraTix.Platform.Unity.Meshes
             if (MeshForRendering != m_meshFilter.sharedMesh)
             {
                 MeshForRendering = m_meshFilter.sharedMesh;
+                IsGeneratingMesh = false;
 
                 if(AllowSimplify)
                 {
@@ -258,7 +259,7 @@ namespace Talneto.LanraTix.Platform.Unity.Meshes
                 return;
             }
 
-            MeshForCollider = meshCallback.SimplifiedMesh;
+            MeshForCollider = IndependentColliderMesh ? m_meshCollider?.sharedMesh : meshCallback.SimplifiedMesh;
             MeshForOutline = meshCallback.SimplifiedMesh;
         }
     }
