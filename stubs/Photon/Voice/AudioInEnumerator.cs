@@ -6,6 +6,7 @@ namespace Photon.Voice
     {
         private string[] m_Devices = UnityEngine.Microphone.devices;
 
+        public bool IsSupported => true;
         public int Count => m_Devices.Length;
         public string NameAtIndex(int i) => i >= 0 && i < m_Devices.Length ? m_Devices[i] : null;
         public void Refresh() => m_Devices = UnityEngine.Microphone.devices;

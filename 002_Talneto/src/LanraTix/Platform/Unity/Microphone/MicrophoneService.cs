@@ -17,7 +17,7 @@ namespace Talneto.LanraTix.Platform.Unity.Microphone
     /// </summary>
     public class MicrophoneService : IMicrophoneService, ITickable, IDisposable
     {
-        private readonly bool isPhotonEnumeratorSupported;
+        private readonly bool isPhotonEnumeratorSupported = Recorder.PhotonMicrophoneEnumerator.IsSupported;
 
         protected Recorder m_recorder;
 
