@@ -40,8 +40,8 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
             {
                 var linked = gameObject.GetComponent<LinkedOwnerShipHandler>();
 
-                // Without a LinkedOwnerShipHandler the object counts as owned at once.
-                if (linked == null)
+                // Without a LinkedOwnerShipHandler or OwnershipHandler the object counts as owned at once.
+                if (linked == null && gameObject.GetComponent<OwnershipHandler>() == null)
                     return true;
 
                 var task = false;
