@@ -125,6 +125,9 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
 
         public void OnOwnershipTransferFailed(PhotonView targetView, Player senderOfFailedRequest)
         {
+            if (targetView.ViewID != photonView?.ViewID)
+                return;
+
             DebugTools.LogError($" failed to get ownership. ");
             // Clearing m_taking lets a waiting TakeOwnerShipAsync finish with false.
             m_taking = false;
