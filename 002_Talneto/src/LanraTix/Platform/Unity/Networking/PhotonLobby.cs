@@ -159,11 +159,14 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
 
         public override void OnConnectedToMaster()
         {
-            // A random user id from 0 to 999998 is set on every master connection, so two clients
-            // can share an id and the id changes on each reconnect.
-            int GUid = UnityEngine.Random.Range(0, 999999);
-            PhotonNetwork.AuthValues = new AuthenticationValues();
-            PhotonNetwork.AuthValues.UserId = GUid.ToString();
+            // A unique user id is set once and then kept across reconnects, so a dropped client
+            // can rejoin its inactive slot.
+            if (PhotonNetwork.AuthValues == null || string.IsNullOrEmpty(PhotonNetwork.AuthValues.UserId))
+            {
+                string GUid = Guid.NewGuid().ToString();
+                PhotonNetwork.AuthValues = new AuthenticationValues();
+                PhotonNetwork.AuthValues.UserId = GUid;
+            }
             
             ConnectedToMaster?.Invoke();
 
