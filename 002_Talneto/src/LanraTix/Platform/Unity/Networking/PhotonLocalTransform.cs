@@ -93,7 +93,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
             UniqueID = UniqueID?.Replace(',', '.');
 
             // Waits with no time limit; m_initBusy stays set until a match is found.
-            while (!PhotonRoom.room.PhotonSyncService.TryGet(UniqueID, out go))
+            while (PhotonRoom.room == null || !PhotonRoom.room.PhotonSyncService.TryGet(UniqueID, out go))
             {
                 UniqueID = UniqueID?.Replace(',', '.');
                 await Task.Delay(100);
