@@ -32,7 +32,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
             unchecked
             {
                 int hash = 17;
-                hash = hash * 23 + userID.GetHashCode();
+                hash = hash * 23 + (userID != null ? userID.GetHashCode() : 0);
                 hash = hash * 23 + location.GetHashCode();
                 return hash;
             }
@@ -45,7 +45,7 @@ namespace Talneto.LanraTix.Platform.Unity.Networking
 
         public bool Equals(SpectatorModeLocation other)
         {
-            return userID.Equals(other.userID) && location.Equals(other.location);
+            return string.Equals(userID, other.userID) && location.Equals(other.location);
         }
 
         public static byte[] serialize(System.Object spectatorModeLocation)
