@@ -159,6 +159,7 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts
         {
             // The saved Index is the current list position, so the order saved to the cloud
             // follows the local list.
+            if (m_roomPresentationStep == null) return;
             m_roomPresentationStep.Model.Index = StepIndex;
             await m_roomPresentationStep?.SaveAsync();
             await RoomState?.SaveAsync();
