@@ -310,7 +310,7 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service
         {
             // Does nothing when the local state already matches, so repeated network updates do
             // not fire the paused or unpaused events again.
-            if (StepAudioSource.isPlaying == isPlaying) return;
+            if (StepAudioSource == null || StepAudioSource.isPlaying == isPlaying) return;
             if (isPlaying)
             {
                 UnpauseStepAudio(false);
