@@ -74,8 +74,9 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service
         // The texture name is the file name without extension, which equals the step ID;
         // GetStepImage matches on this name.
         texture.name = Path.GetFileNameWithoutExtension(fileLocation);
-        // Nothing removes an earlier texture with the same name, so loading a step twice adds a
-        // second entry and lookups return the first one.
+        // An earlier texture with the same name is removed, so loading a step twice keeps only the
+        // newest entry.
+        m_stepTextures.RemoveAll(tex => tex.name == texture.name);
         m_stepTextures.Add(texture);
       }
     }
