@@ -470,10 +470,13 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service
 
             // If the fetch returns null, the list stays empty and the old importer remains, yet
             // ManualUpdateFinished still fires.
+            var previousPresentation = m_selectedPresentation;
             m_selectedPresentation = await m_presentations.GetPresentationByID(m_selectedPresentation.Id);
+            previousPresentation.PresentationUpdated -= OnPresentationUpdated;
 
             if (m_selectedPresentation != null)
             {
+                m_selectedPresentation.PresentationUpdated += OnPresentationUpdated;
                 // A fresh importer is built because the presentation object was replaced by the
                 // fetched copy.
                 var presImp = m_cloudPresentationFactory.Create();
@@ -534,7 +537,14 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts.Service
                 if (IsSimulatedSpectator)
                     SelectedPresentationRole = PresentationRole.CREATOR;
 
-                await RefreshPresentation();
+                try
+                {
+                    await RefreshPresentation();
+                }
+                finally
+                {
+                    m_isUpdating = false;
+                }
             }
 
             // The first update after a save is skipped, because SaveToCloud clears this flag;
