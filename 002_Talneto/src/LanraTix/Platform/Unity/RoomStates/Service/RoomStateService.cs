@@ -116,8 +116,7 @@ namespace Talneto.LanraTix.Platform.Unity.RoomStates.Service
         public async Task<RoomState> CreateRoomState(string name)
         {
             var roomState = await m_roomStates.CreateNew(string.Empty);
-            // State is written under the project-specific base folder, which is set only in
-            // OnProjectLoad for cloud imports.
+            // State is written under the local room states folder that uploads read from.
             m_serializationManager.WriteStateTofolderPath(GetFolderPathName(roomState));
             m_roomStatesList.Add(roomState);
             return roomState;
@@ -140,7 +139,7 @@ namespace Talneto.LanraTix.Platform.Unity.RoomStates.Service
 
         public void SaveRoomStateToFolder(RoomState roomState, string folderPath)
         {
-            // Unlike GetFolderPathName, this path has no project Id level:
+            // Same layout as GetFolderPathName, but under the given folder:
             // folder/RoomStates/stateId.
             var statePath = Path.Combine(folderPath, m_roomStatesFolderName, roomState.Id);
             if (Directory.Exists(statePath))
@@ -182,7 +181,8 @@ namespace Talneto.LanraTix.Platform.Unity.RoomStates.Service
         }
 
         /// <summary>
-        /// Deletes only the local copy and the list entry; nothing is sent to the cloud from here.
+        /// Deletes the local copy and the list entry; a state of the list is deleted in the cloud at
+        /// the next sync.
         /// </summary>
         public void DeleteRoomStateInPath(RoomState roomState, string folderPath)
         {
@@ -193,7 +193,8 @@ namespace Talneto.LanraTix.Platform.Unity.RoomStates.Service
                 {
                     Directory.Delete(Path.Combine(folderPath, m_roomStatesFolderName, roomState.Id), true);
                 }
-                m_roomStatesList.Remove(roomState);
+                if (m_roomStatesList.Remove(roomState))
+                    m_deletedRoomStates.Add(roomState);
             }
         }
 
@@ -242,7 +243,7 @@ namespace Talneto.LanraTix.Platform.Unity.RoomStates.Service
 
         public string GetFolderPathName(RoomState roomState)
         {
-            return Path.Combine(m_roomStatesFolderPathBase, roomState.Model.Id);
+            return Path.Combine(m_persistentPath, m_roomStatesFolderName, roomState.Id);
         }
 
         public string GetRoomStateFolderPath(string roomStateID, string folderPath)
