@@ -297,6 +297,7 @@ namespace Talneto.LanraTix.Platform.Unity.Selection
 
         bool IsHovered()
         {
+            m_isAttachOutline = false;
             if (m_selectable.IsHovered)
                 return true;
 
@@ -502,11 +503,11 @@ namespace Talneto.LanraTix.Platform.Unity.Selection
                     continue;
 
                 // Objects attached to this one keep their own outlines.
-                if (childChildOutlineHandler.m_selectable.AttachParent == m_selectable)
+                if (childChildOutlineHandler.GetComponent<Selectable>().AttachParent == m_selectable)
                     continue; //AttachParent needs its own OutlineHandler
 
                 childChildOutlineHandler.enabled = enable;
-                childChildOutlineHandler.m_highlight.enabled = enable;
+                childChildOutlineHandler.GetComponent<HighlightEffect>().enabled = enable;
             }
         }
 
