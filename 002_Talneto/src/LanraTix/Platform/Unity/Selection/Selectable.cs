@@ -317,14 +317,14 @@ namespace Talneto.LanraTix.Platform.Unity.Selection
                 CheckViewModelConnection();
             }
 
-            // The checks use the argument viewModel, not one found by CheckViewModelConnection.
-            // With a null argument both checks return true.
-            if (ShouldGetMeshHandlers(viewModel))
+            // The checks use ConnectedViewModel, including one found by CheckViewModelConnection.
+            // With no view model both checks return true.
+            if (ShouldGetMeshHandlers(ConnectedViewModel))
             {
                 AddMeshHandlers();
             }
 
-            if (ShouldGetOutline(viewModel))
+            if (ShouldGetOutline(ConnectedViewModel))
             {
                 AddOutline();
             }
