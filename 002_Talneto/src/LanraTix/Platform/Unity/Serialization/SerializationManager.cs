@@ -514,14 +514,20 @@ namespace Talneto.LanraTix.Platform.Unity.Serialization
             if (viewModel is IAdminViewModel adminViewModel &&
                 m_adminViewModelContainer.RequiresBWCCheck(adminViewModel, out var id))
             {
-                string jsonText = GetJsonText(adminViewModel, id, folderPath);
+                try
+                {
+                    string jsonText = GetJsonText(adminViewModel, id, folderPath);
 
-                Type dtoType = m_serializationRegistrationService.GetDtoType(adminViewModel.GetType());
+                    Type dtoType = m_serializationRegistrationService.GetDtoType(adminViewModel.GetType());
 
-                // Unlike ApplyRead, this path is not guarded, and parse or convert errors
-                // propagate to the caller.
-                var dto = JsonUtility.FromJson(jsonText, dtoType);
-                m_serializationRegistrationService.ConvertBack(adminViewModel, dto);
+                    // Like ApplyRead, read, parse and convert errors are logged and not rethrown.
+                    var dto = JsonUtility.FromJson(jsonText, dtoType);
+                    m_serializationRegistrationService.ConvertBack(adminViewModel, dto);
+                }
+                catch (Exception ex)
+                {
+                    DebugTools.LogError(ex);
+                }
             }
         }
 
