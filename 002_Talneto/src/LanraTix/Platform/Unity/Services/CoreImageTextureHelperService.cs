@@ -123,12 +123,21 @@ namespace Talneto.LanraTix.Platform.Unity.Services
                 await Task.Delay(1000);
                 return await TryGetCoreImage(coreImage, retryCount - 1);
             }
-            // Marked before the awaited load so parallel callers wait; if the load throws, the ID
-            // stays marked and later callers time out with null.
+            // Marked before the awaited load so parallel callers wait; if the load throws, the mark
+            // is cleared so later callers can load again.
             m_loadingTextures.Add(_id);
             
  
-            var loadedTexture = await m_threadHelper.QueueHeavyOperationsAwaitable(coreImage.LoadImageAsync);
+            Texture2D loadedTexture;
+            try
+            {
+                loadedTexture = await m_threadHelper.QueueHeavyOperationsAwaitable(coreImage.LoadImageAsync);
+            }
+            catch
+            {
+                m_loadingTextures.Remove(_id);
+                throw;
+            }
 
             if (coreImage.IsResourceTexture)
             {
