@@ -36,13 +36,14 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             // not taken as this one's.
             m_answered = false;
             m_source = new CancellationTokenSource();
-            m_currentTask = CreatePopUpAndAwaitResult(question, m_source.Token);
-            while (!m_currentTask.IsCompleted)
+            var task = CreatePopUpAndAwaitResult(question, m_source.Token);
+            m_currentTask = task;
+            while (!task.IsCompleted)
             {
                 await Task.Delay(20);
             }
 
-            return m_currentTask.Result;
+            return task.Result;
         }
 
         private async Task<Result> CreatePopUpAndAwaitResult(string question, CancellationToken token)
