@@ -99,7 +99,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services.Interfaces
 
             if (Handlers.TryGetValue(data.Id, out var handlers))
             {
-                foreach (var del in handlers)
+                foreach (var del in new List<Delegate>(handlers))
                 {
                     if (del != null)
                     {
