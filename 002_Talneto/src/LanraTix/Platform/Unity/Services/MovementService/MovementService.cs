@@ -136,6 +136,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services.MovementService
             }
 
             m_mover.MoveEnd(position);
+            m_mover = null;
             return true;
         }
 
