@@ -192,6 +192,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 
         private void OnNetworkDisconnected(DisconnectCause reason)
         {
+            IsInLobby = false;
             foreach (var handler in Handlers)
             {
                 handler?.NetworkDisconnected(reason);
