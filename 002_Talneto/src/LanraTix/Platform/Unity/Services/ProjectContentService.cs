@@ -452,7 +452,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             string path = string.Empty;
             // The path is assigned inside the queued work, so it stays empty until that work has
             // run.
-            await Singleton<UnityThreadHelperService>.Instance.QueueLightTask<Task>(async () =>
+            await await Singleton<UnityThreadHelperService>.Instance.QueueLightTask<Task>(async () =>
             {
                 path = GetTempBufferPath(extension);
                 await WriteByteArrayToFile(path, data);
