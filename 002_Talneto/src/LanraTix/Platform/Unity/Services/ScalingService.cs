@@ -237,8 +237,8 @@ namespace Talneto.LanraTix.Platform.Unity.Services
                 else
                 {
                     double xl = XMin + (vertice.x - XWorldMin) / (XWorldMax - XWorldMin) * (XMax - XMin);
-                    // This is not flipped, so a point at YWorldMin lands at YMax rather than YMin.
-                    double yl = YMax + (vertice.y - YWorldMin) / (YWorldMax - YWorldMin) * (YMax - YMin);
+                    // This is not flipped, so a point at YWorldMin lands at YMin.
+                    double yl = YMin + (vertice.y - YWorldMin) / (YWorldMax - YWorldMin) * (YMax - YMin);
                     double zl = ZMin + (vertice.z - ZWorldMin) / (ZWorldMax - ZWorldMin) * (ZMax - ZMin);
                     scaledVertices.Add(new Vector3((float)xl, (float)yl, (float)zl));
                 }
@@ -289,7 +289,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             else
             {
                 x = XMin + (location.x - XWorldMin) / dx * (XMax - XMin);
-                y = YMax + (location.y - YWorldMin) / dy * (YMax - YMin);
+                y = YMin + (location.y - YWorldMin) / dy * (YMax - YMin);
                 z = ZMin + (location.z - ZWorldMin) / dz * (ZMax - ZMin);
             }
             return new Vector3(x, y, z);
@@ -313,8 +313,8 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             else
             {
                 x = XWorldMin + (location.x - XMin) / (XMax - XMin) * (XWorldMax - XWorldMin);
-                // This is not the inverse of the non-flipped y in GetLocation, which starts at
-                // YMax.
+                // This is the inverse of the non-flipped y in GetLocation, which starts at
+                // YMin.
                 y = YWorldMin + (location.y - YMin) / (YMax - YMin) * (YWorldMax - YWorldMin);
                 z = ZWorldMin + (location.z - ZMin) / (ZMax - ZMin) * (ZWorldMax - ZWorldMin);
             }
