@@ -40,7 +40,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
         {
             // Destroy also removes each entry from TempObjects, so the list is cleared at the end
             // rather than during the loop.
-            for (int i = 0; i < TempObjects.Count; i++)
+            for (int i = TempObjects.Count - 1; i >= 0; i--)
             {
                 if (TempObjects[i] != null)
                 {
@@ -259,8 +259,8 @@ namespace Talneto.LanraTix.Platform.Unity.Services
             });
 
             // Waits frame by frame until the texture has a size. If the load returned null,
-            // result.width throws here.
-            while (result.width == 0 && result.height == 0)
+            // null is returned.
+            while (result != null && result.width == 0 && result.height == 0)
             {
                 await Singleton<UnityThreadHelperService>.Instance.WaitForNextFrame();
             }
