@@ -144,7 +144,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
         private void OnRemotePlayerLeft(PlayerModel remotePlayer)
         {
             // Releases every control the departing actor held.
-            foreach (var blockedUI in m_blockedUI.Where(x => x.Value.ActorNumber == remotePlayer.ActorNumber))
+            foreach (var blockedUI in m_blockedUI.Where(x => x.Value.ActorNumber == remotePlayer.ActorNumber).ToList())
             {
                 // Unblock UI.
                 blockedUI.Value.Interactable = true;
