@@ -21,7 +21,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
         public bool IsRole(ProjectMemberType projectMemberType)
         {
             // Matches the signed-in account against the selected project's participants by id.
-            return m_projectService.SelectedProject.Participants.FirstOrDefault(participant => participant.Id== m_lanraTixCloudService.Account.Current.Id).Type == projectMemberType;
+            return m_projectService.SelectedProject.Participants.FirstOrDefault(participant => participant.Id== m_lanraTixCloudService.Account.Current.Id)?.Type == projectMemberType;
         }
 
         /// <summary>
