@@ -56,15 +56,15 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl
             
             if (m_applyInputFieldOnSubmit)
             {
-                // float.Parse throws on text that is not a number, so such input never reaches
-                // UpdateRangeValue.
-                BtnLabelMin.onSubmit.AddListener(x => CheckAndSetFloat(float.Parse(x), 0));
-                BtnLabelMax.onSubmit.AddListener(x => CheckAndSetFloat(float.Parse(x), 1));
+                // Text that is not a number never reaches UpdateRangeValue; the field shows the
+                // current value again.
+                BtnLabelMin.onSubmit.AddListener(x => { if (float.TryParse(x, out var v)) CheckAndSetFloat(v, 0); else BtnLabelMin.SetTextWithoutNotify(m_uiFunctions.GetFormattedString(0)); });
+                BtnLabelMax.onSubmit.AddListener(x => { if (float.TryParse(x, out var v)) CheckAndSetFloat(v, 1); else BtnLabelMax.SetTextWithoutNotify(m_uiFunctions.GetFormattedString(1)); });
             }
             else
             {
-                BtnLabelMin.onEndEdit.AddListener(x => CheckAndSetFloat(float.Parse(x), 0));
-                BtnLabelMax.onEndEdit.AddListener(x => CheckAndSetFloat(float.Parse(x), 1));
+                BtnLabelMin.onEndEdit.AddListener(x => { if (float.TryParse(x, out var v)) CheckAndSetFloat(v, 0); else BtnLabelMin.SetTextWithoutNotify(m_uiFunctions.GetFormattedString(0)); });
+                BtnLabelMax.onEndEdit.AddListener(x => { if (float.TryParse(x, out var v)) CheckAndSetFloat(v, 1); else BtnLabelMax.SetTextWithoutNotify(m_uiFunctions.GetFormattedString(1)); });
             }
         }
 
