@@ -67,12 +67,12 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl.CloudItems
         {
             // Matching is case-insensitive and by substring, checking pdf, image and video in that
             // order. Otherwise the part after the slash is compared with the object filters; with
-            // no slash, Split gives one part and indexing [1] throws.
+            // no slash, the object filters are not checked.
             var contentTyp = contentType.ToLower();
             if (contentTyp.Contains("pdf")) CurrentContentType = CloudItemType.ContentType.PDF;
             else if (contentTyp.Contains("image")) CurrentContentType = CloudItemType.ContentType.Image;
             else if (contentTyp.Contains("video")) CurrentContentType = CloudItemType.ContentType.Video;
-            else if(ProjectSettings.ObjectFilters().Contains(contentTyp.Split('/')[1]))
+            else if(contentTyp.Split('/').Length > 1 && ProjectSettings.ObjectFilters().Contains(contentTyp.Split('/')[1]))
             {
                 // A type that matches nothing leaves CurrentContentType unchanged, which is PDF by
                 // default.
