@@ -72,6 +72,14 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl
             OnHoverExit?.Invoke();
         }
 
+        private void OnDestroy()
+        {
+            if (m_pointerEvents != null)
+            {
+                UnsubscribeHoverEvents(m_pointerEvents);
+            }
+        }
+
         private void SetupPointerEvents()
         {
             // Reuses the component if the target already has one, so several handlers can share
