@@ -19,6 +19,7 @@ namespace Talneto.LanraTix.Platform.Unity.UnityCallbacks
         private List<IOnApplicationFocus> m_onApplicationFocus = new();
         private List<ITicker> m_ticker = new();
         private List<IStandardPUNCallbacks> m_standardPUNCallbacks = new();
+        private static readonly HashSet<KeyCode> s_keyCodes = new((KeyCode[])Enum.GetValues(typeof(KeyCode)));
 
         /// <summary>
         /// The services are collected once here, so anything registered later never receives
@@ -65,7 +66,7 @@ namespace Talneto.LanraTix.Platform.Unity.UnityCallbacks
 
             // Polls every KeyCode every frame, and a press reaches each key-down listener once per
             // frame.
-            foreach (KeyCode key in Enum.GetValues(typeof(KeyCode)))
+            foreach (KeyCode key in s_keyCodes)
             {
                 if (Input.GetKeyDown(key))
                 {
