@@ -45,9 +45,9 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
             
             foreach (TViewModel viewModel in newViewModelList)
             {
-                var index = itemList.IndexOf(viewModel.Item);
-                // The inserts run in item order, so each index is valid only if every earlier item
-                // already has a view model. Otherwise an index can exceed the list's count.
+                var index = itemList.Take(itemList.IndexOf(viewModel.Item)).Count(i => viewModelList.Any(x => (object)x.Item == (object)i));
+                // The inserts run in item order, so each index counts only the earlier items that
+                // already have a view model in the list, which keeps it within the list's count.
                 viewModelList.Insert(index, viewModel);
             }
         }
