@@ -72,6 +72,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
                         }
                     }
                 }
+                currentVerticeIndex++;
                 framesSearched++;
                 await Task.Delay(1);
             }
@@ -118,6 +119,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
                         triangles.Add(new int[3] { tri[0], tri[1], tri[2] });
                     }
                 }
+                currentTriangleIndex += 3;
                 framesSearched++;
                 await Task.Delay(1);
             }
