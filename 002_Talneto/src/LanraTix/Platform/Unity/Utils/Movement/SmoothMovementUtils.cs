@@ -72,7 +72,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils.Movement
                     gameObject.transform.localRotation = Quaternion.RotateTowards(gameObject.transform.localRotation, initialTransform.Rotation, Time.deltaTime * angle * 5);
                 }
 
-                if(scale > 0.01 && gameObject.transform.localScale.y >= initialTransform.Scale.y)
+                if(scale > 0.01)
                 {
                     gameObject.transform.localScale = Vector3.MoveTowards(gameObject.transform.localScale, initialTransform.Scale, Time.deltaTime * scale * 5);
                 }
