@@ -98,6 +98,21 @@ namespace Tests.Tools
             Assert.True(Shows("Pressure 2022", 2));
         }
 
+        // Played forwards at full speed without looping, the animation stops on its last step.
+        [Fact]
+        public void PlayingWithoutLoopStopsAtTheLastStep()
+        {
+            using var scene = new ToolScene();
+            var (tool, _, panel) = PlayerOnGrid(scene);
+            Control<TMP_Dropdown>(panel, "m_dropDownAnims").value = 1;
+            Control<Slider>(panel, "m_playBackTimeSlider").value = 1f;
+            Assert.False(tool.IsLooping);
+            Control<Button>(panel, "m_btnPlayFwd").onClick.Invoke();
+            Assert.True(ToolScene.Until(() => tool.IsPlaying));
+            Assert.True(ToolScene.Until(() => !tool.IsPlaying && tool.PlayBackTime == 1f));
+            Assert.Equal("Pressure 2022", tool.GetActiveStep()?.Id);
+        }
+
         // The grid clicked with the panel's select toggle on keeps its one player; two forwards in a row leave the grid
         // on the panel's step (the grid's time steps are set by commands handled in the order they were given).
         [Fact]
