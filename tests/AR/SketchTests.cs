@@ -92,7 +92,8 @@ namespace Tests.AR
             Assert.Equal(nodes, points);
         }
 
-        // Loading with no sketch.bin keeps the model in memory; reset and undo save at once, so a load reads their result.
+        // Loading with no sketch.bin keeps the model in memory; reset and undo save at once, so a load reads their result, and
+        // undo after a reset has nothing to take back.
         [Fact]
         public void LoadingWithoutSketchBinKeepsTheModelAndResetAndUndoAreSaved()
         {
@@ -108,6 +109,10 @@ namespace Tests.AR
             Click("FaultButton");
             Stroke(600, 900, 1200);
             Assert.Equal("Fault1", Assert.Single(SketchModel.Instance.Faults).Name);
+            Click("Undo");
+            // A stroke reset away leaves nothing to undo.
+            Stroke(600, 900);
+            Click("Reset");
             Click("Undo");
             Click("Load");
             Assert.NotSame(model, SketchModel.Instance);
