@@ -5,6 +5,7 @@ using Talneto.LanraTix.Geology.Unity.Viewer;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Selection;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTixHead.Systems.UIControls.Panels.HandMenu.New.Scripts;
 using UnityEngine;
 using Xunit;
@@ -36,11 +37,17 @@ namespace Tests.Tools
             Click(scene, horizon, new Vector3(0, 0, 0));
             Click(scene, horizon, new Vector3(3, 0, 4) * 0.5f);
             Assert.True(tool.StartPointSet && tool.EndPointSet && tool.LineRenderer.enabled && tool.DistanceCanvas.activeSelf);
-            Assert.Equal("5.00", tool.DistanceLabel.text);
+            Assert.Equal("5.00 m", tool.DistanceLabel.text);
 
             Click(scene, horizon, new Vector3(1, 0, 0));
             Click(scene, horizon, new Vector3(4, 0, 4));
-            Assert.Equal("10.0", tool.DistanceLabel.text);
+            Assert.Equal("10.0 m", tool.DistanceLabel.text);
+
+            // A short distance follows the selected unit system as well.
+            scene.Resolve<IUnitSystemService>().UnitSystemName = "Field";
+            Click(scene, horizon, new Vector3(1, 0, 0));
+            Click(scene, horizon, new Vector3(4, 0, 4));
+            Assert.Equal("32.8 ft", tool.DistanceLabel.text);
         }
 
         [Fact]
