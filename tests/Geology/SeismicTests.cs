@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Player;
 using Talneto.LanraTix.Client.Data.Repository;
@@ -177,6 +178,30 @@ namespace Tests.Geology
             Assert.Equal(new[] { new Vector3(0, 0, -1200), new Vector3(0, 0, -1000), new Vector3(100, 0, -1200), new Vector3(100, 0, -1000), new Vector3(100, 50, -1200), new Vector3(100, 50, -1000) },
                 wall.sharedMesh.vertices);
             Assert.Equal(12, wall.sharedMesh.triangles.Length);
+        }
+
+        // The stored depths are read the same on a machine whose locale writes a decimal comma.
+        [Fact]
+        public void ACrossSectionsDecimalDepthsHoldUnderACommaLocale()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var room = new GeologyRoom();
+                var entity = new EntityT { Id = "x-1", Name = "Section A", DomainType = "vertical-cross-section", Color = new ColorT { A = 1 },
+                    Metadata = new List<MetadataT> { new() { Key = "ZMin", Value = "-1200.5" }, new() { Key = "ZMax", Value = "-1000.25" } } };
+                var line = new PolylineT { Points = new List<float3T> { new() { X = 0, Y = 0 }, new() { X = 100, Y = 0 } } };
+                var items = room.Import(GeologyRoom.Folder("Sections", GeologyRoom.Folder("Section A", GeologyRoom.Blob("entity", entity),
+                    GeologyRoom.Blob("polyline-set", new PolylineSetT { Polylines = new() { line } }))));
+                var wall = room.Projects.GameObjectLookUp.GetGameObjectWithViewModel(room.ViewModel.GetViewModel(items[0])).GetComponent<MeshFilter>();
+                Assert.True(GeologyRoom.Until(() => wall.sharedMesh?.vertexCount > 0));
+                Assert.Equal(new[] { -1200.5f, -1000.25f }, wall.sharedMesh.vertices.Take(2).Select(v => v.z));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
