@@ -6,6 +6,7 @@ using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Core.Objects;
+using Talneto.LanraTix.Platform.Core.Objects.Accessors;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
 using Talneto.LanraTix.Platform.Unity.Controllers;
 using Talneto.LanraTix.Platform.Unity.Selection;
@@ -90,6 +91,20 @@ namespace Tests.Tools
             Assert.True(GeologyRoom.Until(() => !room.Project.Items.OfType<GeoTarget>().Any()));
             undo.onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => !room.Project.Items.OfType<WellBore>().Any()));
+        }
+
+        // The logs part's DLS button gives a well a dog-leg log: a value at every 10 m station but the first and the last,
+        // its range ending at its last value.
+        [Fact]
+        public void TheDLSButtonGivesAWellADoglegLogOverItsInnerStations()
+        {
+            using var room = new GeologyRoom();
+            var well = room.Import(GeologyRoom.Well("w-1", "Well A", 300)).OfType<WellBore>().Single();
+            var logs = OpenPanel<ModelPanelLogs>(room.Resolve<IMenuPanelsService>());
+            ((Button)typeof(ModelPanelLogs).GetField("m_dlsLogButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(logs)).onClick.Invoke();
+            Assert.True(GeologyRoom.Until(() => well.Logs.Any(l => l.Name == "DLS" && ((ValuesPropertyAccessor)l.Accessor).Data.Count > 0)));
+            var dls = well.Logs.Single(l => l.Name == "DLS");
+            Assert.Equal((29, 10f, 290f, 10f), (((ValuesPropertyAccessor)dls.Accessor).Data.Count, dls.Start, dls.End, dls.Step));
         }
 
         [Fact]
