@@ -1,4 +1,5 @@
 using Talneto.LanraTix.Geology.MRTK;
+using Talneto.LanraTix.Geology.Unity.Serialization;
 using Talneto.LanraTix.Geology.Unity.Services;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Systems.MenuPanels;
@@ -66,6 +67,25 @@ namespace Tests.Tools
             EngineLoop.Run(2);
             Assert.False(sphere.gameObject.activeSelf);
             Assert.False(Shader.IsKeywordEnabled("_LANRATIX_CLIPPING_SPHERE"));
+        }
+
+        // A cube placed by another player, read from the room as a joining player reads it, stays placed in the room.
+        [Fact]
+        public void AClippingCubeReadFromTheRoomKeepsItsPlaceThere()
+        {
+            using var scene = new ToolScene();
+            scene.Collection(Vector3.one);
+            Assert.True(ToolScene.Settled());
+            var session = scene.Resolve<ISessionService>();
+            var clipping = (ClippingToolService)scene.Resolve<IClippingToolService>();
+            var placed = new TransformValues(new Vector3(1, 2, 3), Quaternion.identity, Vector3.one);
+            session.WriteToRoom(JsonUtility.ToJson(new ClippingToolServiceDto { ClippingShape = (int)ClippingShapeType.Cube, ClippingSide = true, TransformValues = placed }), clipping.ProvideID());
+            EngineLoop.Run(2);
+            session.ReadService(clipping);
+            EngineLoop.Run(2);
+            var room = JsonUtility.FromJson<ClippingToolServiceDto>(session.ReadFromRoom(clipping.ProvideID()));
+            Assert.Equal(ClippingShapeType.Cube, (ClippingShapeType)room.ClippingShape);
+            Assert.Equal(placed.StartPosition, room.TransformValues?.StartPosition);
         }
     }
 }
