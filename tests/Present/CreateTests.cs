@@ -88,5 +88,28 @@ namespace Tests.Present
             var saved = App.Run(() => project.Presentations.GetPresentationByID(made.Id));
             Assert.Equal(titles, saved.Steps.Select(s => s.Model.Title));
         }
+
+        // A step added and saved only with its presentation, which is then saved once more: the step is held once, both
+        // here and in the cloud.
+        [Fact]
+        public void AStepSavedWithItsPresentationIsHeldOnce()
+        {
+            using var app = new App();
+            app.OpenProject("Outcrop");
+            var project = app.Get<ILanraTixCloudService>().Projects.ActiveProject;
+            async Task<RoomPresentation> Make()
+            {
+                await project.LoadAsync();
+                var tour = await project.Presentations.CreateNew("Tour");
+                await tour.AddStep("Basin");
+                await tour.SaveAsync(true);
+                await tour.SaveAsync(true);
+                return tour;
+            }
+            var made = App.Await(Make());
+            Assert.Equal(new[] { "Basin" }, made.Steps.Select(s => s.Model.Title));
+            var saved = App.Run(() => project.Presentations.GetPresentationByID(made.Id));
+            Assert.Equal(new[] { "Basin" }, saved.Steps.Select(s => s.Model.Title));
+        }
     }
 }
