@@ -63,6 +63,29 @@ namespace Tests.Headset
             finally { EngineLoop.Reset(); }
         }
 
+        // Asked for the shown world while a change of room runs, the loading space waits for that change; a newer change of
+        // room that cancels it still ends the wait.
+        [Fact]
+        public void WaitingOnAWorldChangeEndsWhenANewerChangeReplacesIt()
+        {
+            try
+            {
+                Start();
+                var worlds = Resolve<IWorldTransitionService>();
+                var display = Resolve<IDisplayService>();
+                OpenModel();
+                Resolve<IProjectService>().Loaded = true;
+                display.SetValue(nameof(display.RoomName), "World2");
+                Until(() => worlds.IsTransitioning);
+                var wait = worlds.ToggleLoadingSpace(false);
+                display.SetValue(nameof(display.RoomName), "World1");
+                Until(() => wait.IsCompleted);
+                Assert.True(wait.Result);
+                Assert.Equal("World1", worlds.CurrentWorld.WorldName);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
         sealed class HoldOnModel : IClickAndHoldUser
         {
             public bool IsGameObjectSuitable(GameObject gameObject) => gameObject.name == "Model";
