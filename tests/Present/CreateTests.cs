@@ -63,6 +63,13 @@ namespace Tests.Present
             var saved = App.Run(() => app.Get<ILanraTixCloudService>().Projects.ActiveProject.Presentations.GetPresentations()).Single();
             Assert.Equal(titles, saved.Steps.Select(s => s.Model.Title));
             Assert.Equal(RoomPresentation.PresentationFeatures.Published, saved.Features);
+
+            // Closed, the creator follows a refresh of the presentation: reopened, it shows the two steps once.
+            creator.gameObject.SetActive(false);
+            App.Await(presentation.RefreshPresentation());
+            creator.gameObject.SetActive(true);
+            app.Frames(2);
+            Assert.Equal(2, creator.StepsParent.GetComponentsInChildren<PresentationStepWidget>().Length);
         }
 
         // Three steps made one by one through the loaded project's presentation (on the frame loop, as the app makes its
