@@ -75,6 +75,12 @@ namespace Tests.Tools
             Control<Slider>(panel, "m_sliderTime").value = 0.5f;
             Assert.True(ToolScene.Until(() => connection.ViewModel.PropertyTimeStep == 0.5f && tool.GetActiveStep()?.Id == "Pressure 2021"
                 && Control<TextMeshProUGUI>(panel, "m_txtDate").text == "01/2021"));
+
+            // "None" chosen again leaves the grid on the property it shows.
+            var shown = connection.ViewModel.SelectedPropertyName;
+            animations.value = 0;
+            Assert.True(ToolScene.Settled());
+            Assert.Equal(shown, connection.ViewModel.SelectedPropertyName);
         }
 
         [Fact]
