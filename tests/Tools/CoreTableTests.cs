@@ -141,5 +141,21 @@ namespace Tests.Tools
             Assert.True(GeologyRoom.Until(() => Rows(tool).Length == 0 && Field<TMP_Text>(ui, "m_activeWellBoresLabel").text == "Nothing selected."));
             Assert.Equal("W-1 | Cores | 360 | 600.00 m - 15000.00 m (14400.00 m)", Field<TMP_Text>(ui, "m_activeSubTitleText").text);
         }
+
+        // A depth field cleared by the user shows the depth again.
+        [Fact]
+        public void AClearedDepthFieldShowsTheDepthAgain()
+        {
+            using var room = new GeologyRoom();
+            var (tool, _) = TableOfTwoCores(room);
+            var (_, panel) = OpenFilters(tool);
+            panel.DepthFilterContainer.GetComponent<CoreTableFilterControl>().SettingToggle.GetComponent<Button>().onClick.Invoke();
+            var min = panel.DepthFilterContainer.GetComponent<ARPropertyRangeUIHandler>().BtnLabelMin;
+            var shown = min.text;
+            min.ActivateInputField();
+            min.text = "";
+            min.DeactivateInputField();
+            Assert.Equal(shown, min.text);
+        }
     }
 }
