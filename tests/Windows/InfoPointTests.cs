@@ -118,6 +118,11 @@ namespace Tests.Windows
             Assert.True(CollabApp.Pump(() => reloaded() && point.ViewModel.FileContent.Count == 1 && !panel.IsOnlyLabelContent && point.GetIndex(reference) == 0));
             point.RemoveContent(reference);
             Assert.True(CollabApp.Pump(() => point.ViewModel.FileContent.Count == 0 && panel.IsOnlyLabelContent && point.GetIndex(reference) == -1));
+
+            // A text from the room that holds more than a label: the point hides its label and shows its pointer.
+            point.Behaviour.OnConnectionTextChanged("Fault contact");
+            Assert.False(point.transform.Find("Label").gameObject.activeSelf);
+            Assert.True(point.transform.Find("Pointer").gameObject.activeSelf);
         }
     }
 }
