@@ -75,6 +75,12 @@ namespace Tests.Tools
             Control<Slider>(panel, "m_sliderTime").value = 0.5f;
             Assert.True(ToolScene.Until(() => connection.ViewModel.PropertyTimeStep == 0.5f && tool.GetActiveStep()?.Id == "Pressure 2021"
                 && Control<TextMeshProUGUI>(panel, "m_txtDate").text == "01/2021"));
+
+            // "None" chosen again leaves the grid on the property it shows.
+            var shown = connection.ViewModel.SelectedPropertyName;
+            animations.value = 0;
+            Assert.True(ToolScene.Settled());
+            Assert.Equal(shown, connection.ViewModel.SelectedPropertyName);
         }
 
         [Fact]
@@ -96,6 +102,21 @@ namespace Tests.Tools
             Assert.True(Shows("Pressure 2020", 0));
             Control<Button>(panel, "m_btnBack").onClick.Invoke();
             Assert.True(Shows("Pressure 2022", 2));
+        }
+
+        // Played forwards at full speed without looping, the animation stops on its last step.
+        [Fact]
+        public void PlayingWithoutLoopStopsAtTheLastStep()
+        {
+            using var scene = new ToolScene();
+            var (tool, _, panel) = PlayerOnGrid(scene);
+            Control<TMP_Dropdown>(panel, "m_dropDownAnims").value = 1;
+            Control<Slider>(panel, "m_playBackTimeSlider").value = 1f;
+            Assert.False(tool.IsLooping);
+            Control<Button>(panel, "m_btnPlayFwd").onClick.Invoke();
+            Assert.True(ToolScene.Until(() => tool.IsPlaying));
+            Assert.True(ToolScene.Until(() => !tool.IsPlaying && tool.PlayBackTime == 1f));
+            Assert.Equal("Pressure 2022", tool.GetActiveStep()?.Id);
         }
 
         // The grid clicked with the panel's select toggle on keeps its one player; two forwards in a row leave the grid
