@@ -28,8 +28,6 @@ namespace Talneto.LanraTix.HEAD.Systems.UIControls
         [SerializeField, ShowIf("m_fadeGameObject")]
         private List<CanvasGroup> m_canvasGroups;
 
-        private Tween m_tween;
-
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -53,7 +51,7 @@ namespace Talneto.LanraTix.HEAD.Systems.UIControls
                 if (m_fadeGameObject)
                 {
                     m_canvasGroups[i].DOKill();
-                    m_tween = m_canvasGroups[i].DOFade(1f, m_fadeDuration);
+                    m_canvasGroups[i].DOFade(1f, m_fadeDuration);
                 }
             }
         }
@@ -70,7 +68,7 @@ namespace Talneto.LanraTix.HEAD.Systems.UIControls
                     GameObject o = m_targetObjects[i];
                     // Captured per iteration so the callback deactivates the object that belonged
                     // to this fade.
-                    m_tween = m_canvasGroups[i].DOFade(0, m_fadeDuration).OnComplete(() =>
+                    m_canvasGroups[i].DOFade(0, m_fadeDuration).OnComplete(() =>
                     {
                         o.SetActive(false);
                     });

@@ -56,15 +56,13 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl
             
             if (m_applyInputFieldOnSubmit)
             {
-                // Text that is not a number never reaches UpdateRangeValue; the field shows the
-                // current value again.
-                BtnLabelMin.onSubmit.AddListener(x => { if (float.TryParse(x, out var v)) CheckAndSetFloat(v, 0); else BtnLabelMin.SetTextWithoutNotify(m_uiFunctions.GetFormattedString(0)); });
-                BtnLabelMax.onSubmit.AddListener(x => { if (float.TryParse(x, out var v)) CheckAndSetFloat(v, 1); else BtnLabelMax.SetTextWithoutNotify(m_uiFunctions.GetFormattedString(1)); });
+                BtnLabelMin.onSubmit.AddListener(x => CheckAndSetText(x, 0));
+                BtnLabelMax.onSubmit.AddListener(x => CheckAndSetText(x, 1));
             }
             else
             {
-                BtnLabelMin.onEndEdit.AddListener(x => { if (float.TryParse(x, out var v)) CheckAndSetFloat(v, 0); else BtnLabelMin.SetTextWithoutNotify(m_uiFunctions.GetFormattedString(0)); });
-                BtnLabelMax.onEndEdit.AddListener(x => { if (float.TryParse(x, out var v)) CheckAndSetFloat(v, 1); else BtnLabelMax.SetTextWithoutNotify(m_uiFunctions.GetFormattedString(1)); });
+                BtnLabelMin.onEndEdit.AddListener(x => CheckAndSetText(x, 0));
+                BtnLabelMax.onEndEdit.AddListener(x => CheckAndSetText(x, 1));
             }
         }
 
@@ -119,6 +117,18 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl
         /// <summary>
         /// Index 0 is min, 1 is max.
         /// </summary>
+        /// <summary>
+        /// Text that is not a number never reaches UpdateRangeValue; the field shows the current
+        /// value again.
+        /// </summary>
+        private void CheckAndSetText(string text, int index)
+        {
+            if (float.TryParse(text, out var value))
+                CheckAndSetFloat(value, index);
+            else
+                (index == 0 ? BtnLabelMin : BtnLabelMax).SetTextWithoutNotify(m_uiFunctions.GetFormattedString(index));
+        }
+
         private void CheckAndSetFloat(float value, int index)
         {
             if (m_itemViewModel is IPropertyItemViewModel pivm && pivm.GetSelectedPropertyRange().IsLogarithmic)

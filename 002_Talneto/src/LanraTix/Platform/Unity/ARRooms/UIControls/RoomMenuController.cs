@@ -52,7 +52,7 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.UIControls
         {
             AssetBundle myLoadedAssetBundle;
 
-            string bundelPath = System.IO.Path.Combine(System.IO.Path.Combine(UnityEngine.Application.dataPath, "AssetBundles"), "OhioLobby");
+            string bundelPath = System.IO.Path.Combine(UnityEngine.Application.dataPath, "AssetBundles", "OhioLobby");
 
 
             myLoadedAssetBundle = AssetBundle.LoadFromFile(bundelPath);

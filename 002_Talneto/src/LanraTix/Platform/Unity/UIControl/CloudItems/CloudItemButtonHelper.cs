@@ -69,10 +69,11 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl.CloudItems
             // order. Otherwise the part after the slash is compared with the object filters; with
             // no slash, the object filters are not checked.
             var contentTyp = contentType.ToLower();
+            var contentTypParts = contentTyp.Split('/');
             if (contentTyp.Contains("pdf")) CurrentContentType = CloudItemType.ContentType.PDF;
             else if (contentTyp.Contains("image")) CurrentContentType = CloudItemType.ContentType.Image;
             else if (contentTyp.Contains("video")) CurrentContentType = CloudItemType.ContentType.Video;
-            else if(contentTyp.Split('/').Length > 1 && ProjectSettings.ObjectFilters().Contains(contentTyp.Split('/')[1]))
+            else if(contentTypParts.Length > 1 && ProjectSettings.ObjectFilters().Contains(contentTypParts[1]))
             {
                 // A type that matches nothing leaves CurrentContentType unchanged, which is PDF by
                 // default.

@@ -44,7 +44,6 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools
         private IUnityThreadHelperService m_unityThreadHelperService;
 
         private ColorsetLegendFactory m_colorsetLegendFactory;
-        private IProperty m_property;
         private string ItemViewModelString;
 
         #endregion
@@ -235,8 +234,6 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools
                 if (!string.IsNullOrEmpty(changedPropertyName) && changedPropertyName == nameof(Grid3DViewModel.PropertyTimeStep))
                     return;
 
-                m_property = property;
-
                 IPropertyViewModel propertViewModel = peIvm.GetSelectedProperty();
                 colorSet = propertViewModel?.ColorSet ?? string.Empty;
                 invert = propertViewModel?.InvertRange ?? false;
@@ -250,7 +247,6 @@ namespace Assets.Talneto.LanraTix.Platform.Unity.UIControl.Tools
             }
             else if (selectedItemViewModel is LogSetViewModel logSetItemViewModel)
             {
-                m_property = property;
                 colorSet = logSetItemViewModel.ColorSet;
                 invert = logSetItemViewModel.InvertRange;
 
