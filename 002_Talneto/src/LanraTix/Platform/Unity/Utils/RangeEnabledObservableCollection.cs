@@ -21,7 +21,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
                 Items.Add(item);
             }
 
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, items));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new List<T>(items)));
         }
     }
 }
