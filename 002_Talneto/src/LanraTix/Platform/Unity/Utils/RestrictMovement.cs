@@ -161,7 +161,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
                     m_lockStates[i] = true;
                 }
             }
-            else
+            else if (m_lockStatesSave != null)
             {
                 m_lockStates = m_lockStatesSave.ToArray();
             }
