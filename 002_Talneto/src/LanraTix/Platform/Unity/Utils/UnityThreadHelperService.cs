@@ -74,22 +74,34 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 		{
 			// This snapshots the actions queued during this frame. Update runs them next frame, so
 			// a WaitForNextFrame continuation resumes one frame later, not in the same frame.
-			m_waitFrameActions = new Action[m_nextFrameQueue.Count];
-			m_nextFrameQueue.CopyTo(m_waitFrameActions, 0);
-			m_nextFrameQueue.Clear();
+			List<Action> snapshot = new List<Action>();
+
+			while ( m_nextFrameQueue.TryDequeue(out Action next) )
+			{
+				snapshot.Add(next);
+			}
+
+			m_waitFrameActions = snapshot.ToArray();
 		}
 
 		public async Task EnsureMainThreadAwait(Action action)
 		{
 			TaskCompletionSource<bool> source = new TaskCompletionSource<bool>();
-			// The completion is appended to the invocation list, so the task completes only after
-			// the caller's action has run. If the action throws, the task never completes.
-			action += () =>
+			// The task completes only after the caller's action has run. If the action throws, the
+			// task completes with that exception.
+			EnsureMainThread(() =>
 			{
-				source.SetResult(true);
-			};
+				try
+				{
+					action?.Invoke();
+					source.SetResult(true);
+				}
+				catch ( Exception e )
+				{
+					source.SetException(e);
+				}
+			});
 
-			EnsureMainThread(action);
 			await source.Task;
 		}
 
@@ -199,9 +211,16 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 				// finishes.
 				queueAdderFunc(() => Task.Run(async () =>
 				{
-					await QueueLightTask(call);
+					try
+					{
+						await await QueueLightTask(call);
 
-					source.SetResult(true);
+						source.SetResult(true);
+					}
+					catch ( Exception e )
+					{
+						source.SetException(e);
+					}
 				}));
 
 				await source.Task;
@@ -224,8 +243,15 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 				{
 					// The outer await yields the Task that the call created on the main thread.
 					// The inner await waits for that Task's result.
-					result = await await QueueLightTask(call);
-					source.SetResult(true);
+					try
+					{
+						result = await await QueueLightTask(call);
+						source.SetResult(true);
+					}
+					catch ( Exception e )
+					{
+						source.SetException(e);
+					}
 				}));
 
 				await source.Task;
@@ -247,11 +273,18 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 			try
 			{
 				// The result is written before SetResult, so the awaiting code always reads the
-				// assigned value. If the call throws, source never completes.
+				// assigned value. If the call throws, source completes with that exception.
 				queueAdderFunc(() =>
 				{
-					result = call();
-					source.SetResult(true);
+					try
+					{
+						result = call();
+						source.SetResult(true);
+					}
+					catch ( Exception e )
+					{
+						source.SetException(e);
+					}
 				});
 
 				await source.Task;
