@@ -19,6 +19,8 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
         
         private IUnityThreadHelperService m_threadService;
         
+        private readonly HashSet<string> m_extractedPaths = new HashSet<string>();
+        
         public ZipFileTextureImporter(IUnityThreadHelperService threadService)
         {
             m_threadService = threadService;
@@ -39,6 +41,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
         private List<string> LoadTextureFiles(ZipFile zipFile)
         {
             List<string> filePaths = new List<string>();
+            m_extractedPaths.Clear();
             foreach (ZipEntry zipEntry in zipFile)
             {
                 if(LoadZipEntry(zipFile, zipEntry, out string fileName))
@@ -84,8 +87,8 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
             // share one cache path and only the first one extracted is written.
             string fullZipToPath = BasePath + Path.GetFileName(entryFileName);
             fileName = fullZipToPath;
-            //patch bug if file is already created
-            if (File.Exists(fullZipToPath))
+            //skip a file already extracted from this archive
+            if (!m_extractedPaths.Add(fullZipToPath))
                 return true;
             using FileStream streamWriter = File.Create(fullZipToPath);
             StreamUtils.Copy(zipStream, streamWriter, buffer);
