@@ -458,11 +458,12 @@ namespace Talneto.LanraTix.Platform.Unity.Windows
 
         private async Task<bool> DoSpawnDownloadModel(string modelID, Vector3 position, Quaternion rotation)
         {
-            // Only logs. The spawn continues, and the lambda fails when it runs without a room
-            // filler.
+            // Without a room filler the spawn is refused before the id is recorded, so it can be
+            // spawned later.
             if (m_roomFiller == null)
             {
                 DebugTools.LogError(" No roomfiller! Cannot spawn window!");
+                return false;
             }
 
             return await DoSpawnDownloadModel(modelID, m => m_roomFiller.AddContentToSpaceOnLocation(m, position, rotation));
@@ -473,6 +474,7 @@ namespace Talneto.LanraTix.Platform.Unity.Windows
             if (m_roomFiller == null)
             {
                 DebugTools.LogError(" No roomfiller! Cannot spawn window!");
+                return false;
             }
 
             return await DoSpawnDownloadModel(modelID, m => m_roomFiller.AddContentToSpace(m));
