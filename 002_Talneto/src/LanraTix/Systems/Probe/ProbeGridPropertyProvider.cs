@@ -51,7 +51,8 @@ namespace Talneto.LanraTix.Systems.Probe
                 // A triangleIndex of -1 means the collider hit was not a mesh triangle. The bounds
                 // check keeps all three indices of the triangle inside the array, for example
                 // triangle 10 needs indices 30 to 32.
-                if (hitInfo.triangleIndex == -1 || (m_meshFilter.sharedMesh.triangles.Count() - 1) < (hitInfo.triangleIndex * 3 + 2))
+                if (!(hitInfo.collider is MeshCollider meshCollider) || meshCollider.sharedMesh != m_meshFilter.sharedMesh
+                    || hitInfo.triangleIndex == -1 || (m_meshFilter.sharedMesh.triangles.Count() - 1) < (hitInfo.triangleIndex * 3 + 2))
                 {
                     return (float.NaN, true);
                 }
@@ -111,6 +112,7 @@ namespace Talneto.LanraTix.Systems.Probe
             var poly_Index = indexes[0].Intersect(indexes[1]).Intersect(indexes[2]).FirstOrDefault(value => value > 0);
 
             var x = indexes[0].IndexOf(poly_Index);
+            if (x == -1) return (float.NaN, true);
 
             var i = ConvertVectorToInt4(cornders[triangle[0]])[x];
 
