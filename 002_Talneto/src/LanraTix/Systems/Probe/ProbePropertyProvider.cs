@@ -16,7 +16,7 @@ namespace Talneto.LanraTix.Systems.Probe
         /// inline.
         /// </summary>
         public override bool RequiresLongCalculation => 
-            m_meshFilter != null && m_meshFilter.mesh != null && m_meshFilter.mesh.vertexCount > m_runtimeVariableSettings.MaxVerticesForInstantCalculation;
+            m_meshFilter != null && m_meshFilter.sharedMesh != null && m_meshFilter.sharedMesh.vertexCount > m_runtimeVariableSettings.MaxVerticesForInstantCalculation;
 
         protected override bool CheckEarlyReturnNeeded()
         {
