@@ -31,9 +31,9 @@ namespace Talneto.LanraTix.UIControls
 
 		private void SetActiveOrDeactive(bool isActive)
 		{
-			// Only tools that are active right now are changed. When showing, this filter skips
-			// inactive tools, so a load never turns on a hidden tool.
-			foreach (var tool in m_tools.Where(tool => tool.gameObject.activeSelf))
+			// Only tools whose active state differs from the requested one are changed, so a load
+			// turns hidden tools back on and a deactivate hides the visible ones.
+			foreach (var tool in m_tools.Where(tool => tool.gameObject.activeSelf != isActive))
 			{
 				tool.gameObject.SetActive(isActive);
 			}
