@@ -96,10 +96,17 @@ namespace Talneto.LanraTixAR.Systems.WebView
             {
                 m_webView.WebView.UrlChanged -= OnUrlChanged;
                 var currentSize = m_webView.WebView.Size;
+                var parentIsView = m_parentGameObject == m_webView.gameObject;
+                var parentWasActive = m_parentGameObject.activeSelf;
                 m_webView.Destroy();
                 m_webView = CanvasWebViewPrefab.Instantiate();
                 m_webView.transform.SetParent(transform);
                 m_webView.transform.SetSiblingIndex(4);
+                if (parentIsView)
+                {
+                    m_parentGameObject = m_webView.gameObject;
+                    m_parentGameObject.SetActive(parentWasActive);
+                }
                 
                 var viewTransform = m_webView.transform as RectTransform;
                 viewTransform.anchoredPosition3D = Vector3.zero;
