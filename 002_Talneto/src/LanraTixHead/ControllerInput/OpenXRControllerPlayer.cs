@@ -187,6 +187,8 @@ namespace Talneto.LanraTixHead.ControllerInput
                 }
                 m_activeInteractable = null;
 
+                OnAllowPlayerMovementChanged(m_deviceSettingsService.Settings.AllowPlayerMovement.Value);
+
                 // Hover changes are suppressed during an interaction, so the hover state is
                 // refreshed here once it ends.
                 OnObjectHoverEnter(m_selectHoverService.CurrentObjectHover);
