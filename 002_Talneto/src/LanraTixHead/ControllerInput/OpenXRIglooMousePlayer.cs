@@ -118,6 +118,9 @@ namespace Talneto.LanraTixHead.ControllerInput
 
             m_rightMouseButtonReference.action.started -= StartSelection;
             m_rightMouseButtonReference.action.canceled -= EndSelection;
+
+            m_selectionCount = 0;
+            EndSelection(default);
         }
 
         private void OnDestroy()

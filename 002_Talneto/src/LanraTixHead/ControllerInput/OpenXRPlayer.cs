@@ -159,6 +159,9 @@ namespace Talneto.LanraTixHead.ControllerInput
             m_rightMouseButtonReference.action.canceled -= EndSelection;
 
             m_zoomButtonReference.action.performed -= ZoomToObject;
+
+            m_selectionCount = 0;
+            EndSelection(new InputAction.CallbackContext());
         }
 
         private void OnMouseMoved(InputAction.CallbackContext context)
