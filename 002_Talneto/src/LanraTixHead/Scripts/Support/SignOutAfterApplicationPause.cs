@@ -91,6 +91,7 @@ namespace Talneto.LanraTixHead.Scripts.Support
 			if (delta > m_signOutAfterTimespan)
 			{
 				Debug.Log($"Going back to Sign in - Application has been paused for more than {SignOutAfterMinutes} minutes. (paused for {(int)delta.TotalMinutes} minutes). ");
+				m_pausedTime = DateTime.Now;
 				CloseAndSignOut();
 			}
 		}
