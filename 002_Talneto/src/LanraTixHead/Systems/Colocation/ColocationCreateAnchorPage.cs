@@ -12,10 +12,10 @@ namespace Talneto.LanraTixHead.Systems.Colocation
 
         private async void OnEnable()
         {
-            // The subscription happens only after advertising completes, so a result raised during
-            // the await is missed. If the page is disabled first, it still subscribes afterwards.
-            await m_colocationHostManager.AdvertiseColocationSession();
+            // Subscribes before advertising, so a failure raised while advertising reaches this
+            // page.
             m_colocationHostManager.ColocationSuccesfullyStarted += OnColocationSuccesfullyStarted;
+            await m_colocationHostManager.AdvertiseColocationSession();
         }
 
 

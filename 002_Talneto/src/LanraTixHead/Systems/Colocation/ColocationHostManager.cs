@@ -135,6 +135,10 @@ namespace Talneto.LanraTixHead.Systems.Colocation
 					m_pointerService.OnPointerClicked += OnPointerClicked;
 					m_placementVisual.FollowPointer = true;
 				}
+				else
+				{
+					ColocationSuccesfullyStarted?.Invoke(false);
+				}
 			}
 			catch(Exception e)
 			{
