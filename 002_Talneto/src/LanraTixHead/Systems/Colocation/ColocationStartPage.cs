@@ -16,6 +16,7 @@ namespace Talneto.LanraTixHead.Systems.Colocation
 		[SerializeField] private Button m_skipAndHostButton;
 
 		private IColocationService m_colocationService;
+		private bool m_sessionJoined;
 		
 		[Inject]
 		public void Construct(IColocationService colocationService)
@@ -30,6 +31,7 @@ namespace Talneto.LanraTixHead.Systems.Colocation
 		private async void OnEnable()
 		{
 			m_skipAndHostButton.onClick.AddListener(SkipSearchingForColocationSession);
+			m_sessionJoined = false;
 			if (m_colocationService.IsColocationActive)
 			{
 				await m_colocationDiscoveryManager.TryJoinColocationSession(sessionFound => {
@@ -37,6 +39,7 @@ namespace Talneto.LanraTixHead.Systems.Colocation
 					// result would push a page over whatever is shown now.
 					if (gameObject.activeSelf)
 					{
+						m_sessionJoined = sessionFound;
 						m_menuController.PushMenuPage(sessionFound ? m_sessionFoundPage : m_sessionNotFoundPage);
 					}
 				});
@@ -50,12 +53,15 @@ namespace Talneto.LanraTixHead.Systems.Colocation
 		
 		/// <summary>
 		/// Leaving runs whenever the page is disabled, including when it is covered by the next
-		/// page or the menu closes.
+		/// page or the menu closes, unless a session was just joined.
 		/// </summary>
 		private async void OnDisable()
 		{
 			m_skipAndHostButton.onClick.RemoveListener(SkipSearchingForColocationSession);
-			await m_colocationDiscoveryManager.TryLeaveColocationSession();
+			if (!m_sessionJoined)
+			{
+				await m_colocationDiscoveryManager.TryLeaveColocationSession();
+			}
 		}
 	}
 }
