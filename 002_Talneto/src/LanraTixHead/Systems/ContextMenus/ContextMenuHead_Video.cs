@@ -9,10 +9,12 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
 
         protected override void SetTarget(Selectable selectable)
         {
+            if (TargetSelectable != null)
+                TargetSelectable.OnClickedAgain -= VideoClickedAgain;
             base.SetTarget(selectable);
             ControlBar.SetVideoPlayerHandler(TargetSelectable.GetComponentInChildren<VideoPlayerHandler>());
             // Clicking the already selected video again toggles play and pause; the handler is
-            // removed in OnDestroy.
+            // removed when the target changes and in OnDestroy.
             TargetSelectable.OnClickedAgain += VideoClickedAgain;
         }
 
