@@ -12,6 +12,7 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
         [ReadOnly] public bool m_isFocused;
 
         private IFocusSelectableService m_focusService;
+        private Selectable m_subscribedTarget;
 
         [Inject]
         public void Construct(IFocusSelectableService focusService)
@@ -22,7 +23,10 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
         protected override void OnTargetSet(Selectable selectable)
         {
             // Subscribes to the menu's current target rather than the selectable passed in.
-            m_contextMenu.TargetSelectable.OnFocusChanged += FocusChanged;
+            if (m_subscribedTarget != null)
+                m_subscribedTarget.OnFocusChanged -= FocusChanged;
+            m_subscribedTarget = m_contextMenu.TargetSelectable;
+            m_subscribedTarget.OnFocusChanged += FocusChanged;
             FocusChanged(m_contextMenu.TargetSelectable.IsFocused);
         }
 
@@ -30,8 +34,9 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
         {
             base.OnDestroy();
 
-            // Unsubscribes from whichever target the menu holds at destroy time.
-            m_contextMenu.TargetSelectable.OnFocusChanged -= FocusChanged;
+            // Unsubscribes from the target this toggle last subscribed to.
+            if (m_subscribedTarget != null)
+                m_subscribedTarget.OnFocusChanged -= FocusChanged;
         }
 
         protected override void OnClicked()
