@@ -36,8 +36,8 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
         }
 
         /// <summary>
-        /// Returns false when there is nothing to show. If the view model returns null, the Count
-        /// check throws.
+        /// Returns false when there is nothing to show, including when the view model is missing or
+        /// returns null.
         /// </summary>
         public bool TryGetInformationItems(out List<IInformationItem> informationItems)
         {
@@ -45,7 +45,7 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
 
             if (m_contextMenuHead_GeoModelItem != null)
             {
-                informationItems = m_contextMenuHead_GeoModelItem.ViewModel?.GetInformationItems();
+                informationItems = m_contextMenuHead_GeoModelItem.ViewModel?.GetInformationItems() ?? new List<IInformationItem>();
             }
 
             return informationItems.Count > 0;
