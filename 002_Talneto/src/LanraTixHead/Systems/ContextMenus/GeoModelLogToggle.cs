@@ -91,8 +91,19 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
                 return;
             }
 
-            // Every target set appends to m_availableLogSets without clearing it, so repeated
-            // targets add duplicate entries and subscriptions.
+            // Every target set rebuilds m_availableLogSets and its subscriptions from scratch.
+            foreach (var logSet in m_availableLogSets)
+            {
+                logSet.PropertyChanged -= OnLogPropertyChanged;
+            }
+            m_availableLogSets.Clear();
+
+            if (m_logAdminViewModel != null)
+            {
+                m_logAdminViewModel.PropertyChanged -= OnLogAdminPropertyChanged;
+                m_logAdminViewModel = null;
+            }
+
             foreach (var log in WellBoreViewModel.Logs)
             {
                 var logSet = (LogSetViewModel) m_projectViewModel.GetViewModel(log.Item.LogSet);
@@ -106,11 +117,12 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
                 }
             }
 
-            // Also added again on every target set.
+            // Subscribed once per target set; any previous subscription was removed above.
             m_logAdminViewModel.PropertyChanged += OnLogAdminPropertyChanged;
             
             m_propertySelectionPanel.SetItems(m_availableLogSets.Select(logSet => logSet.Name).ToList());
             m_propertySelectionPanel.MultiSelectedItems = m_activeLogSets.Select(logSet => logSet.Name).ToList();
+            m_propertySelectionPanel.OnItemClicked -= LogClicked;
             m_propertySelectionPanel.OnItemClicked += LogClicked;
 
             SetToggle(m_logAdminViewModel.ActiveSelf);
