@@ -24,6 +24,7 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
         private AnimationSettings m_animationSettings;
         private Sequence m_openCloseSequence;
         private bool m_isPanelOpen;
+        private System.Action m_unsubscribeGridViewModel;
 
         [Inject]
         private void Construct(AnimationSettings animationSettings)
@@ -42,7 +43,8 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
 
         protected override void OnDestroy()
         {
-            m_contextMenu.GridViewModel.PropertyChanged -= OnPropertyChanged;
+            m_unsubscribeGridViewModel?.Invoke();
+            m_unsubscribeGridViewModel = null;
         }
 
         protected override void OnClicked()
@@ -68,8 +70,11 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
             m_filteringMenu.SetFilters(m_contextMenu.GridViewModel, m_contextMenu.TargetSelectable.GetComponentInParent<Grid3DViewModelConnection>());
             // A null filter counts as inactive.
             SetToggle(m_contextMenu.GridViewModel.GridFilter != null && m_contextMenu.GridViewModel.GridFilter.IsGridFilterActive);
-            // Subscribed on every target set but only removed once in OnDestroy.
-            m_contextMenu.GridViewModel.PropertyChanged += OnPropertyChanged;
+            // The previous model is released before the current one is subscribed.
+            m_unsubscribeGridViewModel?.Invoke();
+            var gridViewModel = m_contextMenu.GridViewModel;
+            gridViewModel.PropertyChanged += OnPropertyChanged;
+            m_unsubscribeGridViewModel = () => gridViewModel.PropertyChanged -= OnPropertyChanged;
         }
 
         private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
