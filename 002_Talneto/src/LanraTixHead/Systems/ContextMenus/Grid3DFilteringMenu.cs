@@ -110,13 +110,15 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
             // Only discrete properties get a filter item. Each item starts with an empty class
             // list and, if the model already filters that property, takes the classes whose Value
             // is in the saved filter.
+            m_propertyList.DestroyChildren();
+            m_propertyButtons.Clear();
             foreach (var property in gridViewModel.Properties.Where(x => x.Property.IsDiscrete))
             {
                 var item = Instantiate(m_gridFilterPropertyItem, m_propertyList);
 
                 item.SetProperty(this, property.Property);
-                // Add throws on a duplicate key. Calling SetFilters a second time keeps the old
-                // items, because only Awake clears the list.
+                // Add throws on a duplicate key. The list and items are cleared above, so calling
+                // SetFilters again starts from an empty set.
                 m_propertyButtons.Add(item, new List<PropertyClass>());
 
                 if (!GridViewModel.Item.SelectedGridFilters.TryGetValue(property.Property.Name, out var values))
