@@ -101,10 +101,11 @@ namespace Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable
                 // Keeps scale.x at 0.1 or more; from 1, a change of -1 becomes -0.9.
                 d = m_transformPose.Scale.x + d > 0.1f ? d : 0.1f - m_transformPose.Scale.x;
 
-                // y keeps its ratio to x, while z gets the same absolute change as x.
+                // y and z keep their ratios to x.
                 float fix = m_transformPose.Scale.y / m_transformPose.Scale.x;
+                float fixZ = m_transformPose.Scale.z / m_transformPose.Scale.x;
 
-                m_transformPose.Scale += new Vector3(d, d * fix, d);
+                m_transformPose.Scale += new Vector3(d, d * fix, d * fixZ);
 
                 foreach (CustomTransformer transformer in Transformers)
                 {
