@@ -139,8 +139,9 @@ namespace Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable
         {
             Transform attachTransform = transform;
             // Each call moves the per-interactor attach onto that interactor's own attach point.
-            if (m_dynamicTransforms.TryGetValue(interactor, out attachTransform))
+            if (m_dynamicTransforms.TryGetValue(interactor, out Transform dynamicTransform))
             {
+                attachTransform = dynamicTransform;
                 var orignalAttachPoint = interactor.GetAttachTransform(this);
                 attachTransform.SetPositionAndRotation(orignalAttachPoint.position, orignalAttachPoint.rotation);
             }
@@ -150,9 +151,8 @@ namespace Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable
         protected override async void OnSelectEntering(SelectEnterEventArgs args)
         {
             // The owner flag is cleared so frames are ignored until the request completes.
-            // Everything after the await, the base call included, runs only then.
+            // The setup and the base call run before the await.
             m_isOwner = false;
-            m_isOwner = await Singleton<GenericNetworkManager>.Instance.RequestOwnership(gameObject, 5);
 
             // One attach child and one anchor child per interactor, created once and reused.
             if (!m_dynamicTransforms.ContainsKey(args.interactorObject))
@@ -188,6 +188,8 @@ namespace Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable
             }
 
             base.OnSelectEntering(args);
+
+            m_isOwner = await Singleton<GenericNetworkManager>.Instance.RequestOwnership(gameObject, 5);
         }
 
         protected override void OnSelectEntered(SelectEnterEventArgs args)
@@ -266,11 +268,20 @@ namespace Talneto.LanraTixHead.Systems.ControllerInput.GrabInteractable
         {
             base.OnSelectExited(args);
             // Only the attach child is destroyed; the anchor is kept for that interactor's next
-            // grab. Baselines are not retaken when a hand leaves.
+            // grab. Baselines are retaken for the remaining interactors when a hand leaves.
             if (m_dynamicTransforms.TryGetValue(args.interactorObject, out Transform attachTransform))
             {
                 GameObject.Destroy(attachTransform.gameObject);
                 m_dynamicTransforms.Remove(args.interactorObject);
+            }
+
+            if (isSelected)
+            {
+                m_transformPose = new TransformPose(transform.position, transform.rotation, transform.localScale);
+
+                m_scaleLogic.Setup(interactorsSelecting, this, m_transformPose);
+                m_rotationLogic.Setup(interactorsSelecting, this, m_transformPose);
+                m_moveLogic.Setup(interactorsSelecting, this, m_transformPose);
             }
 
             // Raised only when the last interactor lets go.
