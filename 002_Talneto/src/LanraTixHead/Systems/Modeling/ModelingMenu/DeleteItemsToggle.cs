@@ -41,6 +41,8 @@ namespace Talneto.LanraTixHead.Systems.Modeling.ModelingMenu
         private void OnDestroy()
         {
             m_toggleButtonHelper.OnClick -= OnButtonToggled;
+            m_selectHoverService.OnObjectClicked -= OnObjectClicked;
+            m_conceptModelingService.ModelingModeSwitched -= OnModelingModeSwitched;
         }
 
         /// <summary>
