@@ -210,7 +210,7 @@ namespace Tests.SignIn
             var pinPage = Find<PincodeController>().GetComponent<RectTransform>();
             Application.SetFocus(false);
             Application.OpenDeepLink("bz://127.0.0.1/projects/" + project);
-            for (var i = 0; i < 400 && !menu.IsPageActive(pinPage); i++) Thread.Sleep(20);
+            Until(() => menu.IsPageActive(pinPage));
             Application.SetFocus(true);
             Until(() => Shown("Pincode"));
             var details = Resolve<IStartUpService>().LastStartUpDetails;

@@ -102,15 +102,12 @@ namespace Talneto.LanraTixHead.Systems.SignIn.Scripts
         }
 
         /// <summary>
-        /// Runs the restore on a thread-pool task, so the Unity calls inside it are not on the main
+        /// Runs the restore on the calling thread, so the Unity calls inside it stay on the main
         /// thread.
         /// </summary>
-        private void OnDeepLinkSet()
+        private async void OnDeepLinkSet()
         {
-            _ = Task.Run(async () =>
-            {
-                await TryRestoreSession();
-            });
+            await TryRestoreSession();
         }
 
         /// <summary>

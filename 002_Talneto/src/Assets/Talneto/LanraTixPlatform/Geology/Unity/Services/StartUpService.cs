@@ -125,8 +125,8 @@ namespace Assets.Talneto.LanraTixPlatform.Geology.Unity.Services
 
         private void HandleDeepLinkNonAsync(string url)
         {
-            // Runs on the thread pool, so DeepLinkSet may be raised off the main thread.
-            Task.Run(async () => { await HandleDeepLink(url, true); });
+            // Runs on the calling (main) thread, so DeepLinkSet is raised on the main thread.
+            _ = HandleDeepLink(url, true);
         }
 
         private async Task HandleDeepLink(string url, bool doNotify = false)
