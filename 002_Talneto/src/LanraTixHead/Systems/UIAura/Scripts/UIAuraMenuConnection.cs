@@ -185,8 +185,9 @@ namespace Talneto.LanraTixHead.Systems.UIAura.Scripts
             m_flipRotation = flipRotation;
             m_defaultPosition = defaultPosition;
             
-            // Awake runs again so the forced default position is applied at once; this also
-            // subscribes the manipulation and room events a second time.
+            // Awake runs again so the forced default position is applied at once; the existing
+            // manipulation and room subscriptions are removed first so they are not doubled.
+            OnDestroy();
             Awake();
         }
         
