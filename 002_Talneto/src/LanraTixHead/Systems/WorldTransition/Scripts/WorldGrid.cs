@@ -84,9 +84,9 @@ namespace Talneto.LanraTixHead.Systems.WorldTransition.Scripts
 
         private void ToggleGrid(bool isOn, WorldContainer worldContainer)
         {
-            // Turning on is ignored when the world has its own floor or passthrough is active;
+            // Turning on is ignored when no world is loaded, the world has its own floor or passthrough is active;
             // turning off always fades.
-            if (isOn && (worldContainer.HasFloor || m_worldTransitionService.IsInPassthroughMode)) return;
+            if (isOn && (worldContainer == null || worldContainer.HasFloor || m_worldTransitionService.IsInPassthroughMode)) return;
             
             // Even when asked to show, the grid stays hidden if the grid setting is off.
             float targetEndValue = isOn && m_worldTransitionService.IsGridActive ? m_endAlphaValue : 0f;
