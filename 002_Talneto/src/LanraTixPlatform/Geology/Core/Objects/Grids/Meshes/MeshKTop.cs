@@ -44,16 +44,16 @@ namespace Talneto.LanraTixPlatform.Geology.Core.Objects.Grids.Meshes
                         IGrid3DPillar pillar2 = stack.Pillar2;
                         IGrid3DPillar pillar3 = stack.Pillar3;
                     
-                        // NE and NW corners take layer k + indexes.x, while SE and SW take k +
-                        // indexes.y, all at the top of those layers.
+                        // NE, NW, SE and SW corners all take layer k + indexes.x, at the top of
+                        // that layer.
                         yield return new Quad(indexes.z, 
                             pillar0.GetLocation(k + indexes.x,
                                 topLocation: true, PillarDirection.NE),
                             pillar1.GetLocation(k + indexes.x, 
                                 topLocation: true, PillarDirection.NW),
-                            pillar2.GetLocation(k + indexes.y,
+                            pillar2.GetLocation(k + indexes.x,
                                 topLocation: true, PillarDirection.SE),
-                            pillar3.GetLocation(k + indexes.y, 
+                            pillar3.GetLocation(k + indexes.x, 
                                 topLocation: true, PillarDirection.SW));
                     }
                 }
