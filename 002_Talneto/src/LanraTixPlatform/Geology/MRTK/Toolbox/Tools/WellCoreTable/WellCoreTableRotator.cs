@@ -58,9 +58,9 @@ namespace Talneto.LanraTixPlatform.Geology.MRTK.Toolbox.Tools.WellCoreTable
                 return;
             }
             
-            // Killing the running sequence stops a half-finished swing; the new one starts from
-            // wherever the table was left.
-            m_tableRotationSequence?.Kill();
+            // Killing the running sequence completes a half-finished swing first, so the table
+            // rests on its target preset before the new one starts.
+            m_tableRotationSequence?.Kill(true);
             m_tableRotationSequence = DOTween.Sequence();
 
             // The preset is chosen by the current local X tilt, so a table resting between presets
