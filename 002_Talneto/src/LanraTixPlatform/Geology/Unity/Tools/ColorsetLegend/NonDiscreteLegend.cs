@@ -62,7 +62,9 @@ namespace Talneto.LanraTixPlatform.Geology.Unity.Tools.ColorsetLegend
                 for (var i = 0; i < destroysNeeded; i++)
                 {
                     //Destroy first index since it doesnt change, only destroy tick markers (starting at index 1)
-                    Destroy(m_tickCollection.GetChild(i + 1).gameObject);
+                    var tick = m_tickCollection.GetChild(1);
+                    tick.SetParent(null, false);
+                    Destroy(tick.gameObject);
                 }
             }
         }
