@@ -136,16 +136,13 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.ARRooms.WindowSystem
             {
                 var holoWindowContentLoader = gameObject.GetOrAddComponent<HoloWindowContentLoader>();
 
-                // The content loader reopens the same media later, on a pooled thread queued
-                // through the heavy-operations service.
+                // The content loader reopens the same media later, queued through the
+                // heavy-operations service.
                 holoWindowContentLoader.SetContentGetter(() =>
                 {
                     return m_unityThreadHelperService.QueueHeavyOperationsAwaitable(() =>
                     {
-                        return Task.Run(() =>
-                        {
-                            return m_mediaPlayer.OpenMedia(new MediaPath(path, MediaPathType.RelativeToDataFolder), m_isPlaying);
-                        });
+                        return Task.FromResult(m_mediaPlayer.OpenMedia(new MediaPath(path, MediaPathType.RelativeToDataFolder), m_isPlaying));
                     }, 100);
                 });
             }
