@@ -106,10 +106,7 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.ARRooms.WindowSystem
                 {
                     return m_unityThreadHelperService.QueueHeavyOperationsAwaitable(() =>
                     {
-                        return Task.Run(() =>
-                        {
-                            return m_videoPlayer.url = path;
-                        });
+                        return Task.FromResult(m_videoPlayer.url = path);
                     }, 100);
                 });
             }
