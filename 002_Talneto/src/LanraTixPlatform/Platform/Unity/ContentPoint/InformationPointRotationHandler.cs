@@ -12,9 +12,9 @@ using Talneto.LanraTix.Geology.Unity.Enums;
 namespace Talneto.LanraTixPlatform.Platform.Unity.ContentPoint
 {
     /// <summary>
-    /// Orients an information point each frame: the rotatable's up is set to a surface normal (well
-    /// path, core image or world up), then the camera-facing child is yawed about that normal
-    /// toward the main camera.
+    /// Orients an information point each frame: the rotatable's up is set to a surface normal (core
+    /// image or world up), or its right to the well path, then the camera-facing child is yawed
+    /// about that normal toward the main camera.
     /// </summary>
     public class InformationPointRotationHandler : MonoBehaviour
     {
@@ -106,8 +106,8 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.ContentPoint
                     m_rotatable.right = normal.ConvertToUnity();
 
                     // No AlignToMeshNormal here: the rotatable's right axis already follows the
-                    // well normal, and the yaw is still taken about that normal.
-                    ApplyCameraYaw(normal);
+                    // well normal, and the yaw is taken about that axis.
+                    ApplyCameraYaw(m_rotatable.right);
                     return;
                 }
                 else if (m_wellCoreItemBehaviour != null)
@@ -204,8 +204,8 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.ContentPoint
         }
 
         /// <summary>
-        /// Only the child's local Y rotation is set. This assumes the child's local Y lines up with
-        /// the normal, which AlignToMeshNormal provides by making the normal the rotatable's up.
+        /// The child is turned about the normal taken in the rotatable's frame: its local Y where
+        /// AlignToMeshNormal made the normal the rotatable's up, its local X for the well path.
         /// </summary>
         private void ApplyCameraYaw(Vector3 normal)
         {
@@ -246,8 +246,8 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.ContentPoint
             // 3) get the signed yaw angle around the normal
             float yaw = Vector3.SignedAngle(facing, dirToCamProj, normal);
 
-            // 4) build a Y‐axis‐only rotation and apply it
-            Quaternion yawRot = Quaternion.Euler(0f, yaw, 0f);
+            // 4) build a rotation about the normal's local axis and apply it
+            Quaternion yawRot = Quaternion.AngleAxis(yaw, m_rotatable.InverseTransformDirection(normal));
             // This overwrites the child's local rotation every frame, so any rotation set
             // elsewhere is lost.
             m_cameraFacingChild.localRotation = yawRot;
