@@ -24,7 +24,7 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.GenericPopUpSystem.Scripts.Ser
             OnHidePopup?.Invoke(m_animationDuration);
 
             var scheduler = TaskScheduler.FromCurrentSynchronizationContext();
-            Task.Run(async () => { await Task.Delay(Mathf.FloorToInt(m_animationDuration * 100)); })
+            Task.Run(async () => { await Task.Delay(Mathf.FloorToInt(m_animationDuration * 1000)); })
                 .ContinueWith(_ => { onHide?.Invoke(); },
                               scheduler);
         }
