@@ -81,7 +81,7 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.Services
 		{
 			foreach (KeyValuePair<string, Task<Sprite>> projectSprite in m_projectImageSprites)
 			{
-				if (projectSprite.Value.IsCompleted)
+				if (projectSprite.Value.Status == TaskStatus.RanToCompletion)
 				{
 					// Only sprites whose load has finished can be destroyed; loads still running
 					// are dropped from the cache and their sprites are never destroyed here.
