@@ -195,6 +195,8 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.SignIn
 
         private void OnDropdownValueChanged(int index)
         {
+            if (index < 0 || index >= m_dropdown.options.Count)
+                return;
             var server = m_availableServers.FirstOrDefault(x => x.Name == m_dropdown.options[index].text);
             if (server != null)
             {
