@@ -58,7 +58,7 @@ namespace Talneto.LanraTixPlatform.Platform.Unity.UIControl.UIText
             // Empty new text ends faded out with no fade-in.
             if (!string.IsNullOrEmpty(text))
             {
-                m_text.color = newColor;
+                m_sequence.AppendCallback(() => m_text.color = newColor);
                 m_sequence.Append(m_text.DOFade(1, m_animationSpeed));
             }
         }
