@@ -161,7 +161,13 @@ namespace Talneto.LanraTixPlatform.Systems.AIIntegration
                     var run = await SendCall($"https://api.openai.com/v1/threads/{m_threadID}/runs/{runInfo.Id}", string.Empty, CallType.Get);
                     if (!string.IsNullOrEmpty(run))
                     {
-                        completed = JsonConvert.DeserializeObject<RunStatusInfo>(run).Status == "completed";
+                        string status = JsonConvert.DeserializeObject<RunStatusInfo>(run).Status;
+                        completed = status == "completed";
+                        if (status == "failed" || status == "cancelled" || status == "expired")
+                        {
+                            completed = true;
+                            hasError = true;
+                        }
                     }
                     else
                     {
