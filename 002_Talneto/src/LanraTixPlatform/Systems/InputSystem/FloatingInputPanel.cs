@@ -77,7 +77,7 @@ namespace Talneto.LanraTixPlatform.Systems.InputSystem
                 {
                     // When retargeting, the previous follower is closed first so its handlers are
                     // removed before new ones are added.
-                    if (m_isClosing)
+                    if (gameObject.activeSelf)
                     {
                         OnTextFieldDisabled();
                     }
