@@ -108,19 +108,24 @@ namespace Talneto.LanraTixPlatform.Systems.InputSystem.SpeechToText
                 // follow that enum: General first, then LanraTix.
                 _newTextBox.SetSource($"{(AssistantType)m_aiTypeDropdown.value} Assistant:");
 
-                Response _response = await m_aiConnection.GetResponse(m_currentTextBox.ContentText, (AssistantType)m_aiTypeDropdown.value, m_assistantID);
-                _newTextBox.SetContent(_response.Message);
-                // The reply box becomes the current box, so a later Cancel while not recording
-                // leaves it alone.
-                m_currentTextBox = _newTextBox;
+                try
+                {
+                    Response _response = await m_aiConnection.GetResponse(m_currentTextBox.ContentText, (AssistantType)m_aiTypeDropdown.value, m_assistantID);
+                    _newTextBox.SetContent(_response.Message);
+                    // The reply box becomes the current box, so a later Cancel while not recording
+                    // leaves it alone.
+                    m_currentTextBox = _newTextBox;
                 
 
-                if (m_useVoiceToggle.IsToggledOn)
-                {
-                    m_inputService.RequestTextToSpeech(_newTextBox.ContentText);
+                    if (m_useVoiceToggle.IsToggledOn)
+                    {
+                        m_inputService.RequestTextToSpeech(_newTextBox.ContentText);
+                    }
                 }
-
-                m_recordButton.Interactable = true;
+                finally
+                {
+                    m_recordButton.Interactable = true;
+                }
             }
         }
 
@@ -164,9 +169,13 @@ namespace Talneto.LanraTixPlatform.Systems.InputSystem.SpeechToText
                 }
             }
 
-            // Replacing the options can leave an old selected index pointing at LanraTix after a
-            // project without one is loaded.
+            // Replacing the options could leave an old selected index pointing at LanraTix after a
+            // project without one is loaded, so such an index is reset to General.
             m_aiTypeDropdown.options = _optionData;
+            if (m_aiTypeDropdown.value >= _optionData.Count)
+            {
+                m_aiTypeDropdown.value = 0;
+            }
         }
 
         public void OnProjectClose()
