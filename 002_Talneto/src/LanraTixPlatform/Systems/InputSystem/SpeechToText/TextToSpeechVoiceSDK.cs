@@ -47,10 +47,13 @@ namespace Talneto.LanraTixPlatform.Systems.InputSystem.SpeechToText
 				m_textQueue.Enqueue(sentence);
 			}
 			
-			// While the speaker is busy, new text is only queued. The queue is never dequeued, so
-			// every later start passes all sentences queued since the last cancel.
+			// While the speaker is busy, new text is only queued. The queue is emptied once its
+			// sentences are passed to the speaker.
 			if (!m_ttsSpeaker.IsSpeaking)
+			{
 				m_ttsSpeaker.SpeakQueuedTask(m_textQueue.ToArray());
+				m_textQueue.Clear();
+			}
 		}
 
 		private void OnTextToSpeechCancelRequested()
