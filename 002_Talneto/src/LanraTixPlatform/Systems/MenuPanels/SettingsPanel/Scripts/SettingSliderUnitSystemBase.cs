@@ -33,11 +33,11 @@ namespace Talneto.LanraTixPlatform.Systems.MenuPanels.SettingsPanel.Scripts
 		{
 			get { return (float)m_unitSystemService.ToSIValue(m_slider.value  / m_ticksPerUnit, JewelPropertyTemplate.Distance.Name, m_currentPersonalUnitSystem); }
 			set {
-				// Maps the SI value linearly into the configured SI range. With min 1 and max 10,
-				// an SI value of 5.5 gives a normalized value of 0.5. A min equal to max divides
-				// by zero.
-				float normValue = (value - m_minSIValue) / (m_maxSIValue - m_minSIValue);
-				m_slider.normalizedValue = normValue;
+				// Converts the SI value to display units, then to slider ticks. With 5 ticks per
+				// unit, 3 display units gives a slider value of 15.
+				m_configuringSlider = true;
+				m_slider.value = (float)m_unitSystemService.ToDisplayValueCustom(m_currentPersonalUnitSystem, value, JewelPropertyTemplate.Distance.Name) * m_ticksPerUnit;
+				m_configuringSlider = false;
 				SetSlider();
 			}
 		}
