@@ -82,9 +82,9 @@ namespace Talneto.LanraTixPlatform.Systems.Modeling
                 return m_itemViewModel.Item.IsModelled;
             }
 
-            // Objects without an item view model count as valid here, unlike the base class, which
+            // Objects without an item view model are not valid here, as in the base class, which
             // returns false.
-            return true;
+            return false;
         }
     }
 }
