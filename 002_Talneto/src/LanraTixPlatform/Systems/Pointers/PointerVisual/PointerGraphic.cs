@@ -72,6 +72,7 @@ namespace Talneto.LanraTixPlatform.Systems.Pointers.PointerVisual
         {
             m_pointerService.PointerGraphicChangeRequested -= OnPointerVisualRequested;
             m_pointerService.PointerGraphicCancelled -= OnPointerVisualCancelled;
+            m_selectHoverService.OnObjectHoverEnter -= OnObjectHoverEnter;
         }
 
         private void OnPointerVisualRequested(PointerInfo pointerInfo)
