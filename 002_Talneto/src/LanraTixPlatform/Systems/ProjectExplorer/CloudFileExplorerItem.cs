@@ -98,9 +98,13 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer
         private void OnHolowindowAdded(object sender, HolowWindowServiceEventArgs e)
         {
             // Only the window whose Id matches this attachment is tracked; a second match replaces
-            // the tracked window without unsubscribing the first.
+            // the tracked window after unsubscribing from the first.
             if (e.HoloWindow.Id == m_attachementModel.Id)
             {
+                if (m_activeHolowindow != null)
+                {
+                    m_activeHolowindow.VisibilityHandler.OnVisibilityChanged -= OnVisibilityChanged;
+                }
                 m_activeHolowindow = e.HoloWindow;
                 m_activeHolowindow.VisibilityHandler.OnVisibilityChanged += OnVisibilityChanged;
                 // The toggle starts from the window's current visibility, not only from later
