@@ -33,6 +33,10 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer
         /// twice.
         /// </summary>
         private List<FileAdminEntry> m_fileAdminList = new List<FileAdminEntry>();
+        /// <summary>
+        /// Path names whose entry already holds a cloud item collection.
+        /// </summary>
+        private HashSet<string> m_collectionPathNames = new HashSet<string>();
         [SerializeField]
         private ToggleButtonHelper m_toggleButtonHelper;
         [SerializeField]
@@ -270,6 +274,7 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer
             //Cleanup if levels closes or reloads
             m_adminList.Clear();
             m_fileAdminList.Clear();
+            m_collectionPathNames.Clear();
             m_adminParent.parent.gameObject.SetActive(false);
             m_fileAdminParent.parent.gameObject.SetActive(false);
             
@@ -365,9 +370,9 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer
             }
             else
             {
-                // Collections are attached only to newly created leaves, so a folder gets one
+                // Collections are attached only to entries that have none yet, so a folder gets one
                 // collection even when it holds many files.
-                if (!existing)
+                if (m_collectionPathNames.Add(pathName))
                 {
                     //create cloud item collection for each file
                     var newCollection = m_cloudItemCollectionFactory.Create();
