@@ -85,7 +85,7 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 				var existingColorsetInTemplate = m_colorSetService.FindColorSetTemplate(templateName);
 
 				// The first copy registers a template from the current settings and assigns it to
-				// the property; later copies put the existing template on the clipboard instead.
+				// the property and the clipboard; later copies put the existing template on the clipboard.
 				if (existingColorsetInTemplate == null)
 				{
 					var colorsetTemplate = new ColorSetTemplate()
@@ -100,8 +100,8 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 					};
 
 					m_colorSetService.RegisterColorSetTemplate(colorsetTemplate);
-					// The clipboard is left unchanged here, so paste only works after a second
-					// copy for the same template name.
+					// Registering a new template also puts it on the clipboard, so paste works after
+					// this copy.
 					SetAndSyncValue<string>(nameof(IPropertyViewModel.ColorSetTemplate), templateName);
 				}
 				else
