@@ -148,9 +148,9 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
             // The max value is cached because changing minValue can clamp it. It is put back
             // without notifying, so no filter change is dispatched.
             var maxValue = m_maxSlider.Slider.value;
-            // This uses the min slider's value from before it is moved below, so the bound tracks
-            // the previous position.
-            m_maxSlider.Slider.minValue = m_minSlider.Slider.value + 0.05f;
+            // This uses the new min labda, so the bound tracks the position the min slider is
+            // moved to below.
+            m_maxSlider.Slider.minValue = labda + 0.05f;
             m_minSlider.Slider.SetValueWithoutNotify(labda);
             // Example: with maxValue 1 and minValue 0.35 on a 200-pixel image, the max slider is
             // 0.65 × 200 = 130 pixels wide.
@@ -179,7 +179,7 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
             var labda = CurrentPropertyViewModel.CalculateLabda(CurrentPropertyViewModel.FilterRange.y);
 
             var minValue = m_minSlider.Slider.value;
-            m_minSlider.Slider.maxValue = m_maxSlider.Slider.value - 0.05f;
+            m_minSlider.Slider.maxValue = labda - 0.05f;
             m_maxSlider.Slider.SetValueWithoutNotify(labda);
             m_minSlider.GetComponent<RectTransform>().SetWidth(m_minSlider.Slider.maxValue * m_colorSetRangeImage.GetComponent<RectTransform>().rect.width);
             m_minSlider.Slider.SetValueWithoutNotify(minValue);
