@@ -41,9 +41,14 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 
         protected void OnInputFieldSubmit(string value)
         {
-            // int.Parse throws on empty or non-numeric input, and the value is not range-checked
+            // Empty or non-numeric input restores the current value, and the value is not range-checked
             // before it is dispatched.
-            this.SetAndSyncValue("NrOfContourLines", int.Parse(value));
+            if (!int.TryParse(value, out int steps))
+            {
+                OnPropertyViewModelPropertyChanged("NrOfContourLines");
+                return;
+            }
+            this.SetAndSyncValue("NrOfContourLines", steps);
         }
 
         protected override void OnPropertyViewModelChanged()
