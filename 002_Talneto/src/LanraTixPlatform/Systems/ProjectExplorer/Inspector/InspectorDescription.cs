@@ -27,10 +27,13 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
                     // The old rows are destroyed first so the list never shows duplicate rows.
                     m_textParent.DestroyChildren();
                     // The null-conditional gives a null sequence when there is no view model, and
-                    // foreach throws on it.
-                    foreach (IInformationItem infoItem in ViewModel?.InformationItems)
+                    // the rows are then left empty.
+                    if (ViewModel?.InformationItems != null)
                     {
-                        Instantiate(m_textPrefab, m_textParent, false).SetText(infoItem.Name, infoItem.GetValue());
+                        foreach (IInformationItem infoItem in ViewModel.InformationItems)
+                        {
+                            Instantiate(m_textPrefab, m_textParent, false).SetText(infoItem.Name, infoItem.GetValue());
+                        }
                     }
                     break;
             }
