@@ -112,9 +112,13 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
                 // used to look up the attachment model.
                 OnHoloWindowAdded(this, new HolowWindowServiceEventArgs(m_connectedHoloWindow, string.Empty));
             }
+            else
+            {
+                m_currentAttachmentModel = null;
+            }
 
-            // If the selection matches neither branch, the previous attachment model stays and its
-            // info is shown again.
+            // If the selection matches neither branch, there is no attachment model and the panel
+            // is hidden below.
             if (m_currentAttachmentModel != null)
             {
                 SetInfo(m_currentAttachmentModel, GetFileType(m_currentAttachmentModel));
