@@ -38,7 +38,7 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 			// from a window that outlives it.
 			m_button.onClick.RemoveListener(OnButtonClick);
 
-			if (m_connectedHoloWindow != null)
+			if (m_connectedHoloWindow != null && m_connectedHoloWindow.AttachHandler != null)
 			{
 				m_connectedHoloWindow.AttachHandler.OnAttachedChanged -= OnAttachedChanged;
 			}
@@ -76,7 +76,7 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 		{
 			// With no connected window this returns false, so the row stays hidden until a window
 			// is connected and attached.
-			return m_connectedHoloWindow != null && m_connectedHoloWindow.AttachHandler.IsAttached;
+			return m_connectedHoloWindow != null && m_connectedHoloWindow.AttachHandler != null && m_connectedHoloWindow.AttachHandler.IsAttached;
 		}
 
 		// =============================================================================================================
@@ -90,7 +90,7 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 
 		private void SetActiveState()
 		{
-			gameObject.SetActive(m_connectedHoloWindow != null && m_connectedHoloWindow.AttachHandler.IsAttached);
+			gameObject.SetActive(m_connectedHoloWindow != null && m_connectedHoloWindow.AttachHandler != null && m_connectedHoloWindow.AttachHandler.IsAttached);
 		}
 
 		private void OnButtonClick()
