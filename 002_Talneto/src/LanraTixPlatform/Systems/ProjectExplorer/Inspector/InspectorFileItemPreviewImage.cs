@@ -76,6 +76,7 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 			{
 				// The previous sprite is destroyed before loading begins, so a rapid reselection
 				// never leaves two previews alive.
+				Destroy(m_currentSprite.texture);
 				Destroy(m_currentSprite);
 			}
 
@@ -107,7 +108,11 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 			// The check is repeated after texture decoding because cancellation can arrive while
 			// the texture is being loaded.
 			if (token.IsCancellationRequested)
+			{
+				if (texture != null)
+					Destroy(texture);
 				return;
+			}
 
 			// The sprite covers the whole texture, with its pivot at the bottom-left corner.
 			m_currentSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
