@@ -13,14 +13,14 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
 
         protected override void InitializeUI()
         {
-            // The name value itself is used as the change key, so the label only refreshes when a
-            // raised property name equals the current name.
-            OnPropertyChanged(ViewModel.Name);
+            // The name property is used as the change key, so the label refreshes whenever the
+            // name property change is raised.
+            OnPropertyChanged(nameof(IItemViewModel.Name));
         }
 
         protected override void OnPropertyChanged(string propertyName)
         {
-            if(propertyName == ViewModel.Name)
+            if(propertyName == nameof(IItemViewModel.Name))
             {
                 m_viewModelDisplayName.text = ViewModel.Name;
             }
