@@ -59,6 +59,12 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
             OnPropertyChanged("SelectedPropertyName");
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            CurrentPropertyViewModel = null;
+        }
+
         protected override void OnPropertyChanged(string propertyName)
         {
             if (propertyName == "SelectedPropertyName")
