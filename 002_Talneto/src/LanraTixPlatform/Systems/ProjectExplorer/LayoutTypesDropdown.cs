@@ -26,6 +26,12 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer
             m_roomLayoutService.LayoutChanged += OnLayoutChanged;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            m_roomLayoutService.LayoutChanged -= OnLayoutChanged;
+        }
+
         protected override List<string> GetDropdownNames()
         {
             // Dropdown option order must match LayoutHelpers order, because the chosen index is
