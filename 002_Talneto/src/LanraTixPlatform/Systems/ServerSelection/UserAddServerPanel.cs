@@ -87,12 +87,18 @@ namespace Talneto.LanraTixPlatform.Systems.ServerSelection
 
             bool oldAcceptAllCerts = HttpClientFactory.AcceptAllCerts;
             HttpClientFactory.AcceptAllCerts = m_allowAllCertsButton.IsToggledOn;
-            bool result = await ValidateServer();
-            if (result)
+            try
             {
-                m_menuStackController.PopMenuPage();
+                bool result = await ValidateServer();
+                if (result)
+                {
+                    m_menuStackController.PopMenuPage();
+                }
             }
-            HttpClientFactory.AcceptAllCerts = oldAcceptAllCerts;
+            finally
+            {
+                HttpClientFactory.AcceptAllCerts = oldAcceptAllCerts;
+            }
         }
 
         private async Task<bool> ValidateServer()
