@@ -24,12 +24,15 @@ namespace Talneto.LanraTixPlatform.Systems.Utilities
             if (m_tasks.TryGetValue(key, out Task<K> prev))
                 return await prev;
             
-            Task<K> newValue = m_func.Invoke(key);
-            // If another caller added the key first, that task is kept and this one's own task is
-            // still awaited, so m_func may run twice for a key.
-            m_tasks.GetOrAdd(key, newValue);
+            Task<Task<K>> pending = new Task<Task<K>>(() => m_func.Invoke(key));
+            Task<K> newValue = pending.Unwrap();
+            // If another caller added the key first, that task is kept and awaited, and this
+            // caller's work is never started, so m_func runs once for a key.
+            Task<K> shared = m_tasks.GetOrAdd(key, newValue);
+            if (shared == newValue)
+                pending.RunSynchronously();
             
-            return await newValue;
+            return await shared;
         }
 
         public void Clear()
@@ -37,7 +40,8 @@ namespace Talneto.LanraTixPlatform.Systems.Utilities
             foreach (Task<K> task in m_tasks.Values)
             {
                 // Task.Dispose throws if a task has not finished yet.
-                task.Dispose();
+                if (task.IsCompleted)
+                    task.Dispose();
             }
             
             m_tasks.Clear();
