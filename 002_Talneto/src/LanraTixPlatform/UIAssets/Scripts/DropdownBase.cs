@@ -49,8 +49,8 @@ namespace Talneto.LanraTixPlatform.UIAssets.Scripts
             // Skip items that are not in the list
             if (itemToRemove != null)
             {
-                // Removing item that is currently selected
-                if (m_dropdown.value == m_dropdown.options.IndexOf(itemToRemove))
+                // Removing item that is currently selected or placed before it
+                if (m_dropdown.value >= m_dropdown.options.IndexOf(itemToRemove))
                 {
                     m_dropdown.SetValueWithoutNotify(m_dropdown.value - 1);
                 }
