@@ -251,9 +251,12 @@ public class UIWellCoreLabels : MonoBehaviour
         // core and then its well bore before subscribing.
         await UnityThreadHelperService.WaitUntil(() => m_projectService.ProjectViewModel.GetViewModel(coreItem.Core.ItemId) != null);
         await UnityThreadHelperService.WaitUntil(() => m_projectService.ProjectViewModel.GetViewModel(coreItem.Core.WellBore.ItemId) != null);
+        // Calling SetCore again removes the previous handler first, so only one subscriber is kept.
+        if (m_wellBoreViewModel != null)
+        {
+            m_wellBoreViewModel.PropertyChanged -= ActiveCoreLogsCollectionChanged;
+        }
         m_wellBoreViewModel = m_projectService.ProjectViewModel.GetViewModel(coreItem.Core.WellBore.ItemId) as WellBoreViewModel;
-        // Calling SetCore again adds a second handler without removing the first, so each call
-        // adds another subscriber.
         m_wellBoreViewModel.PropertyChanged += ActiveCoreLogsCollectionChanged;
         // The text is rebuilt a second time now that the well bore view model is known, so the
         // active log list is added.
