@@ -48,6 +48,21 @@ namespace Tests.Tools
             Assert.Empty(table.Table.activeCoreObjects);
         }
 
+        // The table's rotate button, clicked again while the table still swings to its first tilt: the table goes on to the
+        // next tilt.
+        [Fact]
+        public void ASecondTurnDuringASwingTakesTheTableOnToTheNextTilt()
+        {
+            using var scene = new ToolScene();
+            var rotator = scene.CoreTable().ToolObject.GetComponent<WellCoreTableRotator>();
+
+            rotator.Rotate();
+            EngineLoop.Run(10);
+            Assert.InRange(rotator.transform.localEulerAngles.x, 1f, 44f);
+            rotator.Rotate();
+            Assert.True(GeologyRoom.Until(() => Mathf.Abs(Mathf.DeltaAngle(rotator.transform.localEulerAngles.x, 90f)) < 1f));
+        }
+
         static readonly byte[] Photo = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
 
         static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
