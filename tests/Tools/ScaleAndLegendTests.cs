@@ -66,6 +66,18 @@ namespace Tests.Tools
             Assert.Equal(6, values.Count);
             Assert.Equal(units.ToDisplayString(300f, "Depth"), values[0]);
             Assert.Equal(units.ToDisplayString(100f, "Depth"), values[5]);
+
+            // A horizon whose depth shows two contour steps: three ticks, the middle one at the middle of the range.
+            var stepped = new Horizon(new ItemId("H2")) { Name = "Base Reservoir" };
+            stepped.AddProperty(new Property(new ItemId("H2/P"), new ValuesPropertyAccessor(new[] { 100f, 250f, 300f }), JewelPropertyTemplate.Depth) { Name = "Depth" });
+            var steppedConnection = scene.Item<HorizonViewModelConnection>(stepped, collection.transform);
+            steppedConnection.ViewModel.SetSelectedProperty("Depth");
+            steppedConnection.ViewModel.GetSelectedProperty().Contours = true;
+            steppedConnection.ViewModel.GetSelectedProperty().NrOfContourLines = 2;
+            scene.Resolve<ISelectHoverService>().SetSelection(steppedConnection.GetComponent<Talneto.LanraTix.Platform.Unity.Selection.Selectable>());
+            EngineLoop.Run(60);
+            Assert.Equal(new[] { 300f, 200f, 100f }.Select(v => units.ToDisplayString(v, "Depth")),
+                legend.transform.Find("NonDiscreteLegend/Ticks").GetComponentsInChildren<ColorsetLegendTick>().Select(Text));
         }
 
         [Fact]
