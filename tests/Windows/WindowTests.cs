@@ -48,9 +48,20 @@ namespace Tests.Windows
         public void AnAttachmentIsBroughtIntoTheRoomAsAWindow()
         {
             using var room = new WindowsRoom(("scan.png", "image/png", Png));
+            // The project's data folder: a file in a subfolder, stored first, and one beside that subfolder.
+            room.PostData("Logs/Deep/b.png", "image/png", Png);
+            room.PostData("Logs/a.png", "image/png", Png);
             var window = Open(room, "scan.png");
             Assert.Equal("scan.png", window.Title.text);
             Assert.Equal(2, ((Image2DContainer)window.ContentContainer).MainImage.sprite.texture.width);
+
+            // The subfolder's group picked and its file selected, the folder's own files are listed too.
+            var explorer = CollabApp.Find<UnityEngine.Transform>("ProjectExplorerPanel");
+            CloudFileExplorerItem Cell(string name) => explorer.GetComponentsInChildren<CloudFileExplorerItem>().FirstOrDefault(c => c.transform.Find("Title").GetComponent<TMP_Text>().text == name);
+            explorer.GetComponentsInChildren<FileAdminEntry>().Single(e => e.PathName == "Logs/Deep").transform.Find("Item").GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => Cell("b.png") != null));
+            Cell("b.png").GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => Cell("a.png") != null));
         }
 
         [Fact]

@@ -62,6 +62,10 @@ namespace Tests.Windows
             return (await c.Api.Posts.PostById(Project.Id, post.Id, form)).EnsureSuccessStatusCode();
         });
 
+        // A file in the project's data folder at the given path, as another user's upload.
+        public void PostData(string path, string type, byte[] data) => CollabApp.Run(async () =>
+            (await (await Connect()).Api.RestClient.PostForm($"/api/v2/Files/folder/{Project.Id}/{path}", new ByteArrayContent(data) { Headers = { ContentType = new MediaTypeHeaderValue(type) } }, default)).EnsureSuccessStatusCode());
+
         // The project's timeline files as the cloud holds them.
         public System.Collections.Generic.List<AttachmentModel> Files() => CollabApp.Run(async () => (await (await Connect()).Api.Posts.GetFiles(Project.Id)).ToList());
 
