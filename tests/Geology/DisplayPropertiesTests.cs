@@ -62,6 +62,11 @@ namespace Tests.Geology
             Assert.True(GeologyRoom.Until(() => depth.NrOfContourLines == 25));
             Assert.True(GeologyRoom.Until(() => Find<TMP_InputField>("StepsInput").text == "25"));
             Assert.True(GeologyRoom.Until(() => Lines() == 25));
+            // The field submitted empty keeps the steps and shows them again.
+            Find<TMP_InputField>("StepsInput").text = "";
+            Find<TMP_InputField>("StepsInput").onSubmit.Invoke("");
+            Assert.True(GeologyRoom.Until(() => Find<TMP_InputField>("StepsInput").text == "25"));
+            Assert.Equal(25, depth.NrOfContourLines);
         }
 
         // A floating input panel, shown once a row's button requested it.
