@@ -6,8 +6,10 @@ using Newtonsoft.Json;
 using Talneto.LanraTix.Geology.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Core.Cloud;
 using Talneto.LanraTix.Platform.Core.Cloud.Accounts;
+using Talneto.LanraTix.Platform.Core.Cloud.Infrastructure.Rest;
 using Talneto.LanraTix.HEAD.Systems.FirstTimeUser;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
+using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTixHead.Scripts.Support;
 using Talneto.LanraTixPlatform.Platform.Unity.SignIn;
 using Talneto.LanraTixPlatform.Platform.Unity.UIControl.Menus;
@@ -73,9 +75,15 @@ namespace Tests.SignIn
             Until(() => Shown("AvatarSelection"));
             Click("AddServer");
             Until(() => Shown("AddServer"));
+            // All certificates accepted for this server (the warning's Confirm sets the toggle): a server that can't be
+            // added leaves certificate checks on for every other connection.
+            Click("AllowAllCertificates");
+            Named<ToggleButtonHelper>("AllowAllCertificates").SetToggle(true);
             Click("Confirm");
             Until(() => Named<TMP_Text>("ConnectionText").text == nameof(ConnectResult.InvalidServerUrl));
+            Assert.False(HttpClientFactory.AcceptAllCerts);
             Assert.False(Resolve<IUserDefinedLoginServerCollection>().GetUserServers(out _));
+            Click("AllowAllCertificates");
             Named<TMP_InputField>("Alias").text = "Mine";
             Named<TMP_InputField>("Url").text = app.Cloud.Url;
             Click("Confirm");
