@@ -161,7 +161,7 @@ namespace Talneto.LanraTixHead.ControllerInput
             m_zoomButtonReference.action.performed -= ZoomToObject;
 
             m_selectionCount = 0;
-            EndSelection(new InputAction.CallbackContext());
+            EndSelection(default);
         }
 
         private void OnMouseMoved(InputAction.CallbackContext context)

@@ -5,6 +5,7 @@ using UnityEngine;
 using Zenject;
 using System.Linq;
 using Talneto.LanraTix.Geology.Unity.Viewer.Connections;
+using Talneto.LanraTix.Geology.Unity.Viewer.ViewModels;
 using Talneto.LanraTix.Platform.Unity.Selection;
 
 namespace Talneto.LanraTixHead.Systems.ContextMenus
@@ -24,7 +25,7 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
         private AnimationSettings m_animationSettings;
         private Sequence m_openCloseSequence;
         private bool m_isPanelOpen;
-        private System.Action m_unsubscribeGridViewModel;
+        private Grid3DViewModel m_gridViewModel;
 
         [Inject]
         private void Construct(AnimationSettings animationSettings)
@@ -43,8 +44,8 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
 
         protected override void OnDestroy()
         {
-            m_unsubscribeGridViewModel?.Invoke();
-            m_unsubscribeGridViewModel = null;
+            if (m_gridViewModel != null)
+                m_gridViewModel.PropertyChanged -= OnPropertyChanged;
         }
 
         protected override void OnClicked()
@@ -71,10 +72,10 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
             // A null filter counts as inactive.
             SetToggle(m_contextMenu.GridViewModel.GridFilter != null && m_contextMenu.GridViewModel.GridFilter.IsGridFilterActive);
             // The previous model is released before the current one is subscribed.
-            m_unsubscribeGridViewModel?.Invoke();
-            var gridViewModel = m_contextMenu.GridViewModel;
-            gridViewModel.PropertyChanged += OnPropertyChanged;
-            m_unsubscribeGridViewModel = () => gridViewModel.PropertyChanged -= OnPropertyChanged;
+            if (m_gridViewModel != null)
+                m_gridViewModel.PropertyChanged -= OnPropertyChanged;
+            m_gridViewModel = m_contextMenu.GridViewModel;
+            m_gridViewModel.PropertyChanged += OnPropertyChanged;
         }
 
         private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -20,7 +20,6 @@ namespace Talneto.LanraTixPlatform.Systems.InputSystem
         protected RectTransform m_followerTransform;
         protected RectTransform m_targetTransform;
         protected CanvasMonobehaviousMessages m_monobehaviourMessages;
-        protected bool m_isClosing;
 
         private IInputService m_inputService;
         private FloatingPanelInfo m_floatingPanelInfo;

@@ -58,7 +58,6 @@ namespace Talneto.LanraTixHead.Systems.InputSystems.Numerical
 
         public void OnDone()
         {
-            m_isClosing = true;
             // Must come before the submit. Submitting triggers ClosePanel, which writes
             // m_previousValue back into the field.
             m_previousValue = SelectedInputField.text;
