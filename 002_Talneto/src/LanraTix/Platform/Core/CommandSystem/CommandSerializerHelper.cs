@@ -107,6 +107,10 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
 
         public static T Get<T>(object[] data, ref int startIndex)
         {
+            // A Color is read back from the four slots the generic Add wrote for it.
+            if (typeof(T) == typeof(Color))
+                return (T) (object) GetColor(data, ref startIndex);
+
             // This is a plain unboxing, so the stored type must match T exactly: a boxed int
             // cannot be read back as a long or float. An index past the end throws
             // IndexOutOfRangeException.
@@ -162,9 +166,7 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
             var count = (int) data[startIndex++];
             for (int i = 1; i <= count; i++)
             {
-                var item = typeof(T) == typeof(Color)
-                    ? (T) (object) GetColor(data, ref startIndex)
-                    : Get<T>(data, ref startIndex);
+                var item = Get<T>(data, ref startIndex);
                 items.Add(item);
             }
 

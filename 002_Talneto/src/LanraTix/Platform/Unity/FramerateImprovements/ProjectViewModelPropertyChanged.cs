@@ -37,8 +37,8 @@ namespace Talneto.LanraTix.Platform.Unity.FramerateImprovements
                 return;
             }
 
-            // Items are taken from the whole list without a type filter,
-            // so every item subscribed on load is unsubscribed here.
+            // Items are taken from the whole list without a type filter, so every item subscribed
+            // on load is unsubscribed here.
             foreach (var vm in m_projectService.ProjectViewModel.ItemViewModels.Where(i => i != null)) // There's some threading issue in Synch Node, for the moment just check null
             {
                 vm.PropertyChanged -= ViewModel_PropertyChanged;

@@ -115,9 +115,6 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl
         }
 
         /// <summary>
-        /// Index 0 is min, 1 is max.
-        /// </summary>
-        /// <summary>
         /// Text that is not a number never reaches UpdateRangeValue; the field shows the current
         /// value again.
         /// </summary>
@@ -129,6 +126,9 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl
                 (index == 0 ? BtnLabelMin : BtnLabelMax).SetTextWithoutNotify(m_uiFunctions.GetFormattedString(index));
         }
 
+        /// <summary>
+        /// Index 0 is min, 1 is max.
+        /// </summary>
         private void CheckAndSetFloat(float value, int index)
         {
             if (m_itemViewModel is IPropertyItemViewModel pivm && pivm.GetSelectedPropertyRange().IsLogarithmic)

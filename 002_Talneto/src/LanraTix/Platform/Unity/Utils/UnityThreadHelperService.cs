@@ -89,20 +89,41 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 			TaskCompletionSource<bool> source = new TaskCompletionSource<bool>();
 			// The task completes only after the caller's action has run. If the action throws, the
 			// task completes with that exception.
-			EnsureMainThread(() =>
-			{
-				try
-				{
-					action?.Invoke();
-					source.SetResult(true);
-				}
-				catch ( Exception e )
-				{
-					source.SetException(e);
-				}
-			});
+			EnsureMainThread(() => RunAndComplete(source, () => action?.Invoke()));
 
 			await source.Task;
+		}
+
+		/// <summary>
+		/// Runs the work and completes the source with true, or with the exception the work threw.
+		/// </summary>
+		private static void RunAndComplete(TaskCompletionSource<bool> source, Action work)
+		{
+			try
+			{
+				work();
+				source.SetResult(true);
+			}
+			catch ( Exception e )
+			{
+				source.SetException(e);
+			}
+		}
+
+		/// <summary>
+		/// Awaits the work and completes the source with true, or with the exception the work threw.
+		/// </summary>
+		private static async Task RunAndCompleteAsync(TaskCompletionSource<bool> source, Func<Task> work)
+		{
+			try
+			{
+				await work();
+				source.SetResult(true);
+			}
+			catch ( Exception e )
+			{
+				source.SetException(e);
+			}
 		}
 
 
@@ -209,19 +230,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 				// The delegate builds the Task on the main thread through the light queue, then
 				// awaits it on the thread pool. It signals completion only after that Task
 				// finishes.
-				queueAdderFunc(() => Task.Run(async () =>
-				{
-					try
-					{
-						await await QueueLightTask(call);
-
-						source.SetResult(true);
-					}
-					catch ( Exception e )
-					{
-						source.SetException(e);
-					}
-				}));
+				queueAdderFunc(() => Task.Run(() => RunAndCompleteAsync(source, async () => await await QueueLightTask(call))));
 
 				await source.Task;
 			}
@@ -239,20 +248,9 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 
 			try
 			{
-				queueAdderFunc(() => Task.Run(async () =>
-				{
-					// The outer await yields the Task that the call created on the main thread.
-					// The inner await waits for that Task's result.
-					try
-					{
-						result = await await QueueLightTask(call);
-						source.SetResult(true);
-					}
-					catch ( Exception e )
-					{
-						source.SetException(e);
-					}
-				}));
+				// The outer await yields the Task that the call created on the main thread.
+				// The inner await waits for that Task's result.
+				queueAdderFunc(() => Task.Run(() => RunAndCompleteAsync(source, async () => result = await await QueueLightTask(call))));
 
 				await source.Task;
 			}
@@ -274,18 +272,7 @@ namespace Talneto.LanraTix.Platform.Unity.Utils
 			{
 				// The result is written before SetResult, so the awaiting code always reads the
 				// assigned value. If the call throws, source completes with that exception.
-				queueAdderFunc(() =>
-				{
-					try
-					{
-						result = call();
-						source.SetResult(true);
-					}
-					catch ( Exception e )
-					{
-						source.SetException(e);
-					}
-				});
+				queueAdderFunc(() => RunAndComplete(source, () => result = call()));
 
 				await source.Task;
 			}

@@ -64,19 +64,19 @@ namespace Talneto.LanraTix.Geology.Unity.Services.Interfaces
                 monitorService.StartLoading();
                 try
                 {
-                var result = await ImportAsync(projectViewModel, x =>
-                {
-                    // If the importer never reports Done, the loading indicator is not stopped by
-                    // this method.
-                    if (x.Done)
+                    var result = await ImportAsync(projectViewModel, x =>
                     {
-                        FinalizeImport();
-                        monitorService.StopLoading();
-                        return;
-                    }
-                    monitorService.ProgressUpdate(x.Progress);
-                }, token);
-                return result;
+                        // If the importer never reports Done, the loading indicator is not stopped by
+                        // this method.
+                        if (x.Done)
+                        {
+                            FinalizeImport();
+                            monitorService.StopLoading();
+                            return;
+                        }
+                        monitorService.ProgressUpdate(x.Progress);
+                    }, token);
+                    return result;
                 }
                 catch
                 {

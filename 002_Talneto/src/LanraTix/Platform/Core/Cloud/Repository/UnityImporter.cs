@@ -112,51 +112,51 @@ namespace Talneto.LanraTix.Platform.Core.Cloud.Repository
             pm.StartLoading();
             try
             {
-            WellLogImportProcessor.Reset();
-            // Tasks are listed up front so the total size is known before any import starts and
-            // progress can be a percentage.
-            var tasksPerProcessor = processors.Select(x => GetImportTasks(x, context).ToList()).ToList();
-            var totalSize = tasksPerProcessor.Sum(x => x.Sum(t => t.GetSize()));
-            long totalProcessed = 0;
-            // Progress<T> may invoke the callback on a captured context; Interlocked keeps the
-            // running sum correct if calls overlap.
-            var progress = new Progress<long>(processed =>
-            {
-                totalProcessed = Interlocked.Add(ref totalProcessed, processed);
-                var p = totalProcessed / (float)totalSize * 100;
-                pm.ProgressUpdate(p);
-            });
-            // One core is left free; a single-core machine still gets batches of 1.
-            var batchSize = Mathf.Max(1, SystemInfo.processorCount - 1);
-            // Processors run in registration order, and each batch finishes before the next
-            // starts. Cancellation is checked only between batches, so items already imported stay
-            // in the project.
-            foreach (var tasks in tasksPerProcessor)
-            {
-                if (token.IsCancellationRequested)
+                WellLogImportProcessor.Reset();
+                // Tasks are listed up front so the total size is known before any import starts and
+                // progress can be a percentage.
+                var tasksPerProcessor = processors.Select(x => GetImportTasks(x, context).ToList()).ToList();
+                var totalSize = tasksPerProcessor.Sum(x => x.Sum(t => t.GetSize()));
+                long totalProcessed = 0;
+                // Progress<T> may invoke the callback on a captured context; Interlocked keeps the
+                // running sum correct if calls overlap.
+                var progress = new Progress<long>(processed =>
                 {
-                    break;
-                }
-                foreach (var batches in tasks.Batch(batchSize).Select(x => x.ToList()))
+                    totalProcessed = Interlocked.Add(ref totalProcessed, processed);
+                    var p = totalProcessed / (float)totalSize * 100;
+                    pm.ProgressUpdate(p);
+                });
+                // One core is left free; a single-core machine still gets batches of 1.
+                var batchSize = Mathf.Max(1, SystemInfo.processorCount - 1);
+                // Processors run in registration order, and each batch finishes before the next
+                // starts. Cancellation is checked only between batches, so items already imported stay
+                // in the project.
+                foreach (var tasks in tasksPerProcessor)
                 {
                     if (token.IsCancellationRequested)
                     {
                         break;
                     }
-                    var arrays = await System.Threading.Tasks.Task.WhenAll(batches.Select(x => x.ImportAsync(progress, token)));
-                    // Items are added once per batch after every task in it completes.
-                    project.AddRange(arrays.SelectMany(x => x));
+                    foreach (var batches in tasks.Batch(batchSize).Select(x => x.ToList()))
+                    {
+                        if (token.IsCancellationRequested)
+                        {
+                            break;
+                        }
+                        var arrays = await System.Threading.Tasks.Task.WhenAll(batches.Select(x => x.ImportAsync(progress, token)));
+                        // Items are added once per batch after every task in it completes.
+                        project.AddRange(arrays.SelectMany(x => x));
+                    }
                 }
-            }
             
-            DebugTools.LogError($"Import project: {sw.Elapsed.TotalSeconds:0.00}s");
+                DebugTools.LogError($"Import project: {sw.Elapsed.TotalSeconds:0.00}s");
             }
             finally
             {
-            // Progress is forced to 100 and loading stopped even after cancellation, so the
-            // monitor is always closed.
-            pm.ProgressUpdate(100);
-            pm.StopLoading();
+                // Progress is forced to 100 and loading stopped even after cancellation, so the
+                // monitor is always closed.
+                pm.ProgressUpdate(100);
+                pm.StopLoading();
             }
             sw.Restart();
             return true;

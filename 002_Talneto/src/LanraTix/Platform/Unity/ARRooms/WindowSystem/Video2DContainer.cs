@@ -101,43 +101,42 @@ namespace Talneto.LanraTix.Platform.Unity.ARRooms.WindowSystem
             {
                 try
                 {
-                if (item.ContentSource == ContentSource.FromRepositoryStream
-                    || item.ContentSource == ContentSource.FromFile)
-                {
-                    string hoster = string.Empty;
-
-                    if (item.ContentSource == ContentSource.FromRepositoryStream &&
-                        !string.IsNullOrEmpty(item.DownloadModel.Id))
+                    if (item.ContentSource == ContentSource.FromRepositoryStream
+                        || item.ContentSource == ContentSource.FromFile)
                     {
-                        // Repository streams arrive as bytes and must be written to disk first,
-                        // because the player is set up from the returned path.
-                        byte[] attachment = await content2DFiller.DownloadRepositoryAttachment(item.DownloadModel); 
-                        hoster = await m_projectContentService.WriteVideoBytesToDisk(attachment);
+                        string hoster = string.Empty;
+
+                        if (item.ContentSource == ContentSource.FromRepositoryStream &&
+                            !string.IsNullOrEmpty(item.DownloadModel.Id))
+                        {
+                            // Repository streams arrive as bytes and must be written to disk first,
+                            // because the player is set up from the returned path.
+                            byte[] attachment = await content2DFiller.DownloadRepositoryAttachment(item.DownloadModel); 
+                            hoster = await m_projectContentService.WriteVideoBytesToDisk(attachment);
+                        }
+                        else if(item.ContentSource == ContentSource.FromFile)
+                        {
+                            // With no download id, the file name is passed straight to the player as
+                            // its source.
+                            hoster = !string.IsNullOrEmpty(item.DownloadModel.Id)
+                                ? await content2DFiller.DownloadAttachment(item.DownloadModel)
+                                : item.DownloadModel.FileName;
+                        }
+
+                        // An empty source leaves the player unset while the window is still marked as
+                        // loaded.
+                        if (!string.IsNullOrEmpty(hoster))
+                        {
+                            m_activeController.SetupPlayer(hoster, false);
+                        }
                     }
-                    else if(item.ContentSource == ContentSource.FromFile)
+
+                    // Platform assets are loaded from Resources as a VideoClip by the Url value.
+                    if (item.ContentSource == ContentSource.FromResources)
                     {
-                        // With no download id, the file name is passed straight to the player as
-                        // its source.
-                        hoster = !string.IsNullOrEmpty(item.DownloadModel.Id)
-                            ? await content2DFiller.DownloadAttachment(item.DownloadModel)
-                            : item.DownloadModel.FileName;
+                        //Mobile only support Unity VideoPlayer
+                        m_activeController.SetupPlayer((VideoClip)Resources.Load(item.DownloadModel.Url));
                     }
-
-                    // An empty source leaves the player unset while the window is still marked as
-                    // loaded.
-                    if (!string.IsNullOrEmpty(hoster))
-                    {
-                        m_activeController.SetupPlayer(hoster, false);
-                    }
-                }
-
-                // Platform assets are loaded from Resources as a VideoClip by the Url value.
-                if (item.ContentSource == ContentSource.FromResources)
-                {
-                    //Mobile only support Unity VideoPlayer
-                    m_activeController.SetupPlayer((VideoClip)Resources.Load(item.DownloadModel.Url));
-                }
-
                 }
                 catch (Exception e)
                 {
