@@ -34,7 +34,7 @@ namespace Tests.Windows
             Assert.True(CollabApp.Pump(() => (group = explorer.GetComponentsInChildren<FileAdminEntry>().FirstOrDefault(e => e.PathName != "Timeline Files" && attachment.FilePath.StartsWith(e.PathName))) != null));
             group.transform.Find("Item").GetComponent<Button>().onClick.Invoke();
             CloudFileExplorerItem cell = null;
-            Assert.True(CollabApp.Pump(() => (cell = explorer.GetComponentsInChildren<CloudFileExplorerItem>().FirstOrDefault(c => c.transform.Find("Title").GetComponent<TMPro.TMP_Text>().text == fileName)) != null));
+            Assert.True(CollabApp.Pump(() => (cell = Cell(explorer, fileName)) != null));
             cell.transform.Find("Open").GetComponent<Button>().onClick.Invoke();
             var windows = room.Resolve<IHoloWindowService>();
             HoloWindow window = null;
@@ -43,6 +43,10 @@ namespace Tests.Windows
             Assert.True(CollabApp.Pump(() => window.GetComponent<PhotonLocalTransform>().Remote != null));
             return window;
         }
+
+        // The explorer's cell of the file with that name, or null while the file is not listed.
+        static CloudFileExplorerItem Cell(UnityEngine.Transform explorer, string fileName) =>
+            explorer.GetComponentsInChildren<CloudFileExplorerItem>().FirstOrDefault(c => c.transform.Find("Title").GetComponent<TMPro.TMP_Text>().text == fileName);
 
         [Fact]
         public void AnAttachmentIsBroughtIntoTheRoomAsAWindow()
@@ -57,11 +61,10 @@ namespace Tests.Windows
 
             // The subfolder's group picked and its file selected, the folder's own files are listed too.
             var explorer = CollabApp.Find<UnityEngine.Transform>("ProjectExplorerPanel");
-            CloudFileExplorerItem Cell(string name) => explorer.GetComponentsInChildren<CloudFileExplorerItem>().FirstOrDefault(c => c.transform.Find("Title").GetComponent<TMP_Text>().text == name);
             explorer.GetComponentsInChildren<FileAdminEntry>().Single(e => e.PathName == "Logs/Deep").transform.Find("Item").GetComponent<Button>().onClick.Invoke();
-            Assert.True(CollabApp.Pump(() => Cell("b.png") != null));
-            Cell("b.png").GetComponent<Button>().onClick.Invoke();
-            Assert.True(CollabApp.Pump(() => Cell("a.png") != null));
+            Assert.True(CollabApp.Pump(() => Cell(explorer, "b.png") != null));
+            Cell(explorer, "b.png").GetComponent<Button>().onClick.Invoke();
+            Assert.True(CollabApp.Pump(() => Cell(explorer, "a.png") != null));
         }
 
         [Fact]
