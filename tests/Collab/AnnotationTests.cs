@@ -4,9 +4,11 @@ using Talneto.LanraTix.Platform.AR.Dialogs;
 using Talneto.LanraTix.Platform.Core.Objects;
 using Talneto.LanraTix.Platform.Unity.Connections;
 using Talneto.LanraTix.Platform.Unity.Selection;
+using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Utils;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.Collab.CollabApp;
@@ -101,6 +103,27 @@ namespace Tests.Collab
             var viewModel = entry.GetComponent<ItemToggle>().GameObjectViewModel;
             entry.GetComponent<Toggle>().isOn = false;
             Assert.True(Pump(() => !viewModel.ActiveSelf));
+        }
+
+        [Fact]
+        public void EnterAndEscapeAnswerOnlyTheDialogShown()
+        {
+            using var app = new CollabApp();
+            var projects = app.OpenProject("Outcrop");
+            NoteOnTarget(app, projects);
+            void Press(Key key) { Tests.Headset.HeadsetTests.Keys(key); Tests.Headset.HeadsetTests.Keys(); }
+            // The answered name dialog is closed: Enter creates no second note.
+            Press(Key.Enter);
+            Assert.False(Pump(() => projects.Project.Items.OfType<Annotation>().Count() > 1, 2000));
+            // A yes/no question shows neither OK nor Cancel, so Enter and Escape leave it open; Yes answers it.
+            var answer = app.Resolve<IDialogPanelService>().ShowYesNoDialog("Reset the room?");
+            Assert.True(Pump(() => ModalPanel.Instance().ModalPanelObject.activeSelf));
+            Press(Key.Enter);
+            Press(Key.Escape);
+            Assert.True(ModalPanel.Instance().ModalPanelObject.activeSelf);
+            ModalPanel.Instance().YesButton.onClick.Invoke();
+            Assert.Equal(Result.YES, Await(answer));
+            Assert.Single(projects.Project.Items.OfType<Annotation>());
         }
     }
 }

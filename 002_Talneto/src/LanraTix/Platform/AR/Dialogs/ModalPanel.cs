@@ -157,8 +157,7 @@ namespace Talneto.LanraTix.Platform.AR.Dialogs
         }
 
         /// <summary>
-        /// m_cancelAction is left as set by an earlier dialog, so Escape here still invokes that
-        /// older callback.
+        /// Shows neither Ok nor Cancel, so Enter and Escape leave the question open.
         /// </summary>
         public void ChoiceYesNo(string question, UnityAction yesAction, UnityAction noAction)
         {
@@ -238,17 +237,17 @@ namespace Talneto.LanraTix.Platform.AR.Dialogs
         }
 
         /// <summary>
-        /// Keyboard shortcuts run every frame whether or not the panel is visible, so Enter or
-        /// Escape fire the stored callbacks even while it is closed.
+        /// Enter and Escape press Ok and Cancel only while the shown dialog holds those buttons, so
+        /// a closed panel or another dialog never runs an earlier dialog's stored callbacks.
         /// </summary>
         void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
+            if (OkButton.gameObject.activeInHierarchy && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
             {
                 OnOk();
             }
 
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (CancelButton.gameObject.activeInHierarchy && Input.GetKeyDown(KeyCode.Escape))
             {
                 OnCancel();
             }
