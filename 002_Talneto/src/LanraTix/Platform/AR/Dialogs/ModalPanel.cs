@@ -207,7 +207,7 @@ namespace Talneto.LanraTix.Platform.AR.Dialogs
 
         /// <summary>
         /// The answer is only captured on end edit, so Ok reports the text as of the last time
-        /// editing finished, or the value from an earlier dialog if editing never ended.
+        /// editing finished, or the answer the dialog opened with if editing never ended.
         /// </summary>
         private void OnEndEditListener(string text)
         {
