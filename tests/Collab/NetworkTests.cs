@@ -2,6 +2,7 @@ using System.Linq;
 using Photon.Pun;
 using Talneto.LanraTix.Platform.Core.Cloud.Api.Models;
 using Talneto.LanraTix.Platform.Unity.Networking;
+using Talneto.LanraTix.Platform.Unity.Services;
 using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.Settings;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
@@ -31,6 +32,25 @@ namespace Tests.Collab
             Click("Connect");
             Assert.True(app.Settled(() => PhotonNetwork.InRoom, 15000), status.text);
             Assert.Equal(room, PhotonNetwork.CurrentRoom.Name);
+        }
+
+        [Fact]
+        public void ADroppedConnectionRejoinsOnlyOnceTheReconnectCountdownHasRunOut()
+        {
+            using var app = new CollabApp();
+            app.JoinRoom(new ProjectModel { Id = "p1", Name = "Outcrop", CanCollaborate = true });
+            var connection = app.Resolve<IPhotonConnectionService>();
+            float countdownEnd = -1, servicesAt = -1;
+            connection.OnConnectionChange += a =>
+            {
+                if (a.Type != AttemptType.Reconnect) return;
+                if (countdownEnd < 0) countdownEnd = a.StartTime;
+                if (servicesAt < 0 && a.State == DescriptiveConnectionState.ReconnectingServices) servicesAt = UnityEngine.Time.time;
+            };
+
+            PhotonNetwork.NetworkingClient.Disconnect(Photon.Realtime.DisconnectCause.ClientTimeout);
+            Assert.True(app.Settled(() => PhotonNetwork.InRoom && servicesAt >= 0));
+            Assert.True(servicesAt >= countdownEnd, $"reconnect began at {servicesAt}, countdown ends at {countdownEnd}");
         }
 
         [Fact]

@@ -674,6 +674,7 @@ namespace Talneto.LanraTix.Platform.Unity.Services
 
         private async Task<bool> DoReconnect(PhotonConnectionAttempt attempt, float time = -1)
         {
+            await TaskUtils.WaitTime(attempt.StartTime - Time.time, attempt.Token, true);
             var result = await DoEnsureLoginTokenSet(attempt);
             if (!result)
             {
