@@ -6,7 +6,7 @@ namespace Talneto.LanraTix.Platform.Unity.Photon
     {
 
         /// <summary>
-        /// Speed multiplier from desync. Below 0.5 gives 1, from 0.5 to below 1 gives 1.05, and 2
+        /// Speed multiplier from desync. Below 0.5 gives 1, from 0.5 to below 1 gives 1.05, and 1
         /// or more gives 1.1.
         /// </summary>
         public static float GetPlaybackSpeed(float desync)
@@ -23,7 +23,7 @@ namespace Talneto.LanraTix.Platform.Unity.Photon
             {
                 speedMultiplier = 1.05f;
             }
-            else if (abs >= 2f)
+            else if (abs >= 1f)
             {
                 speedMultiplier = 1.1f;
             }
