@@ -151,8 +151,9 @@ namespace Talneto.LanraTix.Platform.Unity.Presentation.Scripts
         private void CheckSliderReset()
         {
             // Once playback stops at 95% or more, the clip is treated as finished and rewound,
-            // because a stopped clip may not report exactly 1.
-            if (PlaybackSlider.value >= 0.95f)
+            // because a stopped clip may not report exactly 1. A paused clip (the play button
+            // shown) keeps its place, as does a drag, which pauses it.
+            if (PlaybackSlider.value >= 0.95f && PauseButton.gameObject.activeSelf)
             {
                 ResetAudioClip();
             }
