@@ -73,9 +73,6 @@ namespace Talneto.LanraTix.Platform.Unity.Factories
         {
             var obj = Create(viewModel);
             
-            // Injection happens before the null check, so it also runs when Create returned null.
-            m_container.Inject(obj);  // this is necessary to resolve the IScalingService type to the geology scaling service instead of the default scaling service.
-
             if (obj == null)
             {
                 DebugTools.Log(
@@ -83,6 +80,8 @@ namespace Talneto.LanraTix.Platform.Unity.Factories
                     "D:\\Dev\\LanraTix-Unity-Head\\Assets\\Talneto\\LanraTixPlatform\\Platform\\Unity\\Factories\\GameObjectFactory.cs");
                 return null;
             }
+
+            m_container.Inject(obj);  // this is necessary to resolve the IScalingService type to the geology scaling service instead of the default scaling service.
 
             if (parent != null)
             {
