@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using Talneto.LanraTix.Platform.Core.CommandSystem;
 using Talneto.LanraTix.Platform.Core.Graphics;
@@ -11,7 +12,7 @@ namespace Talneto.LanraTix.Platform.Unity.DisplaySettings
     /// Binds one inspector control to a named property on the display service; reads go through
     /// reflection and writes go out as commands rather than setting the property directly.
     /// </summary>
-    public class DisplaySettingsConnection<T> : UiConnectionBase<T>
+    public class DisplaySettingsConnection<T> : UiConnectionBase<T>, IDisposable
     {
         private IDisplayService m_displaySettingsService;
         private IPropertyController m_controller;
@@ -21,7 +22,7 @@ namespace Talneto.LanraTix.Platform.Unity.DisplaySettings
         {
             m_displaySettingsService = displayService;
             // The subscription lets the control refresh when the property changes elsewhere;
-            // OnDestroy removes it again.
+            // Dispose removes it again.
             m_displaySettingsService.PropertyChanged += DisplaySettingsServiceOnPropertyChanged;
             m_controller = new DisplaySettingsPropertyController(m_displaySettingsService, commandBus, idService);
             PropertyName = propertyName;
@@ -62,7 +63,7 @@ namespace Talneto.LanraTix.Platform.Unity.DisplaySettings
             m_controller.SetValue<T>(PropertyName, value);
         }
 
-        private void OnDestroy()
+        public void Dispose()
         {
             // The null check and clearing make a second call harmless.
             if (m_displaySettingsService != null)

@@ -68,6 +68,7 @@ namespace Talneto.LanraTix.Platform.Unity.UIControl
             if (m_uiConnection != null)
             {
                 m_uiConnection.ModelChanged -= UIConnectionOnUIChanged;
+                (m_uiConnection as IDisposable)?.Dispose();
             }
 
             Cleanup();
