@@ -67,9 +67,9 @@ namespace Talneto.LanraTix.Geology.AR.Controls
 
             var projectService = ServiceContainer.Instance.GetService<IProjectService>();
             var project        = projectService.Project;
-            // The cast expects the completed command to be an AnnotationCreateCommandDto. Any
-            // other DTO type throws here.
-            var dto            = (AnnotationCreateCommandDto)args.CommandDto;
+            // A failed create raises no completion, so this one may be another command's; that
+            // one is passed over rather than failed by a cast.
+            if (!(args.CommandDto is AnnotationCreateCommandDto dto)) return;
 
             var annotation = project.FindById<Annotation>((ItemId)dto.ItemId);
         }

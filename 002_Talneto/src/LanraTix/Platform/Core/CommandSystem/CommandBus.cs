@@ -51,8 +51,8 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
 
             // The handler runs on a thread-pool thread, after the handlers dispatched before it (so
             // an earlier value of a property never lands after a later one). Its exceptions are
-            // logged and swallowed, and the completion event is raised even when Execute threw, so
-            // listeners cannot tell success from failure.
+            // logged and fail the returned task, and the completion event is raised only when
+            // Execute succeeded, so a failed command is neither stacked for undo nor synced.
             Task dispatch;
             lock (m_types) dispatch = m_lastDispatch = m_lastDispatch.ContinueWith(_ =>
             {
@@ -64,6 +64,7 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
                 {
                     Debug.LogError(e.ToString());
                     Console.WriteLine(e);
+                    throw;
                 }
 
                 this.OnDispatchCompleted(new DispatchCompletedEventHandlerArgs(commandDto, handlerImplementation));

@@ -317,8 +317,15 @@ namespace Talneto.LanraTix.Platform.Core.CommandSystem
                 }
                 else
                 {
-                    // Each replay is awaited, so commands run in their saved order.
-                    await this.m_commandBus.DispatchAsync(commandDtoDeserialized);
+                    // Each replay is awaited, so commands run in their saved order. One that fails
+                    // (the bus has logged it) does not stop the later ones.
+                    try
+                    {
+                        await this.m_commandBus.DispatchAsync(commandDtoDeserialized);
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
 
