@@ -1,6 +1,9 @@
 using System.Linq;
 using Player;
+using Talneto.LanraTix.Data.Domain;
+using Talneto.LanraTix.Data.Geometry;
 using Talneto.LanraTix.Geology.Core.Objects;
+using Talneto.LanraTix.Platform.Unity.Services.Interfaces;
 using Talneto.LanraTix.Platform.Unity.UIControl.Buttons;
 using Talneto.LanraTixPlatform.Systems.ProjectExplorer;
 using TMPro;
@@ -47,6 +50,17 @@ namespace Tests.Geology
             GeologyRoom.Until(() => Rows().Length == 0 && !collection.gameObject.activeSelf);
             Assert.Empty(Rows());
             Assert.False(collection.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AnIrregularTargetsPointCountIsShownAsACountInFieldUnits()
+        {
+            using var room = new GeologyRoom();
+            room.Resolve<IUnitSystemService>().UnitSystemName = "Field";
+            var shape = new ShapeT { Geometry = ShapeTypeUnion.FromIrregular(new IrregularT { Points = new() { new float2T(), new float2T { X = 100 }, new float2T { Y = 100 } } }) };
+            var target = room.Import(GeologyRoom.Folder("Target", GeologyRoom.Entity("t-1", "Target", "geotarget"),
+                GeologyRoom.Blob("extent", new Talneto.LanraTix.Data.Geometry.Unity.ExtentT { Center = new float3T(), Size = new float3T() }), GeologyRoom.Blob("target", new GeoTargetT { Location = new float3T(), Shape = shape })))[0];
+            Assert.Contains("# Points = 3,", room.ViewModel.GetViewModel(target).Information);
         }
     }
 }

@@ -55,11 +55,10 @@ namespace Talneto.LanraTix.Geology.Core.Objects
             base.AddInformation(informationItems);
 
             // Add the properties that we want to be displayed.
-            informationItems.Add(new InformationItemUnitValue
+            informationItems.Add(new InformationItemText
             {
                 Name = "# Points",
-                Value = Points != null ? Points.Count() : 0,
-                PropertyTemplateName = JewelPropertyTemplate.Distance.Name
+                Text = (Points != null ? Points.Count() : 0).ToString()
             });
             // Angles are listed in their stored radians. Only GetRotation converts them to
             // degrees.
