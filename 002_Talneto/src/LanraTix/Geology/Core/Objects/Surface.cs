@@ -366,14 +366,14 @@ namespace Talneto.LanraTix.Geology.Core.Objects
 
         /// <summary>
         /// Expands only when the mesh holds exactly 8 vertices per point, i.e. one cube per point
-        /// from AddNode; otherwise the values pass through unchanged. Example: 3 values and 24
-        /// vertices give 24 values.
+        /// from AddNode, and there is one value per point; otherwise the values pass through
+        /// unchanged. Example: 3 values and 24 vertices give 24 values, 24 values stay 24.
         /// </summary>
         private float[] ValidateValues(float[] values, int count)
         {
             var newValues = new List<float>();
             
-            if (Trimesh.Vertices.Count() == count * 8)
+            if (Trimesh.Vertices.Count() == count * 8 && values.Length == count)
             {
                 foreach (var value in values)
                 {
