@@ -108,6 +108,11 @@ namespace Talneto.LanraTix.Geology.Core.Logic
 
             var idw = new IDW(power);
 
+            // Sentinel bounds. With no tops or locations, min stays above max, no node passes the
+            // box test, and the index range stays at int.MaxValue/MinValue.
+            double minX = 1e10, minY = 1e10;
+            double maxX = -1e10, maxY = -1e10;
+
             if (topSet != null)
             {
                 foreach (var top in topSet.Tops)
@@ -116,13 +121,13 @@ namespace Talneto.LanraTix.Geology.Core.Logic
                     // Tops are weighted by their y value, while free locations below use z. The
                     // two sources use different height axes.
                     idw.AddValue(top.Location.y);
+
+                    minX = Math.Min(minX, top.Location.x);
+                    minY = Math.Min(minY, top.Location.y);
+                    maxX = Math.Max(maxX, top.Location.x);
+                    maxY = Math.Max(maxY, top.Location.y);
                 }
             }
-
-            // Sentinel bounds. With no locations, min stays above max, no node passes the box
-            // test, and the index range stays at int.MaxValue/MinValue.
-            double minX = 1e10, minY = 1e10;
-            double maxX = -1e10, maxY = -1e10;
 
             if (locations != null)
             {
