@@ -118,9 +118,8 @@ namespace Talneto.LanraTix.Geology.Core.Logic
                 foreach (var top in topSet.Tops)
                 {
                     idw.AddLocation(top.Location);
-                    // Tops are weighted by their y value, while free locations below use z. The
-                    // two sources use different height axes.
-                    idw.AddValue(top.Location.y);
+                    // Tops are weighted by their z value (depth), as the free locations below are.
+                    idw.AddValue(top.Location.z);
 
                     minX = Math.Min(minX, top.Location.x);
                     minY = Math.Min(minY, top.Location.y);
