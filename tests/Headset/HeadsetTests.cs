@@ -177,8 +177,10 @@ namespace Tests.Headset
                 var dropdown = Find("EnvironmentDropdown").GetComponent<TMP_Dropdown>();
                 Assert.Equal(new[] { "Geo House", "Open Space" }, dropdown.options.Select(o => o.text));
 
+                Find("XR Origin").transform.position = new Vector3(6, 0, 8); // drifted out: the transition brings the rig back to 1.5 m
                 dropdown.value = 1;
                 Until(() => worlds.CurrentWorld.WorldName == "World2" && !worlds.IsTransitioning);
+                Assert.True(Vector3.Distance(new Vector3(0.9f, 0, 1.2f), Find("XR Origin").transform.position) < 1e-4f);
                 Assert.True(Find("Worlds/Open Space").activeSelf && !Find("Worlds/Geo House").activeSelf && !Find("Black").activeSelf);
                 Assert.Equal("World2", Resolve<IDisplayService>().RoomName);
 

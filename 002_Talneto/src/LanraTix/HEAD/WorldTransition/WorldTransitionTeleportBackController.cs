@@ -79,8 +79,7 @@ namespace Talneto.LanraTix.HEAD.WorldTransition
             // If too far away from the origin - always recenter the player at the end
             if (m_mainCamera.transform.parent.position.magnitude > teleportBackDistance || m_mainCamera.transform.position.magnitude > teleportBackDistance)
             {
-                // Being too far out only resets the player when the target world asks for it.
-                return transitionParameters.ContainerTo.ForcePlayerReset;
+                return true;
             }
 
             return false;
