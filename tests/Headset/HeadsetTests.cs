@@ -455,6 +455,27 @@ namespace Tests.Headset
             });
         }
     
+        // In Brareno mode, held Ctrl turns the view by the local mouse's movement, 0.25 degrees a pixel, once.
+        [Fact]
+        public void InBrarenoModeHeldCtrlTurnsTheViewOnceByTheMouseMovement()
+        {
+            try
+            {
+                Start();
+                Resolve<IPCXRService>().ActiveXRMode = XRMode.Brareno;
+                var player = Find("OpenXRBrarenoPlayer").transform;
+                Mouse(Center);
+                Frames(2);
+                Keys(Key.LeftCtrl);
+                var yaw = player.localEulerAngles.y;
+                Mouse(Center + new Vector2(40, 0));
+                Mouse(Center + new Vector2(80, 0));
+                Frames(1);
+                Assert.Equal(yaw + 20f, player.localEulerAngles.y, 3);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
         static string Frame(int seq, double u, int buttons) => "{\"payloadType\":\"WindowInputFrame\",\"payload\":{\"seq\":" + seq + ",\"timestampNs\":" + seq +
             ",\"pointer\":{\"u\":" + u.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"v\":0.5,\"buttons\":" + buttons + "}}}";
 

@@ -69,8 +69,6 @@ namespace Talneto.LanraTixHead.ControllerInput
             m_playerMovementButtonReference.action.started += OnPlayerMovementStarted;
             m_playerMovementButtonReference.action.canceled += OnPlayerMovementEnded;
 
-            m_mousePositionReference.action.performed += OnMouseMoved;
-
             m_leftMouseButtonReference.action.started += StartSelection;
             m_leftMouseButtonReference.action.canceled += EndSelection;
             m_rightMouseButtonReference.action.started += StartSelection;
@@ -115,8 +113,6 @@ namespace Talneto.LanraTixHead.ControllerInput
             // Player look — pointer deltas rotate while the modifier is held
             if (m_playerLookActive)
             {
-                // ProcessLook can also run from OnMouseMoved, so look may be applied twice in a
-                // frame with the same delta when the local mouse moves.
                 ProcessLook(m_mouseDelta);
             }
 
@@ -148,7 +144,6 @@ namespace Talneto.LanraTixHead.ControllerInput
         {
             m_playerMovementButtonReference.action.started -= OnPlayerMovementStarted;
             m_playerMovementButtonReference.action.canceled -= OnPlayerMovementEnded;
-            m_mousePositionReference.action.performed -= OnMouseMoved;
             m_leftMouseButtonReference.action.started -= StartSelection;
             m_leftMouseButtonReference.action.canceled -= EndSelection;
             m_rightMouseButtonReference.action.started -= StartSelection;
@@ -177,6 +172,7 @@ namespace Talneto.LanraTixHead.ControllerInput
             return m_brarenoReceiver.RoutedMouse.position.ReadValue();
         }
 
+        // Not subscribed: Update applies look once a frame with the polled delta
         private void OnMouseMoved(InputAction.CallbackContext context)
         {
             if (m_playerLookActive)
