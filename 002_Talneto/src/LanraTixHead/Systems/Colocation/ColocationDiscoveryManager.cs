@@ -116,15 +116,15 @@ namespace Talneto.LanraTixHead.Systems.Colocation
 				return false;
 			}
 
-			// The found flag is reset only when an anchor existed, so a session found without a
-			// loaded anchor keeps the flag set.
+			// The found flag is reset even when no anchor was loaded, so the next join waits for
+			// a session again.
 			if(m_anchorGameObject != null)
 			{
 				Destroy(m_anchorGameObject);
 				m_anchorGameObject = null;
-
-				m_sharedSessionFound = false;
 			}
+
+			m_sharedSessionFound = false;
 
 			return true;
 		}
