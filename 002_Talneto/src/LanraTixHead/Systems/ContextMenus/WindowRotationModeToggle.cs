@@ -78,12 +78,12 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
             {
                 if (RotationMode == WindowRotationMode.FreeRotate)
                 {
-                    Tooltip.Text = SetFreeRotateText;
+                    Tooltip.Text = SetVerticalText;
                     VerticalIcon.SetActive(true);
                 }
                 else
                 {
-                    Tooltip.Text = SetVerticalText;
+                    Tooltip.Text = SetFreeRotateText;
                     FreeRotateIcon.SetActive(true);
                 }
             }
