@@ -89,14 +89,14 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
             }
             else
             {
-                if (RotationMode == WindowRotationMode.FreeRotate)
+                if (RotationMode != WindowRotationMode.Vertical)
                 {
-                    Tooltip.Text = SetHorizontalText;
+                    Tooltip.Text = SetVerticalText;
                     VerticalIcon.SetActive(true);
                 }
                 else
                 {
-                    Tooltip.Text = SetVerticalText;
+                    Tooltip.Text = SetHorizontalText;
                     HorizontalIcon.SetActive(true);
                 }
             }
