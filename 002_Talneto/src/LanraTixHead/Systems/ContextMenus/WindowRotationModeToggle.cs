@@ -78,25 +78,25 @@ namespace Talneto.LanraTixHead.Systems.ContextMenus
             {
                 if (RotationMode == WindowRotationMode.FreeRotate)
                 {
-                    Tooltip.Text = SetFreeRotateText;
+                    Tooltip.Text = SetVerticalText;
                     VerticalIcon.SetActive(true);
                 }
                 else
                 {
-                    Tooltip.Text = SetVerticalText;
+                    Tooltip.Text = SetFreeRotateText;
                     FreeRotateIcon.SetActive(true);
                 }
             }
             else
             {
-                if (RotationMode == WindowRotationMode.FreeRotate)
+                if (RotationMode != WindowRotationMode.Vertical)
                 {
-                    Tooltip.Text = SetHorizontalText;
+                    Tooltip.Text = SetVerticalText;
                     VerticalIcon.SetActive(true);
                 }
                 else
                 {
-                    Tooltip.Text = SetVerticalText;
+                    Tooltip.Text = SetHorizontalText;
                     HorizontalIcon.SetActive(true);
                 }
             }
