@@ -104,15 +104,18 @@ namespace Talneto.LanraTix.Platform.MRTK.UIControl.ProjectPanels.Helpers
             UpdateUI();
         }
         /// <summary>
-        /// The flag is raised before the early return and is cleared only at the end, so a skipped
-        /// update leaves slider callbacks suppressed until a later update completes.
+        /// The flag is raised before the early return and is cleared on both ways out, so a skipped
+        /// update does not leave slider callbacks suppressed.
         /// </summary>
         protected override void UpdateUI()
         {
             m_isUpdating = true;
 
             if (!EvaluateConditionActiveSelf())
+            {
+                m_isUpdating = false;
                 return;
+            }
 
             gameObject.SetActive(UiConnection.IsActive);
             m_minMaxValues = UiConnection.GetValue();
