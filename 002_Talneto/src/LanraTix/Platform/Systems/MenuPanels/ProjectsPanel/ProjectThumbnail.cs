@@ -94,13 +94,13 @@ namespace Talneto.LanraTix.Platform.Systems.MenuPanels.ProjectsPanel
             m_projectTitle.text = projectModel.Name;
 
             var overview = await m_projectImageLoadingService.GetProjectOverview(projectModel);
-            ProjectThumbnailInfo = new ProjectThumbnailInfo(projectModel, overview);
             
             // The Unity null check catches a destroyed component after the await; the token check
             // catches a newer SetThumbnail call.
             if (token.IsCancellationRequested || this == null)
                 return;
 
+            ProjectThumbnailInfo = new ProjectThumbnailInfo(projectModel, overview);
             m_iconManager.SetIcons(ProjectThumbnailInfo.Project, ProjectThumbnailInfo.ProjectOverview);
             SetProjectImage(token);
         }
