@@ -97,8 +97,8 @@ namespace Talneto.LanraTixPlatform.Geology.Unity.Tools.ColorsetLegend
         }
 
         /// <summary>
-        /// The marker is placed from Location divided by the range width, measured from the top of
-        /// the collection, so Location is not offset by Min.
+        /// The marker is placed from Location's offset from Min divided by the range width, measured
+        /// from the top of the collection.
         /// </summary>
         private void SetFloatingTick(ColorsetLegendValues colorsetLegendValues)
         {
@@ -109,7 +109,7 @@ namespace Talneto.LanraTixPlatform.Geology.Unity.Tools.ColorsetLegend
 
                 var floatingTickLocation = Mathf.Lerp(
                     m_tickCollection.sizeDelta.y / 2, -m_tickCollection.sizeDelta.y / 2,
-                    ((float)colorsetLegendValues.Location) / Mathf.Abs(colorsetLegendValues.Max - colorsetLegendValues.Min));
+                    ((float)colorsetLegendValues.Location - colorsetLegendValues.Min) / Mathf.Abs(colorsetLegendValues.Max - colorsetLegendValues.Min));
 
                 m_floatingTick.transform.localPosition =  new Vector3(m_floatingTick.transform.localPosition.x, floatingTickLocation,
                     m_floatingTick.transform.localPosition.z);
