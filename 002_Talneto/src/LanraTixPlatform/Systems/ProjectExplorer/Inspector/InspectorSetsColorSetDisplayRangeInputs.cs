@@ -115,16 +115,21 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
         }
 
         /// <summary>
-        /// Submitting an empty field leaves the range unchanged. Other text goes through
-        /// float.Parse, which throws on input that is not a number. Only the minimum changes; the
-        /// current maximum is kept.
+        /// Submitting an empty field leaves the range unchanged. Text that is not a number in the
+        /// current culture restores the shown value and leaves the range unchanged. Only the
+        /// minimum changes; the current maximum is kept.
         /// </summary>
         private void OnMinValueChanged(string value)
         {
             if (string.IsNullOrEmpty(value)) return;
+            if (!float.TryParse(value, out float min))
+            {
+                UpdateMinValue();
+                return;
+            }
             // The entry is converted from display units to SI before storing, so both the fields
             // and the tags stay in the user's unit system.
-            Vector2 newValue = new Vector2((float)m_unitSystemService.ToSIValue(float.Parse(value), ViewModel.GetActiveProperty().PropertyTemplate.Name, null), ViewModel.DisplayRange.y);
+            Vector2 newValue = new Vector2((float)m_unitSystemService.ToSIValue(min, ViewModel.GetActiveProperty().PropertyTemplate.Name, null), ViewModel.DisplayRange.y);
 
             ViewModel.SetAndSyncValue("DisplayRange", newValue);
         }
@@ -132,7 +137,12 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
         private void OnMaxValueChanged(string value)
         {
             if (string.IsNullOrEmpty(value)) return;
-            Vector2 newValue = new Vector2(ViewModel.DisplayRange.x, (float)m_unitSystemService.ToSIValue(float.Parse(value), ViewModel.GetActiveProperty().PropertyTemplate.Name, null));
+            if (!float.TryParse(value, out float max))
+            {
+                UpdateMaxValue();
+                return;
+            }
+            Vector2 newValue = new Vector2(ViewModel.DisplayRange.x, (float)m_unitSystemService.ToSIValue(max, ViewModel.GetActiveProperty().PropertyTemplate.Name, null));
 
             ViewModel.SetAndSyncValue("DisplayRange", newValue);
         }
