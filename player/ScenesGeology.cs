@@ -343,7 +343,8 @@ namespace Player
 
         // The inspector's widgets for the item selected in the explorer: its colour (a swatch and the button that opens the
         // colour picker on it), its property, the colour set of the property or of a log set (each with the button that opens
-        // the colour-set dropdown on its row), contours and contour steps, a seismic cube's inline, crossline and time slices
+        // the colour-set dropdown on its row), a log set's display range fields (minimum and maximum, each with its reset
+        // button and the set's own bound), contours and contour steps, a seismic cube's inline, crossline and time slices
         // and a grid's I, J and K slices (a toggle, and the slider in a row of its own); and the floating colour picker and
         // dropdown panels those buttons open, on the canvas.
         private static void BuildInspector(GameObject inspector, GameObject canvas, GameObject holder)
@@ -358,6 +359,13 @@ namespace Player
             ColorSetDropdown(Child(inspector, "ColorSet").AddComponent<InspectorColorSet>(), Child(inspector, "ColorSetImage").AddComponent<Image>());
             var setsColorSet = Child(inspector, "SetsColorSet").AddComponent<InspectorSetsColorSet>();
             ColorSetDropdown(setsColorSet, Child(inspector, "SetsColorSetImage").AddComponent<Image>());
+            var setsRange = Child(inspector, "SetsDisplayRange").AddComponent<InspectorSetsColorSetDisplayRangeInputs>();
+            foreach (var end in new[] { "Min", "Max" })
+            {
+                Set(setsRange, $"m_{end.ToLower()}InputField", Child(setsRange.gameObject, end + "Input").AddComponent<TMP_InputField>());
+                Set(setsRange, $"m_{end.ToLower()}InputFieldReset", Child(setsRange.gameObject, end + "Reset").AddComponent<Button>());
+                Set(setsRange, $"m_{end.ToLower()}PropTag", Child(setsRange.gameObject, end + "Tag").AddComponent<TextMeshProUGUI>());
+            }
             var contours = Child(inspector, "Contours").AddComponent<InspectorPropertyToggle>();
             Set(contours, "m_propertyName", "Contours");
             Set(contours, "m_toggleButtonHelper", ToggleButton(inspector, "ContoursToggle"));

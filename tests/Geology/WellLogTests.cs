@@ -41,6 +41,15 @@ namespace Tests.Geology
             row.transform.Find("Item").GetComponent<Button>().onClick.Invoke();
             Assert.True(GeologyRoom.Until(() => colorSet.gameObject.activeInHierarchy));
 
+            // The set's display range: a minimum that is not a number shows the current one again and keeps the range; a number sets it.
+            var min = panel.Find("Inspector/SetsDisplayRange/MinInput").GetComponent<TMP_InputField>();
+            var (shown, range) = (min.text, logSet.DisplayRange);
+            min.text = "abc";
+            min.onSubmit.Invoke("abc");
+            Assert.Equal((shown, range), (min.text, logSet.DisplayRange));
+            min.onSubmit.Invoke("30");
+            Assert.True(GeologyRoom.Until(() => logSet.DisplayRange == new Vector2((float)room.Resolve<Talneto.LanraTix.Platform.Unity.Services.Interfaces.IUnitSystemService>().ToSIValue(30, logSet.Item.PropertyTemplate.Name, null), range.y)));
+
             // Its button opens the colour-set dropdown; the user picks the rainbow, which the set passes to its log, drawn in it.
             colorSet.Find("ColorSetButton").GetComponent<Button>().onClick.Invoke();
             var options = Object.FindObjectsOfType<Transform>(true).First(t => t.name == "DropdownInputPanel").Find("Options").GetComponentsInChildren<CustomDropdownButton>();
