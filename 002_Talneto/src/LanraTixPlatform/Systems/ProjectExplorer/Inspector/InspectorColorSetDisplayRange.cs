@@ -127,11 +127,16 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
             // An empty submit leaves the range unchanged rather than parsing an empty string.
             if (string.IsNullOrEmpty(value))
                 return;
+            if (!float.TryParse(value, out float min))
+            {
+                UpdateMinValue();
+                return;
+            }
 
             // Typed text is in the current unit system and is converted to SI before storing, so
             // DisplayRange always holds SI values. Only the edited end changes; the other end is
             // copied from the current range.
-            var newDisplayRange = new Vector2((float)m_unitSystemService.ToSIValue(float.Parse(value), CurrentPropertyViewModel.Property.PropertyTemplate.Name), CurrentPropertyViewModel.DisplayRange.y);
+            var newDisplayRange = new Vector2((float)m_unitSystemService.ToSIValue(min, CurrentPropertyViewModel.Property.PropertyTemplate.Name), CurrentPropertyViewModel.DisplayRange.y);
 
             SetAndSyncValue("DisplayRange", newDisplayRange);
         }
@@ -140,8 +145,13 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
         {
             if (string.IsNullOrEmpty(value))
                 return;
+            if (!float.TryParse(value, out float max))
+            {
+                UpdateMaxValue();
+                return;
+            }
 
-            var newDisplayRange = new Vector2(CurrentPropertyViewModel.DisplayRange.x, (float) m_unitSystemService.ToSIValue(float.Parse(value), CurrentPropertyViewModel.Property.PropertyTemplate.Name));
+            var newDisplayRange = new Vector2(CurrentPropertyViewModel.DisplayRange.x, (float) m_unitSystemService.ToSIValue(max, CurrentPropertyViewModel.Property.PropertyTemplate.Name));
 
             SetAndSyncValue("DisplayRange", newDisplayRange);
         }

@@ -122,10 +122,15 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
         {
             if (string.IsNullOrEmpty(value))
                 return;
+            if (!float.TryParse(value, out float min))
+            {
+                UpdateMinValue();
+                return;
+            }
 
             // The input is converted to SI like the display range, and only the edited end of
             // FilterRange changes.
-            var newFilterRange = new Vector2((float)m_unitSystemService.ToSIValue(float.Parse(value), CurrentPropertyViewModel.Property.PropertyTemplate.Name), CurrentPropertyViewModel.FilterRange.y);
+            var newFilterRange = new Vector2((float)m_unitSystemService.ToSIValue(min, CurrentPropertyViewModel.Property.PropertyTemplate.Name), CurrentPropertyViewModel.FilterRange.y);
 
             SetAndSyncValue("FilterRange", newFilterRange);
             
@@ -138,8 +143,13 @@ namespace Talneto.LanraTixPlatform.Systems.ProjectExplorer.Inspector
         {
             if (string.IsNullOrEmpty(value))
                 return;
+            if (!float.TryParse(value, out float max))
+            {
+                UpdateMaxValue();
+                return;
+            }
 
-            var newFilterRange = new Vector2(CurrentPropertyViewModel.FilterRange.x, (float)m_unitSystemService.ToSIValue(float.Parse(value), CurrentPropertyViewModel.Property.PropertyTemplate.Name));
+            var newFilterRange = new Vector2(CurrentPropertyViewModel.FilterRange.x, (float)m_unitSystemService.ToSIValue(max, CurrentPropertyViewModel.Property.PropertyTemplate.Name));
 
             SetAndSyncValue("FilterRange", newFilterRange);
             
