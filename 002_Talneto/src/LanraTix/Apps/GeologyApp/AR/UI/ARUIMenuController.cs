@@ -33,14 +33,12 @@ namespace Talneto.LanraTix.Apps.GeologyApp.AR.UI
 
         private void Start()
         {
+            ProfilePanel.DefaultProfileImage = DefaultProfileImage;
             // A sign-in that happened before this object subscribed is handled here.
             if (m_signInService.IsSignedIn)
             {
                 OnSignedIn();
             }
-            // Assigned after OnSignedIn starts, so a picture load that finds no file before this
-            // line would return a null sprite.
-            ProfilePanel.DefaultProfileImage = DefaultProfileImage;
         }
 
 
