@@ -177,8 +177,10 @@ namespace Tests.Headset
                 var dropdown = Find("EnvironmentDropdown").GetComponent<TMP_Dropdown>();
                 Assert.Equal(new[] { "Geo House", "Open Space" }, dropdown.options.Select(o => o.text));
 
+                Find("XR Origin").transform.position = new Vector3(6, 0, 8); // drifted out: the transition brings the rig back to 1.5 m
                 dropdown.value = 1;
                 Until(() => worlds.CurrentWorld.WorldName == "World2" && !worlds.IsTransitioning);
+                Assert.True(Vector3.Distance(new Vector3(0.9f, 0, 1.2f), Find("XR Origin").transform.position) < 1e-4f);
                 Assert.True(Find("Worlds/Open Space").activeSelf && !Find("Worlds/Geo House").activeSelf && !Find("Black").activeSelf);
                 Assert.Equal("World2", Resolve<IDisplayService>().RoomName);
 
@@ -453,6 +455,27 @@ namespace Tests.Headset
             });
         }
     
+        // In Brareno mode, held Ctrl turns the view by the local mouse's movement, 0.25 degrees a pixel, once.
+        [Fact]
+        public void InBrarenoModeHeldCtrlTurnsTheViewOnceByTheMouseMovement()
+        {
+            try
+            {
+                Start();
+                Resolve<IPCXRService>().ActiveXRMode = XRMode.Brareno;
+                var player = Find("OpenXRBrarenoPlayer").transform;
+                Mouse(Center);
+                Frames(2);
+                Keys(Key.LeftCtrl);
+                var yaw = player.localEulerAngles.y;
+                Mouse(Center + new Vector2(40, 0));
+                Mouse(Center + new Vector2(80, 0));
+                Frames(1);
+                Assert.Equal(yaw + 20f, player.localEulerAngles.y, 3);
+            }
+            finally { EngineLoop.Reset(); }
+        }
+
         static string Frame(int seq, double u, int buttons) => "{\"payloadType\":\"WindowInputFrame\",\"payload\":{\"seq\":" + seq + ",\"timestampNs\":" + seq +
             ",\"pointer\":{\"u\":" + u.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"v\":0.5,\"buttons\":" + buttons + "}}}";
 
