@@ -39,8 +39,11 @@ namespace Tests.Projects
 
         internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, params string[] projectNames) => InRoom(job, null, projectNames);
 
-        // `made` adds to the user's cloud what the room should find when it loads.
-        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, Func<OpenApiRestClient, Task> made, params string[] projectNames)
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, Func<OpenApiRestClient, Task> made, params string[] projectNames) => InRoom(job, made, null, projectNames);
+
+        // `made` adds to the user's cloud what the room should find when it loads; `beforeRoom` sets up the started app before
+        // the room (and its lists) loads.
+        internal static void InRoom(Action<DiContainer, ILanraTixCloudService, CloudHost> job, Func<OpenApiRestClient, Task> made, Action<DiContainer> beforeRoom, params string[] projectNames)
         {
             var url = Tests.WindowInput.StreamTests.FreeUrl();
             var server = new CloudHost(User);
@@ -66,6 +69,7 @@ namespace Tests.Projects
                 var cloud = container.Resolve<ILanraTixCloudService>();
                 Assert.Equal(ConnectResult.Success, OnMain(() => cloud.ConnectToLanraTix(new LanraTixServer { Name = "Local", Url = url })));
                 Assert.Equal(SignInResult.Success, OnMain(() => cloud.PasswordSignIn(User, "x")));
+                beforeRoom?.Invoke(container);
                 SceneManager.LoadSceneAsync(Startup.RoomScene, LoadSceneMode.Additive);
                 Pump(() => false, 300);
                 Assert.True(Run(() => cloud.Projects.LoadAsync()));
@@ -297,6 +301,30 @@ namespace Tests.Projects
                 container.Resolve<IProjectOpenAndCloseService>().CloseProject(() => closed = true, false);
                 Pump(() => closed);
             });
+        }
+
+        // A local demo whose seismic text holds two volumes of different slice sizes with their sample values: each
+        // volume's property holds its own samples, in the file's order.
+        [Fact]
+        public void ALocalDemosSeismicTextKeepsEachVolumesSamples()
+        {
+            var demo = ScriptableObject.CreateInstance<Talneto.LanraTix.Geology.Demo.DemoProjectData>();
+            (demo.Id, demo.DataFolderName) = ("Seismic Samples", "SeismicSamples");
+            Resources.Register("DemoProjectData/Seismic Samples", demo);
+            var folder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "SeismicSamples")).FullName;
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "Seismics.txt"),
+                "OBJECT SEISMIC A\nDIMENSIONS 2 1 2 1 1 1\n1 2\n3 4\nOBJECT SEISMIC B\nDIMENSIONS 3 1 1 1 1 1\n5 6 7\n");
+            InRoom((container, cloud, _) =>
+            {
+                var demos = ChooseCategory<LocalDemoProjectsList>();
+                UnityEngine.Object.FindObjectOfType<ProjectsSearchBar>().GetComponentInParent<Canvas>().GetComponentsInChildren<TMPro.TMP_InputField>().Single().text = "samples";
+                var projects = container.Resolve<IProjectService>();
+                OpenFrom(() => demos.GetComponentsInChildren<ProjectThumbnail>().FirstOrDefault(t => t.ProjectThumbnailInfo?.Project.Name == "Seismic Samples"));
+                Pump(() => projects.Loaded);
+                var seismics = projects.Project.FindItems<Seismic>().OrderBy(s => s.Name).ToArray();
+                Assert.Equal(new[] { "A", "B" }, seismics.Select(s => s.Name));
+                Assert.Equal(new[] { new[] { 1f, 2, 3, 4 }, new[] { 5f, 6, 7 } }, seismics.Select(s => Run(() => s.Properties.Single().Accessor.GetValues())));
+            }, null, container => container.Resolve<IDatasetService>().Register(demo.Id)); // listed as the build lists the shipped demos
         }
 
         // The other shipped local demos, each opened from its thumbnail in the local demos list: each imports the items

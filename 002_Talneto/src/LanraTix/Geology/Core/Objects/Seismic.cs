@@ -51,13 +51,13 @@ namespace Talneto.LanraTix.Geology.Core.Objects
 		}
 
 		/// <summary>
-		/// Registers a property that carries only the given statistics and no values. The accessor
-		/// is created with null values.
+		/// Registers a property that carries the given statistics and the given sample values. The
+		/// accessor is created with null values when none are given.
 		/// </summary>
-		internal Property CreateSeismicProperty(IPropertyTemplate propertyTemplate, float pMin, float pMax)
+		internal Property CreateSeismicProperty(IPropertyTemplate propertyTemplate, float pMin, float pMax, IReadOnlyCollection<float> values = null)
 		{
 			var seismicTraceStatistics = new Property.Statistics(pMin, pMax);
-			var seismicTraceAccessor = new ValuesPropertyAccessor(null, seismicTraceStatistics); // we don't have values right now
+			var seismicTraceAccessor = new ValuesPropertyAccessor(values, seismicTraceStatistics);
 			var seismicTraceProperty = new Talneto.LanraTix.Platform.Core.Objects.Property(ItemId.NewItemId(), seismicTraceAccessor, propertyTemplate)
 			{
 				Name = "Seismic"

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Talneto.LanraTix.Geology.Core.Constants;
 using Talneto.LanraTix.Geology.Core.Objects;
 using Talneto.LanraTix.Geology.Demo;
@@ -89,7 +90,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
 						// begins, and the last one only after the loop.
 						if (seismic != null)
 						{
-                            seismic.CreateSeismicProperty(JewelPropertyTemplate.SeismicFloat, seismicPropertyMinValue, seismicPropertyMaxValue);
+                            seismic.CreateSeismicProperty(JewelPropertyTemplate.SeismicFloat, seismicPropertyMinValue, seismicPropertyMaxValue, floatDictionary.Values.SelectMany(chunkValues => chunkValues).ToList());
                             seismic.SetInformation(GetInformation(volume));
 
 							items.Add(seismic);
@@ -98,6 +99,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
 						seismic = new Seismic(ItemId.NewItemId()) { Name = GetName(lineComponents, 2) };
 
 						floatDictionary = new Dictionary<int, List<float>>();
+						rowIndex = 0;
 					}
 				}
 				else if (lineComponents[0].Contains("COORDINATES"))
@@ -183,7 +185,7 @@ namespace Talneto.LanraTix.Geology.Core.Commands.Importers.Ascii
 			// Keeps the last volume, which has no later OBJECT line to close it.
 			if (seismic != null)
 			{
-                seismic.CreateSeismicProperty(JewelPropertyTemplate.SeismicFloat, seismicPropertyMinValue, seismicPropertyMaxValue);
+                seismic.CreateSeismicProperty(JewelPropertyTemplate.SeismicFloat, seismicPropertyMinValue, seismicPropertyMaxValue, floatDictionary.Values.SelectMany(chunkValues => chunkValues).ToList());
                 seismic.SetInformation(GetInformation(volume));
 				items.Add(seismic);
 			}
